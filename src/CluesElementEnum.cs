@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Identifiers for the clue interface elements.
+/// </summary>
+public class CluesElementEnum {
+
+    public enum GameObject {
+        CluePopup
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks colliders that were separated from thrown furniture.
+/// </summary>
+public class FurnitureThrowDetachableObject : MonoBehaviour
+{
+}

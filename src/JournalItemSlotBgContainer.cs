@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class JournalItemSlotBgContainer {
+    public ClueType clueType;
+    public Sprite sprite;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Identifiers for the player inventory interface.
+/// </summary>
+public class PlayerInventoryElementEnum {
+
+    public enum GameObject {
+        ItemSlots
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// One bit per theme; no member is 0.
+/// </summary>
+[Flags]
+public enum ProceduralDiningSittingThemeType
+{
+    FancyWood = 1,
+    CheapWood = 2,
+    Plastic = 4
+}

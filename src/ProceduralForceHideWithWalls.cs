@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no behaviour; the component only marks an object.
+/// </summary>
+public class ProceduralForceHideWithWalls : MonoBehaviour {
+
+}

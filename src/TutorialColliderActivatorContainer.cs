@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class TutorialColliderActivatorContainer {
+	public Collider collider;
+	public bool state;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no identifiers.
+/// </summary>
+public class WinGameElementEnum {
+
+}
