@@ -812,7 +812,7 @@ public class ClueController : Singleton<ClueController> {
     }
 
     string GetFamilyClueHintFromAttribute(FamilyTraitAttribute attribute) {
-        for (int i = 0; i < GameSettings.instance.FamilyClueHints.Length; i++) {
+        for (int i = 0; i < GameSettings.instance.FamilyClueHints.Count; i++) {
             FamilyClueHint clueHint = GameSettings.instance.FamilyClueHints[i];
             if (clueHint.attribute == attribute) {
                 // Uses the first hint entry that matches the attribute, with a random description
@@ -824,7 +824,7 @@ public class ClueController : Singleton<ClueController> {
     }
 
     string GetBehaviourClueHintFromAttribute(BehaviourTraitAttribute attribute) {
-        for (int i = 0; i < GameSettings.instance.BehaviourClueHints.Length; i++) {
+        for (int i = 0; i < GameSettings.instance.BehaviourClueHints.Count; i++) {
             BehaviourClueHint clueHint = GameSettings.instance.BehaviourClueHints[i];
             if (clueHint.attribute == attribute) {
                 return clueHint.description[UnityEngine.Random.Range(0, clueHint.description.Length)];
@@ -834,7 +834,7 @@ public class ClueController : Singleton<ClueController> {
     }
 
     string GetIngestionClueHintFromAttribute(IngestionTraitAttribute attribute) {
-        for (int i = 0; i < GameSettings.instance.DietClueHints.Length; i++) {
+        for (int i = 0; i < GameSettings.instance.DietClueHints.Count; i++) {
             IngestionClueHint clueHint = GameSettings.instance.DietClueHints[i];
             if (clueHint.attribute == attribute) {
                 return clueHint.description[UnityEngine.Random.Range(0, clueHint.description.Length)];

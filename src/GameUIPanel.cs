@@ -412,7 +412,7 @@ public class GameUIPanel : UIPanel {
 		int penalty = Mathf.FloorToInt(totalRewards * (1f - RpgDataConfigs.so.retreatPenaltyMultiplier));
 		totalRewards -= penalty;
 
-		PostGameStatsController.SetPostGameStats (missionBonuses, totalRewards);
+		PostGameStatsController.SetPostGameStats (missionBonuses, totalRewards, 0, 0, 0, false);
 
 		//load back to job selection screen
 		if (GameController.DidLoadFromMenu) {

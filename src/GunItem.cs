@@ -1,4 +1,5 @@
 using UnityEngine;
+using static UnityEngine.Object;
 using UnityEngine.Rendering;
 using System.Collections;
 using System.Collections.Generic;
@@ -1268,7 +1269,7 @@ public class GunItem : BaseItem
             // the mouse ray.
             bulletRay = new Ray( barrelTransform.position, PlayerController.instance.transform.forward );
 
-            float gunAccuracy = PlayerStats.instance.GetGunAccuracy( runtimeStat.gunStats, isHipFiringOverride: true );
+            float gunAccuracy = PlayerStats.instance.GetGunAccuracy( runtimeStat.gunStats, isBaseSpread: true );
             // Hip fire spreads only when accuracy is above zero; shotguns and HighCaliberRifle
             // always spread.
             if ( gunAccuracy > 0.0f
@@ -1580,8 +1581,8 @@ public class GunItem : BaseItem
         // Spreading
         spreadDirection = Quaternion.AngleAxis( spreadAngle, originalDirection ) * spreadDirection;
 
-        float maxAccuracy = PlayerStats.instance.GetGunAccuracy( runtimeStat.gunStats, isHipFiringOverride: true );  // Best or hip-firing
-        float minAccuracy = PlayerStats.instance.GetGunAccuracy( runtimeStat.gunStats, isHipFiringOverride: false);  // Worse or combat mode
+        float maxAccuracy = PlayerStats.instance.GetGunAccuracy( runtimeStat.gunStats, isBaseSpread: true );  // Best or hip-firing
+        float minAccuracy = PlayerStats.instance.GetGunAccuracy( runtimeStat.gunStats, isBaseSpread: false);  // Worse or combat mode
         // The spread is a random fraction up to the accuracy value, so a higher accuracy value
         // gives a wider spread; aiming uses the non-hip value.
         spreadDirection = UnityEngine.Random.Range( 0f, PlayerController.instance.precisionCombatMode ? minAccuracy : maxAccuracy ) * spreadDirection;

@@ -82,7 +82,7 @@ public class InventorySlotItem : MonoBehaviour
 			// is removed from the inventory but the trap prefab still exists.
 			if(inventoryItem.itemStats.itemType == ItemType.BossTrap || (inventoryItem.itemStats.itemType == ItemType.ExtraGear && inventoryItem.itemStats.GetType() == typeof(TrapStats))) {
 				if(!TrapItem.AllTraps.Exists(trap => trap != null && trap.item != null && trap.item.inventoryItem != null && trap.item.inventoryItem == currentSlot.inventorySlotItem.inventoryItem && !trap.hasBeenActivated)) {
-					currentSlot.DetachItem(destroy: true);
+					currentSlot.DetachItem(destroyInventorySlotItem: true);
 				}
 			}
 		}

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using static UnityEngine.Object;
 
 /// <summary>
 /// Handles both kinds of healing item. A normal medkit heals over time in Update, while a stimpack

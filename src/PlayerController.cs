@@ -790,14 +790,14 @@ public class PlayerController : Singleton<PlayerController>
 
     public void TakeDamage(float damage, Enemy fromEnemy = null, bool undodgeable = false, MeleeAttackPlayerFeedbackType feedbackType = MeleeAttackPlayerFeedbackType.Default,
                            Vector3 feedbackDirection = default(Vector3), float stunDuration = -1f, bool isFromBossRain = false, float stabilityDamage = 0f, GameObject projectileImpactPrefab = null,
-                           bool didEvadeAttack = false, bool isDirectDamage = false)
+                           bool didEvadeAttack = false, bool isDirectDamage = false, bool ignoreInvincibility = false)
     {
         if (!isAlive)
         {
             return;
         }
 
-        if (IsInvulnerable())
+        if (!ignoreInvincibility && IsInvulnerable())
         {
             return;
         }

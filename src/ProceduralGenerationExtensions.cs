@@ -1334,9 +1334,9 @@ public static class ProceduralGenerationExtensions
                 var procRoomType = room.GetFinalProceduralRoomType();
                 var gameObject = new GameObject(procRoomType.ToString() + " Mesh");
 
-                foreach (var floorPanel in room.GetAllFloorPanels())
+                foreach (var roomFloorPanel in room.GetAllFloorPanels())
                 {
-                    foreach (var floorSegment in floorPanel.GetFloorSegments())
+                    foreach (var floorSegment in roomFloorPanel.GetFloorSegments())
                     {
                         floorMeshFilters.AddRange(floorSegment.GetComponentsInChildren<MeshFilter>().ToList());
                     }

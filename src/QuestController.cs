@@ -53,7 +53,7 @@ public class QuestController : Singleton<QuestController>
 					// Only one unit is taken even when several of the same item exist.
 					ItemData itemData = Singleton<GameDataController>.instance.gameData.playerData.items.FirstOrDefault (x => x.itemStats == itemStat);
 					Singleton<GameDataController> .instance.RemoveItemData 
-						(itemData: itemData, amount: 1);
+						(itemData: itemData, quantity: 1);
 				}
 			}
 			else if (objective.questObjectiveType == QuestObjectiveType.ListOfClues)
@@ -81,7 +81,7 @@ public class QuestController : Singleton<QuestController>
 					}
 
 					Singleton<GameDataController> .instance.RemoveJournalItemData 
-						(itemData: journalItemData, amount: 1);
+						(journalItemData: journalItemData, quantity: 1);
 				}
 			}
 		}

@@ -128,9 +128,9 @@ public class RoomController : Singleton<RoomController>
     }
 
     public Vector3 GetRandomPositionInHouseUsingCircle(
-        float radius,
-        float minDistanceFromPlayer,
-        float maxDistanceFromPlayer,
+        float radius = 0.5f,
+        float minDistanceFromPlayer = 0f,
+        float maxDistanceFromPlayer = 50f,
         bool needsLineOfSight = false,
         int layerMask = -2,
         Vector3? centerPosition = null,

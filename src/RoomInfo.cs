@@ -478,7 +478,7 @@ public class RoomInfo : MonoBehaviour {
 	}
 
 	private void GetAllPotentialSpiderlingSpawners() {
-		potentialSpiderlingSpawners.Clear();
+		this.potentialSpiderlingSpawners.Clear();
 		var potentialSpiderlingSpawners = GameObject.FindObjectsOfType<PotentialSpiderlingSpawner>().ToList();
 		foreach (Collider col in myColliders) {
 			foreach (PotentialSpiderlingSpawner spawner in potentialSpiderlingSpawners) {

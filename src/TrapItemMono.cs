@@ -116,7 +116,7 @@ public class TrapItemMono : ItemMono
         ActivateTrapCollider();
         // With instantActivation the collider is disabled on the next delayed call, so only the
         // contacts made in between count.
-        base.ExecuteAfter(trapStats.instantActivation ? 0f : Singleton<PlayerStats>.instance.GetTrapDuration(trapStats), () =>
+        this.ExecuteAfter(trapStats.instantActivation ? 0f : Singleton<PlayerStats>.instance.GetTrapDuration(trapStats), () =>
         {
             DeactivateTrapCollider();                       
         });       
@@ -157,7 +157,7 @@ public class TrapItemMono : ItemMono
             activationTime = Time.time;     
             hasBeenActivated = true;
 
-            base.ExecuteAfter(trapStats.instantActivation ? 0f : Singleton<PlayerStats>.instance.GetTrapDuration(trapStats), () =>
+            this.ExecuteAfter(trapStats.instantActivation ? 0f : Singleton<PlayerStats>.instance.GetTrapDuration(trapStats), () =>
             {
                 DeactivateTrapCollider();
             });

@@ -105,11 +105,6 @@ public class UIController : Singleton<UIController>
 
             foreach ( var element in panel.GetComponentsInChildren<UIElement>( true ) )
             {
-                // This check uses a key without the type part, so it does not match the keys
-                // actually added below.
-                if ( elements.ContainsKey( panel.name + element.name ) )
-                    throw new UnityException( "Trying to use same name for two different entries: " + element.name + " from transform: " + panel.name );
-
                 element.Setup();
                 // Drops the first 2 and last 7 characters of the element type name, e.g.
                 // "UITextElement" becomes "Text".
@@ -119,6 +114,9 @@ public class UIController : Singleton<UIController>
                 // Plain UIElement trims to nothing and is filed as "GameObject".
                 if ( elementName.Length == 0 )
                     elementName = "GameObject";
+
+                if ( elements.ContainsKey( panel.name + elementName + element.name ) )
+                    throw new UnityException( "Trying to use same name for two different entries: " + element.name + " from transform: " + panel.name );
 
                 elements.Add( panel.name + elementName + element.name, element );
             }

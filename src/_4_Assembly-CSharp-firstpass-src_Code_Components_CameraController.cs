@@ -2,13 +2,6 @@ using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
 
-public enum CameraFXEnum {
-    Shadowroom,
-	Shadow,
-	Shadowbeast,
-	Concussion
-};
-
 /// <summary>
 /// Singleton holding the active camera rig; picks greybox or final camera in Awake and routes
 /// effect toggles to its child cameras.

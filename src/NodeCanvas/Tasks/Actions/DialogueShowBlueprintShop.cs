@@ -8,7 +8,7 @@ namespace NodeCanvas.Tasks.Actions {
 
 		protected override void OnExecute () {
 			// This opens the blueprint shop owned by BarController.
-			Singleton<BarController>.instance.blueprintShopController.Show ();
+			Singleton<BarController>.instance.blueprintShopController.Show (true);
 			EndAction (true);
 		}
 	}
