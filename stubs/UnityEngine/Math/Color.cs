@@ -53,9 +53,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-		public float maxColorComponent => Math.Max(Math.Max(r, g), b);
-
 		public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
 		public static Color LerpUnclamped(Color a, Color b, float t)

@@ -45,8 +45,6 @@ namespace UnityEngine
 
 		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
 
-		public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
-
 		// True when the ray hits the plane in front of its origin; enter is the distance along the ray
 		// (0 when parallel, negative when the plane is behind).
 		public bool Raycast(Ray ray, out float enter)

@@ -54,16 +54,6 @@ namespace UnityEngine
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
 		}
 
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			if (q.w < 0f)
-				q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(Math.Max(0.0, 1.0 - q.w * q.w));
-			axis = s < 1e-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
-		}
-
 		// Rotates z degrees about Z, then x about X, then y about Y (all in the fixed world frame).
 		public static Quaternion Euler(float x, float y, float z)
 		{
@@ -108,7 +98,7 @@ namespace UnityEngine
 			deg %= 360.0;
 			if (deg < 0.0)
 				deg += 360.0;
-			float f = (float)deg;
+			float f = (float)deg + 0f;
 			return f >= 360f ? 0f : f;
 		}
 
@@ -120,8 +110,8 @@ namespace UnityEngine
 				return identity;
 			Vector3 r = Vector3.Cross(upwards, f);
 			if (r.sqrMagnitude < 1e-12f) {
-				// forward parallel to up: pick any right axis perpendicular to forward.
-				r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f);
+				// forward parallel to up: pitch straight up or down with no yaw, else pick any right axis.
+				r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : (f.y > 0f ? Vector3.back : Vector3.forward), f);
 				if (r.sqrMagnitude < 1e-12f)
 					r = Vector3.Cross(Vector3.right, f);
 			}

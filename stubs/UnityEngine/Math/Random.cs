@@ -47,31 +47,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				while (true) {
-					Vector2 p = new Vector2(value * 2f - 1f, value * 2f - 1f);
-					if (p.sqrMagnitude <= 1f)
-						return p;
-				}
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				while (true) {
-					Vector3 p = insideUnitSphere;
-					float sqr = p.sqrMagnitude;
-					if (sqr > 1e-6f)
-						return p / (float)Math.Sqrt(sqr);
-				}
-			}
-		}
-
 		// A uniformly distributed random rotation.
 		public static Quaternion rotation
 		{
@@ -83,6 +58,5 @@ namespace UnityEngine
 			}
 		}
 
-		public static Quaternion rotationUniform => rotation;
 	}
 }
