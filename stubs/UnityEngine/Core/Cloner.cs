@@ -72,7 +72,6 @@ namespace UnityEngine
 				ng.m_ActiveSelf = g.m_ActiveSelf;
 				ng.m_Tag = g.m_Tag;
 				ng.m_Layer = g.m_Layer;
-				ng.isStatic = g.isStatic;
 				EngineLoop.RegisterGameObject(ng);
 				map[g] = ng;
 				clones.Add(ng);
@@ -185,7 +184,9 @@ namespace UnityEngine
 			var ns = t.Namespace ?? "";
 			if (ns == "System" || ns.StartsWith("System.") || ns.StartsWith("Microsoft.") || ns.StartsWith("Newtonsoft."))
 				return false;
-			return t.IsSerializable;
+#pragma warning disable SYSLIB0050
+			return (t.Attributes & TypeAttributes.Serializable) != 0;
+#pragma warning restore SYSLIB0050
 		}
 
 		static object Copy(object v, Dictionary<object, object> map, Dictionary<object, object> visited)

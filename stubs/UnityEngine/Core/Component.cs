@@ -45,7 +45,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
@@ -86,8 +85,6 @@ namespace UnityEngine
 		internal List<Coroutine> m_Coroutines;
 		internal List<EngineLoop.InvokeEntry> m_Invokes;
 
-		public bool useGUILayout { get; set; } = true;
-
 		public static void print(object message) { Debug.Log(message); }
 
 		// ---- coroutines ----
@@ -108,22 +105,6 @@ namespace UnityEngine
 			return Coroutines.Start(this, routine);
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			var routine = Messages.CallByName(this, methodName, value) as IEnumerator;
-			if (routine == null)
-				return null;
-			var co = StartCoroutine(routine);
-			if (co != null)
-				co.m_MethodName = methodName;
-			return co;
-		}
-
 		public void StopCoroutine(Coroutine routine)
 		{
 			if (routine == null)
@@ -137,15 +118,6 @@ namespace UnityEngine
 				return;
 			foreach (var co in m_Coroutines.ToArray())
 				if (co.m_Root == routine)
-					Coroutines.Stop(co);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			if (m_Coroutines == null)
-				return;
-			foreach (var co in m_Coroutines.ToArray())
-				if (co.m_MethodName == methodName)
 					Coroutines.Stop(co);
 		}
 

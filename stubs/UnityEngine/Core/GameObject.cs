@@ -82,8 +82,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isStatic { get; set; }
-
 		public string tag
 		{
 			get { return m_Tag; }
@@ -301,15 +299,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>()
 		{
 			return (T)(object)GetComponentInParent(typeof(T));
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var results = new List<T>();
-			for (var t = m_Transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.m_GameObject.activeInHierarchy)
-					results.AddRange(t.m_GameObject.GetComponents<T>());
-			return results.ToArray();
 		}
 
 		// ---- messages ----

@@ -13,25 +13,15 @@ namespace UnityEngine
 		static Vector3 s_MousePosition;
 		static Vector3 s_LastMousePosition;
 		static Vector2 s_ScrollDelta;
-		static string s_InputString = "";
 
 		// Requests for the next frame.
 		static readonly List<KeyValuePair<KeyCode, bool>> s_Pending = new List<KeyValuePair<KeyCode, bool>>();
 		static readonly HashSet<KeyCode> s_ReleaseNext = new HashSet<KeyCode>();
 		static Vector2 s_PendingScroll;
-		static string s_PendingString = "";
 
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 
 		public static Vector2 mouseScrollDelta { get { return s_ScrollDelta; } }
-
-		public static bool anyKey { get { return s_Held.Count > 0; } }
-
-		public static bool anyKeyDown { get { return s_Down.Count > 0; } }
-
-		public static string inputString { get { return s_InputString; } }
-
-		public static bool mousePresent { get { return true; } }
 
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
@@ -60,9 +50,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool GetButton(string buttonName) { return Array.Exists(ButtonKeys(buttonName), GetKey); }
 		public static bool GetButtonDown(string buttonName) { return Array.Exists(ButtonKeys(buttonName), GetKeyDown); }
-		public static bool GetButtonUp(string buttonName) { return Array.Exists(ButtonKeys(buttonName), GetKeyUp); }
 
 		// No smoothing: the same as GetAxisRaw.
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
@@ -155,8 +143,6 @@ namespace UnityEngine
 
 		internal static void QueueScroll(float y) { s_PendingScroll.y += y; }
 
-		internal static void QueueString(string text) { s_PendingString += text; }
-
 		// Start of a frame: apply what the host asked for.
 		internal static void BeginFrame()
 		{
@@ -173,8 +159,6 @@ namespace UnityEngine
 			s_Pending.Clear();
 			s_ScrollDelta = s_PendingScroll;
 			s_PendingScroll = Vector2.zero;
-			s_InputString = s_PendingString;
-			s_PendingString = "";
 		}
 
 		// End of a frame: edges reset; a pressed key is let go on the next frame.
@@ -187,7 +171,6 @@ namespace UnityEngine
 			s_ReleaseNext.Clear();
 			s_LastMousePosition = s_MousePosition;
 			s_ScrollDelta = Vector2.zero;
-			s_InputString = "";
 		}
 
 		internal static void Reset()
@@ -196,7 +179,6 @@ namespace UnityEngine
 			s_Pending.Clear(); s_ReleaseNext.Clear();
 			s_MousePosition = s_LastMousePosition = Vector3.zero;
 			s_ScrollDelta = s_PendingScroll = Vector2.zero;
-			s_InputString = s_PendingString = "";
 		}
 	}
 }

@@ -52,12 +52,6 @@ namespace UnityEngine
 			return target;
 		}
 
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrEmpty(json) || objectToOverwrite == null)
-				return;
-			UnityJson.Populate(json, objectToOverwrite, false);
-		}
 	}
 
 	// The serializer settings shared by JsonUtility and Resources.
@@ -122,17 +116,40 @@ namespace UnityEngine
 			{
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral)
+#pragma warning disable SYSLIB0050
+					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral)
+#pragma warning restore SYSLIB0050
 						continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
 						continue;
 					if (f.IsDefined(typeof(CompilerGeneratedAttribute), false))
 						continue;
-					if (IsDictionary(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType))
+					if (!IsSerializableType(f.FieldType, true))
 						continue;
 					yield return f;
 				}
 			}
+		}
+
+		// Unity's rule: primitives, enums, strings, asset references, engine value types, [Serializable] classes and
+		// structs, and one-level arrays / List<T> of those. Dictionaries, delegates, interfaces and object are skipped.
+		static bool IsSerializableType(Type t, bool allowCollection)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string))
+				return true;
+			if (typeof(Object).IsAssignableFrom(t))
+				return true;
+			if (t.IsArray)
+				return allowCollection && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), false);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				return allowCollection && IsSerializableType(t.GetGenericArguments()[0], false);
+			if (t.IsInterface || t.IsAbstract || t == typeof(object) || typeof(Delegate).IsAssignableFrom(t) || IsDictionary(t))
+				return false;
+			if (t.Assembly == typeof(Object).Assembly)
+				return true;
+#pragma warning disable SYSLIB0050
+			return (t.Attributes & TypeAttributes.Serializable) != 0;
+#pragma warning restore SYSLIB0050
 		}
 
 		static bool IsDictionary(Type t)

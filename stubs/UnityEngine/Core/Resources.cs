@@ -211,14 +211,6 @@ namespace UnityEngine
 				.Select(kv => kv.Value).ToArray();
 		}
 
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			var op = new AsyncOperation();
-			op.Complete();
-			return op;
-		}
-
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	// Finds a class by name or full name across the loaded assemblies.

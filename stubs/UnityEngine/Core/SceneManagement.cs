@@ -32,10 +32,6 @@ namespace UnityEngine.SceneManagement
 
 		public bool isLoaded { get { return m_Data != null && m_Data.isLoaded; } }
 
-		public int handle { get { return m_Data == null ? 0 : m_Data.handle; } }
-
-		public int rootCount { get { return GetRootGameObjects().Length; } }
-
 		public bool IsValid() { return m_Data != null; }
 
 		// The live root objects of this scene, in creation order.
@@ -50,7 +46,7 @@ namespace UnityEngine.SceneManagement
 		public static bool operator ==(Scene a, Scene b) { return a.m_Data == b.m_Data; }
 		public static bool operator !=(Scene a, Scene b) { return a.m_Data != b.m_Data; }
 		public override bool Equals(object other) { return other is Scene && ((Scene)other).m_Data == m_Data; }
-		public override int GetHashCode() { return handle; }
+		public override int GetHashCode() { return m_Data == null ? 0 : m_Data.handle; }
 	}
 
 	public static class SceneManager
@@ -66,12 +62,6 @@ namespace UnityEngine.SceneManagement
 		internal static SceneData DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, handle = -1, isLoaded = true };
 		// The scene a running builder fills; objects created meanwhile belong to it.
 		internal static SceneData s_Building;
-
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
-
-		public static int sceneCount { get { return s_Loaded.Count; } }
 
 		// The scene new objects go to: the one being built, else the active one.
 		internal static SceneData CurrentForNewObjects
@@ -99,21 +89,13 @@ namespace UnityEngine.SceneManagement
 		{
 			if (scene.m_Data == null || !scene.m_Data.isLoaded || !s_Loaded.Contains(scene.m_Data))
 				return false;
-			var old = s_Active;
 			s_Active = scene.m_Data;
-			if (old != s_Active)
-				activeSceneChanged?.Invoke(new Scene(old), scene);
 			return true;
 		}
 
 		public static Scene GetSceneByName(string name)
 		{
 			return new Scene(s_Loaded.FirstOrDefault(s => s.name == name));
-		}
-
-		public static Scene GetSceneAt(int index)
-		{
-			return new Scene(s_Loaded[index]);
 		}
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -213,7 +195,6 @@ namespace UnityEngine.SceneManagement
 				foreach (var s in s_Loaded.ToArray())
 					UnloadNow(s);
 				s_Active = null;
-				Time.s_LevelLoadTime = Time.s_Time;
 			}
 			var data = new SceneData { name = sceneName, buildIndex = s_BuildOrder.IndexOf(sceneName), handle = s_NextHandle++, isLoaded = true };
 			s_Loaded.Add(data);
@@ -235,7 +216,6 @@ namespace UnityEngine.SceneManagement
 				s_Building = previous;
 				EngineLoop.EndDeferAwake();
 			}
-			sceneLoaded?.Invoke(new Scene(data), mode);
 		}
 
 		static void UnloadNow(SceneData data)
@@ -246,7 +226,6 @@ namespace UnityEngine.SceneManagement
 			s_Loaded.Remove(data);
 			if (s_Active == data)
 				s_Active = s_Loaded.FirstOrDefault();
-			sceneUnloaded?.Invoke(new Scene(data));
 		}
 
 		internal static void Reset()
@@ -257,9 +236,6 @@ namespace UnityEngine.SceneManagement
 			s_Pending.Clear();
 			s_Active = null;
 			s_Building = null;
-			sceneLoaded = null;
-			sceneUnloaded = null;
-			activeSceneChanged = null;
 		}
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 		internal static double s_Time;
 		internal static double s_UnscaledTime;
 		internal static double s_FixedTime;
-		internal static double s_LevelLoadTime;
 		internal static float s_TimeScale = 1f;
 		internal static float s_FixedDeltaTime = 0.02f;
 		internal static int s_FrameCount;
@@ -25,8 +24,6 @@ namespace UnityEngine
 			set { s_FixedDeltaTime = value <= 0f ? 0.0001f : value; }
 		}
 
-		public static float fixedTime { get { return (float)s_FixedTime; } }
-
 		public static float timeScale
 		{
 			get { return s_TimeScale; }
@@ -40,13 +37,11 @@ namespace UnityEngine
 		// Unscaled time since the start; it moves with the frames, not the wall clock.
 		public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
 
-		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoadTime); } }
-
 		public static int frameCount { get { return s_FrameCount; } }
 
 		internal static void Reset()
 		{
-			s_Time = s_UnscaledTime = s_FixedTime = s_LevelLoadTime = 0;
+			s_Time = s_UnscaledTime = s_FixedTime = 0;
 			s_TimeScale = 1f;
 			s_FixedDeltaTime = 0.02f;
 			s_FrameCount = 0;

@@ -285,12 +285,6 @@ namespace UnityEngine
 
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public Vector3 TransformVector(Vector3 v)
-		{
-			var r = m_LocalRotation * Vector3.Scale(m_LocalScale, v);
-			return m_Parent == null ? r : m_Parent.TransformVector(r);
-		}
-
 		// ---- movement ----
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
@@ -303,10 +297,6 @@ namespace UnityEngine
 				position += TransformDirection(translation);
 		}
 
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
 		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 
 		public void Rotate(Vector3 eulers, Space relativeTo)
@@ -317,10 +307,6 @@ namespace UnityEngine
 			else
 				rotation = q * rotation;
 		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
 
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 
@@ -352,12 +338,6 @@ namespace UnityEngine
 			if (dir.sqrMagnitude < 1e-12f)
 				return;
 			rotation = Quaternion.LookRotation(dir, worldUp);
-		}
-
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
 		}
 
 		// ---- replacement by a derived transform (RectTransform) ----
