@@ -89,7 +89,9 @@ namespace UnityEngine
 				return;
 			while (s_AwakeQueue.Count > 0)
 			{
-				var queue = s_AwakeQueue.ToArray();
+				// In object creation order, then component order.
+				var queue = s_AwakeQueue.OrderBy(mb => mb.m_GameObject == null ? long.MaxValue : mb.m_GameObject.m_Serial)
+					.ThenBy(mb => mb.m_GameObject == null ? 0 : mb.m_GameObject.m_Components.IndexOf(mb)).ToArray();
 				s_AwakeQueue.Clear();
 				foreach (var mb in queue)
 				{

@@ -122,8 +122,6 @@ namespace UnityEngine
 						continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
 						continue;
-					if (f.IsDefined(typeof(CompilerGeneratedAttribute), false))
-						continue;
 					if (!IsSerializableType(f.FieldType, true))
 						continue;
 					yield return f;

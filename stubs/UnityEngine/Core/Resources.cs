@@ -43,6 +43,41 @@ namespace UnityEngine
 			s_Paths.Clear();
 		}
 
+		// The folder at that Resources path, matching names without regard to case as the engine does; null if none.
+		static string ResolveDir(string relative)
+		{
+			var cur = Root;
+			if (!Directory.Exists(cur))
+				return null;
+			foreach (var part in relative.Split('/'))
+			{
+				if (part.Length == 0)
+					continue;
+				var next = Path.Combine(cur, part);
+				if (!Directory.Exists(next))
+				{
+					next = Directory.GetDirectories(cur).FirstOrDefault(d => string.Equals(Path.GetFileName(d), part, StringComparison.OrdinalIgnoreCase));
+					if (next == null)
+						return null;
+				}
+				cur = next;
+			}
+			return cur;
+		}
+
+		// The asset files at that path (any extension but .meta), without regard to case.
+		static List<string> FilesNamed(string path)
+		{
+			int slash = path.LastIndexOf('/');
+			var fileName = path.Substring(slash + 1);
+			var dir = ResolveDir(slash < 0 ? "" : path.Substring(0, slash));
+			if (fileName.Length == 0 || dir == null)
+				return new List<string>();
+			return Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)
+				&& string.Equals(Path.GetFileNameWithoutExtension(f), fileName, StringComparison.OrdinalIgnoreCase))
+				.OrderBy(f => f, StringComparer.Ordinal).ToList();
+		}
+
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
@@ -82,15 +117,10 @@ namespace UnityEngine
 			if (s_Loaded.TryGetValue(path + "|" + type.FullName, out obj))
 				return obj;
 
-			var full = Path.Combine(Root, path);
-			var dir = Path.GetDirectoryName(full);
-			var fileName = Path.GetFileName(full);
-			if (fileName.Length == 0 || !Directory.Exists(dir))
-				return null;
-			var files = Directory.GetFiles(dir, fileName + ".*").Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)
-				&& Path.GetFileNameWithoutExtension(f) == fileName).OrderBy(f => f, StringComparer.Ordinal).ToList();
+			var files = FilesNamed(path);
 			if (files.Count == 0)
 				return null;
+			var fileName = Path.GetFileNameWithoutExtension(files[0]);
 
 			var json = files.FirstOrDefault(f => f.EndsWith(".json", StringComparison.OrdinalIgnoreCase));
 			if (json != null && wantsData)
@@ -182,17 +212,12 @@ namespace UnityEngine
 					found.Add(new KeyValuePair<string, Object>(kv.Key, obj));
 			}
 
-			var full = Path.Combine(Root, path);
+			var full = ResolveDir(path);
 			var assetPaths = new List<string>();
-			if (Directory.Exists(full))
+			if (full != null)
 				foreach (var f in Directory.GetFiles(full, "*", SearchOption.AllDirectories))
 					assetPaths.Add(f);
-			var parent = Path.GetDirectoryName(full);
-			var fileName = Path.GetFileName(full);
-			if (fileName.Length > 0 && Directory.Exists(parent))
-				foreach (var f in Directory.GetFiles(parent, fileName + ".*"))
-					if (Path.GetFileNameWithoutExtension(f) == fileName)
-						assetPaths.Add(f);
+			assetPaths.AddRange(FilesNamed(path));
 			var root = Path.GetFullPath(Root);
 			foreach (var f in assetPaths)
 			{
