@@ -19,8 +19,10 @@ public enum AudioMixerType
     MainGun = 1 << 6,
     Sidearm = 1 << 7,
     UI = 1 << 8,
+    ParabolicHints = 1 << 9,
+    GunAttachment = 1 << 10,
     /// <summary>
-    /// Channels added here must take the next free bit, 1 &lt;&lt; 10.
+    /// Channels added here must take the next free bit, 1 &lt;&lt; 12.
     /// </summary>
-    ParabolicHints = 1 << 9
+    LongGunAttachment = 1 << 11
 }

@@ -138,12 +138,12 @@ public class BlackMarketStoreItemConfigs : ScriptableObject {
 				if (storeItemBullet.bulletItemType == bulletStats.itemType) {
 					StoreItemData bullet = new StoreItemData();
 					bullet.itemStats = bulletStats;
-					bullet.cost = bulletStats.bulletType == BulletType.Default ? storeItemBullet.copperBulletCost : storeItemBullet.specialBulletCost;
+					bullet.cost = bulletStats.bulletType == BulletType.Copper ? storeItemBullet.copperBulletCost : storeItemBullet.specialBulletCost;
 					bullet.requiredLevel = 0;
 
 					bullet.quantity = storeItemBullet.quantity;
 
-					if (bulletStats.bulletType != BulletType.Default) {
+					if (bulletStats.bulletType != BulletType.Copper) {
 						bullet.lockedByFakeItem = ItemConfigs.so.blackmarketStoreUnlock1;
 					}
 

@@ -16,7 +16,7 @@ public class BlackboardValueSetter
 
     public void SetValue(Blackboard blackboard)
     {
-        if (this.variableType == BlackboardValueSetterType.Bool)
+        if (this.variableType == BlackboardValueSetterType.Boolean)
         {
             // Values are boxed to object so the untyped overload is called and the variable type
             // comes from the value.

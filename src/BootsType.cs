@@ -7,5 +7,6 @@ public enum BootsType
 {
     Shoes,
     Boots,
-    Evasion
+    Evasion,
+    MilitaryBoots
 }

@@ -59,7 +59,7 @@ public class ClueConfig
 			{
 				allClueStats[clueFamilyType] = allClueStats[clueFamilyType].OrderBy(cs => cs.EctoplasmClueType).ToList();
 			}
-			else if (clueFamilyType == ClueFamilyType.EVP)
+			else if (clueFamilyType == ClueFamilyType.Evp)
 			{
 				allClueStats[clueFamilyType] = allClueStats[clueFamilyType].OrderBy(cs => cs.EvpClueType).ToList();
 			}

@@ -18,5 +18,6 @@ public enum ClueEvidenceType
     Statuette,
     Tape1,
     Tape2,
-    Tape3
+    Tape3,
+    Blacklight
 }

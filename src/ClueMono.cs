@@ -152,7 +152,7 @@ public class ClueMono : MonoBehaviour, IHighlightableObject
     {
         // Level items report a different highlight type than regular clues even though they share
         // this component.
-        return isLevelItem == false ? HighlightableObjectType.Clue : HighlightableObjectType.EnvironmentLevelItem;
+        return isLevelItem == false ? HighlightableObjectType.Clue : HighlightableObjectType.Environment;
     }
     public CursorType GetMouseIcon()
     {

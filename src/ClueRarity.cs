@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Declared from least to most valuable, so Useless 0 to Rare 3 orders rarity.
+/// Declared from least to most valuable, so Useless 0 to Legendary 5 orders rarity.
 /// </summary>
 [Serializable]
 public enum ClueRarity
@@ -10,5 +10,7 @@ public enum ClueRarity
     Useless,
     Common,
     Valuable,
-    Rare
+    Rare,
+    Epic,
+    Legendary
 }

@@ -35,7 +35,7 @@ public class CluesUIPanel : UIPanel {
         // kinds; the type line always shows the clue kind.
         cluePopupGo.transform.FindChild("type").GetComponent<Text>().SetText(clue.ClueStats.ClueType.ToString());
         // icon
-        if(clue.InvestigationClueType == InvestigationClueType.Normal || clue.InvestigationClueType == InvestigationClueType.ParabolicMic) {
+        if(clue.InvestigationClueType == InvestigationClueType.Emf || clue.InvestigationClueType == InvestigationClueType.ParabolicMic) {
             // bg
             cluePopupGo.transform.FindChild("composite/bg (torch)").gameObject.SetActive(true);
             // icon
@@ -95,7 +95,7 @@ public class CluesUIPanel : UIPanel {
             Singleton<PlayerController>.instance.GetInventory().CollectedFragment();
         }
         // regular item
-        else if(clue.ClueStats.ClueType == ClueType.Item && clue.ClueStats.ClueItemType == ClueItemType.Item){
+        else if(clue.ClueStats.ClueType == ClueType.Item && clue.ClueStats.ClueItemType == ClueItemType.Key){
             // increase quantity
             Singleton<PlayerController>.instance.GetInventory().CollectedLockedDoorKey(clue.LockedDoorKey);
         }

@@ -33,5 +33,6 @@ public enum EffectType
     ReloadRate,
     Accuracy,
     SpecificBonusDamageEffect,
-    KelpieSlowEffect
+    KelpieSlowEffect,
+    PlayerHit
 }

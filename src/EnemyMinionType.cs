@@ -37,8 +37,14 @@ public enum EnemyMinionType
     FurnitureThrowerx2 = 1 << 19,
     Tentaclex2 = 1 << 20,
     CursedLightsShadowBeast = 1 << 21,
+    _SpiderlingPackSpawner = 1 << 22,
     /// <summary>
-    /// Highest bit is 1 &lt;&lt; 22; new kinds take 1 &lt;&lt; 23 onward.
+    /// Highest bit is 1 &lt;&lt; 23; new kinds take 1 &lt;&lt; 24 onward.
     /// </summary>
-    _SpiderlingPackSpawner = 1 << 22
+    Brute = 1 << 23,
+    /// <summary>
+    /// Every bit set, as the inspector's "Everything" stores it; effectiveness All matches any
+    /// minion.
+    /// </summary>
+    All = ~0
 }

@@ -22,5 +22,9 @@ public enum EnemyType
 	/// <summary>
 	/// Ghast is 1 &lt;&lt; 12, the highest bit in use.
 	/// </summary>
-	Ghast = 1 << 12
+	Ghast = 1 << 12,
+	/// <summary>
+	/// Every bit set, as the inspector's "Everything" stores it; effectiveness All matches any boss.
+	/// </summary>
+	All = ~0
 }

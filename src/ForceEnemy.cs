@@ -22,7 +22,7 @@ public class ForceEnemy : MonoBehaviour
 
     void OnRoomsSetup()
     {
-        if (enemyType == ForcedEnemyType.CursedPainting)
+        if (enemyType == ForcedEnemyType.WallPainting)
             GetComponent<WallPainting>().MakeCursedPainting(PackId++);
         else if (enemyType == ForcedEnemyType.CursedClock)
             GetComponent<WallClock>().MakeCursedClock(PackId++);

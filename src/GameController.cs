@@ -103,7 +103,7 @@ public class GameController : Singleton<GameController> {
     Corpse spawnUvClueCorpse = null;
     bool spawnSpecificClueFamily = false;
     bool showSpecificClueFamily = false;
-    ClueFamilyType spawnSpecificClueFamilyType = ClueFamilyType.Ecto;
+    ClueFamilyType spawnSpecificClueFamilyType = ClueFamilyType.Ectoplasm;
     bool spawnSpecificEvidence = false;
     bool showSpecificEvidence = false;
     ClueEvidenceType spawnSpecificEvidenceType = ClueEvidenceType.Blacklight;

@@ -455,7 +455,7 @@ public class GameDataController : Singleton<GameDataController>
             // Only items on the ground or in the trunk are matched against what the level reports.
             // Medkits and stimpacks keep their stored values, and items in other locations are
             // left untouched.
-            if (itemData.itemLocation == PlayerInventoryItemLocation.Ground || itemData.itemLocation == PlayerInventoryItemLocation.Trunk)
+            if (itemData.itemLocation == PlayerInventoryItemLocation.Inventory || itemData.itemLocation == PlayerInventoryItemLocation.Trunk)
             {
                 if (itemData.itemStats.itemType == ItemType.Medkit || itemData.itemStats.itemType == ItemType.Stimpack)
                     continue;
@@ -693,7 +693,7 @@ public class GameDataController : Singleton<GameDataController>
             {
                 // This counts trait clues of the required family and EVP evidence clues. Both
                 // kinds count only when they came from the required mission type.
-                if (Singleton<GameDataController>.instance.gameData.playerData.journalItems.Count(x => ((x.clueStats.ClueType == ClueType.Trait && x.clueStats.FamilyType == questObjective.requiredClueFamilyType) || (x.clueStats.ClueType == ClueType.Evidence && x.clueStats.IsEvpEvidence)) && x.missionTypeClueIsFrom == questObjective.requiredMissionType) < questObjective.requiredAmount)
+                if (Singleton<GameDataController>.instance.gameData.playerData.journalItems.Count(x => ((x.clueStats.ClueType == ClueType.Clue && x.clueStats.FamilyType == questObjective.requiredClueFamilyType) || (x.clueStats.ClueType == ClueType.Evidence && x.clueStats.IsEvpEvidence)) && x.missionTypeClueIsFrom == questObjective.requiredMissionType) < questObjective.requiredAmount)
                     return false;
             }
             else if (questObjective.questObjectiveType == QuestObjectiveType.EvidenceFamilyType)
@@ -1152,7 +1152,7 @@ public class GameDataController : Singleton<GameDataController>
     {
         // Only Spooks and Shapeshifters have a journal family page. The Spooks page appears once
         // any one of its four enemies has a page; every other family returns false.
-        if (familyType == FamilyTraitAttribute.Spooks)
+        if (familyType == FamilyTraitAttribute.Poltergeists)
             return HasJournalPage(EnemyType.Shadow) || HasJournalPage(EnemyType.Kelpie) || HasJournalPage(EnemyType.Nightmare) || HasJournalPage(EnemyType.Banshee);
         if (familyType == FamilyTraitAttribute.Shapeshifters)
             return HasJournalPage(EnemyType.Werewolf);
@@ -1163,7 +1163,7 @@ public class GameDataController : Singleton<GameDataController>
     public bool HasCritterFamilyPage(FamilyTraitAttribute familyType)
     {
         // Only Spooks has a critter family page, unlocked by any one of its six minion entries.
-        if (familyType == FamilyTraitAttribute.Spooks)
+        if (familyType == FamilyTraitAttribute.Poltergeists)
             return HasJournalCritterEntry(EnemyMinionType.Spiderling) || HasJournalCritterEntry(EnemyMinionType.BloodCrawler) || HasJournalCritterEntry(EnemyMinionType.Ghoul) || HasJournalCritterEntry(EnemyMinionType.Spider) || HasJournalCritterEntry(EnemyMinionType.Tentacle) || HasJournalCritterEntry(EnemyMinionType.ShadowBeast);
                                     
 

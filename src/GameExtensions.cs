@@ -828,7 +828,7 @@ public static class GameExtensions
 
         switch (clueStats1.ClueType)
         {
-            case ClueType.Investigation_Fixed:
+            case ClueType.Clue:
                 if (clueStats1.FamilyType != clueStats2.FamilyType)
                 {
                     return false;
@@ -841,7 +841,7 @@ public static class GameExtensions
                             return clueStats1.BloodClueType == clueStats2.BloodClueType;
                         case ClueFamilyType.Ectoplasm:
                             return clueStats1.EctoplasmClueType == clueStats2.EctoplasmClueType;
-                        case ClueFamilyType.EVP:
+                        case ClueFamilyType.Evp:
                             return clueStats1.EvpClueType == clueStats2.EvpClueType;
                         case ClueFamilyType.Pathology:
                             return clueStats1.PathologyClueType == clueStats2.PathologyClueType;

@@ -333,7 +333,7 @@ public class GameUIPanel : UIPanel {
 		//load back to job selection screen
 		if (GameController.DidLoadFromMenu) {
 			//update persistent player data
-			this.SavePlayerDataFromMission (totalRewards, wasKilled ? MissionEndedType.DiedOnMission : MissionEndedType.CompletedObjectives);
+			this.SavePlayerDataFromMission (totalRewards, wasKilled ? MissionEndedType.Died : MissionEndedType.Completed);
 
 			Singleton<GameController>.instance.LoadBackToJobSelection (wasKilled);
 		} else {

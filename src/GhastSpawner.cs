@@ -221,7 +221,7 @@ public class GhastSpawner : MonoBehaviour
             return;
         }        
 
-        if (ghastState == GhastStates.NotActive)
+        if (ghastState == GhastStates.Idle)
         {
             if (timesHasAttacked < attackWaves && lastExplorePercentage >= 1)
             {

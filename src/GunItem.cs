@@ -614,7 +614,7 @@ public class GunItem : BaseItem
                 }
                 else
                 {
-                    MouseCursors.UpdateMouseIcon( PlayerController.instance.precisionCombatMode ? CursorType.Combat : CursorType.Crosshair );
+                    MouseCursors.UpdateMouseIcon( PlayerController.instance.precisionCombatMode ? CursorType.Combat : CursorType.PrecisionGunMode );
                 }
             }
         }

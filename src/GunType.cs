@@ -14,5 +14,6 @@ public enum GunType
     CombatShotgun,
     HighCaliberRifle,
     Minigun,
-    NailGun
+    NailGun,
+    None
 }

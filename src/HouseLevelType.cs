@@ -10,5 +10,6 @@ public enum HouseLevelType
 {
     [Description("SingleStory")] SingleStory = 1,
     [Description("DoubleStory")] DoubleStory = 2,
-    [Description("DoubleStoryWithBasement")] DoubleStoryWithBasement = 4
+    [Description("DoubleStoryWithBasement")] DoubleStoryWithBasement = 4,
+    [Description("Normal")] Normal = 8
 }

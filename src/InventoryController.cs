@@ -652,7 +652,7 @@ public class InventoryController : MonoBehaviour {
 	public void AttachGunToHolster(GunStats gunStats) {
 		// Deagle, revolver and nail gun go on the handgun holster, and every other gun type goes
 		// on the rifle holster. DetachGunFromHolster uses the same split.
-		bool isHandgun = gunStats.gunType == GunType.Deagle ||
+		bool isHandgun = gunStats.gunType == GunType.Pistol ||
 						 gunStats.gunType == GunType.Revolver ||
 						 gunStats.gunType == GunType.NailGun;
 
@@ -668,7 +668,7 @@ public class InventoryController : MonoBehaviour {
 	}
 
 	public void DetachGunFromHolster(GunStats gunStats) {
-		bool isHandgun = gunStats.gunType == GunType.Deagle ||
+		bool isHandgun = gunStats.gunType == GunType.Pistol ||
 						 gunStats.gunType == GunType.Revolver ||
 						 gunStats.gunType == GunType.NailGun;
 

@@ -658,7 +658,7 @@ public class InventorySlot : MonoBehaviour
 					}
 					else
 					{
-						this.inventorySlotItem.itemSkillRequirementImage.SetGraphicsBasedOnState((!this.inventorySlotItem.inventoryItem.itemStats.HasSkillRequirementToUse()) ? ItemSkillRequirementsState.SkillUpgradeAllowsUse : ItemSkillRequirementsState.CantUse);
+						this.inventorySlotItem.itemSkillRequirementImage.SetGraphicsBasedOnState((!this.inventorySlotItem.inventoryItem.itemStats.HasSkillRequirementToUse()) ? ItemSkillRequirementsState.HasDebuffs : ItemSkillRequirementsState.CantUse);
 					}
 				}
 				else

@@ -386,7 +386,7 @@ public class ItemDataInfoPopup : MonoBehaviour
 		if (medkitStats.medkitType == MedkitType.Stimpack)
 		{
 			CreateItemStat("CHARGES", medkitStats.stimpackNumberUses.ToString());
-			if (medkitStats.stimpackType == StimpackType.Stimpack)
+			if (medkitStats.stimpackType == StimpackType.Normal)
 			{
 				CreateItemStat("HEAL %", medkitStats.stimpackHealPercentage.ToString());
 				CreateItemStat("MAX HEALTH REDUCTION", medkitStats.stimpackMaxHealthPercentageReduction.ToString());
@@ -453,7 +453,7 @@ public class ItemDataInfoPopup : MonoBehaviour
 		CreateSkillRequirementStats(itemStats);
 
 		// The cast to HeadgearStats happens only after the item type check has passed.
-		if (itemStats.itemType == ItemType.Headgear && ((HeadgearStats)itemStats).headgearType == HeadgearType.NightVisionGoggles)
+		if (itemStats.itemType == ItemType.Headgear && ((HeadgearStats)itemStats).headgearType == HeadgearType.Goggles)
 		{
 			ShowHelperKey("[press '{0}' to toggle]", Singleton<LocalSettings>.instance.playerKeyBindings.GetKeycodeFromBinding(KeyBindingType.ToggleHeadgearItem).ToPrettyString());
 		}

@@ -58,4 +58,7 @@ public enum ItemType
     /// PocketHandgunAmmo is 40; new types go after it.
     /// </summary>
     PocketHandgunAmmo,
+    None,
+    Ringer,
+    Unknown,
 }

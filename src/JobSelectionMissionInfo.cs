@@ -106,7 +106,7 @@ public class JobSelectionMissionInfo : MonoBehaviour
 				// state it had before.
 				clueIcon.gameObject.SetActive (missionConfig.numUvClues.min > 0);
 			}
-			else if (clueIcon.clueType == InvestigationClueType.EMF)
+			else if (clueIcon.clueType == InvestigationClueType.Emf)
 			{
 				clueIcon.gameObject.SetActive (missionConfig.numEmfClues.min > 0);
 			}

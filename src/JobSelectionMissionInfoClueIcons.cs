@@ -47,7 +47,7 @@ public class JobSelectionMissionInfoClueIcons : MonoBehaviour, IPointerEnterHand
 		int levelInterference = (int) Singleton<JobSelectionController>.instance.GetCurrentSelectedJobMission().missionConfig.levelInterference;
 		levelInterferenceText.text = string.Format("{0}%", levelInterference);
 
-		if (clueType == InvestigationClueType.EMF)
+		if (clueType == InvestigationClueType.Emf)
 		{
 			UpdateGadgetText (ItemType.Emf, levelInterference);
 		}

@@ -10,6 +10,9 @@ public enum JobSelectionMissionType
     ClearHouseQuest6,
     Tutorial1,
     FindAllCluesQuest7,
-    Scouting2
+    Scouting2,
+    None,
+    SenpaiAttack,
+    FreeRoam
 
 }

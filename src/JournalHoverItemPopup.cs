@@ -20,7 +20,7 @@ public class JournalHoverItemPopup : MonoBehaviour
         transform.FindChild("Info/clue_icon_symbol").gameObject.SetActive(false);
 
         // Key clues show their own name; every other clue shows its family name.
-        transform.FindChild("Info/Name").GetComponent<Text>().SetText(clue.ClueStats.ClueType == ClueType.Key ? clue.ClueStats.Name : clue.ClueStats.FamilyType.ToString());
+        transform.FindChild("Info/Name").GetComponent<Text>().SetText(clue.ClueStats.ClueType == ClueType.Item ? clue.ClueStats.Name : clue.ClueStats.FamilyType.ToString());
         Text rarityText = transform.FindChild("Info/Rarity").GetComponent<Text>();
         rarityText.SetText(string.Format("{0}", clue.clueRarity.ToString().ToUpper()));
         rarityText.color = Singleton<GameSettings>.instance.GetClueRarityColor(clue.clueRarity);

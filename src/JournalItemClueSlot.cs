@@ -41,14 +41,14 @@ public class JournalItemClueSlot : JournalItemSlot
         transform.FindChild("Options/clue_composite_ectoplasm").gameObject.SetActive(false);
         // Only expandable sound and ectoplasm clues get the composite art; other expandable blood
         // or symbol clues fall through to the rotated icon branch.
-        if (clueMono.ClueStats.ClueType == ClueType.ExpandableItem && clueMono.ClueStats.FamilyType == ClueFamilyType.Sound)
+        if (clueMono.ClueStats.ClueType == ClueType.Clue && clueMono.ClueStats.FamilyType == ClueFamilyType.Evp)
         {
             transform.FindChild("Options/clue_composite_evp").gameObject.SetActive(true);
             transform.FindChild("Options/clue_composite_evp/evp_icon (1)").GetComponent<Image>().sprite = clueMono.ClueStats.SketchSprite;
             transform.FindChild("Options/clue_composite_evp/evp_icon (2)").GetComponent<Image>().sprite = clueMono.ClueStats.SketchSprite;
             transform.FindChild("Options/clue_composite_evp/evp_icon (3)").GetComponent<Image>().sprite = clueMono.ClueStats.SketchSprite;
         }
-        else if (clueMono.ClueStats.ClueType == ClueType.ExpandableItem && clueMono.ClueStats.FamilyType == ClueFamilyType.Ectoplasm)
+        else if (clueMono.ClueStats.ClueType == ClueType.Clue && clueMono.ClueStats.FamilyType == ClueFamilyType.Ectoplasm)
         {
             transform.FindChild("Options/clue_composite_ectoplasm").gameObject.SetActive(true);
             transform.FindChild("Options/clue_composite_ectoplasm/ectoplasm_icon").GetComponent<Image>().sprite = clueMono.ClueStats.SketchSprite;

@@ -73,7 +73,7 @@ public class JournalItemSlot : MonoBehaviour
         icon.gameObject.SetActive(true);
         // Only expandable blood or symbol clues rotate the slot icon; the rotation is otherwise
         // left as it was.
-        if (clueMono.ClueStats.ClueType == ClueType.ExpandableItem)
+        if (clueMono.ClueStats.ClueType == ClueType.Clue)
         {
             if (clueMono.ClueStats.FamilyType == ClueFamilyType.Blood || clueMono.ClueStats.FamilyType == ClueFamilyType.Symbol)
             {

@@ -63,7 +63,7 @@ public class LampOverloadEffect : MonoBehaviour
                 GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.spawnAtStartPrefab, this.wallLamp.transform);
                 gameObject.transform.ZeroOut(true);
             }
-            if (this.wallLampOverloadState == LampOverloadState.Charging)
+            if (this.wallLampOverloadState == LampOverloadState.Flickering)
             {
                 if (this.overloadTimer < Time.time)
                 {

@@ -752,7 +752,7 @@ public class MainMenuController : Singleton<MainMenuController>
 							Singleton<BlackMarketController>.instance.OnBackClicked();
 						}
 					}
-					else if (currentMainMenuLocation == MainMenuLocationType.Overworld)
+					else if (currentMainMenuLocation == MainMenuLocationType.JobSelection)
 					{
 						if (Singleton<JobSelectionController>.instance.jobInfo.IsShowing())
 						{

@@ -128,7 +128,7 @@ public class MedkitItem : BaseItem
             MyEventController.PlayAudioEvent(medKitStats.stimpackSound, Vector3.zero);
         }
 
-        if (medKitStats.stimpackType == StimpackType.NormalStimpack)
+        if (medKitStats.stimpackType == StimpackType.Normal)
         {
             GameController.missionSummaryContainer.stats.stimsUsed++;
 

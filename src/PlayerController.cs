@@ -1476,7 +1476,7 @@ public class PlayerController : Singleton<PlayerController>
 
                 if (currentHighlight != null && currentHighlight.CanHighlight())
                 {
-                    if (currentHighlight.GetHighlightableObjectType() == highlightableObjectType || highlightableObjectType == HighlightableObjectType.All)
+                    if (currentHighlight.GetHighlightableObjectType() == highlightableObjectType || highlightableObjectType == HighlightableObjectType.Any)
                     {
                         // The line starts 1 unit above the feet. Floor, door and wall colliders
                         // count as blockers.
@@ -2633,7 +2633,7 @@ public class PlayerController : Singleton<PlayerController>
         {
             // Blocked only when this is a Medkit that has a required skill, neither that skill nor
             // the game-points medkit skill is unlocked, and the item lists no skill debuffs.
-            if (((MedkitStats) featureItem.itemStats).medkitType == MedkitType.Medkit
+            if (((MedkitStats) featureItem.itemStats).medkitType == MedkitType.Generic
                 && featureItem.itemStats.requiredSkill != null
                 && !Singleton<GameDataController>.instance.IsSkillUnlocked(featureItem.itemStats.requiredSkill)
                 && !Singleton<GameDataController>.instance.IsSkillUnlocked(SkillUpgradeConfigs.so.gamePointsMedkitSkill)

@@ -746,7 +746,7 @@ public class PlayerData
             {
                 // Counts photos of the required family, plus any EVP evidence of any family, but
                 // only from the required mission type.
-                var acceptableClues = journalItems.Where(x => (x.clueStats.ClueType == ClueType.Photo && x.clueStats.FamilyType == questObjective.requiredClueFamilyType
+                var acceptableClues = journalItems.Where(x => (x.clueStats.ClueType == ClueType.Clue && x.clueStats.FamilyType == questObjective.requiredClueFamilyType
                                                                || (x.clueStats.ClueType == ClueType.Evidence && x.clueStats.IsEvpEvidence))
                                                                && x.missionTypeClueIsFrom == questObjective.requiredMissionType);
                 var allowedClues = acceptableClues.OrderBy(x => (x.clueStats.SellValue * RpgDataConfigs.so.GetClueRarityGoldMulti(x.clueRarity) * RpgDataConfigs.so.GetClueMultiFromMissionType(x.missionTypeClueIsFrom))).Take(questObjective.requiredAmount).ToList();
@@ -1093,7 +1093,7 @@ public class PlayerData
         {
             // Ammo goes to the gun's bullet slot only when a gun is equipped that uses this ammo
             // type. Otherwise the sidearm's bullet slot is tried the same way.
-            if (((BulletStats)itemStats).bulletType == BulletType.Ammo)
+            if (((BulletStats)itemStats).bulletType == BulletType.Copper)
             {
                 var gunItemData = inventoryList.FirstOrNull(x => x.itemStats.itemType == ItemType.Gun);
                 if (gunItemData != null)

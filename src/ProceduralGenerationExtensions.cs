@@ -590,7 +590,7 @@ public static class ProceduralGenerationExtensions
         {
             // A list whose first entry is NULL means all four directions. An empty list would
             // throw here, because element 0 is read without a count check.
-            if (relativePositionDirections[0] == CardinalDirection.NULL)
+            if (relativePositionDirections[0] == CardinalDirection.Any)
             {
                 relativePositionDirections = new List<CardinalDirection>
                 {
@@ -683,7 +683,7 @@ public static class ProceduralGenerationExtensions
         }
         else
         {
-            if (relativePositionDirections[0] == CardinalDirection.NULL)
+            if (relativePositionDirections[0] == CardinalDirection.Any)
             {
                 relativePositionDirections = new List<CardinalDirection>
                 {

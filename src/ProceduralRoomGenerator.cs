@@ -649,7 +649,7 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 				ProceduralRoom basementRoomOnExterior = rooms.FirstOrNull(rm => rm.houseGenerationBoundType == HouseGenerationBoundType.Basement && !string.IsNullOrEmpty(rm.useExistingFloorRoomCenter));
 				if (basementRoomOnExterior)
 				{
-					int foundExistingFloor = rooms.IndexOf(rooms.Where(x => x.centerString == basementRoomOnExterior.useExistingFloorRoomCenter && x.houseGenerationBoundType == HouseGenerationBoundType.Ground).First());
+					int foundExistingFloor = rooms.IndexOf(rooms.Where(x => x.centerString == basementRoomOnExterior.useExistingFloorRoomCenter && x.houseGenerationBoundType == HouseGenerationBoundType.GroundFloor).First());
 					// The collider type comes from the first floor panel of the basement rooms
 					// that reuse that floor: Cube uses the cube collider and anything else uses
 					// the plane collider. Those panels then ignore the collider of the ground room
@@ -747,7 +747,7 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 			DestroyImmediate(allEvidenceSpawns[w].gameObject);
 		}
 		// Needs a Ground bound to exist, or First throws.
-		yield return StartCoroutine(houseGenerationBounds.First(x => x.houseGenerationBoundType == HouseGenerationBoundType.Ground).GenerateEnemySpawnsCo(allEvidenceSpawns, false));
+		yield return StartCoroutine(houseGenerationBounds.First(x => x.houseGenerationBoundType == HouseGenerationBoundType.GroundFloor).GenerateEnemySpawnsCo(allEvidenceSpawns, false));
 		foreach (HouseGenerationBound bounds in houseGenerationBounds)
 		{
 			List<ProceduralRoom> roomsInBounds = bounds.AllRoomsInHouseGenerationBounds.ToList();

@@ -313,7 +313,7 @@ public class RoomInfo : MonoBehaviour {
 				var spiderlingSpawners = potentialSpiderlingSpawners.Where(x => !x.HasSpawned).ToList();
 				// Pack spawners are skipped in free-roam missions and once a standalone spiderling
 				// has spawned in this call.
-				if (canSpawnSpiderlingPack && spiderlingSpawners.Count > 0 && GameController.Config.currentJobSelectionMissionType != JobPackSelection.MissionType.FreeRoam) {
+				if (canSpawnSpiderlingPack && spiderlingSpawners.Count > 0 && GameController.Config.currentJobSelectionMissionType != JobSelectionMissionType.FreeRoam) {
 					spawnedSuccessfully = CreateSpiderlingSpawnPack(packId, ref packSize);
 				}
 				else {

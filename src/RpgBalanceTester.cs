@@ -32,7 +32,7 @@ public class RpgBalanceTester : MonoBehaviour
         {
             return JobSelectionMissionType.Scouting2;
         }
-        else if (missionType == MissionType.Extermination)
+        else if (missionType == MissionType.Infestation)
         {
             return JobSelectionMissionType.Infested;
         }

@@ -57,20 +57,20 @@ public class TrapItem : BaseItem
             {
                 // Only CanPlace starts placement. Every other status just shows a message and
                 // keeps the silhouette.
-                ItemPlacerStats.PlacingStatusType status = placerStats.CanPlace();
-                if (status == ItemPlacerStats.PlacingStatusType.CanPlace)
+                ItemPlacerStatsPlacingStatusType status = placerStats.CanPlace();
+                if (status == ItemPlacerStatsPlacingStatusType.CanPlace)
                 {
                     Singleton<GameController>.instance.StartCoroutine(PlaceTrapCo());
                 }
-                else if (status == ItemPlacerStats.PlacingStatusType.NotCloseEnough)
+                else if (status == ItemPlacerStatsPlacingStatusType.NotCloseEnough)
                 {
                     Singleton<UIController>.instance.GetPanel<GameUIPanel>().ShowMessage("Trying to place trap too far");
                 }
-                else if (status == ItemPlacerStats.PlacingStatusType.InCombat)
+                else if (status == ItemPlacerStatsPlacingStatusType.InCombat)
                 {
                     Singleton<UIController>.instance.GetPanel<GameUIPanel>().ShowMessage("Can't place trap during combat");
                 }
-                else if (status == ItemPlacerStats.PlacingStatusType.OnlyOneCountermeasure)
+                else if (status == ItemPlacerStatsPlacingStatusType.OnlyOneCountermeasure)
                 {
                     Singleton<UIController>.instance.GetPanel<GameUIPanel>().ShowMessage("Can only place 1 countermeasure, to avoid electro-magnetic field disruption");
                 }

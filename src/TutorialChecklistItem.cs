@@ -128,7 +128,7 @@ public class TutorialChecklistItem
 
     public void DidUseEmfGadget(ClueMono clueMono)
     {
-        if (clueMono.InvestigationClueType == InvestigationClueType.EMF)
+        if (clueMono.InvestigationClueType == InvestigationClueType.Emf)
         {
             GenericComplete();
             Singleton<ClueController>.instance.OnCollectedClue -= DidUseEmfGadget;
@@ -166,7 +166,7 @@ public class TutorialChecklistItem
 
     public void DidFindClue1(ClueMono clueMono)
     {
-        if (clueMono.InvestigationClueType == InvestigationClueType.EMF)
+        if (clueMono.InvestigationClueType == InvestigationClueType.Emf)
         {
             GenericComplete();
             Singleton<ClueController>.instance.OnCollectedClue -= DidUseEmfGadget;

@@ -444,7 +444,7 @@ public class TutorialPromptController : Singleton<TutorialPromptController> {
 
     private void OnItemEquipped(InventoryItem inventoryItem) {
         if (inventoryItem.itemStats.itemType == ItemType.Headgear
-            && ((HeadgearStats)inventoryItem.itemStats).headgearType == HeadgearType.NightVision) {
+            && ((HeadgearStats)inventoryItem.itemStats).headgearType == HeadgearType.Goggles) {
 
             ShowTutorial(TutorialConditionType.ToggleNightvision);
         } else if (inventoryItem.itemStats.itemType == ItemType.Emf

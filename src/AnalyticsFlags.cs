@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of analytics message; newGeneration is 0.
+/// </summary>
+public enum AnalyticsFlags
+{
+    newGeneration
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Clickable safehouse hotspot; Storage is 0.
+/// </summary>
+public enum SafeHouseHotspotType
+{
+    Storage,
+    CraftingTable,
+    UpgradeTable
+}

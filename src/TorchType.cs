@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of torch. The game names no member.
+/// </summary>
+public enum TorchType
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Zone kind of a TriggerMono; BlacklightClueHint is 0.
+/// </summary>
+public enum TriggerType
+{
+    BlacklightClueHint
+}

@@ -1,0 +1,40 @@
+/// <summary>
+/// One member per checklist task, grouped by tutorial; Tutorial1_MoveYourPlayer is 0.
+/// </summary>
+public enum TutorialChecklistType
+{
+    Tutorial1_MoveYourPlayer,
+    Tutorial1_Sprint,
+    Tutorial1_TalkToBanjo1,
+    Tutorial1_EquipEmfGadgetFromTrunk,
+    Tutorial1_GoIntoHouse,
+    Tutorial1_EquipEmfGadget,
+    Tutorial1_UseEmfGadget,
+    Tutorial1_FindBloodyCorpse,
+    Tutorial1_EquipBlacklightGadget,
+    Tutorial1_UseBlacklightGadget,
+    Tutorial1_FindClue1,
+    Tutorial1_FindClue2,
+    Tutorial1_HeadBackToVan1,
+    Tutorial1_ToggleJournal,
+    Tutorial1_DragItemsToJournalSlots,
+    Tutorial1_DragItemsToJournalSlots2,
+    Tutorial1_ClickOnCorrectClueTab,
+    Tutorial1_DecipherCorrectEnemy,
+    Tutorial2_GoToBarAndTalkToBanjo,
+    Tutorial2_FindAndTalkToShadyDealer,
+    Tutorial2_SellCluesForMoney,
+    Tutorial2_GoBackToYourSafehouse,
+    Tutorial2_OpenJournalViaHotkey,
+    Tutorial2_OpenSkillsViaHotkey,
+    Tutorial2_OpenTheCraftingTable,
+    Tutorial2_GoToBarAndTalkToHunter,
+    Tutorial3_DrawGun,
+    Tutorial3_Fire,
+    Tutorial3_PrecisionAim,
+    Tutorial3_KillASpiderling,
+    Tutorial3_Dodge,
+    Tutorial3_KickDoorOpen,
+    Tutorial3_ClearLevel,
+    Tutorial3_UseVanToExit
+}

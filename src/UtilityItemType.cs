@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of utility item, stored by integer in the item assets. The game names no member.
+/// </summary>
+public enum UtilityItemType
+{
+}
