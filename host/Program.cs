@@ -1,15 +1,75 @@
 using System;
+using UnityEngine;
+using UnityStandIn;
 
-// The start: runs the player loop and turns typed commands into input.
+// The start: boots the game as the engine would, then reads commands from standard input, one a line,
+// running frames between them, until `quit` or the end of input.
 public static class Program
 {
+	// Frames run after each command, so its effects show before the next one.
+	const float SettleSeconds = 0.2f;
+
 	public static int Main(string[] args)
 	{
+		Boot.Start();
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			if (line.Trim() == "quit") break;
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+				continue;
+			Run(line);
 		}
 		return 0;
+	}
+
+	// Carries out one command line.
+	public static void Run(string line)
+	{
+		int space = line.IndexOf(' ');
+		string command = space < 0 ? line : line.Substring(0, space);
+		string argument = space < 0 ? "" : line.Substring(space + 1).Trim();
+		switch (command)
+		{
+			case "click":
+				if (!UIHost.Click(argument))
+					Console.WriteLine("> nothing to click named " + argument);
+				break;
+			case "key":
+				Engine.PressKey(ParseKey(argument));
+				break;
+			case "hold":
+				Engine.HoldKey(ParseKey(argument));
+				break;
+			case "release":
+				Engine.ReleaseKey(ParseKey(argument));
+				break;
+			case "type":
+				if (!UIHost.Type(argument))
+					Console.WriteLine("> no input field is selected");
+				break;
+			case "gui":
+				UIHost.PressGuiButton(argument);
+				break;
+			case "wait":
+				Engine.Run(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+				return;
+			case "show":
+				foreach (var entry in UIHost.Show())
+					Console.WriteLine(entry);
+				return;
+			case "quit":
+				Application.Quit();
+				return;
+			default:
+				Console.WriteLine("> unknown command: " + command);
+				return;
+		}
+		Engine.Run(SettleSeconds);
+	}
+
+	static KeyCode ParseKey(string name)
+	{
+		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 	}
 }
