@@ -1,0 +1,324 @@
+// Stand-in for UnityEngine.Animator and its kin (AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController, AnimationClip, AnimationEvent, AnimatorUpdateMode, StateMachineBehaviour): no clip is sampled; the animator keeps its parameters, layer weights and the state each layer was told to play, and Update advances that state's time.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum AnimatorUpdateMode
+	{
+		Normal = 0,
+		AnimatePhysics = 1,
+		UnscaledTime = 2
+	}
+
+	public enum AnimatorControllerParameterType
+	{
+		Float = 1,
+		Int = 3,
+		Bool = 4,
+		Trigger = 9
+	}
+
+	public class AnimatorControllerParameter
+	{
+		public string name { get; set; } = "";
+		public AnimatorControllerParameterType type { get; set; }
+		public float defaultFloat { get; set; }
+		public int defaultInt { get; set; }
+		public bool defaultBool { get; set; }
+		public int nameHash { get { return Animator.StringToHash(name); } }
+	}
+
+	/// <summary>What a layer is playing: the state's name, its tag and how far it has run.</summary>
+	public struct AnimatorStateInfo
+	{
+		internal string m_Name;
+		internal string m_Tag;
+		internal float m_NormalizedTime;
+		internal float m_Length;
+		internal float m_Speed;
+
+		/// <summary>Whole loops plus the fraction of the current one.</summary>
+		public float normalizedTime { get { return m_NormalizedTime; } }
+		public float length { get { return m_Length; } }
+		public float speed { get { return m_Speed; } }
+		public int shortNameHash { get { return Animator.StringToHash(m_Name ?? ""); } }
+		public int tagHash { get { return Animator.StringToHash(m_Tag ?? ""); } }
+
+		public bool IsName(string name)
+		{
+			return name == m_Name;
+		}
+
+		public bool IsTag(string tag)
+		{
+			return !string.IsNullOrEmpty(m_Tag) && tag == m_Tag;
+		}
+	}
+
+	public class AnimationClip : Object
+	{
+		public AnimationClip() { }
+
+		/// <summary>Length in seconds; a blank clip has 0 unless set.</summary>
+		public float length { get; set; }
+	}
+
+	public class AnimationEvent
+	{
+		public AnimationEvent() { }
+
+		public Object objectReferenceParameter { get; set; }
+	}
+
+	public class RuntimeAnimatorController : Object
+	{
+		public RuntimeAnimatorController() { }
+
+		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+
+		/// <summary>The stand-in's own: the tag of each state by name, which GetCurrentAnimatorStateInfo reports.</summary>
+		public Dictionary<string, string> stateTags { get; } = new Dictionary<string, string>();
+	}
+
+	/// <summary>A script an Animator state runs. The stand-in's Animator has no state machine and calls none of these.</summary>
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+
+	public class Animator : Behaviour
+	{
+		class Layer
+		{
+			public string name;
+			public float weight;
+			public string state = "";
+			public float time;
+		}
+
+		readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+		readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
+		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
+		readonly HashSet<string> m_Triggers = new HashSet<string>();
+		readonly List<Layer> m_Layers = new List<Layer> { new Layer { name = "Base Layer", weight = 1f } };
+
+		public float speed { get; set; } = 1f;
+		public bool applyRootMotion { get; set; }
+		public AnimatorUpdateMode updateMode { get; set; }
+
+		/// <summary>A blank controller (no clips) until one is set.</summary>
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
+
+		public static int StringToHash(string name)
+		{
+			// FNV-1a: stable across runs, like Unity's hash.
+			unchecked
+			{
+				uint h = 2166136261;
+				foreach (char c in name)
+				{
+					h ^= c;
+					h *= 16777619;
+				}
+				return (int)h;
+			}
+		}
+
+		public void SetFloat(string name, float value) { m_Floats[name] = value; }
+		public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
+
+		public void SetInteger(string name, int value) { m_Ints[name] = value; }
+		public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
+
+		public void SetBool(string name, bool value) { m_Bools[name] = value; }
+
+		/// <summary>A bool's value; for a trigger, whether it is set (as in Unity).</summary>
+		public bool GetBool(string name)
+		{
+			bool v;
+			if (m_Bools.TryGetValue(name, out v)) return v;
+			return m_Triggers.Contains(name);
+		}
+
+		/// <summary>Sets the trigger; with no state machine to consume it, it stays set until ResetTrigger.</summary>
+		public void SetTrigger(string name) { m_Triggers.Add(name); }
+		public void ResetTrigger(string name) { m_Triggers.Remove(name); }
+
+		/// <summary>Each parameter set on this animator so far, with its current value as default.</summary>
+		public AnimatorControllerParameter[] parameters
+		{
+			get
+			{
+				var list = new List<AnimatorControllerParameter>();
+				foreach (var p in m_Floats) list.Add(new AnimatorControllerParameter { name = p.Key, type = AnimatorControllerParameterType.Float, defaultFloat = p.Value });
+				foreach (var p in m_Ints) list.Add(new AnimatorControllerParameter { name = p.Key, type = AnimatorControllerParameterType.Int, defaultInt = p.Value });
+				foreach (var p in m_Bools) list.Add(new AnimatorControllerParameter { name = p.Key, type = AnimatorControllerParameterType.Bool, defaultBool = p.Value });
+				foreach (var t in m_Triggers)
+					if (!m_Bools.ContainsKey(t))
+						list.Add(new AnimatorControllerParameter { name = t, type = AnimatorControllerParameterType.Trigger });
+				return list.ToArray();
+			}
+		}
+
+		public int layerCount { get { return m_Layers.Count; } }
+
+		/// <summary>The layer's index; a name not seen before becomes a new layer of weight 0.</summary>
+		public int GetLayerIndex(string layerName)
+		{
+			for (int i = 0; i < m_Layers.Count; i++)
+				if (m_Layers[i].name == layerName)
+					return i;
+			m_Layers.Add(new Layer { name = layerName, weight = 0f });
+			return m_Layers.Count - 1;
+		}
+
+		public float GetLayerWeight(int layerIndex)
+		{
+			return layerIndex >= 0 && layerIndex < m_Layers.Count ? m_Layers[layerIndex].weight : 0f;
+		}
+
+		public void SetLayerWeight(int layerIndex, float weight)
+		{
+			if (layerIndex >= 0 && layerIndex < m_Layers.Count)
+				m_Layers[layerIndex].weight = layerIndex == 0 ? 1f : weight;
+		}
+
+		/// <summary>Starts the named state on the layer (-1 or none: the base layer) from the given normalized time.</summary>
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+		{
+			var l = m_Layers[layer >= 0 && layer < m_Layers.Count ? layer : 0];
+			l.state = stateName;
+			l.time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * ClipLength(stateName);
+		}
+
+		/// <summary>Goes to the named state at once; there is no blend to show.</summary>
+		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1)
+		{
+			Play(stateName, layer, 0f);
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			var l = m_Layers[layerIndex >= 0 && layerIndex < m_Layers.Count ? layerIndex : 0];
+			float length = ClipLength(l.state);
+			string tag = null;
+			if (runtimeAnimatorController != null)
+				runtimeAnimatorController.stateTags.TryGetValue(l.state, out tag);
+			return new AnimatorStateInfo
+			{
+				m_Name = l.state,
+				m_Tag = tag,
+				m_Length = length,
+				m_Speed = speed,
+				m_NormalizedTime = length > 0f ? l.time / length : l.time
+			};
+		}
+
+		/// <summary>Advances every layer's state by deltaTime times speed.</summary>
+		public void Update(float deltaTime)
+		{
+			foreach (var l in m_Layers)
+				l.time += deltaTime * speed;
+		}
+
+		/// <summary>Stops playback: every layer goes back to no state.</summary>
+		public void Stop()
+		{
+			foreach (var l in m_Layers)
+			{
+				l.state = "";
+				l.time = 0f;
+			}
+		}
+
+		// The length of the controller's clip of that name, else 1 second.
+		float ClipLength(string stateName)
+		{
+			if (runtimeAnimatorController != null && runtimeAnimatorController.animationClips != null)
+				foreach (var clip in runtimeAnimatorController.animationClips)
+					if (clip != null && clip.name == stateName && clip.length > 0f)
+						return clip.length;
+			return 1f;
+		}
+	}
+
+	public class AnimationState
+	{
+		internal float m_StartTime;
+		internal bool m_Playing;
+
+		public string name { get; internal set; }
+		public AnimationClip clip { get; internal set; }
+		public float speed { get; set; } = 1f;
+
+		/// <summary>The clip's length in seconds, 0 without a clip.</summary>
+		public float length { get { return clip != null ? clip.length : 0f; } }
+	}
+
+	/// <summary>The legacy animation player: Play starts a named clip, which plays for its length divided by its speed (in scaled time).</summary>
+	public class Animation : Behaviour
+	{
+		Dictionary<string, AnimationState> States = new Dictionary<string, AnimationState>();
+
+		public AnimationClip clip { get; set; }
+
+		/// <summary>The state of the clip of that name; the stand-in makes one for any name.</summary>
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState state;
+				if (!States.TryGetValue(name, out state))
+				{
+					state = new AnimationState { name = name };
+					if (clip != null && clip.name == name)
+						state.clip = clip;
+					States[name] = state;
+				}
+				return state;
+			}
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			this[newName].clip = clip;
+		}
+
+		public bool Play()
+		{
+			return clip != null && Play(clip.name);
+		}
+
+		public bool Play(string animation)
+		{
+			foreach (var s in States.Values)
+				s.m_Playing = false;
+			var state = this[animation];
+			state.m_Playing = true;
+			state.m_StartTime = Time.time;
+			return true;
+		}
+
+		/// <summary>True while a started clip has not yet run its length at its speed.</summary>
+		public bool isPlaying
+		{
+			get
+			{
+				foreach (var s in States.Values)
+				{
+					if (!s.m_Playing)
+						continue;
+					float duration = s.speed != 0f ? s.length / Mathf.Abs(s.speed) : float.PositiveInfinity;
+					if (Time.time - s.m_StartTime < duration)
+						return true;
+					s.m_Playing = false;
+				}
+				return false;
+			}
+		}
+	}
+}

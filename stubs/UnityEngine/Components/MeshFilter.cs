@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.MeshFilter and UnityEngine.TextMesh: a mesh holder (mesh is this object's own copy, sharedMesh the asset) and a 3D text that keeps its text and color.
+namespace UnityEngine
+{
+	public class MeshFilter : Component
+	{
+		Mesh m_Mesh;
+		bool m_Owned;
+
+		public Mesh sharedMesh
+		{
+			get { return m_Mesh; }
+			set { m_Mesh = value; m_Owned = false; }
+		}
+
+		/// <summary>This filter's own mesh: a copy of the shared one made on first read, or a new empty one.</summary>
+		public Mesh mesh
+		{
+			get
+			{
+				if (m_Mesh == null)
+				{
+					m_Mesh = new Mesh();
+					m_Owned = true;
+				}
+				else if (!m_Owned)
+				{
+					var copy = new Mesh();
+					copy.name = m_Mesh.name + " Instance";
+					copy.vertices = m_Mesh.vertices;
+					copy.normals = m_Mesh.normals;
+					copy.triangles = m_Mesh.triangles;
+					m_Mesh = copy;
+					m_Owned = true;
+				}
+				return m_Mesh;
+			}
+			set { m_Mesh = value; m_Owned = true; }
+		}
+	}
+
+	public class TextMesh : Component
+	{
+		public string text { get; set; } = "";
+		public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+	}
+}
