@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour: the base of the UI components.
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		// Active and enabled, as Unity's UIBehaviour.IsActive answers.
+		public virtual bool IsActive()
+		{
+			return isActiveAndEnabled;
+		}
+	}
+}
