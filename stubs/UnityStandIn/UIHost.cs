@@ -224,7 +224,7 @@ namespace UnityStandIn
 		// ---- listing ----
 
 		// The active UI in hierarchy order: "Path/To/Text: the text" for each enabled Text with
-		// text, "[click] Path" for each clickable object (" (disabled)" when not interactable,
+		// text (not fully transparent), "[click] Path" for each clickable object (" (disabled)" when not interactable,
 		// " (on)"/" (off)" for a Toggle), "[input] Path: value" for an InputField, Dropdown
 		// (with its options) or Slider; then what OnGUI drew in the last frame ("[gui] label"
 		// for a button or toggle, "GUI: text" for a label). Objects under a CanvasGroup whose
@@ -237,7 +237,7 @@ namespace UnityStandIn
 				if (Invisible(go)) continue;
 				string path = PathOf(go);
 				Text text = go.GetComponent<Text>();
-				if (text != null && text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text) && text.text.Trim().Length > 0)
+				if (text != null && text.isActiveAndEnabled && text.color.a > 0.001f && text.text.Trim().Length > 0)
 					lines.Add(path + ": " + OneLine(text.text));
 
 				InputField field = go.GetComponent<InputField>();

@@ -9,11 +9,6 @@ namespace UnityEngine.EventSystems
 		}
 
 		public EventSystem eventSystem { get; private set; }
-
-		public GameObject selectedObject
-		{
-			get { return eventSystem != null ? eventSystem.currentSelectedGameObject : null; }
-		}
 	}
 
 	public class PointerEventData : BaseEventData

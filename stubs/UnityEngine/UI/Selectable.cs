@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.UI.Selectable and SpriteState: the interactable state shared by Button, Toggle, Slider, Dropdown and InputField.
-using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -7,8 +6,6 @@ namespace UnityEngine.UI
 	public struct SpriteState
 	{
 		public Sprite highlightedSprite { get; set; }
-		public Sprite pressedSprite { get; set; }
-		public Sprite disabledSprite { get; set; }
 	}
 
 	[RequireComponent(typeof(RectTransform))]
@@ -44,7 +41,6 @@ namespace UnityEngine.UI
 		public Image image
 		{
 			get { return targetGraphic as Image; }
-			set { targetGraphic = value; }
 		}
 
 		// Interactable and not held back by a CanvasGroup above it, as Unity decides.
