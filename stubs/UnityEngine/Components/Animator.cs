@@ -25,7 +25,6 @@ namespace UnityEngine
 		public float defaultFloat { get; set; }
 		public int defaultInt { get; set; }
 		public bool defaultBool { get; set; }
-		public int nameHash { get { return Animator.StringToHash(name); } }
 	}
 
 	/// <summary>What a layer is playing: the state's name, its tag and how far it has run.</summary>
@@ -41,8 +40,6 @@ namespace UnityEngine
 		public float normalizedTime { get { return m_NormalizedTime; } }
 		public float length { get { return m_Length; } }
 		public float speed { get { return m_Speed; } }
-		public int shortNameHash { get { return Animator.StringToHash(m_Name ?? ""); } }
-		public int tagHash { get { return Animator.StringToHash(m_Tag ?? ""); } }
 
 		public bool IsName(string name)
 		{
@@ -112,21 +109,6 @@ namespace UnityEngine
 
 		/// <summary>A blank controller (no clips) until one is set.</summary>
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
-
-		public static int StringToHash(string name)
-		{
-			// FNV-1a: stable across runs, like Unity's hash.
-			unchecked
-			{
-				uint h = 2166136261;
-				foreach (char c in name)
-				{
-					h ^= c;
-					h *= 16777619;
-				}
-				return (int)h;
-			}
-		}
 
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
 		public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }

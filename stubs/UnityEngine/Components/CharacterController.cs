@@ -122,8 +122,10 @@ namespace UnityEngine
 			{
 				float drop = -motion.y;
 				float bottomY = pos.y + CenterOffset.y - WorldHeight * 0.5f;
-				var probeFrom = new Vector3(pos.x + CenterOffset.x, bottomY + stepOffset, pos.z + CenterOffset.z);
-				float probeLength = stepOffset + drop + skinWidth;
+				// Probing from the capsule's centre finds the ground even when the capsule has sunk
+				// into it, and lifts it out, as Unity's controller does.
+				var probeFrom = pos + CenterOffset;
+				float probeLength = probeFrom.y - bottomY + drop + skinWidth;
 				var hits = Physics.Cast(probeFrom, Vector3.down, probeLength, Physics.AllLayers, QueryTriggerInteraction.Ignore, IsOwnOrIgnored);
 				if (hits.Count > 0 && bottomY - drop <= hits[0].point.y + skinWidth)
 				{

@@ -5,6 +5,10 @@ namespace UnityEngine
 	{
 		Mesh m_Mesh;
 		bool m_Owned;
+		// Which filter made its own mesh: a copy made by Instantiate shares it until it reads mesh.
+		int m_OwnedBy;
+
+		int Identity { get { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); } }
 
 		public Mesh sharedMesh
 		{
@@ -21,8 +25,9 @@ namespace UnityEngine
 				{
 					m_Mesh = new Mesh();
 					m_Owned = true;
+					m_OwnedBy = Identity;
 				}
-				else if (!m_Owned)
+				else if (!m_Owned || m_OwnedBy != Identity)
 				{
 					var copy = new Mesh();
 					copy.name = m_Mesh.name + " Instance";
@@ -31,10 +36,11 @@ namespace UnityEngine
 					copy.triangles = m_Mesh.triangles;
 					m_Mesh = copy;
 					m_Owned = true;
+					m_OwnedBy = Identity;
 				}
 				return m_Mesh;
 			}
-			set { m_Mesh = value; m_Owned = true; }
+			set { m_Mesh = value; m_Owned = true; m_OwnedBy = Identity; }
 		}
 	}
 

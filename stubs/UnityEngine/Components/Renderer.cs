@@ -8,6 +8,21 @@ namespace UnityEngine
 		// Replaced, never written into, so a copied renderer never shares an array with its source.
 		Material[] m_Materials = new Material[0];
 		bool[] m_Instanced = new bool[0];
+		// Which renderer made the instances: a copy made by Instantiate shares them as its shared
+		// materials, and makes its own on first read, as in Unity.
+		int m_InstancedBy;
+
+		int Identity { get { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); } }
+
+		bool IsInstanced(int index)
+		{
+			if (m_InstancedBy != Identity)
+			{
+				m_Instanced = new bool[m_Materials.Length];
+				m_InstancedBy = Identity;
+			}
+			return m_Instanced[index];
+		}
 
 		public bool enabled { get; set; } = true;
 
@@ -29,6 +44,7 @@ namespace UnityEngine
 			{
 				m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
 				m_Instanced = new bool[m_Materials.Length];
+				m_InstancedBy = Identity;
 			}
 		}
 
@@ -57,6 +73,7 @@ namespace UnityEngine
 				m_Instanced = new bool[m_Materials.Length];
 				for (int i = 0; i < m_Instanced.Length; i++)
 					m_Instanced[i] = true;
+				m_InstancedBy = Identity;
 			}
 		}
 
@@ -85,7 +102,7 @@ namespace UnityEngine
 				SetSlot(index, blank, true);
 				return blank;
 			}
-			if (!m_Instanced[index])
+			if (!IsInstanced(index))
 			{
 				var source = m_Materials[index];
 				var copy = new Material(source);
@@ -98,6 +115,8 @@ namespace UnityEngine
 
 		void SetSlot(int index, Material value, bool instanced)
 		{
+			if (m_InstancedBy != Identity)
+				m_Instanced = new bool[m_Materials.Length];
 			int length = System.Math.Max(m_Materials.Length, index + 1);
 			var mats = new Material[length];
 			var inst = new bool[length];
@@ -107,6 +126,7 @@ namespace UnityEngine
 			inst[index] = instanced;
 			m_Materials = mats;
 			m_Instanced = inst;
+			m_InstancedBy = Identity;
 		}
 	}
 
@@ -145,11 +165,6 @@ namespace UnityEngine
 			var p = (Vector3[])m_Positions.Clone();
 			p[index] = position;
 			m_Positions = p;
-		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return m_Positions[index];
 		}
 	}
 

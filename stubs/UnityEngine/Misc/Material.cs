@@ -76,7 +76,6 @@ namespace UnityEngine
 				return;
 			name = source.name;
 			shader = source.shader;
-			renderQueue = source.renderQueue;
 			foreach (var p in source.m_Floats) m_Floats[p.Key] = p.Value;
 			foreach (var p in source.m_Colors) m_Colors[p.Key] = p.Value;
 			foreach (var p in source.m_Vectors) m_Vectors[p.Key] = p.Value;
@@ -84,8 +83,6 @@ namespace UnityEngine
 		}
 
 		public Shader shader { get; set; }
-
-		public int renderQueue { get; set; } = -1;
 
 		/// <summary>The "_Color" property; white until set.</summary>
 		public Color color

@@ -56,14 +56,9 @@ namespace UnityEngine
 		public static bool visible { get; set; } = true;
 		public static CursorLockMode lockState { get; set; }
 
-		/// <summary>The texture last set, kept for a reader; nothing is drawn.</summary>
-		public static Texture2D texture { get; private set; }
-		public static Vector2 hotspot { get; private set; }
-
+		/// <summary>Nothing is drawn.</summary>
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
 		{
-			Cursor.texture = texture;
-			Cursor.hotspot = hotspot;
 		}
 	}
 
