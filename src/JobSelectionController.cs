@@ -40,7 +40,7 @@ public class JobSelectionController : Singleton<JobSelectionController>
 	public GameObject Show(float extraCrossfadeTime = 0f)
 	{
 		isStartingMission = false;
-		Singleton<MainMenuController>.instance.currentMainMenuLocation = MainMenuLocationType.Overworld;
+		Singleton<MainMenuController>.instance.currentMainMenuLocation = MainMenuLocationType.JobSelection;
 		Singleton<SoundController>.instance.CrossFadeMusic(Singleton<AudioEventData>.instance.OverworldMusic,
 			Singleton<MainMenuController>.instance.CrossfadeMusicTimeBetweenLocations + extraCrossfadeTime,
 			Singleton<MainMenuController>.instance.CrossfadeMusicIdleTimeBetweenLocations + extraCrossfadeTime);
