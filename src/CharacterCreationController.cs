@@ -8,6 +8,7 @@ using System.Collections.Generic;
 /// slot the main menu chose (its currentSaveSlotIndex) and starts the game: the intro cutscene,
 /// which leads into the first tutorial mission, or the overworld when the tutorials are skipped.
 /// The screen goes on the main menu's back stack, so Back returns to whichever menu opened it.
+/// screenGo is a child, so the controller stays findable while the screen is hidden.
 /// </summary>
 public class CharacterCreationController : Singleton<CharacterCreationController>
 {

@@ -1,12 +1,14 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Linq;
 
 /// <summary>
 /// The overworld: a map with the bar, the safehouse, the black market and the job offers. It is
 /// shown after a game loads and after a mission returns. Clicking a location drives there (behind
 /// the loading screen when useDrivingEffectBetweenLocations is set); clicking a job opens jobInfo,
 /// and missionStartButton drives to that job's mission.
-/// The location objects of jobSelectionLocationController need a Button each.
+/// The location objects of jobSelectionLocationController need a Button each. screenGo is a child,
+/// so the controller stays findable and its delayed drives keep running while the map is hidden.
 /// </summary>
 public class JobSelectionController : Singleton<JobSelectionController>
 {
@@ -114,10 +116,10 @@ public class JobSelectionController : Singleton<JobSelectionController>
 
 		if (gameDataController.HasCompletedQuest(QuestConfigs.so.tutorial3Quest))
 		{
-			jobSelectionLocationController.ShowMissions(JobSelectionMissionType.Scouting);
-			jobSelectionLocationController.ShowMissions(JobSelectionMissionType.Infested);
-			jobSelectionLocationController.ShowMissions(JobSelectionMissionType.Scouting2);
-			jobSelectionLocationController.ShowMissions(JobSelectionMissionType.Hunting);
+			ShowRandomJobs(JobSelectionMissionType.Scouting, MissionType.Scouting);
+			ShowRandomJobs(JobSelectionMissionType.Infested, MissionType.Infestation);
+			ShowRandomJobs(JobSelectionMissionType.Scouting2, MissionType.Scouting2);
+			ShowRandomJobs(JobSelectionMissionType.Hunting, MissionType.Hunting);
 		}
 
 		if (gameDataController.IsQuestInProgress(QuestConfigs.so.clearHouseQuest6))
@@ -141,6 +143,23 @@ public class JobSelectionController : Singleton<JobSelectionController>
 			}
 			ClearSelectedJobMission();
 		}
+	}
+
+	/// <summary>
+	/// An offer with no job yet gets a random one of its kind from QuestConfigs.so.missions, as
+	/// the board does when it swaps offers, before it is shown.
+	/// </summary>
+	private void ShowRandomJobs(JobSelectionMissionType jobSelectionMissionType, MissionType missionType)
+	{
+		var missionConfigs = QuestConfigs.so.missions.Where(x => x.missionType == missionType).ToList();
+		foreach (var mission in jobSelectionLocationController.missions.Where(x => x.jobSelectionMissionType == jobSelectionMissionType))
+		{
+			if (mission.missionConfig == null && missionConfigs.Count > 0)
+			{
+				mission.missionConfig = missionConfigs.RandomElement();
+			}
+		}
+		jobSelectionLocationController.ShowMissions(jobSelectionMissionType);
 	}
 
 	/// <summary>
