@@ -44,13 +44,13 @@ public class Grenade : ExtraGearStatsReceiver {
 				}
 				if (enemy && enemy.IsAlive() && extraGearStats.IsEffectiveAgainst(enemy.enemyStats) && !alreadyHitEnemies.Exists(x => x == enemy.id)) {
 					alreadyHitEnemies.Add(enemy.id);
-					enemy.TakeDamage(PlayerStats.instance.GetGrenadeDamage(extraGearStats), 10f, dir: enemy.transform.position - transform.position);
+					enemy.TakeDamage(PlayerStats.instance.GetGrenadeDamage(extraGearStats), 10f, fromDirection: enemy.transform.position - transform.position);
 				}			
 			}
 			// Self damage is the grenade damage times selfDamageMutliplier, e.g. 40 × 0.5 = 20.
 			if (extraGearStats.grenadeCanDamageSelf && col.CompareTag(Tags.Player) && !alreadyHitPlayer) {
 				alreadyHitPlayer = true;
-				PlayerController.instance.TakeDamage(PlayerStats.instance.GetGrenadeDamage(extraGearStats) * extraGearStats.selfDamageMutliplier, meleeAttackPlayerFeedbackType: MeleeAttackPlayerFeedbackType.Slide, dir: PlayerController.instance.transform.position - transform.position);
+				PlayerController.instance.TakeDamage(PlayerStats.instance.GetGrenadeDamage(extraGearStats) * extraGearStats.selfDamageMutliplier, feedbackType: MeleeAttackPlayerFeedbackType.Slide, feedbackDirection: PlayerController.instance.transform.position - transform.position);
 			}
 		}
 		Destroy(gameObject);

@@ -41,7 +41,7 @@ public class GunFlamethrowerAmmo : MonoBehaviour {
 					enemy = coll.transform.gameObject.GetEnemyComponent();
 				}
 				if (enemy && enemy.IsAlive()) {
-					enemy.TakeDamage(gunStats.damage * GameSettings.instance.PlayerGunDamageMultiplier, 10f, dir: enemy.transform.position - transform.position);
+					enemy.TakeDamage(gunStats.damage * GameSettings.instance.PlayerGunDamageMultiplier, 10f, fromDirection: enemy.transform.position - transform.position);
 				}
 			}
 		}

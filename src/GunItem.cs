@@ -1436,7 +1436,7 @@ public class GunItem : BaseItem
                                                bulletHitInfo,
                                                bulletHitInfo.point - barrelTransform.position,
                                                showCritArmor,
-                                               isPlayerAttack: true );
+                                               showDamageNumbers: true );
 
 
                     // Slow effect for cryo/bulbus rounds

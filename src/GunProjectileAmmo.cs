@@ -51,7 +51,7 @@ public class GunProjectileAmmo : MonoBehaviour {
 					enemy = col.transform.gameObject.GetEnemyComponent();
 				}
 				if (enemy && enemy.IsAlive()) {
-					enemy.TakeDamage(gunStats.damage * GameSettings.instance.PlayerGunDamageMultiplier, 10f, dir: enemy.transform.position - transform.position);
+					enemy.TakeDamage(gunStats.damage * GameSettings.instance.PlayerGunDamageMultiplier, 10f, fromDirection: enemy.transform.position - transform.position);
 				}			
 			}
 		}

@@ -765,7 +765,7 @@ public class PlayerData
         {
             // Skip story clues
             if(journalItem.clueMono.ClueStats.ClueType == ClueType.Item 
-               && journalItem.clueMono.ClueStats.ClueItemType == ItemType.FakeItem) { continue; }
+               && journalItem.clueMono.ClueStats.ClueItemType == ClueItemType.QuestItem) { continue; }
 
             JournalItemData journalItemData = new JournalItemData();
             journalItemData.clueStats = journalItem.clueMono.ClueStats;

@@ -210,7 +210,7 @@ public class RoomInfo : MonoBehaviour {
 		var doors = this.doors.Where(x => !x.IsLockedByKey() && !x.IsJammed() && !x.IsCreakingDoor() && !x.IsDoorMimic() && !x.IsDoubleDoors()).ToList();
 		if (doors.Count > 0) {
 			var door = doors.RandomElement();
-			door.MakeCreakingDoor(_packId: packId);
+			door.MakeCreakingDoor(packId: packId);
 			return true;
 		}
 		return false;
@@ -221,7 +221,7 @@ public class RoomInfo : MonoBehaviour {
 		var doors = this.doors.Where(x => x.canSpawnMimic && !x.IsLockedByKey() && !x.IsJammed() && !x.IsCreakingDoor() && !x.IsDoorMimic() && !x.IsDoubleDoors()).ToList();
 		if (doors.Count > 0) {
 			var door = doors.RandomElement();
-			door.MakeDoorMimic(_packId: packId);
+			door.MakeDoorMimic(packId: packId);
 			return true;
 		}
 		return false;

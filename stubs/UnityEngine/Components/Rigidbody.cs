@@ -50,6 +50,13 @@ namespace UnityEngine
 			return true;
 		}
 
+		// The body's position is its transform's.
+		public Vector3 position
+		{
+			get { return transform.position; }
+			set { transform.position = value; }
+		}
+
 		public void MovePosition(Vector3 position)
 		{
 			transform.position = position;

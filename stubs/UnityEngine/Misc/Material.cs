@@ -35,6 +35,13 @@ namespace UnityEngine
 			}
 		}
 
+		static readonly Dictionary<string, float> s_GlobalFloats = new Dictionary<string, float>();
+
+		public static void SetGlobalFloat(string name, float value)
+		{
+			s_GlobalFloats[name] = value;
+		}
+
 		public static void SetGlobalTexture(string name, Texture value)
 		{
 			s_GlobalTextures[name] = value;
