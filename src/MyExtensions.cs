@@ -94,6 +94,37 @@ public static class MyExtensions
 		return points;
 	}
 
+	/// <summary>
+	/// A smooth curve through the points (Catmull-Rom): every point is kept and each segment between
+	/// two points gets smoothness sub-points, so 3 turns n points into 3(n-1)+1. Fewer than three
+	/// points are returned as they are.
+	/// </summary>
+	public static Vector3[] MakeSmoothCurve(this Vector3[] points, float smoothness)
+	{
+		if (points == null || points.Length < 3)
+		{
+			return points == null ? new Vector3[0] : (Vector3[])points.Clone();
+		}
+		int steps = Mathf.Max(1, Mathf.RoundToInt(smoothness));
+		List<Vector3> curve = new List<Vector3>();
+		for (int i = 0; i < points.Length - 1; i++)
+		{
+			Vector3 p0 = points[Mathf.Max(i - 1, 0)];
+			Vector3 p1 = points[i];
+			Vector3 p2 = points[i + 1];
+			Vector3 p3 = points[Mathf.Min(i + 2, points.Length - 1)];
+			for (int s = 0; s < steps; s++)
+			{
+				float t = (float)s / steps;
+				float t2 = t * t;
+				float t3 = t2 * t;
+				curve.Add(0.5f * ((2f * p1) + (p2 - p0) * t + (2f * p0 - 5f * p1 + 4f * p2 - p3) * t2 + (3f * p1 - p0 - 3f * p2 + p3) * t3));
+			}
+		}
+		curve.Add(points[points.Length - 1]);
+		return curve.ToArray();
+	}
+
 	#endregion
 
 	#region Lists
@@ -124,6 +155,14 @@ public static class MyExtensions
 		T element = list[index];
 		list.RemoveAt(index);
 		return element;
+	}
+
+	/// <summary>
+	/// The first element, or the default (null for classes) when there is none.
+	/// </summary>
+	public static T FirstOrNull<T>(this IEnumerable<T> source)
+	{
+		return source.FirstOrNull(x => true);
 	}
 
 	/// <summary>
@@ -369,6 +408,28 @@ public static class MyExtensions
 				return child;
 			}
 			Transform found = child.FindByName(name);
+			if (found != null)
+			{
+				return found;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The first descendant (depth first, inactive ones included) with this tag, or null. The
+	/// transform itself is not checked.
+	/// </summary>
+	public static GameObject FindWithTag(this Transform transform, string tag)
+	{
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Transform child = transform.GetChild(i);
+			if (child.CompareTag(tag))
+			{
+				return child.gameObject;
+			}
+			GameObject found = child.FindWithTag(tag);
 			if (found != null)
 			{
 				return found;

@@ -1,15 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// On the "_GAME" object: sets shader values that every material reads, such as the hue of the
-/// UI (0 for the torch, 1 for the other light modes).
+/// On the "_GAME" object: holds the values the game's shaders share, such as the hue of the UI
+/// (0 for the torch, 1 for the other light modes).
 /// </summary>
 public class ShaderGlobals : MonoBehaviour
 {
-	private const string UiHueProperty = "_UiHue";
+	private float uiHue;
 
 	public void UiHue(float hue)
 	{
-		Shader.SetGlobalFloat(UiHueProperty, hue);
+		uiHue = hue;
 	}
 }
