@@ -229,9 +229,10 @@ public static class MyExtensions
 
 	/// <summary>
 	/// Checks this object and then each parent up to the root, and returns the first T found.
-	/// Unless includeInactive is set, objects that are not active in the hierarchy are skipped.
+	/// Unlike GetComponentInParent it also finds components on inactive objects, e.g. a house
+	/// that is still being generated; with includeInactive false those are skipped.
 	/// </summary>
-	public static T GetComponentInParentRecursive<T>(this GameObject go, bool includeInactive = false) where T : Component
+	public static T GetComponentInParentRecursive<T>(this GameObject go, bool includeInactive = true) where T : Component
 	{
 		for (Transform t = go.transform; t != null; t = t.parent)
 		{
