@@ -569,6 +569,36 @@ public static class MyExtensions
 		}
 	}
 
+	/// <summary>
+	/// Grows the object by a fifth and back over a fifth of a second, run on the given behaviour, to draw
+	/// the eye to a number or icon that just changed.
+	/// </summary>
+	public static Coroutine PulseIcon(this MonoBehaviour monoBehaviour, GameObject go)
+	{
+		return monoBehaviour.StartCoroutine(PulseIconCo(go.transform));
+	}
+
+	private static IEnumerator PulseIconCo(Transform target)
+	{
+		Vector3 startScale = target.localScale;
+		Vector3 pulseScale = startScale * 1.2f;
+		float duration = 0.1f;
+		for (float elapsed = 0f; elapsed < duration && target != null; elapsed += Time.deltaTime)
+		{
+			target.localScale = Vector3.Lerp(startScale, pulseScale, elapsed / duration);
+			yield return null;
+		}
+		for (float elapsed = 0f; elapsed < duration && target != null; elapsed += Time.deltaTime)
+		{
+			target.localScale = Vector3.Lerp(pulseScale, startScale, elapsed / duration);
+			yield return null;
+		}
+		if (target != null)
+		{
+			target.localScale = startScale;
+		}
+	}
+
 	public static void SetText(this Text text, string value)
 	{
 		text.text = value;
