@@ -519,6 +519,14 @@ public class AnalyticsController : MonoBehaviour
         stimpackUsageInMission[medkitStats]++;
     }
 
+    /// <summary>
+    /// Sends a flag-named event, such as newGeneration when a house has been generated.
+    /// </summary>
+    public static void AddMessage(AnalyticsFlags flag)
+    {
+        TrackEvent(flag.ToString());
+    }
+
     public static void SummonedBoss()
     {
         if (!isTrackingAnalytics)

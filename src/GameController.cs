@@ -63,6 +63,7 @@ public class GameController : Singleton<GameController> {
     /// helper sets up the level.
     /// </summary>
     public bool isProcedurallyGeneratedLevel { get; private set; }
+    public TutorialGame tutorialGame { get { return IsCurrentScene(SceneName.Tutorial1) || IsCurrentScene(SceneName.Tutorial3) ? TutorialGame.Yes : default(TutorialGame); } }
     public BossEnemyStats currentBossEnemyStats { get; private set; }
 
     private float weatherTimer;

@@ -19,6 +19,41 @@ public class ProceduralExteriorHouseStructure : MonoBehaviour {
     List<ProceduralWall> walls;
     List<ProceduralPillar> pillars;
 
+    // set on the prefab; the generator replaces it with the shape it finds, except for Outside
+    [SerializeField]
+    ExteriorStructureType exteriorStructureType;
+
+    public ExteriorStructureType ExteriorStructureType {
+        get { return exteriorStructureType; }
+    }
+
+    public void SetExteriorStructureType(ExteriorStructureType type) {
+        exteriorStructureType = type;
+    }
+
+    // Size in 3.5 unit grid cells along x (SizeX) and z (SizeY), and in stories of 3 units
+    // (SizeZ), measured from the walls of the chosen variant, or of all variants before Setup.
+    public int SizeX {
+        get { return Mathf.RoundToInt(GetWallSpan(p => p.x) / 3.5f); }
+    }
+
+    public int SizeY {
+        get { return Mathf.RoundToInt(GetWallSpan(p => p.z) / 3.5f); }
+    }
+
+    public int SizeZ {
+        get { return GetSizeWalls().Select(x => Mathf.RoundToInt(x.transform.position.y / 3f)).Distinct().Count(); }
+    }
+
+    List<ProceduralWall> GetSizeWalls() {
+        return walls ?? GetComponentsInChildren<ProceduralWall>(true).ToList();
+    }
+
+    float GetWallSpan(System.Func<Vector3, float> axis) {
+        var positions = GetSizeWalls().Where(x => x != null).Select(x => axis(x.transform.position)).ToList();
+        return positions.Count > 0 ? positions.Max() - positions.Min() : 0f;
+    }
+
     public List<ProceduralWall> GetAllWalls() {
         return walls;
     }   

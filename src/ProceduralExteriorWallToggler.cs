@@ -24,6 +24,13 @@ public class ProceduralExteriorWallToggler : MonoBehaviour {
         );
     }
 
+    /// <summary>
+    /// The given pieces, found under the object after this toggler, are switched with others.
+    /// </summary>
+    public void Init(List<ControlledByWallToggler> controlledPieces, Transform controlledParent) {
+        controlledPieces.ForEach(x => others.Add(x.gameObject));
+    }
+
     public void CleanUpAfterDynamicAdditions() {
         // The gameObject check also covers walls whose object was destroyed after being added
         // dynamically.

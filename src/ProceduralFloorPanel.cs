@@ -5,6 +5,7 @@ using UnityEngine;
 public class ProceduralFloorPanel : MonoBehaviour {
 
     public bool ignoreExternalWallCheckFloorRaycast;
+    public ProceduralGenerationFloorPanelType floorPanelType;
     List<Transform> floorSegments = new List<Transform>();
 
     SurfaceInfoStats proceduralSurfaceInfoStats;
@@ -44,6 +45,17 @@ public class ProceduralFloorPanel : MonoBehaviour {
 
     public List<Transform> GetFloorSegments() {
         return floorSegments;
+    }
+
+    /// <summary>
+    /// The panel's colliders stop colliding with the given one, as when this floor lies over a
+    /// floor that is already there.
+    /// </summary>
+    public void IgnoreCollisions(Collider otherCollider) {
+        if (otherCollider == null) return;
+        foreach (var c in GetComponentsInChildren<Collider>(true)) {
+            Physics.IgnoreCollision(c, otherCollider);
+        }
     }
 
     public void Show(bool state) {

@@ -254,7 +254,7 @@ public static class ProceduralGenerationExtensions
     /// This keeps the first child transform found at each position, within 0.2 units, and destroys
     /// later duplicates. Which copy survives depends on room order and panel order.
     /// </summary>
-    public static void RemoveOverlappingFloorPanels(List<ProceduralRoom> rooms)
+    public static void RemoveOverlappingFloorPanels(this List<ProceduralRoom> rooms)
     {
         var allFloorPanels = new List<ProceduralFloorPanel>();
         rooms.ForEach(room => allFloorPanels.AddRange(room.GetAllFloorPanels()));
@@ -787,6 +787,22 @@ public static class ProceduralGenerationExtensions
         return room.IsConnectedToRoom(room1.GetComponentsInChildren<ProceduralWall>().ToList());
     }
 
+    /// <summary>
+    /// The stairwell rooms of the generator's house (StairsUpper rooms and rooms holding stairs)
+    /// that share a floor cell with the room in x and z, on any story; the room itself is left out.
+    /// </summary>
+    public static List<ProceduralRoom> GetAllIntersectingRoomsInStairwell(ProceduralRoomGenerator generator, ProceduralRoom room)
+    {
+        var stairwellRooms = generator.GetComponentsInChildren<ProceduralRoom>(true).Where(x => x != room &&
+            (x.GetFinalProceduralRoomType() == ProceduralRoomType.StairsUpper ||
+             x.GetComponentsInChildren<ProceduralFurniture>(true).Any(f => f.furnitureType == FurnitureType.StairsEntrance ||
+                f.furnitureType == FurnitureType.StairsHallwayToBasement || f.furnitureType == FurnitureType.StairsBasementToOutside)));
+
+        var roomPanels = room.GetComponentsInChildren<ProceduralFloorPanel>().Select(x => x.transform.position).ToList();
+        return stairwellRooms.Where(stairwell => stairwell.GetComponentsInChildren<ProceduralFloorPanel>().Any(panel =>
+            roomPanels.Any(p => Mathf.Abs(p.x - panel.transform.position.x) < 0.5f && Mathf.Abs(p.z - panel.transform.position.z) < 0.5f))).ToList();
+    }
+
     public static bool IsOverlappingWithAnyRoom(this ProceduralRoom room, List<ProceduralRoom> rooms)
     {
         foreach(var room2 in rooms)
@@ -839,7 +855,7 @@ public static class ProceduralGenerationExtensions
         return false;
     }
 
-    private static bool IsOverlappingWithOtherWall(this ProceduralWall proceduralWall, List<ProceduralRoom> allRooms)
+    public static bool IsOverlappingWithOtherWall(this ProceduralWall proceduralWall, List<ProceduralRoom> allRooms)
     {
         foreach(var room in allRooms)
         {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class ProceduralHouseLayout : MonoBehaviour
+public class ProceduralHouseLayout : ProceduralLevelLayout
 {
 	public ProceduralLevelStats proceduralLevelTheme;
 
@@ -388,6 +388,81 @@ public class ProceduralHouseLayout : MonoBehaviour
 			if (flag)
 			{
 				treeGeneratorArea.FlipXAndZScales();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Makes this the generator's layout, with the orientation Awake chose: the layout goes under
+	/// the generator, whose lookups search its own children, and its rooms are set up with their
+	/// furniture so they can be flipped, rotated and themed. Decors are swapped to match and the
+	/// exterior structure picks its variant.
+	/// </summary>
+	public void LoadFinalLayout()
+	{
+		base.transform.SetParent(Singleton<ProceduralRoomGenerator>.instance.transform, true);
+		List<ProceduralRoom> rooms = base.GetComponentsInChildren<ProceduralRoom>(true).Where((ProceduralRoom x) => x.roomType != ProceduralRoomType.None).ToList<ProceduralRoom>();
+		foreach (ProceduralRoom proceduralRoom in rooms)
+		{
+			proceduralRoom.SetupRoom(false, null, true);
+			proceduralRoom.SetupProceduralFurniture();
+		}
+		if (this.flipHorizontally)
+		{
+			this.FlipHorizontally(rooms);
+		}
+		if (this.rotateCCW)
+		{
+			this.RotateCCW(rooms);
+		}
+		this.FlipRotateDecors();
+		ProceduralExteriorHouseStructure proceduralExteriorHouseStructure = base.GetComponentInChildren<ProceduralExteriorHouseStructure>();
+		if (proceduralExteriorHouseStructure != null)
+		{
+			proceduralExteriorHouseStructure.Setup(this.rotateCCW, this.flipHorizontally);
+		}
+	}
+
+	/// <summary>
+	/// The theme of the latest cycle up to the given one that names a theme replaces the layout's
+	/// own; with none, the layout keeps proceduralLevelTheme.
+	/// </summary>
+	public void LoadProceduralTheme(int cycle)
+	{
+		LevelSceneSpecificStats levelSceneSpecificStats = (from x in base.GetComponentsInChildren<LevelSceneSpecificStats>(true)
+		where x.cycle <= cycle && x.proceduralLevelTheme != null
+		orderby x.cycle descending
+		select x).FirstOrDefault<LevelSceneSpecificStats>();
+		if (levelSceneSpecificStats != null)
+		{
+			this.proceduralLevelTheme = levelSceneSpecificStats.proceduralLevelTheme;
+		}
+	}
+
+	/// <summary>
+	/// Returns null when no stats are set for that cycle.
+	/// </summary>
+	public LevelSceneSpecificStats GetStatsByCycle(int cycle)
+	{
+		return base.GetComponentsInChildren<LevelSceneSpecificStats>(true).FirstOrDefault((LevelSceneSpecificStats x) => x.cycle == cycle);
+	}
+
+	/// <summary>
+	/// Each story's bound takes the rooms left on that story and is fitted to their floor panels:
+	/// min and max are the outermost panel centres in world x and z (z stored as y). A story
+	/// without panels keeps the bounds it has.
+	/// </summary>
+	public void CreateHouseBounds()
+	{
+		foreach (ProceduralHouseStory proceduralHouseStory in this.proceduralHouseStories)
+		{
+			HouseGenerationBound houseGenerationBounds = proceduralHouseStory.houseGenerationBounds;
+			houseGenerationBounds.AllRoomsInHouseGenerationBounds = proceduralHouseStory.GetComponentsInChildren<ProceduralRoom>(true).Where((ProceduralRoom x) => x.roomType != ProceduralRoomType.None).ToList<ProceduralRoom>();
+			List<Vector3> panelPositions = houseGenerationBounds.AllRoomsInHouseGenerationBounds.SelectMany((ProceduralRoom x) => x.GetAllFloorPanels()).Where((ProceduralFloorPanel x) => x != null).Select((ProceduralFloorPanel x) => x.transform.position).ToList<Vector3>();
+			if (panelPositions.Count > 0)
+			{
+				houseGenerationBounds.minRoomBounds = new Vector2(panelPositions.Min((Vector3 p) => p.x), panelPositions.Min((Vector3 p) => p.z));
+				houseGenerationBounds.maxRoomBounds = new Vector2(panelPositions.Max((Vector3 p) => p.x), panelPositions.Max((Vector3 p) => p.z));
 			}
 		}
 	}

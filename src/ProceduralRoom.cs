@@ -26,6 +26,18 @@ public class ProceduralRoom : MonoBehaviour
     public bool CantSpawnEnemies;
     public bool CantSpawnKeys;
 
+    // a door is made in this room when the house is generated (and one to MustConnectTo)
+    public bool NeedsDoorCreatedInRoom;
+    // its exterior walls are rebuilt as plain exterior walls after theming
+    public bool strictlyNeedsBrickWallTheme;
+    // ground mesh of the layout, read from the hallway
+    public GameObject newGroundMesh;
+    // a basement room on the exterior names the centre (GetCenterOfRoom().ToString()) of the ground room whose floor it uses
+    public string useExistingFloorRoomCenter;
+    // floor colliders that the panels of rooms reusing this floor ignore, by panel type
+    public BoxCollider cubeFloorPanel;
+    public BoxCollider planeFloorPanel;
+
     private Dictionary<CardinalDirection, List<ProceduralWall>> walls = new Dictionary<CardinalDirection, List<ProceduralWall>>();
     private Dictionary<CardinalDirection, List<ProceduralPillar>> pillars = new Dictionary<CardinalDirection, List<ProceduralPillar>>();
     private List<ProceduralFloorPanel> floorPanels = new List<ProceduralFloorPanel>();
@@ -497,6 +509,19 @@ public class ProceduralRoom : MonoBehaviour
         }
     }
 
+    public void DestroySelf(bool destroyGo = true)
+    {
+        // Without destroyGo only this component goes and the room's objects stay.
+        if (destroyGo)
+        {
+            GameObject.Destroy(gameObject);
+        }
+        else
+        {
+            Destroy(this);
+        }
+    }
+
     public ProceduralRoomType GetFinalProceduralRoomType()
     {
         // Dynamic rooms report their resolved DynamicType. Type checks elsewhere use this, except
@@ -695,6 +720,7 @@ public class ProceduralRoom : MonoBehaviour
             }
 
             walls[wall.direction].Add(wall);
+            wall.room = this;
         }
 
         // Setup Local Pillars

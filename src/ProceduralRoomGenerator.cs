@@ -334,23 +334,23 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 			yield break;
 
 		houseGenerationBounds = houseLayout.proceduralHouseStories.Select(x => x.houseGenerationBounds).ToList();
-		Singleton<AnalyticsController>.instance.AddMessage(AnalyticsFlags.newGeneration);
+		AnalyticsController.AddMessage(AnalyticsFlags.newGeneration);
 
 		foreach (ProceduralRoom room in rooms)
 			Destroy(room.gameObject);
 
 		rooms.Clear();
 
-		ProceduralHouseStory[] proceduralHouseStories = houseLayout.proceduralHouseStories.Where(x => !x.isGroundFloor).ToArray();
+		ProceduralHouseStory[] proceduralHouseStories = houseLayout.proceduralHouseStories.Where(x => x.houseGenerationBounds.houseGenerationBoundType != HouseGenerationBoundType.GroundFloor).ToArray();
 
 		List<ProceduralRoom> roomsToShowAgain = new List<ProceduralRoom>();
 		// Destroys every non-porch room on the upper stories. Only porches are kept. The ground
 		// floor is left alone.
 		foreach (ProceduralHouseStory proceduralHouseStory in proceduralHouseStories)
 		{
-			List<ProceduralRoom> roomsToSkipExteriorShowing = proceduralHouseStory.allProceduralRooms.Where(room => room.roomType != ProceduralRoomType.Porch).ToList();
+			List<ProceduralRoom> roomsToSkipExteriorShowing = proceduralHouseStory.GetComponentsInChildren<ProceduralRoom>(true).Where(room => room.roomType != ProceduralRoomType.Porch).ToList();
 			roomsToSkipExteriorShowing.ForEach(room => Destroy(room.gameObject));
-			roomsToShowAgain = proceduralHouseStory.allProceduralRooms.Where(x => x.roomType == ProceduralRoomType.Porch).ToList();
+			roomsToShowAgain = proceduralHouseStory.GetComponentsInChildren<ProceduralRoom>(true).Where(x => x.roomType == ProceduralRoomType.Porch).ToList();
 		}
 
 		// Destroy only takes effect at the end of the frame. Waiting here keeps the child lookups
@@ -410,14 +410,15 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 			if (stats)
 			{
 				foreach (PrefabSwapper swapper in stats.prefabSwappers)
-					swapper.SwapPrefabs();
+					swapper.Execute();
 			}
 		}
 
 		ProceduralOutsideRoomCreator[] proceduralOutsideRoomCreators = FindObjectsOfType<ProceduralOutsideRoomCreator>();
 		foreach (ProceduralOutsideRoomCreator roomCreator in proceduralOutsideRoomCreators)
 		{
-			roomCreator.CreateOutsideRoom();
+			roomCreator.SetupRoomInfo();
+			roomCreator.RegisterRoomInfo();
 		}
 
 		HouseGenerationBound basementBounds = GetHouseGenerationBounds(HouseGenerationBoundType.Basement);
@@ -493,26 +494,26 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 		PrefabSwapper[] faceSwapper = FindObjectsOfType<PrefabSwapper>();
 		for (int f = 0; f < faceSwapper.Length; ++f)
 		{
-			faceSwapper[f].SwapPrefabs();
+			faceSwapper[f].Execute();
 		}
 
 		PrefabSwapperCombo[] comboSwapper = FindObjectsOfType<PrefabSwapperCombo>();
 		for (int f = 0; f < comboSwapper.Length; ++f)
 		{
-			comboSwapper[f].ActivateCorrectPrefab();
+			comboSwapper[f].Execute();
 		}
 
 		ProceduralWallWindow[] procWindows = FindObjectsOfType<ProceduralWallWindow>();
 		for (int i = 0; i < procWindows.Length; ++i)
 		{
-			procWindows[i].SetType();
+			procWindows[i].MakeWindowFaceRightDirection();
 		}
 
 		foreach (ProceduralRoom proceduralRoom in rooms)
 		{
 			// The bottom strip is shown only on exterior walls that do not overlap another wall,
 			// so shared edges do not get a doubled piece.
-			proceduralRoom.GetAllWalls().Where(x => x.wallType == WallSectionType.wall_exterior).ToList().ForEach(x => { if (!x.HasIntersectedWithAnotherWall()) x.ShowBottomWallPiece(true); });
+			proceduralRoom.GetAllWalls().Where(x => x.wallType == WallSectionType.wall_exterior).ToList().ForEach(x => { if (!x.IsOverlappingWithOtherWall(rooms)) x.ShowBottomWallPiece(true); });
 		}
 
 		RoomSpecificWallToggler[] specificToggler = FindObjectsOfType<RoomSpecificWallToggler>();
@@ -521,7 +522,7 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 			// Every toggler controls the sibling that comes right after it in the hierarchy, so
 			// that sibling order has to stay as it is. A toggler with no next sibling throws here.
 			Transform toggleParent = wallToggler.transform.parent.GetChild(wallToggler.transform.GetSiblingIndex() + 1);
-			Vector3 halfSize = wallToggler.GetBounds().size / 2f;
+			Vector3 halfSize = wallToggler.GetComponent<Collider>().bounds.size / 2f;
 			List<ProceduralWall> allWallsUnderBox = wallToggler.GetAllWallsUnderBox(halfSize, toggleParent.rotation);
 			wallToggler.Init(allWallsUnderBox, toggleParent);
 			Destroy(wallToggler.gameObject);
@@ -575,14 +576,14 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 					// Facade walls are turned back on but keep their current wall type.
 					if (!(w as FacadeWall))
 					{
-						w.SetFinalGameWallType();
+						w.SetWallTypeGame(w.wallType);
 					}
 				}
 			});
 
 		}
 
-		rooms.ToList().ForEach(x => x.CreateGroundConnection(true));
+		rooms.ToList().ForEach(x => { x.SetupRoom(true, x); x.RegisterRoomInfo(); });
 
 		if (!DontLoadInterior)
 		{
@@ -649,14 +650,14 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 				ProceduralRoom basementRoomOnExterior = rooms.FirstOrNull(rm => rm.houseGenerationBoundType == HouseGenerationBoundType.Basement && !string.IsNullOrEmpty(rm.useExistingFloorRoomCenter));
 				if (basementRoomOnExterior)
 				{
-					int foundExistingFloor = rooms.IndexOf(rooms.Where(x => x.centerString == basementRoomOnExterior.useExistingFloorRoomCenter && x.houseGenerationBoundType == HouseGenerationBoundType.GroundFloor).First());
+					int foundExistingFloor = rooms.IndexOf(rooms.Where(x => x.GetCenterOfRoom().ToString() == basementRoomOnExterior.useExistingFloorRoomCenter && x.houseGenerationBoundType == HouseGenerationBoundType.GroundFloor).First());
 					// The collider type comes from the first floor panel of the basement rooms
 					// that reuse that floor: Cube uses the cube collider and anything else uses
 					// the plane collider. Those panels then ignore the collider of the ground room
 					// they sit under.
-					BoxCollider floorPanelCollider = rooms.Where(room => room.useExistingFloorRoomCenter == basementRoomOnExterior.centerString).SelectMany(room => room.allFloorPanels).First().floorPanelType == ProceduralGenerationFloorPanelType.Cube ? rooms[foundExistingFloor].cubeFloorPanel : rooms[foundExistingFloor].planeFloorPanel;
-					rooms.Where(room => room.useExistingFloorRoomCenter == basementRoomOnExterior.centerString)
-						.SelectMany(room => room.allFloorPanels).ToList()
+					BoxCollider floorPanelCollider = rooms.Where(room => room.useExistingFloorRoomCenter == basementRoomOnExterior.GetCenterOfRoom().ToString()).SelectMany(room => room.GetAllFloorPanels()).First().floorPanelType == ProceduralGenerationFloorPanelType.Cube ? rooms[foundExistingFloor].cubeFloorPanel : rooms[foundExistingFloor].planeFloorPanel;
+					rooms.Where(room => room.useExistingFloorRoomCenter == basementRoomOnExterior.GetCenterOfRoom().ToString())
+						.SelectMany(room => room.GetAllFloorPanels()).ToList()
 						.ForEach(panel => panel.IgnoreCollisions(floorPanelCollider));
 				}
 			}
@@ -707,7 +708,7 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 		for (int f = 0; f < faceSwappers.Length; ++f)
 		{
 			PrefabSwapper prefabSwapper = faceSwappers[f];
-			prefabSwapper.SwapPrefabs();
+			prefabSwapper.Execute();
 		}
 
 		houseLayout.CreateHouseBounds();
@@ -741,7 +742,7 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 		yield return new WaitForFixedUpdate();
 
 		// 22. Get rid of evidence object spawns in the porch
-		EvidenceObjectSpawnPoint[] allEvidenceSpawns = rooms.Where(x => x.GetFinalProceduralRoomType() == ProceduralRoomType.Porch).SelectMany(x => x.GetAllEvidenceObjectSpawnPoints()).ToArray();
+		EvidenceObjectSpawnPoint[] allEvidenceSpawns = rooms.Where(x => x.GetFinalProceduralRoomType() == ProceduralRoomType.Porch).SelectMany(x => x.GetComponentsInChildren<EvidenceObjectSpawnPoint>(true)).ToArray();
 		for (int w = 0; w < allEvidenceSpawns.Length; ++w)
 		{
 			DestroyImmediate(allEvidenceSpawns[w].gameObject);
@@ -752,7 +753,7 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 		{
 			List<ProceduralRoom> roomsInBounds = bounds.AllRoomsInHouseGenerationBounds.ToList();
 
-			EvidenceObjectSpawnPoint[] allEvidenceObjectSpawnPoints = roomsInBounds.SelectMany(x => x.GetAllEvidenceObjectSpawnPoints()).ToArray();
+			EvidenceObjectSpawnPoint[] allEvidenceObjectSpawnPoints = roomsInBounds.SelectMany(x => x.GetComponentsInChildren<EvidenceObjectSpawnPoint>(true)).ToArray();
 			List<EvidenceObjectSpawnPoint> allThoughtObjectSpawnPoints = roomsInBounds.SelectMany(x => x.GetComponentsInChildren<EvidenceObjectSpawnPoint>(true).Where(var => var.thoughtEvidenceName != ThoughtEvidenceName.None)).ToList();
 			EvidenceObjectSpawnPoint[] allBrainObjectSpawnPoints = roomsInBounds.SelectMany(x => x.GetComponentsInChildren<EvidenceObjectSpawnPoint>(true).Where(var => var.brainEvidenceType != BrainEvidenceType.None)).ToArray();
 
@@ -859,7 +860,7 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 		{
 			GameObject insideRoomGameObject = (GameObject)Instantiate(prefab);
 			ProceduralRoom roomPrefab = insideRoomGameObject.GetComponent<ProceduralRoom>();
-			roomPrefab.SetupRoom();
+			roomPrefab.SetupRoom(false, room);
 
 			if (roomType == ProceduralRoomType.StairsUpper)
 			{
@@ -1074,5 +1075,6 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 		// Waits for the end of the frame so the layout instantiated above exists before GenerateCo
 		// goes on to use houseLayout.
 		yield return new WaitForEndOfFrame();
+		houseLayout = FindObjectOfType<ProceduralHouseLayout>();
 	}
 }

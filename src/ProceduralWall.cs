@@ -49,6 +49,45 @@ public class ProceduralWall : MonoBehaviour {
     //used in roombuilder to test entrance doors
     [Tooltip("Used in RoomBuilder to test entrance doors")]
     public bool forceEntranceDoor;
+
+    //walls that open to the outside become exterior doorways when houses are generated
+    public bool isOnOutside;
+
+    //a porch wall takes the active state of the wall of this name in the room of this name
+    public string porchMustConnectToWithName;
+    public string porchMustConnectToWithNameWall;
+
+    //strip along the bottom of an exterior wall, shown where no other wall overlaps it
+    public GameObject bottomWallPiece;
+
+    //the room whose walls this wall was last set up in
+    public ProceduralRoom room { get; set; }
+
+    public void ShowBottomWallPiece(bool state)
+    {
+        if (bottomWallPiece != null)
+        {
+            bottomWallPiece.SetActive(state);
+        }
+    }
+
+    /// <summary>
+    /// Puts the wall under its room's folder for its direction ("north_walls", "south_walls",
+    /// "west_walls", "east_walls"), so the folders match the directions after a flip or rotation.
+    /// A room without that folder keeps the wall where it is.
+    /// </summary>
+    public void SetWallParentTransform()
+    {
+        if (room == null)
+        {
+            return;
+        }
+        Transform folder = room.transform.FindChild(direction.ToString().ToLower() + "_walls");
+        if (folder != null && transform.parent != folder)
+        {
+            transform.SetParent(folder, true);
+        }
+    }
     
 
 

@@ -4,10 +4,10 @@ using UnityEngine;
 [DisallowMultipleComponent]
 public class RoomSpecificWallToggler : MonoBehaviour
 {
-    public List<ProceduralWall> walls;
-    public List<ProceduralPillar> pillars;
-    public List<ProceduralFurniture> furniture;
-    public List<GameObject> gos;
+    public List<ProceduralWall> walls = new List<ProceduralWall>();
+    public List<ProceduralPillar> pillars = new List<ProceduralPillar>();
+    public List<ProceduralFurniture> furniture = new List<ProceduralFurniture>();
+    public List<GameObject> gos = new List<GameObject>();
 
     private ProceduralRoom room;
 
@@ -26,6 +26,51 @@ public class RoomSpecificWallToggler : MonoBehaviour
         pillars.ForEach(x => x.Show(false));
         furniture.ForEach(x => x.Show(false, false));
         gos.ForEach(x => x.SetActive(false));
+    }
+
+    /// <summary>
+    /// The walls whose position lies in the box around this toggler's centre, with the given half
+    /// size and turned by the given rotation.
+    /// </summary>
+    public List<ProceduralWall> GetAllWallsUnderBox(Vector3 halfSize, Quaternion rotation)
+    {
+        Collider box = GetComponent<Collider>();
+        Vector3 center = box != null ? box.bounds.center : transform.position;
+        Quaternion toBox = Quaternion.Inverse(rotation);
+        List<ProceduralWall> wallsUnderBox = new List<ProceduralWall>();
+        foreach (ProceduralWall wall in FindObjectsOfType<ProceduralWall>())
+        {
+            Vector3 local = toBox * (wall.transform.position - center);
+            if (Mathf.Abs(local.x) <= halfSize.x && Mathf.Abs(local.y) <= halfSize.y && Mathf.Abs(local.z) <= halfSize.z)
+            {
+                wallsUnderBox.Add(wall);
+            }
+        }
+        return wallsUnderBox;
+    }
+
+    /// <summary>
+    /// This object only marks the area and is removed after Init, so the toggling moves to
+    /// toggleParent: it gets a toggler for the walls found, with a trigger the size of this box
+    /// when it has no collider of its own, and the walls start hidden.
+    /// </summary>
+    public void Init(List<ProceduralWall> wallsUnderBox, Transform toggleParent)
+    {
+        BoxCollider box = GetComponent<BoxCollider>();
+        if (box != null && toggleParent.GetComponent<Collider>() == null)
+        {
+            BoxCollider trigger = toggleParent.gameObject.AddComponent<BoxCollider>();
+            trigger.isTrigger = true;
+            trigger.center = toggleParent.InverseTransformPoint(transform.TransformPoint(box.center));
+            Vector3 worldSize = Vector3.Scale(box.size, transform.lossyScale);
+            Vector3 parentScale = toggleParent.lossyScale;
+            trigger.size = new Vector3(Mathf.Abs(worldSize.x / parentScale.x), Mathf.Abs(worldSize.y / parentScale.y), Mathf.Abs(worldSize.z / parentScale.z));
+        }
+
+        RoomSpecificWallToggler toggler = toggleParent.gameObject.GetOrAddComponent<RoomSpecificWallToggler>();
+        toggler.walls.AddRange(wallsUnderBox);
+        wallsUnderBox.ForEach(x => x.SetControlledBySpecificWallToggle());
+        toggler.Setup();
     }
 
     void OnTriggerEnter(Collider coll)
