@@ -13,7 +13,7 @@ public static class StartOnceScene
 		typeof(SafeHouseController), typeof(SafeHouseItemDragController), typeof(BlackMarketController),
 		typeof(JobSelectionController), typeof(CharacterCreationController), typeof(TutorialPromptController),
 		typeof(PlayerStats), typeof(OverworldInventoryController), typeof(OverworldJournalController),
-		typeof(SteamAchievements),
+		typeof(GameDataController).Assembly.GetType("SteamAchievements"),
 	};
 
 	public static void Build()
