@@ -8,7 +8,7 @@ public static class StartOnceScene
 	static readonly Type[] Controllers =
 	{
 		typeof(GameDataController), typeof(GameSettings), typeof(LocalSettings), typeof(InputManager),
-		typeof(AudioEventData), typeof(SoundController), typeof(LoadingScreenController), typeof(UIController),
+		typeof(AudioEventData), typeof(SoundController), typeof(LoadingScreenController),
 		typeof(CutsceneController), typeof(DialogueController), typeof(QuestController), typeof(BarController),
 		typeof(SafeHouseController), typeof(SafeHouseItemDragController), typeof(BlackMarketController),
 		typeof(JobSelectionController), typeof(CharacterCreationController), typeof(TutorialPromptController),
