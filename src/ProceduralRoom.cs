@@ -509,19 +509,6 @@ public class ProceduralRoom : MonoBehaviour
         }
     }
 
-    public void DestroySelf(bool destroyGo = true)
-    {
-        // Without destroyGo only this component goes and the room's objects stay.
-        if (destroyGo)
-        {
-            GameObject.Destroy(gameObject);
-        }
-        else
-        {
-            Destroy(this);
-        }
-    }
-
     public ProceduralRoomType GetFinalProceduralRoomType()
     {
         // Dynamic rooms report their resolved DynamicType. Type checks elsewhere use this, except

@@ -541,7 +541,7 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 
 		if (Singleton<GameController>.instance.greyboxMode)
 		{
-			rooms.ToList().ForEach(x => x.DestroySelf(true));
+			rooms.ToList().ForEach(x => Destroy(x.gameObject));
 			rooms.Clear();
 		}
 
