@@ -23,34 +23,7 @@ public static class StartOnceScene
 			var go = new GameObject(type.Name, typeof(RectTransform));
 			var c = go.AddComponent(type);
 			Kit.Fill(c);
-			HideScreen(c);
+			Kit.HideScreens(c, true);
 		}
-	}
-
-	// What a controller shows sits under its screen ("Screen", or its screenGo / windowGo), hidden until it is
-	// shown; a controller without one keeps its parts hidden until it turns them on.
-	static void HideScreen(Component c)
-	{
-		var root = c.transform;
-		Transform holder = root.Find("Screen");
-		foreach (var name in new[] { "screenGo", "windowGo" })
-		{
-			var field = c.GetType().GetField(name);
-			if (holder == null && field != null && field.GetValue(c) is GameObject)
-				holder = ((GameObject)field.GetValue(c)).transform;
-		}
-		var parts = new System.Collections.Generic.List<Transform>();
-		foreach (Transform child in root)
-			if (child != holder && !Kit.IsLookedUp(c, child.name))
-				parts.Add(child);
-		foreach (var part in parts)
-		{
-			if (holder != null)
-				part.SetParent(holder, false);
-			else
-				part.gameObject.SetActive(false);
-		}
-		if (holder != null)
-			holder.gameObject.SetActive(false);
 	}
 }

@@ -39,5 +39,6 @@ public static class StartScene
 		menu.eventSystemController.gameObject.AddComponent<StandaloneInputModule>();
 
 		Kit.Fill(menu);
+		Kit.HideScreens(menu, false);
 	}
 }
