@@ -10,6 +10,7 @@ public static class Boot
 	{
 		Engine.RegisterScene("Start", StartScene.Build);
 		Engine.RegisterScene("StartOnce", StartOnceScene.Build);
+		Engine.RegisterScene("ProceduralLevel", MissionScene.Build);
 		InitConfigs();
 		SceneManager.LoadScene("Start");
 		// The menu loads StartOnce, then sets itself up.

@@ -1,0 +1,94 @@
+// Scene "ProceduralLevel" (the tutorials' scenes load the same way): the mission's controllers, the player,
+// the camera rig, the in-game UI with its panels, the van and the level root with the procedural generator
+// and a small house layout, named and nested as the mission code looks them up.
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class MissionScene
+{
+	// One root object each, found through Singleton<T>.instance.
+	static readonly Type[] Controllers =
+	{
+		typeof(GameController), typeof(ConfigData), typeof(RoomController), typeof(ClueController), typeof(HazardController),
+		typeof(EnemySpawner), typeof(ItemDatabase), typeof(Prefabs), typeof(Materials), typeof(Textures), typeof(Sounds),
+		typeof(JournalWeaknessExploitationPopup), typeof(ElectricalBoxController), typeof(GasBoxController),
+		typeof(StorageBoxController),
+	};
+
+	public static void Build()
+	{
+		MissionPrefabs.Register();
+		MissionItemModels.Register();
+		MissionItemModels.LinkUnsetModels();
+		MissionSettings.Apply(Singleton<GameSettings>.instance);
+		foreach (var type in Controllers)
+		{
+			var c = new GameObject(type.Name).AddComponent(type);
+			Kit.Fill(c);
+			// What a controller shows (the trap boxes' screens) stays hidden until shown.
+			Kit.HideScreens(c, true);
+		}
+		MissionPlayer.Build();
+		Camera();
+		MissionUI.Build();
+		Van();
+		MissionHouse.Build();
+	}
+
+	// The camera rig: the controller moves the rig, its final camera under pitch/zoom holds the camera,
+	// the blur camera, the insanity effect and the effect cameras it switches.
+	static void Camera()
+	{
+		var rig = new GameObject("CameraController");
+		rig.AddComponent<CameraShake>();
+		var zoom = Kit.Path(rig.transform, "pitch/zoom").transform;
+		zoom.localPosition = new Vector3(0f, 12f, -8f);
+		zoom.localEulerAngles = new Vector3(55f, 0f, 0f);
+		var properties = Kit.Add<CameraControllerProperties>(zoom, "FinalCamera");
+		var camera = Kit.Add<UnityEngine.Camera>(properties.transform, "camera");
+		camera.tag = "MainCamera";
+		Kit.Add<UnityEngine.Camera>(properties.transform, "Camera Blur").enabled = false;
+		var insanity = Kit.Path(properties.transform, "Insanity");
+		insanity.AddComponent<UnityStandardAssets.ImageEffects.MotionBlur>();
+		insanity.AddComponent<UnityStandardAssets.ImageEffects.Vortex>();
+		insanity.AddComponent<InsanityEffect>();
+		// The effect cameras, hidden until an effect turns them on, with the effects the code gets from them.
+		properties.thermalCamera = Effect(properties.transform, "thermalCamera", typeof(ThermalCamera), typeof(UnityStandardAssets.ImageEffects.CameraBlendShape));
+		properties.glitchCamera = Effect(properties.transform, "glitchCamera", typeof(VideoGlitches.VideoGlitchShift), typeof(VideoGlitches.VideoGlitchNoiseDigital), typeof(CameraGlitch));
+		properties.nightmareCamera = Effect(properties.transform, "nightmareCamera", typeof(NightmareModeFade));
+		foreach (CameraFXEnum fx in Enum.GetValues(typeof(CameraFXEnum)))
+		{
+			var type = fx == CameraFXEnum.Concussion ? typeof(CameraFXTypeConcussion) : typeof(CameraFXType);
+			((CameraFXType)Effect(properties.transform, "fx_" + fx, type).GetComponent(type)).fxType = fx;
+		}
+		Kit.Fill(properties);
+		var controller = rig.AddComponent<CameraController>();
+		Kit.Set(controller, "offset", Vector3.zero);
+		Kit.Set(controller, "followSpeed", 5f);
+	}
+
+	static GameObject Effect(Transform rig, string name, params Type[] components)
+	{
+		var go = Kit.Path(rig, name);
+		go.SetActive(false);
+		foreach (var type in components)
+			go.AddComponent(type);
+		return go;
+	}
+
+	// The van the player drives in with: the trunk inventory, tagged for the code that finds it.
+	static void Van()
+	{
+		var van = new GameObject("Van");
+		van.tag = Tags.CarInventory;
+		van.transform.position = new Vector3(-6f, 0f, 3.5f);
+		var body = van.AddComponent<BoxCollider>();
+		body.center = new Vector3(0f, 1f, 0f);
+		body.size = new Vector3(2f, 2f, 4.5f);
+		van.AddComponent<Animation>();
+		van.AddComponent<HighlightableObject>();
+		Kit.Fill(van.AddComponent<TrunkInventoryController>());
+	}
+}

@@ -1,0 +1,127 @@
+// The mission scene's UI: the UIController canvas with a panel per PanelEnum, each a GameObject named as
+// UIController looks panels up (type name minus "UIPanel"), holding the elements its <Panel>ElementEnum
+// names (UIController keys them by panel, element kind and name); the EventSystem; and the screen effects.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class MissionUI
+{
+	// Panels active from the start: the HUD, the dev panel (its Start hides its GUI), and the panels
+	// GameController initializes at mission start, which must be active for that (their Initialize finds
+	// parts with GetComponentInChildren, which skips inactive objects).
+	static readonly HashSet<PanelEnum> ShownOnStart = new HashSet<PanelEnum>
+	{
+		PanelEnum.Game, PanelEnum.GameStatic, PanelEnum.Radar, PanelEnum.Dev, PanelEnum.PlayerInventory, PanelEnum.TrunkInventory,
+		PanelEnum.Journal
+	};
+
+	// Elements hidden until the code shows them (the thermal scanner's overlay).
+	static readonly HashSet<string> Hidden = new HashSet<string> { "ThermalOverlay" };
+
+	// Element kinds of the *ElementEnum classes and the element and UI components they stand for.
+	static readonly Dictionary<string, Type[]> Kinds = new Dictionary<string, Type[]>
+	{
+		{ "GameObject", new[] { typeof(UIElement) } },
+		{ "Text", new[] { typeof(Text), typeof(UITextElement) } },
+		{ "Image", new[] { typeof(Image), typeof(UIImageElement) } },
+		{ "Button", new[] { typeof(Image), typeof(Button), typeof(UIButtonElement) } },
+		{ "InputField", new[] { typeof(InputField), typeof(UIInputFieldElement) } },
+	};
+
+	// Children found relative to other found objects (paths and components), per panel.
+	static readonly Dictionary<PanelEnum, string[]> Parts = new Dictionary<PanelEnum, string[]>
+	{
+		{ PanelEnum.Game, new[] { "Difficulty/EasyButton:Button", "Difficulty/MediumButton:Button", "Difficulty/HardButton:Button",
+			"StartGameMessage:Text", "HealthBar:UiPlayerHealthRemoved", "HealthBar/PlayerHealthRemoved", "HealthBar/PlayerHealthFill",
+			"ThermalOverlay:UiGadgetThermal", "ThermalOverlay:UiFollowMouse", "ThermalOverlay/RecordIndicator", "ThermalOverlay/RecordFlash", "Indicators/UiDamageNumber:Text", "Indicators/UiDamageNumber:TranslateFollowUI",
+			"Stats/MiscItems/Medkit/Icon:Image", "Stats/MiscItems/Medkit/Text:Text", "Stats/MiscItems/Stimpack/Icon:Image",
+			"Stats/MiscItems/Stimpack/Text:Text", "Stats/MiscItems/Throwable/Icon:Image", "Stats/MiscItems/Throwable/Text:Text" } },
+		{ PanelEnum.PlayerInventory, new[] { "PlayerStats:PlayerStatsUIController", "PlayerStats/showStatsButton/show",
+			"PlayerStats/showStatsButton/hide", "PlayerStats/statHoverPopup/Bg/Text:Text" } },
+		{ PanelEnum.Journal, new[] { "notes:JournalNotesController" } },
+		{ PanelEnum.GameStatic, new[] { "GadgetParabolicIcon:UiFollowMouse", "GadgetParabolicIcon/GadgetParabolicRecord" } },
+	};
+
+	public static void Build()
+	{
+		var ui = new GameObject("UI", typeof(RectTransform));
+		var canvas = Kit.Path(ui.transform, "Main");
+		canvas.AddComponent<Canvas>();
+		canvas.AddComponent<CanvasScaler>();
+		canvas.tag = Tags.Canvas;
+		foreach (PanelEnum panel in Enum.GetValues(typeof(PanelEnum)))
+			Panel(canvas.transform, panel);
+
+		var events = Kit.Add<EventSystem>(ui.transform, "EventSystem");
+		events.tag = Tags.EventSystem;
+		events.gameObject.AddComponent<StandaloneInputModule>();
+		var controller = ui.AddComponent<UIController>();
+		controller.eventSystemController = events;
+		Kit.Fill(controller);
+		// The popups, menus and tables it holds stay hidden until shown.
+		Kit.HideScreens(controller, false);
+
+		Kit.Fill(Kit.Root<ScreenDamageEffectController>("ScreenDamageEffect"));
+		var warnings = Kit.Root<ScreenWarningController>("ScreenWarnings");
+		Kit.Fill(warnings);
+		((Image)Kit.Get(warnings, "ghastAttackImage")).gameObject.AddComponent<UiFadeSine>();
+	}
+
+	static void Panel(Transform canvas, PanelEnum name)
+	{
+		var type = typeof(UIPanel).Assembly.GetType(name + "UIPanel") ?? typeof(UIPanel);
+		var go = Kit.Path(canvas, name.ToString());
+		var panel = (UIPanel)go.AddComponent(type);
+		panel.showOnStartup = ShownOnStart.Contains(name);
+		string[] parts;
+		if (Parts.TryGetValue(name, out parts))
+			foreach (var part in parts)
+				AddPart(go.transform, part);
+		if (name == PanelEnum.PlayerInventory)
+		{
+			MissionInventory.PlayerSlots(go.transform);
+			// The stats window sits hidden in the panel; the panel updates it when shown.
+			go.transform.Find("PlayerStats").gameObject.SetActive(false);
+		}
+		if (name == PanelEnum.TrunkInventory)
+			MissionInventory.TrunkSlots(go.transform);
+		Kit.Fill(panel);
+
+		var elements = typeof(UIPanel).Assembly.GetType(name + "ElementEnum");
+		if (elements != null)
+			foreach (var kind in elements.GetNestedTypes())
+				foreach (var value in Enum.GetNames(kind))
+					Element(go.transform, value, Kinds[kind.Name]);
+	}
+
+	// "path" or "path:Component" under a panel.
+	static void AddPart(Transform panel, string entry)
+	{
+		var parts = entry.Split(':');
+		var go = Kit.Path(panel, parts[0]);
+		if (parts.Length < 2)
+			return;
+		var type = typeof(Text).Assembly.GetType("UnityEngine.UI." + parts[1]) ?? typeof(UIPanel).Assembly.GetType(parts[1]);
+		if (go.GetComponent(type) == null)
+		{
+			var c = go.AddComponent(type);
+			if (type.Assembly == typeof(UIPanel).Assembly)
+				Kit.Fill(c);
+		}
+	}
+
+	// The element object of that name: the one the panel already holds at any depth, else a new child.
+	static void Element(Transform panel, string name, Type[] components)
+	{
+		var t = panel.FindByName(name);
+		var go = t != null ? t.gameObject : Kit.Path(panel, name);
+		foreach (var c in components)
+			if (go.GetComponent(c) == null)
+				go.AddComponent(c);
+		if (Hidden.Contains(name))
+			go.SetActive(false);
+	}
+}
