@@ -5,8 +5,9 @@ using UnityEngine;
 
 public static class MissionPlayer
 {
-	// Where the player stands when the mission starts: in the Entrance room of the house.
-	public static readonly Vector3 Start = new Vector3(1.75f, 0f, 1.75f);
+	// Where the player stands when the mission starts: in the Entrance room of the house, in line with its
+	// front door and the van outside.
+	public static readonly Vector3 Start = new Vector3(1.75f, 0f, 0f);
 
 	// Bones under Root/COG the code finds by name (FindByName searches the whole tree).
 	static readonly string[] Bones =

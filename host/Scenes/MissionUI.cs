@@ -9,13 +9,15 @@ using UnityEngine.UI;
 
 public static class MissionUI
 {
-	// Panels active from the start: the HUD, the dev panel (its Start hides its GUI), and the panels
-	// GameController initializes at mission start, which must be active for that (their Initialize finds
-	// parts with GetComponentInChildren, which skips inactive objects).
-	static readonly HashSet<PanelEnum> ShownOnStart = new HashSet<PanelEnum>
+	// Panels shown from the start: the HUD, and the dev panel (its Start hides its GUI). The others are
+	// shown by the code when needed.
+	static readonly HashSet<PanelEnum> ShownOnStart = new HashSet<PanelEnum> { PanelEnum.Game, PanelEnum.GameStatic, PanelEnum.Radar, PanelEnum.Dev };
+
+	// Parts of a panel hidden until the code shows them (windows, messages, health bars, templates it clones).
+	static readonly Dictionary<PanelEnum, string[]> HiddenParts = new Dictionary<PanelEnum, string[]>
 	{
-		PanelEnum.Game, PanelEnum.GameStatic, PanelEnum.Radar, PanelEnum.Dev, PanelEnum.PlayerInventory, PanelEnum.TrunkInventory,
-		PanelEnum.Journal
+		{ PanelEnum.Game, new[] { "Difficulty", "BigMessage", "CompletedMission", "CompletedMissionPrompt", "RetreatedMission",
+			"RetreatCancelMessage", "StartGameMessage", "EnemyHealthbar", "BossHealthbar", "Indicators/Arrow", "Indicators/UiDamageNumber" } },
 	};
 
 	// Elements hidden until the code shows them (the thermal scanner's overlay).
@@ -36,7 +38,7 @@ public static class MissionUI
 	{
 		{ PanelEnum.Game, new[] { "Difficulty/EasyButton:Button", "Difficulty/MediumButton:Button", "Difficulty/HardButton:Button",
 			"StartGameMessage:Text", "HealthBar:UiPlayerHealthRemoved", "HealthBar/PlayerHealthRemoved", "HealthBar/PlayerHealthFill",
-			"ThermalOverlay:UiGadgetThermal", "ThermalOverlay:UiFollowMouse", "ThermalOverlay/RecordIndicator", "ThermalOverlay/RecordFlash", "Indicators/UiDamageNumber:Text", "Indicators/UiDamageNumber:TranslateFollowUI",
+			"InteractionTimer:TranslateFollowUI", "InteractionTimer/InteractionTimerPercentage", "ThermalOverlay:UiGadgetThermal", "ThermalOverlay:UiFollowMouse", "ThermalOverlay/RecordIndicator", "ThermalOverlay/RecordFlash", "Indicators/UiDamageNumber:Text", "Indicators/UiDamageNumber:TranslateFollowUI",
 			"Stats/MiscItems/Medkit/Icon:Image", "Stats/MiscItems/Medkit/Text:Text", "Stats/MiscItems/Stimpack/Icon:Image",
 			"Stats/MiscItems/Stimpack/Text:Text", "Stats/MiscItems/Throwable/Icon:Image", "Stats/MiscItems/Throwable/Text:Text" } },
 		{ PanelEnum.PlayerInventory, new[] { "PlayerStats:PlayerStatsUIController", "PlayerStats/showStatsButton/show",
@@ -95,6 +97,9 @@ public static class MissionUI
 			foreach (var kind in elements.GetNestedTypes())
 				foreach (var value in Enum.GetNames(kind))
 					Element(go.transform, value, Kinds[kind.Name]);
+		if (HiddenParts.TryGetValue(name, out parts))
+			foreach (var part in parts)
+				go.transform.Find(part).gameObject.SetActive(false);
 	}
 
 	// "path" or "path:Component" under a panel.

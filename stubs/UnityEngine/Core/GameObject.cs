@@ -225,9 +225,12 @@ namespace UnityEngine
 		}
 
 		// Depth first: this object, then each child in order. Without includeInactive only active objects count.
-		internal void CollectInChildren(Type type, bool includeInactive, List<Component> results, bool firstOnly)
+		// The object itself is searched whatever its active state; below it, without includeInactive, objects
+		// switched off (activeSelf false) and what they hold are skipped. The game relies on this: it finds
+		// parts of panels it has just hidden, and of clones made under hidden parents.
+		internal void CollectInChildren(Type type, bool includeInactive, List<Component> results, bool firstOnly, bool isRoot = true)
 		{
-			if (!includeInactive && !activeInHierarchy)
+			if (!includeInactive && !isRoot && !m_ActiveSelf)
 				return;
 			foreach (var c in m_Components)
 			{
@@ -240,7 +243,7 @@ namespace UnityEngine
 			}
 			foreach (var child in m_Transform.m_Children.ToArray())
 			{
-				child.m_GameObject.CollectInChildren(type, includeInactive, results, firstOnly);
+				child.m_GameObject.CollectInChildren(type, includeInactive, results, firstOnly, false);
 				if (firstOnly && results.Count > 0)
 					return;
 			}
