@@ -18,6 +18,11 @@ public static class MissionItemModels
 				go.AddComponent<TorchModelProperties>();
 				Child(go, "FlashlightHalo");
 				Child(go, "BlacklightHalo");
+				Child(go, "blacklight_main").AddComponent<Light>();
+				var controller = go.AddComponent<TorchItemController>();
+				controller.blacklightPointLight = Child(go, "blacklight_point_light");
+				controller.blacklightPointLight.AddComponent<Light>();
+				controller.blacklightPointLightStartingPosition = Child(go, "blacklight_point_light (start)");
 			}) },
 		{ ItemType.Gun, ("Prefabs/Items/Gun", Gun) },
 		{ ItemType.Sidearm, ("Prefabs/Items/Sidearm", Gun) },

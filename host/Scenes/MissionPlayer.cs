@@ -75,7 +75,11 @@ public static class MissionPlayer
 		Kit.Add<Light>(blacklight.transform, "point_light");
 		var blacklightController = blacklight.AddComponent<BlacklightController>();
 		blacklightController.pointLight = blacklight.transform.Find("point_light").gameObject;
-		Kit.Fill(blacklight.AddComponent<TorchFlicker>());
+		var flicker = blacklight.AddComponent<TorchFlicker>();
+		flicker.lights = new List<Light> { Kit.Add<Light>(blacklight.transform, "torch_face"), Kit.Add<Light>(blacklight.transform, "torch_point_light") };
+		// The torch model in hand holds the blacklight's main light, found by this name.
+		flicker.blacklightExtraLight = "blacklight_main";
+		Kit.Fill(flicker);
 		Kit.Fill(blacklightController);
 		Kit.Path(lights, "Thermal").SetActive(false);
 		var nightVision = Kit.Path(lights, "night vision");

@@ -43,7 +43,12 @@ public static class MissionUI
 			"Stats/MiscItems/Stimpack/Text:Text", "Stats/MiscItems/Throwable/Icon:Image", "Stats/MiscItems/Throwable/Text:Text" } },
 		{ PanelEnum.PlayerInventory, new[] { "PlayerStats:PlayerStatsUIController", "PlayerStats/showStatsButton/show",
 			"PlayerStats/showStatsButton/hide", "PlayerStats/statHoverPopup/Bg/Text:Text" } },
-		{ PanelEnum.Journal, new[] { "notes:JournalNotesController" } },
+		{ PanelEnum.Journal, new[] { "notes:JournalNotesController", "CluePages/NextPage:Button", "CluePages/PreviousPage:Button",
+			"TreeController/MinionDeductions:JournalMinionEnemyDeductions", "CluePages/Pg1:JournalCluePageController",
+			"CluePages/Pg2:JournalCluePageController", "CluePages/Pg3:JournalCluePageController", "Marker:UiFollowMouse",
+			"EnemyDescription/WeaknessesLevel1:Text", "EnemyDescription/WeaknessesLevel1:JournalSelectableText", "HoverPopup:JournalHoverItemPopup",
+			"EnemyWeaknesses:CanvasGroup", "EnemyWeaknesses/lvl2Title:Text", "EnemyWeaknesses/lvl2Title/latin:Text", "EnemyWeaknesses/lvl3Title:Text",
+			"EnemyWeaknesses/lvl3Title/latin:Text" } },
 		{ PanelEnum.GameStatic, new[] { "GadgetParabolicIcon:UiFollowMouse", "GadgetParabolicIcon/GadgetParabolicRecord" } },
 	};
 
@@ -109,7 +114,8 @@ public static class MissionUI
 		var go = Kit.Path(panel, parts[0]);
 		if (parts.Length < 2)
 			return;
-		var type = typeof(Text).Assembly.GetType("UnityEngine.UI." + parts[1]) ?? typeof(UIPanel).Assembly.GetType(parts[1]);
+		var type = typeof(Text).Assembly.GetType("UnityEngine.UI." + parts[1]) ?? typeof(Text).Assembly.GetType("UnityEngine." + parts[1])
+			?? typeof(UIPanel).Assembly.GetType(parts[1]);
 		if (go.GetComponent(type) == null)
 		{
 			var c = go.AddComponent(type);
