@@ -11,6 +11,8 @@ public static class Boot
 		Engine.RegisterScene("Start", StartScene.Build);
 		Engine.RegisterScene("StartOnce", StartOnceScene.Build);
 		Engine.RegisterScene("ProceduralLevel", MissionScene.Build);
+		Engine.RegisterScene("Tutorial1", MissionScene.Build);
+		Engine.RegisterScene("Tutorial3", MissionScene.Build);
 		InitConfigs();
 		SceneManager.LoadScene("Start");
 		// The menu loads StartOnce, then sets itself up.
