@@ -8,10 +8,10 @@ using UnityEngine.UI;
 
 public static class MissionScene
 {
-	// One root object each, found through Singleton<T>.instance.
+	// One root object each, found through Singleton<T>.instance (GameController too, set up in Build).
 	static readonly Type[] Controllers =
 	{
-		typeof(GameController), typeof(ConfigData), typeof(RoomController), typeof(ClueController), typeof(HazardController),
+		typeof(ConfigData), typeof(RoomController), typeof(ClueController), typeof(HazardController),
 		typeof(EnemySpawner), typeof(ItemDatabase), typeof(Prefabs), typeof(Materials), typeof(Textures), typeof(Sounds),
 		typeof(JournalWeaknessExploitationPopup), typeof(ElectricalBoxController), typeof(GasBoxController),
 		typeof(StorageBoxController),
@@ -23,6 +23,10 @@ public static class MissionScene
 		MissionItemModels.Register();
 		MissionItemModels.LinkUnsetModels();
 		MissionSettings.Apply(Singleton<GameSettings>.instance);
+		// The mission starts with the van driving up to the house.
+		var game = new GameObject("GameController").AddComponent<GameController>();
+		game.DisableDrivingIntoMission = false;
+		Kit.Fill(game);
 		foreach (var type in Controllers)
 		{
 			var c = new GameObject(type.Name).AddComponent(type);
@@ -87,7 +91,9 @@ public static class MissionScene
 		var body = van.AddComponent<BoxCollider>();
 		body.center = new Vector3(0f, 1f, 0f);
 		body.size = new Vector3(2f, 2f, 4.5f);
-		van.AddComponent<Animation>();
+		// Its drive up to the house, the clip the code plays by the layout's name.
+		var drive = new AnimationClip { name = "house_layout_single_1_normal_1", length = 2f };
+		van.AddComponent<Animation>().AddClip(drive, drive.name);
 		van.AddComponent<HighlightableObject>();
 		Kit.Fill(van.AddComponent<TrunkInventoryController>());
 	}
