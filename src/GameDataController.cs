@@ -113,8 +113,8 @@ public class GameDataController : Singleton<GameDataController>
         gameData = newData;
         CreatePlayerData(newData, nickname, isMale, portraitName, classStats, skippedTutorials);
         CreateQuestData(newData);
-        SaveGame(slotIndex, true);
         currentSaveSlot = slotIndex;
+        SaveGame(slotIndex, true);
         RegisterAllDataCallbacks();
         AnalyticsController.StartedNewGame(nickname, isMale, portraitName, classStats);
     }

@@ -225,9 +225,11 @@ namespace UnityEngine
 		}
 
 		// Depth first: this object, then each child in order. Without includeInactive only active objects count.
-		internal void CollectInChildren(Type type, bool includeInactive, List<Component> results, bool firstOnly)
+		// Without includeInactive, objects switched off below the one searched from are skipped; the one searched from
+		// is searched even while it is inactive (the scripts look up parts of screens they have not shown yet).
+		internal void CollectInChildren(Type type, bool includeInactive, List<Component> results, bool firstOnly, bool isRoot = true)
 		{
-			if (!includeInactive && !activeInHierarchy)
+			if (!includeInactive && !isRoot && !activeSelf)
 				return;
 			foreach (var c in m_Components)
 			{
@@ -240,7 +242,7 @@ namespace UnityEngine
 			}
 			foreach (var child in m_Transform.m_Children.ToArray())
 			{
-				child.m_GameObject.CollectInChildren(type, includeInactive, results, firstOnly);
+				child.m_GameObject.CollectInChildren(type, includeInactive, results, firstOnly, false);
 				if (firstOnly && results.Count > 0)
 					return;
 			}
