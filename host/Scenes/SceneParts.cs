@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
+using UnityStandIn;
 
 public static class SceneParts
 {
@@ -17,13 +18,33 @@ public static class SceneParts
 		{ "JournalUIPanel", new[] { "EnemyDescription/WeaknessesLevel1:Text", "EnemyClasses/Poltergeists", "CantSummonGo:Text",
 			"CritterDescriptions:JournalCritterDescriptionsController", "CluePages:JournalCluePagesController",
 			"AllClueBonusStatsPopup:JournalAllClueBonusStatsPopup" } },
+		{ "CutsceneController", new[] { "screenGo:Canvas" } },
+		{ "CharacterCreationClassWindow", new[] { "skillPrefab:CharacterCreationItem", "skillPrefab/Icon:Image", "skillPrefab/Name:Text" } },
 		{ "JobSelectionLocationController", new[] { "barLocationGo:Button", "safehouseLocationGo:Button", "blackMarketLocationGo:Button" } },
+	};
+
+	// Parts whose own object is the screen or window their Show turns on: hidden until shown.
+	public static readonly HashSet<string> HiddenUntilShown = new HashSet<string>
+	{
+		"PauseMenuController", "ItemDataInfoPopup", "BlackMarketItemStatsWindow", "BlackMarketPlayerTab", "BlackMarketTab",
+		"BlueprintShopBlueprintStatsWindow", "BlueprintShopClueStatsWindow", "BlueprintShopController", "RecycleSkillPopupController",
+		"RewardPopupController", "SkillUpgradePopup", "JournalHoverItemPopup", "SafeHouseCraftingTable", "SafeHousePlayerItems",
+		"SafeHouseStorageItems", "SafeHouseTrunkItems", "LoadingTipController", "SplashScreenController",
+		"JournalCluePagesController", "JournalCritterDescriptionsController",
+	};
+
+	// Fields ("Class.field") holding a template the code clones, hidden in the scene (fields named *Prefab are too).
+	public static readonly HashSet<string> Templates = new HashSet<string>
+	{
+		"PopupController.buttonItem",
 	};
 
 	// Serialized values, set once the fields are filled.
 	static readonly Dictionary<string, Action<Component>> Values = new Dictionary<string, Action<Component>>
 	{
 		{ "SoundController", On<SoundController>(MixerGroups) },
+		{ "GameSettings", On<GameSettings>(Settings) },
+		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
 		{ "SettingsMenuController", On<SettingsMenuController>(Settings) },
 		{ "JobSelectionLocationController", On<JobSelectionLocationController>(JobBoard) },
 	};
@@ -39,6 +60,54 @@ public static class SceneParts
 	static Action<Component> On<T>(Action<T> set) where T : Component
 	{
 		return c => set((T)c);
+	}
+
+	// The player's inventory: a slot per kind of item it holds, numbered in the order of the equip key bindings
+	// (gun 1, sidearm 2, EMF 3, parabolic 4, thermal 5, trap 6, extra gear 7 and 8, countermeasure 9), then the rest;
+	// the ammo and attachment slots beside the guns come last.
+	static readonly ItemType[] InventorySlotOrder =
+	{
+		ItemType.Gun, ItemType.Sidearm, ItemType.Emf, ItemType.Parabolic, ItemType.Thermal, ItemType.BossTrap,
+		ItemType.ExtraGear, ItemType.ExtraGear, ItemType.Countermeasure, ItemType.Torch, ItemType.Medkit, ItemType.Stimpack,
+		ItemType.Armour, ItemType.Headgear, ItemType.Boots, ItemType.Lense, ItemType.ArmourAttachment, ItemType.BootsAttachment,
+		ItemType.UtilityItem, ItemType.Misc, ItemType.Ringer,
+	};
+
+	static void Settings(GameSettings c)
+	{
+		int position = 0;
+		foreach (var type in InventorySlotOrder)
+		{
+			position++;
+			if (type != ItemType.ExtraGear)
+				c.PlayerInventorySlotPositions.Add(new InventoryItemTypeSlotPosition { itemType = type, slotPosition = position });
+		}
+		c.PlayerInventoryExtraGear1SlotPosition = 7;
+		c.PlayerInventoryExtraGear2SlotPosition = 8;
+		c.PlayerInventoryGunBulletSlotPosition = ++position;
+		c.PlayerInventoryGunAttachmentSlotPosition = ++position;
+		c.PlayerInventoryGunSightSlotPosition = ++position;
+		c.PlayerInventoryGunAttachmentBulletSlotPosition = ++position;
+		c.PlayerInventorySidearmBulletSlotPosition = ++position;
+		c.PlayerInventorySidearmAttachmentSlotPosition = ++position;
+		c.PlayerInventorySidearmAttachmentBulletSlotPosition = ++position;
+	}
+
+	// A cutscene prefab per CutsceneType; its pictures are not here, so it is held Escape to skip, or a click once it
+	// shows its continue prompt.
+	static void Cutscenes(CutsceneController c)
+	{
+		foreach (CutsceneType type in Enum.GetValues(typeof(CutsceneType)))
+		{
+			var prefab = Engine.CreatePrefab("Cutscene" + type, go =>
+			{
+				var cutscene = go.AddComponent<Cutscene>();
+				cutscene.cutsceneType = type;
+				cutscene.holdTimeForSkip = 1f;
+				Kit.Fill(cutscene);
+			});
+			c.cutscenes.Add(new CutsceneContainer { cutsceneType = type, cutscenePrefab = prefab });
+		}
 	}
 
 	// One mixer, a group per AudioMixerType; each exposes "<type>Volume".
@@ -96,11 +165,11 @@ public static class SceneParts
 	static void JobBoard(JobSelectionLocationController c)
 	{
 		Offer(c, c.tutorial3Mission, JobSelectionMissionType.Tutorial3, "Config/Game/Missions/Mission_Tutorial3");
-		Offer(c, c.clearHouseQuest6Mission, JobSelectionMissionType.ClearHouseQuest6, "Config/Game/Missions/MainMissions/Mission_Scouting1");
-		Offer(c, c.findAllSignsQuest7Mission, JobSelectionMissionType.FindAllCluesQuest7, "Config/Game/Missions/MainMissions/Mission_Scouting1");
+		Offer(c, c.clearHouseQuest6Mission, JobSelectionMissionType.ClearHouseQuest6, "Config/Game/Missions/QuestMissions/Mission_ClearHouseQuest6");
+		Offer(c, c.findAllSignsQuest7Mission, JobSelectionMissionType.FindAllCluesQuest7, "Config/Game/Missions/QuestMissions/Mission_FindAllCluesQuest7");
 		foreach (var type in new[] { JobSelectionMissionType.Scouting, JobSelectionMissionType.Infested, JobSelectionMissionType.Scouting2, JobSelectionMissionType.Hunting })
 			for (int i = 1; i <= 2; i++)
-				Offer(c, Kit.Add<JobSelectionMission>(c.transform, "Missions/" + type + i), type, null);
+				Offer(c, Kit.Add<JobSelectionMission>(c.transform, "Missions/" + type + "_" + i), type, null);
 		c.jobFadeInterval = new FloatRange(20f, 40f);
 		c.jobReappearInterval = new FloatRange(2f, 5f);
 		c.minDurationForJobToStay = 30f;
