@@ -20,6 +20,13 @@ public static class SceneParts
 			"AllClueBonusStatsPopup:JournalAllClueBonusStatsPopup" } },
 		{ "CutsceneController", new[] { "screenGo:Canvas" } },
 		{ "CharacterCreationClassWindow", new[] { "skillPrefab:CharacterCreationItem", "skillPrefab/Icon:Image", "skillPrefab/Name:Text" } },
+		{ "SafeHouseController", new[] { "leftStorageTabButton/Title:Image", "leftStorageTabButton/Title:CanvasGroup", "leftStorageTabButton/Stikeout",
+			"rightStorageTabButton/Title:Image", "rightStorageTabButton/Title:CanvasGroup", "rightStorageTabButton/Stikeout",
+			"trunkTabButton/Title:Image", "trunkTabButton/Title:CanvasGroup", "playerInventoryTabButton/Title:Image",
+			"playerInventoryTabButton/Title:CanvasGroup" } },
+		{ "JobSelectionMissionInfo", new[] { "rewardItemPrefab:JobSelectionMissionInfoRewardInfo", "rewardItemPrefab/Title:Text",
+			"rewardItemPrefab/Value:Text", "fullCompletionRewardItem/Title:Text", "fullCompletionRewardItem/Value:Text",
+			"startButtonDisabledMessageGo/Bg/Message:Text" } },
 		{ "JobSelectionLocationController", new[] { "barLocationGo:Button", "safehouseLocationGo:Button", "blackMarketLocationGo:Button" } },
 	};
 
@@ -30,7 +37,13 @@ public static class SceneParts
 		"BlueprintShopBlueprintStatsWindow", "BlueprintShopClueStatsWindow", "BlueprintShopController", "RecycleSkillPopupController",
 		"RewardPopupController", "SkillUpgradePopup", "JournalHoverItemPopup", "SafeHouseCraftingTable", "SafeHousePlayerItems",
 		"SafeHouseStorageItems", "SafeHouseTrunkItems", "LoadingTipController", "SplashScreenController",
-		"JournalCluePagesController", "JournalCritterDescriptionsController",
+		"JournalCluePagesController", "JournalCritterDescriptionsController", "JobSelectionMissionInfo", "QuestPopupController",
+	};
+
+	// GameObject fields ("Class.field") that are containers always shown with their screen (others start hidden).
+	public static readonly HashSet<string> Shown = new HashSet<string>
+	{
+		"JobSelectionMissionInfo.cluesDetectedGo", "JobSelectionMissionInfo.fullCompletionRewardItem",
 	};
 
 	// Fields ("Class.field") holding a template the code clones, hidden in the scene (fields named *Prefab are too).
@@ -45,6 +58,8 @@ public static class SceneParts
 		{ "SoundController", On<SoundController>(MixerGroups) },
 		{ "GameSettings", On<GameSettings>(Settings) },
 		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
+		{ "JobSelectionMissionInfo", On<JobSelectionMissionInfo>(c => EachOf<InvestigationClueType>(type =>
+			Kit.Add<JobSelectionMissionInfoClueIcons>(c.cluesDetectedGo.transform, type.ToString()).clueType = type)) },
 		{ "SettingsMenuController", On<SettingsMenuController>(Settings) },
 		{ "JobSelectionLocationController", On<JobSelectionLocationController>(JobBoard) },
 	};
@@ -55,6 +70,12 @@ public static class SceneParts
 		for (var type = c.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
 			if (Values.TryGetValue(type.Name, out set))
 				set(c);
+	}
+
+	static void EachOf<E>(Action<E> act)
+	{
+		foreach (E value in Enum.GetValues(typeof(E)))
+			act(value);
 	}
 
 	static Action<Component> On<T>(Action<T> set) where T : Component
