@@ -11,9 +11,12 @@ public static class Boot
 		Engine.RegisterScene("Start", StartScene.Build);
 		Engine.RegisterScene("StartOnce", StartOnceScene.Build);
 		InitConfigs();
+		SceneParts.RegisterPrefabs();
 		SceneManager.LoadScene("Start");
 		// The menu loads StartOnce, then sets itself up.
 		Engine.Run(1f);
+		// The configs built in code: missions set them up again, but the overworld journal reads them before any mission.
+		Singleton<ConfigData>.instance.Setup();
 	}
 
 	// Each config sets its static `so` in Init, as the engine's preloading of these assets did.

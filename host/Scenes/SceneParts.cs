@@ -20,6 +20,14 @@ public static class SceneParts
 			"AllClueBonusStatsPopup:JournalAllClueBonusStatsPopup" } },
 		{ "CutsceneController", new[] { "screenGo:Canvas" } },
 		{ "CharacterCreationClassWindow", new[] { "skillPrefab:CharacterCreationItem", "skillPrefab/Icon:Image", "skillPrefab/Name:Text" } },
+		{ "QuickMenuController", new[] { "screenGo:CanvasGroup" } },
+		{ "SafeHousePlayerItems", new[] { "PlayerStats:PlayerStatsUIController" } },
+		{ "PlayerStatsUIController", new[] { "showStatsButton/show", "showStatsButton/hide", "statHoverPopup/Bg" } },
+		{ "JournalCluePagesController", new[] { "NextPage:Button", "PreviousPage:Button", "Pg1:JournalCluePageController",
+			"Pg1/Clue1:JournalClueInformation", "Pg1/Clue2:JournalClueInformation", "Pg2:JournalCluePageController",
+			"Pg2/Clue1:JournalClueInformation", "Pg2/Clue2:JournalClueInformation", "Pg3:JournalCluePageController",
+			"Pg3/Clue1:JournalClueInformation", "Pg3/Clue2:JournalClueInformation" } },
+		{ "SkillUpgradeTable", new[] { "investigationTabButton/Selected", "gunsTabButton/Selected", "survivalTabButton/Selected", "trapsTabButton/Selected" } },
 		{ "SafeHouseController", new[] { "leftStorageTabButton/Title:Image", "leftStorageTabButton/Title:CanvasGroup", "leftStorageTabButton/Stikeout",
 			"rightStorageTabButton/Title:Image", "rightStorageTabButton/Title:CanvasGroup", "rightStorageTabButton/Stikeout",
 			"trunkTabButton/Title:Image", "trunkTabButton/Title:CanvasGroup", "playerInventoryTabButton/Title:Image",
@@ -37,7 +45,7 @@ public static class SceneParts
 		"BlueprintShopBlueprintStatsWindow", "BlueprintShopClueStatsWindow", "BlueprintShopController", "RecycleSkillPopupController",
 		"RewardPopupController", "SkillUpgradePopup", "JournalHoverItemPopup", "SafeHouseCraftingTable", "SafeHousePlayerItems",
 		"SafeHouseStorageItems", "SafeHouseTrunkItems", "LoadingTipController", "SplashScreenController",
-		"JournalCluePagesController", "JournalCritterDescriptionsController", "JobSelectionMissionInfo", "QuestPopupController",
+		"JournalCluePagesController", "JobSelectionMissionInfo", "QuestPopupController",
 	};
 
 	// GameObject fields ("Class.field") that are containers always shown with their screen (others start hidden).
@@ -52,12 +60,42 @@ public static class SceneParts
 		"PopupController.buttonItem",
 	};
 
+	// Prefabs the code loads from Resources, built once: path and the components the code gets from them.
+	static readonly Dictionary<string, Type[]> ResourcePrefabs = new Dictionary<string, Type[]>
+	{
+		{ "Prefabs/UI/InventorySlotLockedBySkill", new[] { typeof(Image) } },
+		{ "Prefabs/UI/UnlearnSkillButton", new[] { typeof(Image), typeof(Button), typeof(SkillUpgradeItemUnlearnButton) } },
+	};
+
+	public static void RegisterPrefabs()
+	{
+		foreach (var entry in ResourcePrefabs)
+		{
+			var name = entry.Key.Substring(entry.Key.LastIndexOf('/') + 1);
+			Engine.RegisterResource(entry.Key, Engine.CreatePrefab(name, go =>
+			{
+				go.AddComponent<RectTransform>();
+				foreach (var type in entry.Value)
+					Kit.Fill(go.AddComponent(type));
+			}));
+		}
+	}
+
 	// Serialized values, set once the fields are filled.
 	static readonly Dictionary<string, Action<Component>> Values = new Dictionary<string, Action<Component>>
 	{
 		{ "SoundController", On<SoundController>(MixerGroups) },
 		{ "GameSettings", On<GameSettings>(Settings) },
 		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
+		// The code's comment gives 3 entries a page as its example.
+		{ "JournalCritterDescriptionsController", On<JournalCritterDescriptionsController>(c => c.numEntriesPerPage = 3) },
+		// A tree per tab; which skill sits in which tree was the scene's layout, not here, so the trees start empty.
+		{ "SkillUpgradeTable", On<SkillUpgradeTable>(c => EachOf<UpgradeTreeTabType>(type =>
+		{
+			var tree = Kit.Add<SkillUpgradeTree>(c.screenGo.transform, "Trees/" + type);
+			tree.upgradeTreeTabType = type;
+			c.upgradeTrees.Add(tree);
+		})) },
 		{ "JobSelectionMissionInfo", On<JobSelectionMissionInfo>(c => EachOf<InvestigationClueType>(type =>
 			Kit.Add<JobSelectionMissionInfoClueIcons>(c.cluesDetectedGo.transform, type.ToString()).clueType = type)) },
 		{ "SettingsMenuController", On<SettingsMenuController>(Settings) },

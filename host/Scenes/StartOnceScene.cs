@@ -12,7 +12,7 @@ public static class StartOnceScene
 		typeof(CutsceneController), typeof(DialogueController), typeof(QuestController), typeof(BarController),
 		typeof(SafeHouseController), typeof(SafeHouseItemDragController), typeof(BlackMarketController),
 		typeof(JobSelectionController), typeof(CharacterCreationController), typeof(TutorialPromptController),
-		typeof(PlayerStats), typeof(OverworldInventoryController), typeof(OverworldJournalController),
+		typeof(PlayerStats), typeof(OverworldInventoryController), typeof(OverworldJournalController), typeof(Prefabs), typeof(ConfigData),
 		typeof(GameDataController).Assembly.GetType("SteamAchievements"),
 	};
 
