@@ -1,11 +1,25 @@
+using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // Scene "Start": the main menu canvas with its controller and the screens it holds, named and nested as
-// MainMenuController.Awake finds them.
+// MainMenuController.Awake finds them, and the controllers the menu and the game reach through
+// Singleton<T>.instance, one root object each, with their screens and parts. Leaving a game reloads this scene,
+// so they all start afresh with the menu.
 public static class StartScene
 {
+	static readonly Type[] Controllers =
+	{
+		typeof(GameDataController), typeof(GameSettings), typeof(LocalSettings), typeof(InputManager),
+		typeof(AudioEventData), typeof(SoundController), typeof(LoadingScreenController),
+		typeof(CutsceneController), typeof(DialogueController), typeof(QuestController), typeof(BarController),
+		typeof(SafeHouseController), typeof(SafeHouseItemDragController), typeof(BlackMarketController),
+		typeof(JobSelectionController), typeof(CharacterCreationController), typeof(TutorialPromptController),
+		typeof(PlayerStats), typeof(OverworldInventoryController), typeof(OverworldJournalController), typeof(Prefabs),
+		typeof(ConfigData), typeof(GameDataController).Assembly.GetType("SteamAchievements"),
+	};
+
 	public static void Build()
 	{
 		var menu = Kit.Root<MainMenuController>("MainMenuCanvas");
@@ -40,5 +54,13 @@ public static class StartScene
 
 		Kit.Fill(menu);
 		Kit.HideScreens(menu, false);
+
+		foreach (var type in Controllers)
+		{
+			var go = new GameObject(type.Name, typeof(RectTransform));
+			var c = go.AddComponent(type);
+			Kit.Fill(c);
+			Kit.HideScreens(c, true);
+		}
 	}
 }

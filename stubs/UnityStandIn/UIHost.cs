@@ -73,7 +73,8 @@ namespace UnityStandIn
 
 		// ---- click, hover, type ----
 
-		// Clicks the active object of that name, path from its root, or path suffix; clickable and
+		// Clicks the active object of that name, path from its root, or path suffix (else the clickable object whose
+		// label reads that text); clickable and
 		// interactable objects are preferred, then the first in hierarchy order. Sends pointer
 		// enter (and exit to the object hovered before), down, up and click as the EventSystem
 		// would: down, up and click go to the nearest object up the hierarchy that handles them.
@@ -326,7 +327,22 @@ namespace UnityStandIn
 					bestRank = rank;
 				}
 			}
-			return best;
+			return best ?? FindByLabel(key);
+		}
+
+		// The clickable object whose label (a Text on it or under it) reads that text, for clones that share a name.
+		private static GameObject FindByLabel(string label)
+		{
+			foreach (GameObject go in ActiveObjects())
+			{
+				Text text = go.GetComponent<Text>();
+				if (text == null || !text.isActiveAndEnabled || !string.Equals(text.text.Trim(), label, StringComparison.OrdinalIgnoreCase)) continue;
+				for (Transform t = go.transform; t != null; t = t.parent)
+				{
+					if (IsClickable(t.gameObject)) return IsBlocked(t.gameObject) ? null : t.gameObject;
+				}
+			}
+			return null;
 		}
 
 		// 4 clickable and interactable, 3 clickable but not interactable, 2 hover only, 1 other;
