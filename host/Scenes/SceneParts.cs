@@ -20,6 +20,11 @@ public static class SceneParts
 			"AllClueBonusStatsPopup:JournalAllClueBonusStatsPopup" } },
 		{ "CutsceneController", new[] { "screenGo:Canvas" } },
 		{ "CharacterCreationClassWindow", new[] { "skillPrefab:CharacterCreationItem", "skillPrefab/Icon:Image", "skillPrefab/Name:Text" } },
+		{ "BlackMarketController", new[] { "tabTitlePrefab:Button", "tabTitlePrefab/Name:Text", "tabTitlePrefab/Selected" } },
+		{ "BlackMarketPlayerTab", new[] { "playerItemsScrollRect/Grid:GridLayoutGroup" } },
+		{ "BlackMarketItem", new[] { "selectedGo:Image" } },
+		{ "BlackMarketItemStatsWindow", new[] { "statsPrefab/Bg", "statsPrefab/Name:Text", "statsPrefab/Value:Text" } },
+		{ "BlackMarketTab", new[] { "Items:ScrollRect", "Items/Grid:GridLayoutGroup" } },
 		{ "QuickMenuController", new[] { "screenGo:CanvasGroup" } },
 		{ "SafeHousePlayerItems", new[] { "PlayerStats:PlayerStatsUIController" } },
 		{ "PlayerStatsUIController", new[] { "showStatsButton/show", "showStatsButton/hide", "statHoverPopup/Bg" } },
@@ -81,12 +86,19 @@ public static class SceneParts
 		}
 	}
 
+	// Engine components on an object of that class that other classes get from it.
+	public static readonly Dictionary<string, string[]> Own = new Dictionary<string, string[]>
+	{
+		{ "BlackMarketItem", new[] { "Button" } },
+	};
+
 	// Serialized values, set once the fields are filled.
 	static readonly Dictionary<string, Action<Component>> Values = new Dictionary<string, Action<Component>>
 	{
 		{ "SoundController", On<SoundController>(MixerGroups) },
 		{ "GameSettings", On<GameSettings>(Settings) },
 		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
+		{ "BlackMarketController", On<BlackMarketController>(Store) },
 		// The code's comment gives 3 entries a page as its example.
 		{ "JournalCritterDescriptionsController", On<JournalCritterDescriptionsController>(c => c.numEntriesPerPage = 3) },
 		// A tree per tab; which skill sits in which tree was the scene's layout, not here, so the trees start empty.
@@ -150,6 +162,44 @@ public static class SceneParts
 		c.PlayerInventorySidearmBulletSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentBulletSlotPosition = ++position;
+	}
+
+	// The black market's hotspots, and the tabs each opens with the kinds of items they list, grouped as
+	// BlackMarketStoreItemConfigs groups its stock (guns, gear, tools).
+	static readonly ItemType[] Ammo =
+	{
+		ItemType.PistolAmmo, ItemType.RevolverAmmo, ItemType.SmgAmmo, ItemType.CarbineAmmo, ItemType.ShotgunAmmo,
+		ItemType.RocketLauncherAmmo, ItemType.GrenadeLauncherAmmo, ItemType.FlameThrowerAmmo, ItemType.HighCaliberRifleAmmo,
+		ItemType.MinigunAmmo, ItemType.NailGunAmmo, ItemType.PocketHandgunAmmo,
+	};
+
+	static readonly Dictionary<BlackMarketHotspotType, (string name, ItemType[] types)[]> StoreTabs = new Dictionary<BlackMarketHotspotType, (string, ItemType[])[]>
+	{
+		{ BlackMarketHotspotType.Guns, new[] { ("Guns", new[] { ItemType.Gun, ItemType.Sidearm }), ("Ammo", Ammo),
+			("Attachments", new[] { ItemType.GunAttachment, ItemType.GunSight }) } },
+		{ BlackMarketHotspotType.Gear, new[] { ("Gear", new[] { ItemType.Headgear, ItemType.Armour, ItemType.Boots }),
+			("Attachments", new[] { ItemType.Lense, ItemType.ArmourAttachment, ItemType.BootsAttachment }) } },
+		{ BlackMarketHotspotType.Gadgets, new[] { ("Gadgets", new[] { ItemType.Emf, ItemType.Thermal, ItemType.Parabolic, ItemType.Torch, ItemType.UtilityItem }),
+			("Medical", new[] { ItemType.Medkit, ItemType.Stimpack }), ("Extra Gear", new[] { ItemType.ExtraGear }), ("Unlocks", new[] { ItemType.FakeItem }) } },
+		{ BlackMarketHotspotType.TrapsBaits, new[] { ("Traps", new[] { ItemType.BossTrap, ItemType.Countermeasure, ItemType.Misc }) } },
+	};
+
+	static void Store(BlackMarketController c)
+	{
+		EachOf<BlackMarketHotspotType>(type =>
+			Kit.Add<BlackMarketHotspot>(c.transform, "Screen/Hotspots/" + type).hotspotType = type);
+		foreach (var hotspot in StoreTabs)
+		{
+			var data = new BlackMarketHotspotData { hotspotType = hotspot.Key, tabsData = new List<BlackMarketTabData>() };
+			foreach (var (name, types) in hotspot.Value)
+			{
+				var tab = Kit.Add<BlackMarketTab>(c.transform, "Screen/Tabs/" + hotspot.Key + "/" + name);
+				tab.itemTypes = new List<ItemType>(types);
+				tab.gameObject.SetActive(false);
+				data.tabsData.Add(new BlackMarketTabData { name = name, tab = tab });
+			}
+			c.hotspotData.Add(data);
+		}
 	}
 
 	// A cutscene prefab per CutsceneType; its pictures are not here, so it is held Escape to skip, or a click once it
