@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
+using UnityStandIn;
 
 public static class SceneParts
 {
@@ -17,13 +18,98 @@ public static class SceneParts
 		{ "JournalUIPanel", new[] { "EnemyDescription/WeaknessesLevel1:Text", "EnemyClasses/Poltergeists", "CantSummonGo:Text",
 			"CritterDescriptions:JournalCritterDescriptionsController", "CluePages:JournalCluePagesController",
 			"AllClueBonusStatsPopup:JournalAllClueBonusStatsPopup" } },
+		{ "CutsceneController", new[] { "screenGo:Canvas" } },
+		{ "CharacterCreationClassWindow", new[] { "skillPrefab:CharacterCreationItem", "skillPrefab/Icon:Image", "skillPrefab/Name:Text" } },
+		{ "BlackMarketController", new[] { "tabTitlePrefab:Button", "tabTitlePrefab/Name:Text", "tabTitlePrefab/Selected" } },
+		{ "BlackMarketPlayerTab", new[] { "playerItemsScrollRect/Grid:GridLayoutGroup" } },
+		{ "BlackMarketItem", new[] { "selectedGo:Image" } },
+		{ "BlackMarketItemStatsWindow", new[] { "statsPrefab/Bg", "statsPrefab/Name:Text", "statsPrefab/Value:Text" } },
+		{ "BlackMarketTab", new[] { "Items:ScrollRect", "Items/Grid:GridLayoutGroup" } },
+		{ "QuickMenuController", new[] { "screenGo:CanvasGroup" } },
+		{ "SafeHousePlayerItems", new[] { "PlayerStats:PlayerStatsUIController" } },
+		{ "PlayerStatsUIController", new[] { "showStatsButton/show", "showStatsButton/hide", "statHoverPopup/Bg" } },
+		{ "JournalCluePagesController", new[] { "NextPage:Button", "PreviousPage:Button", "Pg1:JournalCluePageController",
+			"Pg1/Clue1:JournalClueInformation", "Pg1/Clue2:JournalClueInformation", "Pg2:JournalCluePageController",
+			"Pg2/Clue1:JournalClueInformation", "Pg2/Clue2:JournalClueInformation", "Pg3:JournalCluePageController",
+			"Pg3/Clue1:JournalClueInformation", "Pg3/Clue2:JournalClueInformation" } },
+		{ "SkillUpgradeTable", new[] { "investigationTabButton/Selected", "gunsTabButton/Selected", "survivalTabButton/Selected", "trapsTabButton/Selected" } },
+		{ "SafeHouseController", new[] { "leftStorageTabButton/Title:Image", "leftStorageTabButton/Title:CanvasGroup", "leftStorageTabButton/Stikeout",
+			"rightStorageTabButton/Title:Image", "rightStorageTabButton/Title:CanvasGroup", "rightStorageTabButton/Stikeout",
+			"trunkTabButton/Title:Image", "trunkTabButton/Title:CanvasGroup", "playerInventoryTabButton/Title:Image",
+			"playerInventoryTabButton/Title:CanvasGroup" } },
+		{ "JobSelectionMissionInfo", new[] { "rewardItemPrefab:JobSelectionMissionInfoRewardInfo", "rewardItemPrefab/Title:Text",
+			"rewardItemPrefab/Value:Text", "fullCompletionRewardItem/Title:Text", "fullCompletionRewardItem/Value:Text",
+			"startButtonDisabledMessageGo/Bg/Message:Text" } },
 		{ "JobSelectionLocationController", new[] { "barLocationGo:Button", "safehouseLocationGo:Button", "blackMarketLocationGo:Button" } },
+	};
+
+	// Parts whose own object is the screen or window their Show turns on: hidden until shown.
+	public static readonly HashSet<string> HiddenUntilShown = new HashSet<string>
+	{
+		"PauseMenuController", "ItemDataInfoPopup", "BlackMarketItemStatsWindow", "BlackMarketPlayerTab", "BlackMarketTab",
+		"BlueprintShopBlueprintStatsWindow", "BlueprintShopClueStatsWindow", "BlueprintShopController", "RecycleSkillPopupController",
+		"RewardPopupController", "SkillUpgradePopup", "JournalHoverItemPopup", "SafeHouseCraftingTable", "SafeHousePlayerItems",
+		"SafeHouseStorageItems", "SafeHouseTrunkItems", "LoadingTipController", "SplashScreenController",
+		"JournalCluePagesController", "JobSelectionMissionInfo", "QuestPopupController",
+	};
+
+	// GameObject fields ("Class.field") that are containers always shown with their screen (others start hidden).
+	public static readonly HashSet<string> Shown = new HashSet<string>
+	{
+		"JobSelectionMissionInfo.cluesDetectedGo", "JobSelectionMissionInfo.fullCompletionRewardItem",
+	};
+
+	// Fields ("Class.field") holding a template the code clones, hidden in the scene (fields named *Prefab are too).
+	public static readonly HashSet<string> Templates = new HashSet<string>
+	{
+		"PopupController.buttonItem",
+	};
+
+	// Prefabs the code loads from Resources, built once: path and the components the code gets from them.
+	static readonly Dictionary<string, Type[]> ResourcePrefabs = new Dictionary<string, Type[]>
+	{
+		{ "Prefabs/UI/InventorySlotLockedBySkill", new[] { typeof(Image) } },
+		{ "Prefabs/UI/UnlearnSkillButton", new[] { typeof(Image), typeof(Button), typeof(SkillUpgradeItemUnlearnButton) } },
+	};
+
+	public static void RegisterPrefabs()
+	{
+		foreach (var entry in ResourcePrefabs)
+		{
+			var name = entry.Key.Substring(entry.Key.LastIndexOf('/') + 1);
+			Engine.RegisterResource(entry.Key, Engine.CreatePrefab(name, go =>
+			{
+				go.AddComponent<RectTransform>();
+				foreach (var type in entry.Value)
+					Kit.Fill(go.AddComponent(type));
+			}));
+		}
+	}
+
+	// Engine components on an object of that class that other classes get from it.
+	public static readonly Dictionary<string, string[]> Own = new Dictionary<string, string[]>
+	{
+		{ "BlackMarketItem", new[] { "Button" } },
 	};
 
 	// Serialized values, set once the fields are filled.
 	static readonly Dictionary<string, Action<Component>> Values = new Dictionary<string, Action<Component>>
 	{
 		{ "SoundController", On<SoundController>(MixerGroups) },
+		{ "GameSettings", On<GameSettings>(Settings) },
+		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
+		{ "BlackMarketController", On<BlackMarketController>(Store) },
+		// The code's comment gives 3 entries a page as its example.
+		{ "JournalCritterDescriptionsController", On<JournalCritterDescriptionsController>(c => c.numEntriesPerPage = 3) },
+		// A tree per tab; which skill sits in which tree was the scene's layout, not here, so the trees start empty.
+		{ "SkillUpgradeTable", On<SkillUpgradeTable>(c => EachOf<UpgradeTreeTabType>(type =>
+		{
+			var tree = Kit.Add<SkillUpgradeTree>(c.screenGo.transform, "Trees/" + type);
+			tree.upgradeTreeTabType = type;
+			c.upgradeTrees.Add(tree);
+		})) },
+		{ "JobSelectionMissionInfo", On<JobSelectionMissionInfo>(c => EachOf<InvestigationClueType>(type =>
+			Kit.Add<JobSelectionMissionInfoClueIcons>(c.cluesDetectedGo.transform, type.ToString()).clueType = type)) },
 		{ "SettingsMenuController", On<SettingsMenuController>(Settings) },
 		{ "JobSelectionLocationController", On<JobSelectionLocationController>(JobBoard) },
 	};
@@ -36,9 +122,101 @@ public static class SceneParts
 				set(c);
 	}
 
+	static void EachOf<E>(Action<E> act)
+	{
+		foreach (E value in Enum.GetValues(typeof(E)))
+			act(value);
+	}
+
 	static Action<Component> On<T>(Action<T> set) where T : Component
 	{
 		return c => set((T)c);
+	}
+
+	// The player's inventory: a slot per kind of item it holds, numbered in the order of the equip key bindings
+	// (gun 1, sidearm 2, EMF 3, parabolic 4, thermal 5, trap 6, extra gear 7 and 8, countermeasure 9), then the rest;
+	// the ammo and attachment slots beside the guns come last.
+	static readonly ItemType[] InventorySlotOrder =
+	{
+		ItemType.Gun, ItemType.Sidearm, ItemType.Emf, ItemType.Parabolic, ItemType.Thermal, ItemType.BossTrap,
+		ItemType.ExtraGear, ItemType.ExtraGear, ItemType.Countermeasure, ItemType.Torch, ItemType.Medkit, ItemType.Stimpack,
+		ItemType.Armour, ItemType.Headgear, ItemType.Boots, ItemType.Lense, ItemType.ArmourAttachment, ItemType.BootsAttachment,
+		ItemType.UtilityItem, ItemType.Misc, ItemType.Ringer,
+	};
+
+	static void Settings(GameSettings c)
+	{
+		int position = 0;
+		foreach (var type in InventorySlotOrder)
+		{
+			position++;
+			if (type != ItemType.ExtraGear)
+				c.PlayerInventorySlotPositions.Add(new InventoryItemTypeSlotPosition { itemType = type, slotPosition = position });
+		}
+		c.PlayerInventoryExtraGear1SlotPosition = 7;
+		c.PlayerInventoryExtraGear2SlotPosition = 8;
+		c.PlayerInventoryGunBulletSlotPosition = ++position;
+		c.PlayerInventoryGunAttachmentSlotPosition = ++position;
+		c.PlayerInventoryGunSightSlotPosition = ++position;
+		c.PlayerInventoryGunAttachmentBulletSlotPosition = ++position;
+		c.PlayerInventorySidearmBulletSlotPosition = ++position;
+		c.PlayerInventorySidearmAttachmentSlotPosition = ++position;
+		c.PlayerInventorySidearmAttachmentBulletSlotPosition = ++position;
+	}
+
+	// The black market's hotspots, and the tabs each opens with the kinds of items they list, grouped as
+	// BlackMarketStoreItemConfigs groups its stock (guns, gear, tools).
+	static readonly ItemType[] Ammo =
+	{
+		ItemType.PistolAmmo, ItemType.RevolverAmmo, ItemType.SmgAmmo, ItemType.CarbineAmmo, ItemType.ShotgunAmmo,
+		ItemType.RocketLauncherAmmo, ItemType.GrenadeLauncherAmmo, ItemType.FlameThrowerAmmo, ItemType.HighCaliberRifleAmmo,
+		ItemType.MinigunAmmo, ItemType.NailGunAmmo, ItemType.PocketHandgunAmmo,
+	};
+
+	static readonly Dictionary<BlackMarketHotspotType, (string name, ItemType[] types)[]> StoreTabs = new Dictionary<BlackMarketHotspotType, (string, ItemType[])[]>
+	{
+		{ BlackMarketHotspotType.Guns, new[] { ("Guns", new[] { ItemType.Gun, ItemType.Sidearm }), ("Ammo", Ammo),
+			("Attachments", new[] { ItemType.GunAttachment, ItemType.GunSight }) } },
+		{ BlackMarketHotspotType.Gear, new[] { ("Gear", new[] { ItemType.Headgear, ItemType.Armour, ItemType.Boots }),
+			("Attachments", new[] { ItemType.Lense, ItemType.ArmourAttachment, ItemType.BootsAttachment }) } },
+		{ BlackMarketHotspotType.Gadgets, new[] { ("Gadgets", new[] { ItemType.Emf, ItemType.Thermal, ItemType.Parabolic, ItemType.Torch, ItemType.UtilityItem }),
+			("Medical", new[] { ItemType.Medkit, ItemType.Stimpack }), ("Extra Gear", new[] { ItemType.ExtraGear }), ("Unlocks", new[] { ItemType.FakeItem }) } },
+		{ BlackMarketHotspotType.TrapsBaits, new[] { ("Traps", new[] { ItemType.BossTrap, ItemType.Countermeasure, ItemType.Misc }) } },
+	};
+
+	static void Store(BlackMarketController c)
+	{
+		EachOf<BlackMarketHotspotType>(type =>
+			Kit.Add<BlackMarketHotspot>(c.transform, "Screen/Hotspots/" + type).hotspotType = type);
+		foreach (var hotspot in StoreTabs)
+		{
+			var data = new BlackMarketHotspotData { hotspotType = hotspot.Key, tabsData = new List<BlackMarketTabData>() };
+			foreach (var (name, types) in hotspot.Value)
+			{
+				var tab = Kit.Add<BlackMarketTab>(c.transform, "Screen/Tabs/" + hotspot.Key + "/" + name);
+				tab.itemTypes = new List<ItemType>(types);
+				tab.gameObject.SetActive(false);
+				data.tabsData.Add(new BlackMarketTabData { name = name, tab = tab });
+			}
+			c.hotspotData.Add(data);
+		}
+	}
+
+	// A cutscene prefab per CutsceneType; its pictures are not here, so it is held Escape to skip, or a click once it
+	// shows its continue prompt.
+	static void Cutscenes(CutsceneController c)
+	{
+		foreach (CutsceneType type in Enum.GetValues(typeof(CutsceneType)))
+		{
+			var prefab = Engine.CreatePrefab("Cutscene" + type, go =>
+			{
+				var cutscene = go.AddComponent<Cutscene>();
+				cutscene.cutsceneType = type;
+				cutscene.holdTimeForSkip = 1f;
+				Kit.Fill(cutscene);
+			});
+			c.cutscenes.Add(new CutsceneContainer { cutsceneType = type, cutscenePrefab = prefab });
+		}
 	}
 
 	// One mixer, a group per AudioMixerType; each exposes "<type>Volume".
@@ -96,11 +274,11 @@ public static class SceneParts
 	static void JobBoard(JobSelectionLocationController c)
 	{
 		Offer(c, c.tutorial3Mission, JobSelectionMissionType.Tutorial3, "Config/Game/Missions/Mission_Tutorial3");
-		Offer(c, c.clearHouseQuest6Mission, JobSelectionMissionType.ClearHouseQuest6, "Config/Game/Missions/MainMissions/Mission_Scouting1");
-		Offer(c, c.findAllSignsQuest7Mission, JobSelectionMissionType.FindAllCluesQuest7, "Config/Game/Missions/MainMissions/Mission_Scouting1");
+		Offer(c, c.clearHouseQuest6Mission, JobSelectionMissionType.ClearHouseQuest6, "Config/Game/Missions/QuestMissions/Mission_ClearHouseQuest6");
+		Offer(c, c.findAllSignsQuest7Mission, JobSelectionMissionType.FindAllCluesQuest7, "Config/Game/Missions/QuestMissions/Mission_FindAllCluesQuest7");
 		foreach (var type in new[] { JobSelectionMissionType.Scouting, JobSelectionMissionType.Infested, JobSelectionMissionType.Scouting2, JobSelectionMissionType.Hunting })
 			for (int i = 1; i <= 2; i++)
-				Offer(c, Kit.Add<JobSelectionMission>(c.transform, "Missions/" + type + i), type, null);
+				Offer(c, Kit.Add<JobSelectionMission>(c.transform, "Missions/" + type + "_" + i), type, null);
 		c.jobFadeInterval = new FloatRange(20f, 40f);
 		c.jobReappearInterval = new FloatRange(2f, 5f);
 		c.minDurationForJobToStay = 30f;

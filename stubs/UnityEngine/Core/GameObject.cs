@@ -225,12 +225,11 @@ namespace UnityEngine
 		}
 
 		// Depth first: this object, then each child in order. Without includeInactive only active objects count.
-		// The object itself is searched whatever its active state; below it, without includeInactive, objects
-		// switched off (activeSelf false) and what they hold are skipped. The game relies on this: it finds
-		// parts of panels it has just hidden, and of clones made under hidden parents.
+		// Without includeInactive, objects switched off below the one searched from are skipped; the one searched from
+		// is searched even while it is inactive (the scripts look up parts of screens they have not shown yet).
 		internal void CollectInChildren(Type type, bool includeInactive, List<Component> results, bool firstOnly, bool isRoot = true)
 		{
-			if (!includeInactive && !isRoot && !m_ActiveSelf)
+			if (!includeInactive && !isRoot && !activeSelf)
 				return;
 			foreach (var c in m_Components)
 			{
