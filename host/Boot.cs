@@ -13,6 +13,7 @@ public static class Boot
 		Engine.RegisterScene("ProceduralLevel", MissionScene.Build);
 		Engine.RegisterScene("Tutorial1", MissionScene.Build);
 		Engine.RegisterScene("Tutorial3", MissionScene.Build);
+		MissionScene.RegisterPrefabs();
 		InitConfigs();
 		SceneParts.RegisterPrefabs();
 		SceneManager.LoadScene("Start");

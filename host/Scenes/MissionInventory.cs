@@ -20,6 +20,7 @@ public static class MissionInventory
 
 	public static void PlayerSlots(Transform panel)
 	{
+		quantityText = null;
 		var s = Singleton<GameSettings>.instance;
 		var slots = Kit.Path(panel, "ItemSlots").transform;
 		foreach (var entry in s.PlayerInventorySlotPositions)

@@ -8,8 +8,6 @@ using UnityStandIn;
 
 public static class MissionItemModels
 {
-	static bool registered;
-
 	// Model per item type: Resources path and what it holds.
 	static readonly Dictionary<ItemType, (string path, Action<GameObject> build)> Models = new Dictionary<ItemType, (string, Action<GameObject>)>
 	{
@@ -45,9 +43,6 @@ public static class MissionItemModels
 
 	public static void Register()
 	{
-		if (registered)
-			return;
-		registered = true;
 		foreach (var entry in Models)
 		{
 			var path = entry.Value.path;

@@ -8,8 +8,6 @@ using UnityStandIn;
 
 public static class MissionPrefabs
 {
-	static bool registered;
-
 	// Resources path and what the prefab holds.
 	static readonly Dictionary<string, Action<GameObject>> All = new Dictionary<string, Action<GameObject>>
 	{
@@ -32,9 +30,6 @@ public static class MissionPrefabs
 
 	public static void Register()
 	{
-		if (registered)
-			return;
-		registered = true;
 		foreach (var entry in All)
 		{
 			var name = entry.Key.Substring(entry.Key.LastIndexOf('/') + 1);

@@ -8,19 +8,25 @@ using UnityEngine.UI;
 
 public static class MissionScene
 {
-	// One root object each, found through Singleton<T>.instance (GameController too, set up in Build).
+	// One root object each, found through Singleton<T>.instance (GameController too, set up in Build). Prefabs
+	// and ConfigData live in the Start scene.
 	static readonly Type[] Controllers =
 	{
-		typeof(ConfigData), typeof(RoomController), typeof(ClueController), typeof(HazardController),
-		typeof(EnemySpawner), typeof(ItemDatabase), typeof(Prefabs), typeof(Materials), typeof(Textures), typeof(Sounds),
+		typeof(RoomController), typeof(ClueController), typeof(HazardController),
+		typeof(EnemySpawner), typeof(ItemDatabase), typeof(Materials), typeof(Textures), typeof(Sounds),
 		typeof(JournalWeaknessExploitationPopup), typeof(ElectricalBoxController), typeof(GasBoxController),
 		typeof(StorageBoxController),
 	};
 
-	public static void Build()
+	// The prefabs a mission instantiates, registered for their Resources paths before any scene loads them.
+	public static void RegisterPrefabs()
 	{
 		MissionPrefabs.Register();
 		MissionItemModels.Register();
+	}
+
+	public static void Build()
+	{
 		MissionItemModels.LinkUnsetModels();
 		MissionSettings.Apply(Singleton<GameSettings>.instance);
 		// The mission starts with the van driving up to the house.
