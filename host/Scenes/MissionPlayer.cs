@@ -70,7 +70,8 @@ public static class MissionPlayer
 		main.range = 12f;
 		var fader = flashlight.AddComponent<FlashlightFader>();
 		fader.lights = new List<Light> { main, bounce };
-				var blacklight = Kit.Path(lights, "Blacklight");
+
+		var blacklight = Kit.Path(lights, "Blacklight");
 		blacklight.SetActive(false);
 		Kit.Add<Light>(blacklight.transform, "point_light");
 		var blacklightController = blacklight.AddComponent<BlacklightController>();

@@ -24,7 +24,6 @@ public static class MissionPrefabs
 				Kit.Fill(go.AddComponent<InventorySlotItem>());
 			} },
 		{ "Prefabs/UI/InventorySlotGlow", go => Ui(go).AddComponent<Image>() },
-		{ "Prefabs/UI/InventorySlotLockedBySkill", go => Ui(go).AddComponent<Image>() },
 		{ "Prefabs/UI/ItemSkillRequirementImage", go => Ui(go).AddComponent<Image>() },
 	};
 

@@ -3,8 +3,6 @@
 // and a small house layout, named and nested as the mission code looks them up.
 using System;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 public static class MissionScene
 {
@@ -32,7 +30,6 @@ public static class MissionScene
 		// The mission starts with the van driving up to the house.
 		var game = new GameObject("GameController").AddComponent<GameController>();
 		game.DisableDrivingIntoMission = false;
-		Kit.Fill(game);
 		foreach (var type in Controllers)
 		{
 			var c = new GameObject(type.Name).AddComponent(type);

@@ -17,11 +17,11 @@ public static class MissionUI
 	static readonly Dictionary<PanelEnum, string[]> HiddenParts = new Dictionary<PanelEnum, string[]>
 	{
 		{ PanelEnum.Game, new[] { "Difficulty", "BigMessage", "CompletedMission", "CompletedMissionPrompt", "RetreatedMission",
-			"RetreatCancelMessage", "StartGameMessage", "EnemyHealthbar", "BossHealthbar", "Indicators/Arrow", "Indicators/UiDamageNumber" } },
+			"RetreatCancelMessage", "StartGameMessage", "EnemyHealthbar", "BossHealthbar", "Indicators/Arrow", "Indicators/UiDamageNumber",
+			"ThermalOverlay" } },
+		// The stats window; the panel updates it when shown.
+		{ PanelEnum.PlayerInventory, new[] { "PlayerStats" } },
 	};
-
-	// Elements hidden until the code shows them (the thermal scanner's overlay).
-	static readonly HashSet<string> Hidden = new HashSet<string> { "ThermalOverlay" };
 
 	// Element kinds of the *ElementEnum classes and the element and UI components they stand for.
 	static readonly Dictionary<string, Type[]> Kinds = new Dictionary<string, Type[]>
@@ -38,7 +38,9 @@ public static class MissionUI
 	{
 		{ PanelEnum.Game, new[] { "Difficulty/EasyButton:Button", "Difficulty/MediumButton:Button", "Difficulty/HardButton:Button",
 			"StartGameMessage:Text", "HealthBar:UiPlayerHealthRemoved", "HealthBar/PlayerHealthRemoved", "HealthBar/PlayerHealthFill",
-			"InteractionTimer:TranslateFollowUI", "InteractionTimer/InteractionTimerPercentage", "ThermalOverlay:UiGadgetThermal", "ThermalOverlay:UiFollowMouse", "ThermalOverlay/RecordIndicator", "ThermalOverlay/RecordFlash", "Indicators/UiDamageNumber:Text", "Indicators/UiDamageNumber:TranslateFollowUI",
+			"InteractionTimer:TranslateFollowUI", "InteractionTimer/InteractionTimerPercentage", "ThermalOverlay:UiGadgetThermal",
+			"ThermalOverlay:UiFollowMouse", "ThermalOverlay/RecordIndicator", "ThermalOverlay/RecordFlash", "Indicators/UiDamageNumber:Text",
+			"Indicators/UiDamageNumber:TranslateFollowUI",
 			"Stats/MiscItems/Medkit/Icon:Image", "Stats/MiscItems/Medkit/Text:Text", "Stats/MiscItems/Stimpack/Icon:Image",
 			"Stats/MiscItems/Stimpack/Text:Text", "Stats/MiscItems/Throwable/Icon:Image", "Stats/MiscItems/Throwable/Text:Text" } },
 		{ PanelEnum.PlayerInventory, new[] { "PlayerStats:PlayerStatsUIController", "PlayerStats/showStatsButton/show",
@@ -88,11 +90,7 @@ public static class MissionUI
 			foreach (var part in parts)
 				AddPart(go.transform, part);
 		if (name == PanelEnum.PlayerInventory)
-		{
 			MissionInventory.PlayerSlots(go.transform);
-			// The stats window sits hidden in the panel; the panel updates it when shown.
-			go.transform.Find("PlayerStats").gameObject.SetActive(false);
-		}
 		if (name == PanelEnum.TrunkInventory)
 			MissionInventory.TrunkSlots(go.transform);
 		Kit.Fill(panel);
@@ -132,7 +130,5 @@ public static class MissionUI
 		foreach (var c in components)
 			if (go.GetComponent(c) == null)
 				go.AddComponent(c);
-		if (Hidden.Contains(name))
-			go.SetActive(false);
 	}
 }
