@@ -91,6 +91,26 @@ public static class MissionHouse
 			Walls(go.transform, r, side, true);
 		if (r.type == ProceduralRoomType.Entrance || r.type == ProceduralRoomType.Hallway)
 			SpawnBounds(go.transform, r);
+		ClueSpots(go.transform, r);
+	}
+
+	// Furniture that may hold a clue: a cabinet against the north wall and a crate by the south wall.
+	static void ClueSpots(Transform room, Room r)
+	{
+		Furniture(room, "cabinet", new Vector3(0f, 0f, (r.d - 1) * Panel + 1.2f), new Vector3(1f, 1.2f, 0.5f));
+		Furniture(room, "crate", new Vector3((r.w - 1) * Panel, 0f, -1.2f), new Vector3(0.7f, 0.6f, 0.7f));
+	}
+
+	static void Furniture(Transform room, string name, Vector3 position, Vector3 size)
+	{
+		var go = Kit.Path(room, "furniture/" + name);
+		go.layer = LayerMask.NameToLayer(Layers.Furniture);
+		go.transform.localPosition = position;
+		var box = go.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, size.y / 2f, 0f);
+		box.size = size;
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<PotentialClue>();
 	}
 
 	// A floor panel: its collider to stand on, and the floor5_lrg mesh the room fits its RoomInfo to.

@@ -5,15 +5,20 @@ using UnityEngine;
 
 public static class MissionPlayer
 {
-	// Where the player stands when the mission starts: in the Entrance room of the house, in line with its
-	// front door and the van outside.
-	public static readonly Vector3 Start = new Vector3(1.75f, 0f, 0f);
+	// Where the player stands when the mission starts: outside, beside the van in front of the house's front door.
+	public static readonly Vector3 Start = new Vector3(-4.5f, 0f, 3.75f);
 
-	// Bones under Root/COG the code finds by name (FindByName searches the whole tree).
-	static readonly string[] Bones =
+	// Bones under Root/COG the code finds by name (FindByName searches the whole tree), at a standing
+	// body's heights above the hips.
+	static readonly (string name, Vector3 position)[] Bones =
 	{
-		"Head", "Headgear_Attacher", "R_Hand_AnimObject", "L_Hand_AnimObject", "Rifle_Attacher", "Handgun_Attacher"
+		("Spine_3", new Vector3(0f, 0.45f, 0f)), ("Head", new Vector3(0f, 0.7f, 0f)), ("Headgear_Attacher", new Vector3(0f, 0.8f, 0f)),
+		("R_Hand_AnimObject", new Vector3(0.25f, 0.3f, 0.35f)), ("L_Hand_AnimObject", new Vector3(-0.25f, 0.3f, 0.35f)),
+		("Rifle_Attacher", new Vector3(0.2f, 0.35f, -0.15f)), ("Handgun_Attacher", new Vector3(0.25f, -0.05f, 0f)),
 	};
+
+	// The skeleton's joints (blood from a hit lands on the closest one).
+	static readonly string[] Joints = { "Spine_3", "Head" };
 
 	public static void Build()
 	{
@@ -28,8 +33,11 @@ public static class MissionPlayer
 		player.AddComponent<Animator>();
 		var root = player.transform;
 		var cog = Kit.Path(root, "Root/COG").transform;
+		cog.localPosition = new Vector3(0f, 1f, 0f);
 		foreach (var bone in Bones)
-			Kit.Path(cog, bone);
+			Kit.Path(cog, bone.name).transform.localPosition = bone.position;
+		foreach (var joint in Joints)
+			cog.Find(joint).tag = Tags.PlayerJointBone;
 		Kit.Path(root, "body").AddComponent<SkinnedMeshRenderer>();
 		Lights(root);
 

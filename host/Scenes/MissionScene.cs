@@ -21,6 +21,7 @@ public static class MissionScene
 	{
 		MissionPrefabs.Register();
 		MissionItemModels.Register();
+		MissionEnemies.Register();
 	}
 
 	public static void Build()
@@ -37,11 +38,20 @@ public static class MissionScene
 			// What a controller shows (the trap boxes' screens) stays hidden until shown.
 			Kit.HideScreens(c, true);
 		}
+		Hazards(Singleton<HazardController>.instance);
 		MissionPlayer.Build();
 		Camera();
 		MissionUI.Build();
 		Van();
 		MissionHouse.Build();
+	}
+
+	// The hazard controller's own spawn lists, kept when a mission config leaves its lists empty: spiderlings
+	// inside, a ghoul outside.
+	static void Hazards(HazardController c)
+	{
+		c.enemyMinionSpawnCounts.Add(new EnemyMinionSpawnCount { minionType = EnemyMinionType.Spiderling, count = new IntRange(1, 3), packSize = new IntRange(1, 2) });
+		c.outsideEnemyMinionSpawnCounts.Add(new EnemyMinionSpawnCount { minionType = EnemyMinionType.Ghoul, count = new IntRange(1, 1), packSize = new IntRange(1, 1) });
 	}
 
 	// The camera rig: the controller moves the rig, its final camera under pitch/zoom holds the camera,

@@ -16,6 +16,16 @@ namespace NodeCanvas.BehaviourTrees
 			return this;
 		}
 
+		// A copy with its own tasks (and their parameters), as each owner runs its own instance of a tree
+		// asset: tasks keep per-owner state (agent, blackboard, running coroutines).
+		public BehaviourTree Instance()
+		{
+			var copy = new BehaviourTree();
+			foreach (var task in tasks)
+				copy.tasks.Add(task == null ? null : task.Copy());
+			return copy;
+		}
+
 		public List<T> GetAllTasksOfType<T>() where T : Task
 		{
 			return tasks.OfType<T>().ToList();

@@ -14,8 +14,16 @@ namespace NodeCanvas.BehaviourTrees
 
 		public bool isRunning { get { return m_Running; } }
 
+		bool m_Instanced;
+
 		void OnEnable()
 		{
+			// The owner runs its own instance of the tree, so clones of one prefab don't share task state.
+			if (!m_Instanced && behaviour != null)
+			{
+				m_Instanced = true;
+				behaviour = behaviour.Instance();
+			}
 			StartBehaviour();
 		}
 

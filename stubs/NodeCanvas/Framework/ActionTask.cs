@@ -20,6 +20,13 @@ namespace NodeCanvas.Framework
 		// True or false once the action ended by EndAction; null while it runs, was stopped or never ran.
 		public bool? result { get { return m_Result; } }
 
+		internal override void OnCopied()
+		{
+			m_Running = false;
+			m_Paused = false;
+			m_Result = null;
+		}
+
 		protected virtual void OnExecute() { }
 		protected virtual void OnUpdate() { }
 		protected virtual void OnStop() { }

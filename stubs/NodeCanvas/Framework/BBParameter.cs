@@ -33,6 +33,14 @@ namespace NodeCanvas.Framework
 
 		public abstract Type varType { get; }
 
+		// A parameter with the same value or binding, for a copy of its task.
+		internal BBParameter Copy()
+		{
+			var copy = (BBParameter)MemberwiseClone();
+			copy.bb = null;
+			return copy;
+		}
+
 		public abstract object objectValue { get; set; }
 
 		public override string ToString()

@@ -91,6 +91,28 @@ namespace NodeCanvas.Framework
 			return !m_InitFailed;
 		}
 
+		// A copy of the task as the graph asset holds it: its fields, with BBParameters of its own.
+		internal Task Copy()
+		{
+			var copy = (Task)MemberwiseClone();
+			copy.m_Agent = null;
+			copy.m_Blackboard = null;
+			copy.m_Initialized = false;
+			copy.m_InitFailed = false;
+			for (var t = GetType(); t != null && t != typeof(Task); t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					var p = f.GetValue(copy) as BBParameter;
+					if (p != null)
+						f.SetValue(copy, p.Copy());
+				}
+			copy.OnCopied();
+			return copy;
+		}
+
+		// Lets a task kind reset its own driver state in a copy.
+		internal virtual void OnCopied() { }
+
 		public override string ToString() { return info; }
 	}
 }
