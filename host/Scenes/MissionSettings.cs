@@ -1,5 +1,5 @@
 // GameSettings values a save and a mission read (the StartOnce scene's GameSettings held them): the slot
-// each item type takes in the player's inventory, gravity, the height below which the house's inside is
+// each item type takes in the player's inventory, the journal item backgrounds, gravity, the height below which the house's inside is
 // hidden, the start message per mission type and the screen damage effect. Only unset values are filled.
 using System.Collections.Generic;
 using UnityEngine;
@@ -42,6 +42,13 @@ public static class MissionSettings
 					adjectivesBeforeLocation = new List<string> { "Eerie", "Quiet", "Gloomy" },
 					flavorText = type.ToString().ToUpper() + " JOB",
 				});
+		}
+		// The journal item's background per clue type.
+		if (s.JournalItemSlotBgSprites == null || s.JournalItemSlotBgSprites.Count == 0)
+		{
+			s.JournalItemSlotBgSprites = new List<JournalItemSlotBgContainer>();
+			foreach (ClueType type in System.Enum.GetValues(typeof(ClueType)))
+				s.JournalItemSlotBgSprites.Add(new JournalItemSlotBgContainer { clueType = type, sprite = Kit.Asset<Sprite>("journal_slot_" + type.ToString().ToLower()) });
 		}
 		if (s.Gravity == 0f)
 			s.Gravity = -9.81f;

@@ -9,9 +9,10 @@ using UnityEngine.UI;
 
 public static class MissionUI
 {
-	// Panels shown from the start: the HUD, and the dev panel (its Start hides its GUI). The others are
+	// Panels shown from the start: the HUD, the clue-found panel (its popup stays hidden until a clue is found),
+	// and the dev panel (its Start hides its GUI). The others are
 	// shown by the code when needed.
-	static readonly HashSet<PanelEnum> ShownOnStart = new HashSet<PanelEnum> { PanelEnum.Game, PanelEnum.GameStatic, PanelEnum.Radar, PanelEnum.Dev };
+	static readonly HashSet<PanelEnum> ShownOnStart = new HashSet<PanelEnum> { PanelEnum.Game, PanelEnum.GameStatic, PanelEnum.Radar, PanelEnum.Dev, PanelEnum.Clues };
 
 	// Parts of a panel hidden until the code shows them (windows, messages, health bars, templates it clones).
 	static readonly Dictionary<PanelEnum, string[]> HiddenParts = new Dictionary<PanelEnum, string[]>
@@ -19,6 +20,9 @@ public static class MissionUI
 		{ PanelEnum.Game, new[] { "Difficulty", "BigMessage", "CompletedMission", "CompletedMissionPrompt", "RetreatedMission",
 			"RetreatCancelMessage", "StartGameMessage", "EnemyHealthbar", "BossHealthbar", "Indicators/Arrow", "Indicators/UiDamageNumber",
 			"ThermalOverlay" } },
+		{ PanelEnum.Clues, new[] { "CluePopup" } },
+		// The journal item template the tree clones.
+		{ PanelEnum.Journal, new[] { "TreeController/journalItemPrefab" } },
 		// The stats window; the panel updates it when shown.
 		{ PanelEnum.PlayerInventory, new[] { "PlayerStats" } },
 	};
@@ -50,7 +54,13 @@ public static class MissionUI
 			"CluePages/Pg2:JournalCluePageController", "CluePages/Pg3:JournalCluePageController", "Marker:UiFollowMouse",
 			"EnemyDescription/WeaknessesLevel1:Text", "EnemyDescription/WeaknessesLevel1:JournalSelectableText", "HoverPopup:JournalHoverItemPopup",
 			"EnemyWeaknesses:CanvasGroup", "EnemyWeaknesses/lvl2Title:Text", "EnemyWeaknesses/lvl2Title/latin:Text", "EnemyWeaknesses/lvl3Title:Text",
-			"EnemyWeaknesses/lvl3Title/latin:Text" } },
+			"EnemyWeaknesses/lvl3Title/latin:Text", "TreeController/journalItemPrefab:UiDraggable" } },
+		// The clue-found popup: a background and icons per gadget, shown one set at a time, and the name and type lines.
+		{ PanelEnum.Clues, new[] { "CluePopup/composite/bg (torch):Image", "CluePopup/composite/icon_symbol (torch):Image",
+			"CluePopup/composite/icon_blood (torch):Image", "CluePopup/composite/icon_item (torch):Image", "CluePopup/composite/bg (uv):Image",
+			"CluePopup/composite/icon_symbol+blood (uv):Image", "CluePopup/composite/icon_item (uv):Image", "CluePopup/composite/bg (thermal):Image",
+			"CluePopup/composite/icon_symbol+blood (thermal):Image", "CluePopup/composite/icon_item (thermal):Image", "CluePopup/name:Text",
+			"CluePopup/type:Text" } },
 		{ PanelEnum.GameStatic, new[] { "GadgetParabolicIcon:UiFollowMouse", "GadgetParabolicIcon/GadgetParabolicRecord" } },
 	};
 
