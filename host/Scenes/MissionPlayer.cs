@@ -1,5 +1,5 @@
 // The player object of the mission scene: the character controller, animator and animation controller,
-// status, inventory, lights and the bones the code finds by name, with the tuning values the scene held.
+// status, inventory, lights (with the muzzle light), tracer lines and the bones the code finds by name, with the tuning values the scene held.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,6 +40,9 @@ public static class MissionPlayer
 			cog.Find(joint).tag = Tags.PlayerJointBone;
 		Kit.Path(root, "body").AddComponent<SkinnedMeshRenderer>();
 		Lights(root);
+		// The bullet tracer lines a gun draws.
+		for (int i = 0; i < 3; i++)
+			Kit.Path(root, "TracerEffects/tracer_" + i).AddComponent<LineRenderer>().enabled = false;
 
 		Kit.Fill(player.AddComponent<PlayerAnimationController>());
 		Kit.Fill(player.AddComponent<PlayerStatusController>());
@@ -91,6 +94,9 @@ public static class MissionPlayer
 		Kit.Fill(flicker);
 		Kit.Fill(blacklightController);
 		Kit.Path(lights, "Thermal").SetActive(false);
+		// The gun's muzzle light, lit for a moment per shot.
+		var muzzle = Kit.Add<Light>(lights, "MuzzleFlash");
+		muzzle.gameObject.SetActive(false);
 		var nightVision = Kit.Path(lights, "night vision");
 		nightVision.SetActive(false);
 		var controller = lights.gameObject.AddComponent<PlayerLightsController>();

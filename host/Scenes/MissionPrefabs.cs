@@ -15,6 +15,8 @@ public static class MissionPrefabs
 		{ "Prefabs/FX/ThermalBreathVapor", go => Child(go, "vapour").AddComponent<ParticleSystem>() },
 		{ "Prefabs/FX/PlayerLevelUp", go => go.AddComponent<ParticleSystem>() },
 		{ "Prefabs/FX/PlayerHitBlood", go => go.AddComponent<ParticleSystem>() },
+		// The flash quad a gun parents to its barrel, hidden between shots.
+		{ "Prefabs/FX/MuzzleFlash", go => { go.AddComponent<MeshRenderer>(); go.SetActive(false); } },
 		// An item shown in an inventory slot: its icon and quantity.
 		{ "Prefabs/UI/InventorySlotItem", go =>
 			{

@@ -46,7 +46,8 @@ public static class MissionUI
 			"ThermalOverlay:UiFollowMouse", "ThermalOverlay/RecordIndicator", "ThermalOverlay/RecordFlash", "Indicators/UiDamageNumber:Text",
 			"Indicators/UiDamageNumber:TranslateFollowUI",
 			"Stats/MiscItems/Medkit/Icon:Image", "Stats/MiscItems/Medkit/Text:Text", "Stats/MiscItems/Stimpack/Icon:Image",
-			"Stats/MiscItems/Stimpack/Text:Text", "Stats/MiscItems/Throwable/Icon:Image", "Stats/MiscItems/Throwable/Text:Text" } },
+			"Stats/MiscItems/Stimpack/Text:Text", "Stats/MiscItems/Throwable/Icon:Image", "Stats/MiscItems/Throwable/Text:Text",
+			"EnemyHealthbar:HealthBar", "BossHealthbar:HealthBar" } },
 		{ PanelEnum.PlayerInventory, new[] { "PlayerStats:PlayerStatsUIController", "PlayerStats/showStatsButton/show",
 			"PlayerStats/showStatsButton/hide", "PlayerStats/statHoverPopup/Bg/Text:Text" } },
 		{ PanelEnum.Journal, new[] { "notes:JournalNotesController", "CluePages/NextPage:Button", "CluePages/PreviousPage:Button",
@@ -110,9 +111,22 @@ public static class MissionUI
 			foreach (var kind in elements.GetNestedTypes())
 				foreach (var value in Enum.GetNames(kind))
 					Element(go.transform, value, Kinds[kind.Name]);
+		if (name == PanelEnum.Game)
+			foreach (var bar in go.GetComponentsInChildren<HealthBar>(true))
+				HealthBarTimings(bar);
 		if (HiddenParts.TryGetValue(name, out parts))
 			foreach (var part in parts)
 				go.transform.Find(part).gameObject.SetActive(false);
+	}
+
+	// An enemy's health bar: shown for two seconds after a hit, then fading out in a second; the yellow
+	// part catches up with the red half a second after the hit.
+	static void HealthBarTimings(HealthBar bar)
+	{
+		Kit.Set(bar, "barFadeDelay", 2f);
+		Kit.Set(bar, "barFadeSpeed", 1f);
+		Kit.Set(bar, "yellowBarDrainDelay", 0.5f);
+		Kit.Set(bar, "yellowBarDrainSpeed", 0.5f);
 	}
 
 	// "path" or "path:Component" under a panel.
