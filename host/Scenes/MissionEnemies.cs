@@ -2,7 +2,6 @@
 // (spiderling, ghoul) and the ghast spawner with its ghast, each built once with the components and
 // children the enemy code gets from them, its stats asset, its blackboard values and the tasks of its
 // behaviour tree in the order the tree runs them.
-using System;
 using NodeCanvas.BehaviourTrees;
 using NodeCanvas.Framework;
 using UnityEngine;

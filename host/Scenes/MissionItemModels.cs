@@ -50,17 +50,6 @@ public static class MissionItemModels
 		}
 	}
 
-	// Until the item assets name their model, items of these types take the model registered for their type.
-	public static void LinkUnsetModels()
-	{
-		foreach (var stats in ItemConfigs.so.allItemStats)
-		{
-			(string path, Action<GameObject> build) model;
-			if (stats.handModelPrefab == null && Models.TryGetValue(stats.itemType, out model))
-				stats.handModelPrefab = Resources.Load<GameObject>(model.path);
-		}
-	}
-
 	static GameObject Child(GameObject parent, string name)
 	{
 		var go = new GameObject(name);

@@ -26,7 +26,6 @@ public static class MissionScene
 
 	public static void Build()
 	{
-		MissionItemModels.LinkUnsetModels();
 		MissionSettings.Apply(Singleton<GameSettings>.instance);
 		// The mission starts with the van driving up to the house.
 		var game = new GameObject("GameController").AddComponent<GameController>();
