@@ -308,7 +308,8 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 	{
 		// Outside the procedural scenes nothing is generated, but chosenLevelType is still set so
 		// callers get a defined value.
-		if (!GameController.IsCurrentScene(SceneName.ProceduralLevel) && !GameController.IsCurrentScene(SceneName.ProceduralLevelBuilder))
+		if (!GameController.IsCurrentScene(SceneName.ProceduralLevel) && !GameController.IsCurrentScene(SceneName.ProceduralLevelBuilder)
+			&& !GameController.IsCurrentScene(SceneName.Tutorial1) && !GameController.IsCurrentScene(SceneName.Tutorial3))
 		{
 			chosenLevelType = LevelType.House;
 			yield break;
@@ -983,7 +984,8 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 	// Use this for initialization
 	void Start()
 	{
-		if (!GameController.IsCurrentScene(SceneName.ProceduralLevel) && !GameController.IsCurrentScene(SceneName.ProceduralLevelBuilder))
+		if (!GameController.IsCurrentScene(SceneName.ProceduralLevel) && !GameController.IsCurrentScene(SceneName.ProceduralLevelBuilder)
+			&& !GameController.IsCurrentScene(SceneName.Tutorial1) && !GameController.IsCurrentScene(SceneName.Tutorial3))
 		{
 			chosenLevelType = LevelType.House;
 			return;
