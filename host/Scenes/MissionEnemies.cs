@@ -16,8 +16,8 @@ public static class MissionEnemies
 		Engine.RegisterResource("Prefabs/Enemies/GhastSpawner", Engine.CreatePrefab("GhastSpawner", GhastSpawner));
 	}
 
-	// A minion: once it sees the player (in front of it, no wall between), it targets the player, then charges
-	// (following the player) and lunges.
+	// A minion: while it sees the player (in front of it, no wall between) it targets the player, charges
+	// (following the player) and lunges; out of sight it drops the target.
 	static void Minion(string path, string stats, float radius, float height, float speed, float damage)
 	{
 		var name = path.Substring(path.LastIndexOf('/') + 1);
@@ -25,6 +25,7 @@ public static class MissionEnemies
 		{
 			var enemy = Body<Enemy>(go, stats, radius, height, speed);
 			var tree = go.AddComponent<BehaviourTreeOwner>().behaviour;
+			tree.Add(new MyClearTarget());
 			tree.Add(new NodeCanvas.Tasks.Conditions.CanSeePlayer { maxDistance = 8f, viewAngle = 140f });
 			tree.Add(new HackTargetPlayer { maxPlayerDist = 0f });
 			tree.Add(new MyAttackMelee
@@ -104,8 +105,8 @@ public static class MissionEnemies
 			Body<GhastEnemy>(body, "Config/Enemies/Ghast/Ghast", 0.4f, 2f, 2.5f);
 			body.AddComponent<BehaviourTreeOwner>().behaviour.Add(new NodeCanvas.Tasks.Actions.GhastAttackWave());
 		}));
-		// Two waves, each after a quarter of the house is explored (the code's own example share).
-		Kit.Set(spawner, "attackWaves", 2);
+		// One wave, once a quarter of the house is explored (the code's own example share).
+		Kit.Set(spawner, "attackWaves", 1);
 		Kit.Set(spawner, "roomExplorationPercentage", 0.25f);
 		Kit.Set(spawner, "timeBeforeActive", new FloatRange(20f, 40f));
 		Kit.Set(spawner, "timeUntilAttack", new FloatRange(5f, 10f));
