@@ -1,5 +1,5 @@
 // The enemy prefabs a mission spawns (Prefabs.Awake loads them from "Prefabs/Enemies/..."): the minions
-// (spiderling, ghoul) and the ghast spawner with its ghast, each built once with the components and
+// (spiderling, ghoul), the ghast spawner with its ghast, and the bosses a summon brings (banshee, kelpie, shadow), each built once with the components and
 // children the enemy code gets from them, its stats asset, its blackboard values and the tasks of its
 // behaviour tree in the order the tree runs them.
 using NodeCanvas.BehaviourTrees;
@@ -14,6 +14,27 @@ public static class MissionEnemies
 		Minion("Prefabs/Enemies/Spiderling", "Config/Enemies/Minions/Minion_Spiderling", 0.3f, 0.6f, 3.5f, 5f);
 		Minion("Prefabs/Enemies/Ghoul", "Config/Enemies/Minions/Minion_Ghoul", 0.4f, 1.8f, 3f, 10f);
 		Engine.RegisterResource("Prefabs/Enemies/GhastSpawner", Engine.CreatePrefab("GhastSpawner", GhastSpawner));
+		foreach (var boss in new[] { "Banshee", "Kelpie", "Shadow" })
+			Boss("Prefabs/Enemies/" + boss);
+	}
+
+	// A boss: the summoned body (its stats come from the enemy config when it is spawned) under a root the
+	// code removes on its death; it goes straight for the player, charging and lunging.
+	static void Boss(string path)
+	{
+		var name = path.Substring(path.LastIndexOf('/') + 1);
+		Engine.RegisterResource(path, Engine.CreatePrefab(name, go =>
+		{
+			var body = Kit.Path(go.transform, name.ToLower());
+			Body<Enemy>(body, null, 0.5f, 2.2f, 3f);
+			var tree = body.AddComponent<BehaviourTreeOwner>().behaviour;
+			tree.Add(new HackTargetPlayer { maxPlayerDist = 0f });
+			tree.Add(new MyAttackMelee
+			{
+				chargeFollowSpeed = 3f, chargeTime = 0.8f, attackDistance = 1.5f, attackTime = 0.4f, recoveryTime = 1f,
+				damage = 15f, attackCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f),
+			});
+		}));
 	}
 
 	// A minion: while it sees the player (in front of it, no wall between) it targets the player, charges
@@ -71,7 +92,8 @@ public static class MissionEnemies
 		actions.attackMeleeAoeTrigger = Trigger(actions.transform, "attackMeleeAoeTrigger", radius + 1.5f, height);
 
 		var enemy = go.AddComponent<T>();
-		enemy.enemyStats = Resources.Load<EnemyStats>(stats);
+		if (stats != null)
+			enemy.enemyStats = Resources.Load<EnemyStats>(stats);
 		return enemy;
 	}
 

@@ -1,4 +1,4 @@
-// The player object of the mission scene: the character controller, animator and animation controller,
+// The player object of the mission scene: the character controller, animator (with its clips) and animation controller,
 // status, inventory, lights (with the muzzle light), tracer lines and the bones the code finds by name, with the tuning values the scene held.
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,6 +20,22 @@ public static class MissionPlayer
 	// The skeleton's joints (blood from a hit lands on the closest one).
 	static readonly string[] Joints = { "Spine_3", "Head" };
 
+	// The player's animation clips the code times its actions by (PlayerAnimationConfig names them): name and
+	// length in seconds.
+	static readonly (string name, float length)[] Clips =
+	{
+		("dodgeAction", 0.6f), ("revolverReload", 2f), ("pistolReload", 1.5f), ("carbineReload", 2f), ("carbineReloadSlow", 3f),
+		("shotgunClipReload", 2f), ("shotgunClipReloadSlow", 3f), ("shotgunSingleReload", 0.6f), ("shotgunSingleReloadSlow", 0.9f),
+		("shotgunBoltAction", 0.5f), ("shotgunFire", 0.3f),
+	};
+
+	// The clips, registered as assets under "Animations/Player/<name>" for the animation config to name.
+	public static void RegisterClips()
+	{
+		foreach (var clip in Clips)
+			UnityStandIn.Engine.RegisterResource("Animations/Player/" + clip.name, new AnimationClip { name = clip.name, length = clip.length });
+	}
+
 	public static void Build()
 	{
 		var player = new GameObject("Player");
@@ -30,7 +46,12 @@ public static class MissionPlayer
 		body.center = new Vector3(0f, 1f, 0f);
 		body.height = 2f;
 		body.radius = 0.4f;
-		player.AddComponent<Animator>();
+		// Its animator controller holds the clips.
+		var animator = player.AddComponent<Animator>();
+		var clips = new List<AnimationClip>();
+		foreach (var clip in Clips)
+			clips.Add(Resources.Load<AnimationClip>("Animations/Player/" + clip.name));
+		animator.runtimeAnimatorController.animationClips = clips.ToArray();
 		var root = player.transform;
 		var cog = Kit.Path(root, "Root/COG").transform;
 		cog.localPosition = new Vector3(0f, 1f, 0f);

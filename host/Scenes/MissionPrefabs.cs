@@ -17,6 +17,23 @@ public static class MissionPrefabs
 		{ "Prefabs/FX/PlayerHitBlood", go => go.AddComponent<ParticleSystem>() },
 		// The flash quad a gun parents to its barrel, hidden between shots.
 		{ "Prefabs/FX/MuzzleFlash", go => { go.AddComponent<MeshRenderer>(); go.SetActive(false); } },
+		// Weather and the boss's acid rain outside, lightning, the burning mark over a burnt body.
+		{ "Prefabs/FX/AcidRain", go => go.AddComponent<ParticleSystem>() },
+		{ "Prefabs/FX/LightRain", go => go.AddComponent<ParticleSystem>() },
+		{ "Prefabs/FX/HeavyRain", go => go.AddComponent<ParticleSystem>() },
+		{ "Prefabs/FX/LightningFlash", go => go.AddComponent<Light>() },
+		{ "Prefabs/FX/BurntStatusIcon", go => go.AddComponent<ParticleSystem>() },
+		// The words that float up where a clue is searched: a spawner (shown once placed) and its word templates.
+		{ "Prefabs/UI/CluesTextSpawner", go =>
+			{
+				Ui(go);
+				var spawner = go.AddComponent<UiClueTextSpawner>();
+				spawner.textPool = new string[0];
+				spawner.textPrefab = Engine.CreatePrefab("ClueTextLinear", t => { Ui(t).AddComponent<Text>(); t.AddComponent<UiClueTextMove>(); });
+				spawner.textPrefab2 = Engine.CreatePrefab("ClueTextRadial", t => { Ui(t).AddComponent<Text>(); t.AddComponent<UiClueTextRadial>(); });
+				spawner.textFinalPrefab = Engine.CreatePrefab("ClueTextFinal", t => { Ui(t).AddComponent<Text>(); t.AddComponent<UiClueTextMove>(); });
+				go.SetActive(false);
+			} },
 		// An item shown in an inventory slot: its icon and quantity.
 		{ "Prefabs/UI/InventorySlotItem", go =>
 			{

@@ -22,6 +22,7 @@ public static class MissionScene
 		MissionPrefabs.Register();
 		MissionItemModels.Register();
 		MissionEnemies.Register();
+		MissionPlayer.RegisterClips();
 	}
 
 	public static void Build()
