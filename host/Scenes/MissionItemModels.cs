@@ -24,12 +24,26 @@ public static class MissionItemModels
 			}) },
 		{ ItemType.Gun, ("Prefabs/Items/Gun", Gun) },
 		{ ItemType.Sidearm, ("Prefabs/Items/Sidearm", Gun) },
-		{ ItemType.Emf, ("Prefabs/Items/Emf", go => Child(go, "lights").AddComponent<EmfScannerLights>().onLights = new GameObject[0]) },
+		{ ItemType.Emf, ("Prefabs/Items/Emf", EmfLights) },
 		{ ItemType.Thermal, ("Prefabs/Items/Thermal", go => { }) },
 		{ ItemType.Parabolic, ("Prefabs/Items/Parabolic", go => { }) },
 		{ ItemType.Medkit, ("Prefabs/Items/Medkit", go => { }) },
 		{ ItemType.Stimpack, ("Prefabs/Items/Stimpack", go => { }) },
 	};
+
+	// The EMF reader's light bar: five lamps, lit from the first as the reading rises.
+	static void EmfLights(GameObject go)
+	{
+		var bar = Child(go, "lights");
+		var lamps = new GameObject[5];
+		for (int i = 0; i < lamps.Length; i++)
+		{
+			lamps[i] = Child(bar, "light_" + i);
+			lamps[i].AddComponent<Light>();
+			lamps[i].SetActive(false);
+		}
+		bar.AddComponent<EmfScannerLights>().onLights = lamps;
+	}
 
 	// A gun: its barrel, shell ejector and torch attacher, and its model properties with the torch halo it lights.
 	static void Gun(GameObject go)

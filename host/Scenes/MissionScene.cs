@@ -39,6 +39,8 @@ public static class MissionScene
 			Kit.HideScreens(c, true);
 		}
 		Hazards(Singleton<HazardController>.instance);
+		// The object holding the values the shaders share.
+		new GameObject("_GAME").AddComponent<ShaderGlobals>();
 		MissionPlayer.Build();
 		Camera();
 		MissionUI.Build();

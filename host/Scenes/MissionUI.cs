@@ -9,10 +9,11 @@ using UnityEngine.UI;
 
 public static class MissionUI
 {
-	// Panels shown from the start: the HUD, the clue-found panel (its popup stays hidden until a clue is found),
+	// Panels shown from the start: the HUD (with the equipped item's readout), the clue-found panel (its popup stays hidden until a clue is found),
 	// and the dev panel (its Start hides its GUI). The others are
 	// shown by the code when needed.
-	static readonly HashSet<PanelEnum> ShownOnStart = new HashSet<PanelEnum> { PanelEnum.Game, PanelEnum.GameStatic, PanelEnum.Radar, PanelEnum.Dev, PanelEnum.Clues };
+	static readonly HashSet<PanelEnum> ShownOnStart = new HashSet<PanelEnum> { PanelEnum.Game, PanelEnum.GameStatic, PanelEnum.Radar, PanelEnum.Dev, PanelEnum.Clues,
+		PanelEnum.EquipmentStats };
 
 	// Parts of a panel hidden until the code shows them (windows, messages, health bars, templates it clones).
 	static readonly Dictionary<PanelEnum, string[]> HiddenParts = new Dictionary<PanelEnum, string[]>
@@ -21,6 +22,8 @@ public static class MissionUI
 			"RetreatCancelMessage", "StartGameMessage", "EnemyHealthbar", "BossHealthbar", "Indicators/Arrow", "Indicators/UiDamageNumber",
 			"ThermalOverlay" } },
 		{ PanelEnum.Clues, new[] { "CluePopup" } },
+		// The gadget readouts, shown while that gadget is in hand.
+		{ PanelEnum.EquipmentStats, new[] { "StatsEMF", "StatsAudio" } },
 		// The journal item template the tree clones.
 		{ PanelEnum.Journal, new[] { "TreeController/journalItemPrefab" } },
 		// The stats window; the panel updates it when shown.
@@ -62,6 +65,14 @@ public static class MissionUI
 			"CluePopup/composite/icon_symbol+blood (uv):Image", "CluePopup/composite/icon_item (uv):Image", "CluePopup/composite/bg (thermal):Image",
 			"CluePopup/composite/icon_symbol+blood (thermal):Image", "CluePopup/composite/icon_item (thermal):Image", "CluePopup/name:Text",
 			"CluePopup/type:Text" } },
+		// The equipped item's readout: its icon, the quantity box, the gun's ammo (and its attachment's), the
+		// quick slots list and the EMF gauge and microphone wave.
+		{ PanelEnum.EquipmentStats, new[] { "EquippedItem:CanvasGroup", "EquippedItem:UiFadeOld", "EquippedItem/icon:Image",
+			"StatsMisc/Quantity:Text", "StatsMisc/Quantity_left:Text", "StatsGun/Quantity:Text", "StatsGun/Quantity/Quantity_left:Text",
+			"StatsGun/AmmoType:Text", "StatsGun/AmmoCount_pistol_full", "StatsGun/AmmoCount_pistol_empty", "StatsGun/Attachment/Quantity:Text",
+			"StatsGun/Attachment/Quantity/Quantity_left:Text", "StatsGun/Attachment/AmmoType:Text", "StatsGun/Attachment/AmmoCount_pistol_full",
+			"StatsGun/Attachment/AmmoCount_pistol_empty", "SlotsList:UiFadeOld", "StatsEMF:UiGadgetGauge", "StatsAudio:VectorObject2D",
+			"StatsAudio:UiGadgetAudio" } },
 		{ PanelEnum.GameStatic, new[] { "GadgetParabolicIcon:UiFollowMouse", "GadgetParabolicIcon/GadgetParabolicRecord" } },
 	};
 
@@ -104,6 +115,8 @@ public static class MissionUI
 			MissionInventory.PlayerSlots(go.transform);
 		if (name == PanelEnum.TrunkInventory)
 			MissionInventory.TrunkSlots(go.transform);
+		if (name == PanelEnum.EquipmentStats)
+			QuickSlots(go.transform.Find("SlotsList"));
 		Kit.Fill(panel);
 
 		var elements = typeof(UIPanel).Assembly.GetType(name + "ElementEnum");
@@ -117,6 +130,35 @@ public static class MissionUI
 		if (HiddenParts.TryGetValue(name, out parts))
 			foreach (var part in parts)
 				go.transform.Find(part).gameObject.SetActive(false);
+	}
+
+	// A quick slot per equip key, in key order: its selected and unselected looks and its hotkey label.
+	static readonly (ItemType item, KeyBindingType key)[] QuickSlotKeys =
+	{
+		(ItemType.Gun, KeyBindingType.Gun), (ItemType.Sidearm, KeyBindingType.Sidearm), (ItemType.Emf, KeyBindingType.Emf),
+		(ItemType.Parabolic, KeyBindingType.ParabolicMic), (ItemType.Thermal, KeyBindingType.ThermalScanner), (ItemType.BossTrap, KeyBindingType.BossTrap),
+		(ItemType.ExtraGear, KeyBindingType.ExtraGear1), (ItemType.ExtraGear, KeyBindingType.ExtraGear2), (ItemType.Countermeasure, KeyBindingType.Coutermeasure),
+	};
+
+	static void QuickSlots(Transform list)
+	{
+		foreach (var (item, key) in QuickSlotKeys)
+		{
+			var slot = Kit.Path(list, key.ToString()).transform;
+			// The parts come first: the slot finds them when it wakes.
+			foreach (var look in new[] { "Selected", "NotSelected" })
+			{
+				Kit.Add<Image>(slot, look + "/Icon");
+				Kit.Text(slot, look + "/ItemName");
+			}
+			Kit.Text(slot, "hotkey");
+			var quickSlot = slot.gameObject.AddComponent<QuickSlotUI>();
+			Kit.Set(quickSlot, "itemType", item);
+			Kit.Set(quickSlot, "keyBindingType", key);
+			Kit.Set(quickSlot, "defaultSlotName", item.ToString());
+			Kit.Set(quickSlot, "defaultIconSprite", Kit.Asset<Sprite>("quickslot_" + item.ToString().ToLower()));
+			Kit.Set(quickSlot, "defaultIconSelectedSprite", Kit.Asset<Sprite>("quickslot_" + item.ToString().ToLower() + "_selected"));
+		}
 	}
 
 	// An enemy's health bar: shown for two seconds after a hit, then fading out in a second; the yellow
@@ -137,6 +179,7 @@ public static class MissionUI
 		if (parts.Length < 2)
 			return;
 		var type = typeof(Text).Assembly.GetType("UnityEngine.UI." + parts[1]) ?? typeof(Text).Assembly.GetType("UnityEngine." + parts[1])
+			?? typeof(Text).Assembly.GetType("Vectrosity." + parts[1])
 			?? typeof(UIPanel).Assembly.GetType(parts[1]);
 		if (go.GetComponent(type) == null)
 		{
