@@ -1,6 +1,7 @@
 // The level of the mission scene: a root tagged Level holding the procedural generator and, under it, a
 // small one-story house layout as a layout prefab held it (rooms of 3.5-unit floor panels with colliders,
-// walls, the env with its exterior structure, decors and ground, the layout template and van points).
+// walls, furniture that may hold clues, the env with its exterior structure, decors and ground, the layout
+// template and van points).
 using System.Collections.Generic;
 using UnityEngine;
 

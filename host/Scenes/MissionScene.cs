@@ -1,6 +1,6 @@
 // Scene "ProceduralLevel" (the tutorials' scenes load the same way): the mission's controllers, the player,
-// the camera rig, the in-game UI with its panels, the van and the level root with the procedural generator
-// and a small house layout, named and nested as the mission code looks them up.
+// the hazard controller's spawn lists, the camera rig, the in-game UI with its panels, the van and the level
+// root with the procedural generator and a small house layout, named and nested as the mission code looks them up.
 using System;
 using UnityEngine;
 
