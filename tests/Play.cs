@@ -1,0 +1,103 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+
+// What the tests do as a player would, on top of GameHarness: click what a screen shows, answer a popup,
+// start a new game from the menu, quit and start the game again on the same data folder.
+public abstract class PlayTest : GameHarness
+{
+	protected PlayTest()
+	{
+		ResetSingletons();
+	}
+
+	// Singleton<T> keeps its instance and its "application is quitting" flag in statics, which a new
+	// run of the game starts without (a run that quit would leave every instance null).
+	static void ResetSingletons()
+	{
+		foreach (var type in typeof(GameDataController).Assembly.GetTypes())
+		{
+			var b = type.BaseType;
+			if (type.IsAbstract || b == null || !b.IsGenericType || b.GetGenericTypeDefinition() != typeof(Singleton<>))
+				continue;
+			foreach (var name in new[] { "_instance", "applicationIsQuitting", "initializedThroughGetter" })
+			{
+				var f = b.GetField(name, BindingFlags.Static | BindingFlags.NonPublic);
+				f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
+			}
+		}
+	}
+
+	protected static GameDataController Data { get { return Singleton<GameDataController>.instance; } }
+	protected static PlayerData Player { get { return Data.gameData.playerData; } }
+	protected static MainMenuController Menu { get { return Singleton<MainMenuController>.instance; } }
+
+	// Clicks the object as the event system would, then lets the frames after a click run.
+	protected static void Click(Component c)
+	{
+		Click(c.gameObject);
+	}
+
+	protected static void Click(GameObject go)
+	{
+		Assert.True(UIHost.Click(UIHost.PathOf(go)), "nothing to click at " + UIHost.PathOf(go));
+		Engine.Run(0.2f);
+	}
+
+	// The active button whose label reads text; answers of a popup and rows of a list are clones
+	// of one template, so the one clicked is renamed to be found by its path.
+	protected static Button Labelled(string text)
+	{
+		var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.interactable
+			&& b.GetComponentsInChildren<Text>().Any(t => t.text == text && t.GetComponentInParent<Button>() == b));
+		Assert.True(button != null, "no button labelled " + text);
+		button.gameObject.name = "Labelled " + text;
+		return button;
+	}
+
+	protected static void Answer(string label)
+	{
+		Click(Labelled(label));
+	}
+
+	// The popup the main menu shows, with its title and body.
+	protected static string PopupText()
+	{
+		var popup = Menu.popupController;
+		return popup.IsShowing() ? popup.titleText.text + ": " + popup.bodyText.text : "";
+	}
+
+	// New Game from the main menu: the first empty slot, a nickname, the tutorials skipped or not, Create.
+	protected void NewGame(string nickname = "Tester", bool skipTutorials = true)
+	{
+		Program.Run("click MainMenu/Buttons/NewGame");
+		if (Menu.SavedGamesMenuGo.activeSelf)
+			Program.Run("click SavedGamesMenu/NewGameButton");
+		var creation = Singleton<CharacterCreationController>.instance;
+		Assert.True(creation.IsShowing());
+		Click(creation.nicknameInputField);
+		Assert.True(UIHost.Type(nickname));
+		if (skipTutorials)
+			Click(creation.skipTutorialsButton);
+		Click(creation.createButton);
+		Engine.Run(2f);
+	}
+
+	// Quits and starts the game again, as a new run on the same data folder.
+	protected void Restart()
+	{
+		Engine.Reset();
+		UIHost.Reset();
+		typeof(MainMenuController).GetField("hasLoadedStartOnce", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		ResetSingletons();
+		StartGame();
+	}
+
+	protected string SavePath(int slot)
+	{
+		return System.IO.Path.Combine(dataDir, "gameData" + slot + ".dat");
+	}
+}
