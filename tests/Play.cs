@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +13,62 @@ public abstract class PlayTest : GameHarness
 {
 	protected PlayTest()
 	{
+		ResetStatics();
+	}
+
+	// A new run of the game starts with the game's statics as the program starts them (a static flag a
+	// run leaves set, e.g. "showing quest rewards" after an error, would hold later runs up). Each
+	// settable static of a value, text, event or empty reference is put back to what it held when the
+	// tests were loaded; Singleton<T>'s are cleared.
+	static readonly List<KeyValuePair<FieldInfo, object>> initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+
+	[ModuleInitializer]
+	internal static void TakeInitialStatics()
+	{
+		foreach (var type in typeof(GameDataController).Assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters)
+				continue;
+			try
+			{
+				foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsLiteral || f.IsInitOnly)
+						continue;
+					object value = f.GetValue(null);
+					if (f.FieldType.IsValueType || f.FieldType == typeof(string) || typeof(System.Delegate).IsAssignableFrom(f.FieldType) || value == null)
+						initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, value));
+					else if (value is System.Collections.IList || value is System.Collections.IDictionary)
+						initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, Copy(value)));
+				}
+			}
+			catch (System.Exception)
+			{
+				// A type whose static initializer needs the running game is left as it is.
+			}
+		}
+	}
+
+	// A new collection of the same kind holding the same entries.
+	static object Copy(object collection)
+	{
+		var copy = System.Activator.CreateInstance(collection.GetType());
+		if (collection is System.Collections.IDictionary)
+			foreach (System.Collections.DictionaryEntry e in (System.Collections.IDictionary)collection)
+				((System.Collections.IDictionary)copy).Add(e.Key, e.Value);
+		else
+			foreach (var e in (System.Collections.IList)collection)
+				((System.Collections.IList)copy).Add(e);
+		return copy;
+	}
+
+	static void ResetStatics()
+	{
+		foreach (var entry in initialStatics)
+		{
+			bool collection = entry.Value is System.Collections.IList || entry.Value is System.Collections.IDictionary;
+			entry.Key.SetValue(null, collection ? Copy(entry.Value) : entry.Value);
+		}
 		ResetSingletons();
 	}
 
@@ -86,13 +144,22 @@ public abstract class PlayTest : GameHarness
 		Engine.Run(2f);
 	}
 
+	// From the overworld, clicks a location (the bar, the safehouse, the black market) and waits out the drive.
+	protected static void DriveTo(System.Func<JobSelectionLocationController, GameObject> location)
+	{
+		var overworld = Singleton<JobSelectionController>.instance;
+		Assert.True(overworld.IsShowing());
+		Click(location(overworld.jobSelectionLocationController));
+		Engine.Run(overworld.delayBetweenLocations + 1f);
+	}
+
 	// Quits and starts the game again, as a new run on the same data folder.
 	protected void Restart()
 	{
 		Engine.Reset();
 		UIHost.Reset();
 		typeof(MainMenuController).GetField("hasLoadedStartOnce", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		ResetSingletons();
+		ResetStatics();
 		StartGame();
 	}
 

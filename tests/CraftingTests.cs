@@ -1,0 +1,75 @@
+using System.Linq;
+using UnityStandIn;
+using Xunit;
+
+// J8: crafting at the safehouse: the crafting table lists the owned recipe, items and signs dropped on
+// its ingredient slots, Craft consumes them and makes the item; which ingredient fits which slot.
+public class CraftingTests : PlayTest
+{
+	static SafeHouseCraftingTable Table { get { return Singleton<SafeHouseController>.instance.craftingTable; } }
+
+	static T Config<T>(string name) where T : UnityEngine.Object
+	{
+		return UnityEngine.Resources.LoadAll<T>("Config").First(x => x.name == name);
+	}
+
+	// A signs from a mission end up in storage as journal items.
+	static JournalItemData Sign(string clue)
+	{
+		var sign = new JournalItemData { clueStats = Config<ClueStats>(clue), quantity = 1, itemLocation = PlayerInventoryItemLocation.Storage };
+		Player.journalItems.Add(sign);
+		return sign;
+	}
+
+	void OpenTable()
+	{
+		StartGame();
+		NewGame();
+		DriveTo(x => x.safehouseLocationGo);
+		Singleton<SafeHouseController>.instance.ShowCraftingTable(true);
+		Engine.Run(0.2f);
+		Assert.True(Table.IsShowing());
+	}
+
+	// A slot takes only what it asks for: a sign type, a sign family, an evidence kind, a listed item;
+	// a sign never fills an item slot.
+	[Theory]
+	[InlineData("Recipe_WardingCharm", 0, "Clue_Blood1", true)]
+	[InlineData("Recipe_WardingCharm", 0, "Evidence_Amulet", false)]
+	[InlineData("Recipe_WardingCharm", 1, "Clue_Blood1", false)]
+	[InlineData("Recipe_MagicalTalisman", 1, "Evidence_Amulet", true)]
+	[InlineData("Recipe_MagicalTalisman", 1, "Evidence_Doll", false)]
+	[InlineData("Recipe_WardingCharm", 2, "Medkit_Basic", true)]
+	[InlineData("Recipe_WardingCharm", 2, "Stimpack_Basic", false)]
+	[InlineData("Recipe_WardingCharm", 2, "Clue_Blood1", false)]
+	public void ASlotTakesOnlyWhatItAsksFor(string recipe, int slot, string ingredient, bool fits)
+	{
+		StartGame();
+		var required = Config<CraftingRecipeStats>(recipe).requiredItems[slot];
+		var clue = UnityEngine.Resources.LoadAll<ClueStats>("Config").FirstOrDefault(x => x.name == ingredient);
+		var item = UnityEngine.Resources.LoadAll<ItemStats>("Config").FirstOrDefault(x => x.name == ingredient);
+
+		Assert.Equal(fits, clue != null ? required.CanClueBePlacedOnSlot(clue) : required.CanItemBePlacedOnSlot(item));
+	}
+
+	// A recipe is ready only when each of its slots holds something that fits it.
+	[Fact]
+	public void ARecipeIsReadyOnlyWhenEverySlotHoldsWhatFits()
+	{
+		StartGame();
+		NewGame();
+		var recipe = Config<CraftingRecipeStats>("Recipe_WardingCharm");
+		var medkit = Player.items.First(x => x.itemStats.itemType == ItemType.Medkit);
+		var crafting = Data.gameData.craftingData;
+		crafting.UpdateCraftingRecipeProgress(recipe, recipe.requiredItems[0], null, Sign("Clue_Blood1"));
+		crafting.UpdateCraftingRecipeProgress(recipe, recipe.requiredItems[2], medkit, null);
+		var data = crafting.GetCraftingRecipeData(recipe);
+
+		crafting.UpdateCraftingRecipeProgress(recipe, recipe.requiredItems[1], null, Sign("Clue_Blood2"));
+		Assert.False(data.HasAllCraftingMaterials());
+		crafting.UpdateCraftingRecipeProgress(recipe, recipe.requiredItems[1], null, Sign("Clue_Symbol2"));
+		Assert.True(data.HasAllCraftingMaterials());
+		crafting.UpdateCraftingRecipeProgress(recipe, recipe.requiredItems[2], null, null);
+		Assert.False(data.HasAllCraftingMaterials());
+	}
+}
