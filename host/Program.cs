@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 using UnityStandIn;
 
-// The start: boots the game as the engine would, then reads commands from standard input, one a line,
+// The start: boots the game as the engine would, then reads commands from standard input, one a line
+// (click, drag FROM TO, key/hold/release, type, gui, wait, show, quit),
 // running frames between them, until `quit` or the end of input.
 public static class Program
 {
@@ -34,6 +35,11 @@ public static class Program
 			case "click":
 				if (!UIHost.Click(argument))
 					Console.WriteLine("> nothing to click named " + argument);
+				break;
+			case "drag":
+				string[] ends = argument.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+				if (ends.Length < 2 || !UIHost.Drag(ends[0], ends[1].Trim()))
+					Console.WriteLine("> nothing to drag from " + argument);
 				break;
 			case "key":
 				Engine.PressKey(ParseKey(argument));

@@ -41,6 +41,53 @@ public static class SceneParts
 			"rewardItemPrefab/Value:Text", "fullCompletionRewardItem/Title:Text", "fullCompletionRewardItem/Value:Text",
 			"startButtonDisabledMessageGo/Bg/Message:Text" } },
 		{ "JobSelectionLocationController", new[] { "barLocationGo:Button", "safehouseLocationGo:Button", "blackMarketLocationGo:Button" } },
+		{ "SafeHouseStorageItems", new[] { "weaponryTabButton/Selected", "miscTabButton/Selected", "clueTabButton/Selected",
+			"weaponryScrollviewGo:ScrollRect", "weaponryScrollviewGo/Grid:GridLayoutGroup", "miscScrollviewGo:ScrollRect",
+			"miscScrollviewGo/Grid:GridLayoutGroup", "cluesScrollviewGo:ScrollRect", "cluesScrollviewGo/Grid:GridLayoutGroup" } },
+		{ "SafeHouseTrunkItems", new[] { "Guns/Grid:GridLayoutGroup", "Traps/Grid:GridLayoutGroup", "Misc/Grid:GridLayoutGroup",
+			"AmmoAttachments/Grid:GridLayoutGroup" } },
+		{ "ItemDataUiSlot", new[] { "quantityTextPrefab:Text" } },
+		{ "ItemDataInfoPopup", new[] { "aboveGo/Background/Name:Text", "aboveGo/Background/Description:Text",
+			"aboveGo/Background/StatList/Stat/Name:Text", "aboveGo/Background/StatList/Stat/Value:Text", "aboveGo/KeyHelper/Name:Text",
+			"aboveGo/KeyHelper/Bg", "belowGo/Background/Name:Text", "belowGo/Background/Description:Text",
+			"belowGo/Background/StatList/Stat/Name:Text", "belowGo/Background/StatList/Stat/Value:Text", "belowGo/KeyHelper/Name:Text",
+			"belowGo/KeyHelper/Bg", "cluePopupGo/Icon:Image", "cluePopupGo/Name:Text", "cluePopupGo/Rarity:Text",
+			"cluePopupGo/Rarity/Level:Text", "cluePopupGo/Type:Text", "cluePopupGo/Description:Text", "cluePopupGo/Price:Text",
+			"craftingRecipeGo/Icon:Image", "craftingRecipeGo/Name:Text", "craftingRecipeGo/Type:Text", "craftingRecipeGo/Description:Text",
+			"skillGo/Icon:Image", "skillGo/Name:Text", "skillGo/Description:Text" } },
+		{ "CraftingTableIngredientUiSlot", new[] { "Name:Text", "Slot:ItemDataUiSlot" } },
+		{ "CraftingRecipeUiSlot", new[] { "Name:Text", "Icon:Image" } },
+		{ "SafeHouseCraftingTable", new[] { "craftButton:Text", "recipesScrollRect/Grid:GridLayoutGroup", "Ingredients/Grid:GridLayoutGroup" } },
+	};
+
+	// Fields ("Class.field") that refer to a part of another controller, built before it.
+	public static readonly Dictionary<string, Func<object>> References = new Dictionary<string, Func<object>>
+	{
+		{ "SafeHouseItemDragController.storageItems", () => SafeHouseOf().storageItemsWindow },
+		{ "SafeHouseItemDragController.trunkItems", () => SafeHouseOf().trunkItemsWindow },
+		{ "SafeHouseItemDragController.playerItems", () => SafeHouseOf().playerItemsWindow },
+		{ "SafeHouseItemDragController.craftingTable", () => SafeHouseOf().craftingTable },
+	};
+
+	static SafeHouseController SafeHouseOf()
+	{
+		return UnityEngine.Object.FindObjectOfType<SafeHouseController>();
+	}
+
+	// Fields ("Class.field") whose object sits deeper than a direct child: the path of its parent under the class's object
+	// (slot templates inside the grid their clones fill, an icon inside the item a drag moves).
+	public static readonly Dictionary<string, string> Under = new Dictionary<string, string>
+	{
+		{ "SafeHouseStorageItems.weaponryItemSlotPrefab", "weaponryScrollviewGo/Grid" },
+		{ "SafeHouseStorageItems.miscItemSlotPrefab", "miscScrollviewGo/Grid" },
+		{ "SafeHouseStorageItems.clueSlotPrefab", "cluesScrollviewGo/Grid" },
+		{ "SafeHouseTrunkItems.gunItemSlotPrefab", "Guns/Grid" },
+		{ "SafeHouseTrunkItems.trapItemSlotPrefab", "Traps/Grid" },
+		{ "SafeHouseTrunkItems.miscItemSlotPrefab", "Misc/Grid" },
+		{ "SafeHouseTrunkItems.ammoAttachmentItemSlotPrefab", "AmmoAttachments/Grid" },
+		{ "SafeHouseCraftingTable.craftingRecipeUiSlotPrefab", "recipesScrollRect/Grid" },
+		{ "SafeHouseCraftingTable.ingredientSlotPrefab", "Ingredients/Grid" },
+		{ "ItemDataUiSlot.iconImage", "itemGo" },
 	};
 
 	// Parts whose own object is the screen or window their Show turns on: hidden until shown.
@@ -69,6 +116,7 @@ public static class SceneParts
 	static readonly Dictionary<string, Type[]> ResourcePrefabs = new Dictionary<string, Type[]>
 	{
 		{ "Prefabs/UI/InventorySlotLockedBySkill", new[] { typeof(Image) } },
+		{ "Prefabs/UI/ItemSkillRequirementImage", new[] { typeof(Image), typeof(ItemSkillRequirementImage) } },
 		{ "Prefabs/UI/UnlearnSkillButton", new[] { typeof(Image), typeof(Button), typeof(SkillUpgradeItemUnlearnButton) } },
 	};
 
@@ -99,6 +147,20 @@ public static class SceneParts
 		{ "GameSettings", On<GameSettings>(Settings) },
 		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
 		{ "BlackMarketController", On<BlackMarketController>(Store) },
+		{ "SafeHouseController", On<SafeHouseController>(SafeHouse) },
+		{ "SafeHousePlayerItems", On<SafeHousePlayerItems>(PlayerSlots) },
+		// The stat row each item window clones, and the key hint it shows for items the player holds.
+		{ "ItemDataInfoPopup", On<ItemDataInfoPopup>(c =>
+		{
+			foreach (var window in new[] { c.aboveGo, c.belowGo })
+			{
+				window.transform.Find("Background/StatList/Stat").gameObject.SetActive(false);
+				window.transform.Find("KeyHelper").gameObject.SetActive(false);
+			}
+		}) },
+		// The table's ingredient rows take the player's items; the blueprint shop's only show what a recipe needs.
+		{ "SafeHouseCraftingTable", On<SafeHouseCraftingTable>(c =>
+			c.ingredientSlotPrefab.GetComponentInChildren<ItemDataUiSlot>(true).itemLocation = PlayerInventoryItemLocation.CraftingRecipe) },
 		// The code's comment gives 3 entries a page as its example.
 		{ "JournalCritterDescriptionsController", On<JournalCritterDescriptionsController>(c => c.numEntriesPerPage = 3) },
 		// A tree per tab; which skill sits in which tree was the scene's layout, not here, so the trees start empty.
@@ -146,6 +208,7 @@ public static class SceneParts
 
 	static void Settings(GameSettings c)
 	{
+		EachOf<ClueType>(type => c.JournalItemSlotBgSprites.Add(new JournalItemSlotBgContainer { clueType = type, sprite = Kit.Asset<Sprite>("slot_" + type) }));
 		int position = 0;
 		foreach (var type in InventorySlotOrder)
 		{
@@ -162,6 +225,54 @@ public static class SceneParts
 		c.PlayerInventorySidearmBulletSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentBulletSlotPosition = ++position;
+	}
+
+	// The safehouse's hotspots, and its windows apart from each other on the screen (the storage window moves itself
+	// between left and right), so a dragged item lands on the slot under the pointer.
+	static void SafeHouse(SafeHouseController c)
+	{
+		EachOf<SafeHouseHotspotType>(type => Kit.Add<SafeHouseHotspot>(c.transform, "Screen/Hotspots/" + type).hotspotType = type);
+		c.playerItemsWindow.transform.localPosition = new Vector3(-2000f, 0f, 0f);
+		c.trunkItemsWindow.transform.localPosition = new Vector3(2000f, 0f, 0f);
+		c.craftingTable.transform.localPosition = new Vector3(-2000f, 0f, 0f);
+	}
+
+	// The player's inventory window: a slot per kind of item, in the order of InventorySlotOrder, a slot apart, with the
+	// ammo, attachment and sight slots each gun, sidearm and piece of gear shows beside it.
+	static void PlayerSlots(SafeHousePlayerItems c)
+	{
+		var slots = new Dictionary<string, ItemDataUiSlot>();
+		float x = 0f;
+		ItemDataUiSlot Slot(string name, ItemType type, int forcedPosition = 0)
+		{
+			var slot = Kit.Add<ItemDataUiSlot>(c.transform, "Slots/" + name);
+			slot.slotItemType = type;
+			slot.itemLocation = PlayerInventoryItemLocation.Inventory;
+			slot.forcedSlotPosition = forcedPosition;
+			slot.transform.localPosition = new Vector3(x, 0f, 0f);
+			x += 100f;
+			slots[name] = slot;
+			return slot;
+		}
+		var settings = UnityEngine.Object.FindObjectOfType<GameSettings>();
+		int extraGear = 0;
+		foreach (var type in InventorySlotOrder)
+			if (type == ItemType.ExtraGear)
+				Slot("ExtraGear" + (++extraGear), type, extraGear == 1 ? settings.PlayerInventoryExtraGear1SlotPosition : settings.PlayerInventoryExtraGear2SlotPosition);
+			else
+				Slot(type.ToString(), type);
+		var gun = slots["Gun"];
+		gun.bulletSlot = Slot("GunBullet", ItemType.PistolAmmo, settings.PlayerInventoryGunBulletSlotPosition);
+		gun.attachmentSlot = Slot("GunAttachment", ItemType.GunAttachment, settings.PlayerInventoryGunAttachmentSlotPosition);
+		gun.sightSlot = Slot("GunSight", ItemType.GunSight, settings.PlayerInventoryGunSightSlotPosition);
+		gun.attachmentSlot.bulletSlot = Slot("GunAttachmentBullet", ItemType.GrenadeLauncherAmmo, settings.PlayerInventoryGunAttachmentBulletSlotPosition);
+		var sidearm = slots["Sidearm"];
+		sidearm.bulletSlot = Slot("SidearmBullet", ItemType.PistolAmmo, settings.PlayerInventorySidearmBulletSlotPosition);
+		sidearm.attachmentSlot = Slot("SidearmAttachment", ItemType.GunAttachment, settings.PlayerInventorySidearmAttachmentSlotPosition);
+		sidearm.attachmentSlot.bulletSlot = Slot("SidearmAttachmentBullet", ItemType.GrenadeLauncherAmmo, settings.PlayerInventorySidearmAttachmentBulletSlotPosition);
+		slots["Headgear"].attachmentSlot = slots["Lense"];
+		slots["Armour"].attachmentSlot = slots["ArmourAttachment"];
+		slots["Boots"].attachmentSlot = slots["BootsAttachment"];
 	}
 
 	// The black market's hotspots, and the tabs each opens with the kinds of items they list, grouped as

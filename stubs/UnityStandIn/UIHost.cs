@@ -107,6 +107,37 @@ namespace UnityStandIn
 			return true;
 		}
 
+		// Drags with the left button from one object to another: pointer down on the first (the
+		// pointer on it, the button held a few frames), then the pointer moved onto the second
+		// (exit and enter sent) for a few frames, then the button let go there and pointer up sent
+		// to the pressed object. False when either object is not found.
+		public static bool Drag(string from, string to)
+		{
+			GameObject source = Find(from);
+			if (source == null || IsBlocked(source)) return false;
+			PointerEventData eventData = NewEventData(source);
+			MoveHover(source, eventData);
+			Engine.SetMousePosition(eventData.position.x, eventData.position.y);
+			GameObject press = HandlerUp(source, typeof(IPointerDownHandler), EventTriggerType.PointerDown);
+			eventData.pointerPress = press;
+			if (press != null) Execute(press, eventData, EventTriggerType.PointerDown);
+			Engine.HoldMouseButton(0);
+			Engine.Run(0.1f);
+
+			GameObject target = Find(to);
+			if (target != null)
+			{
+				PointerEventData over = NewEventData(target);
+				MoveHover(target, over);
+				Engine.SetMousePosition(over.position.x, over.position.y);
+				Engine.Run(0.1f);
+			}
+			Engine.ReleaseMouseButton(0);
+			Engine.Step();
+			if (press != null) Execute(press, eventData, EventTriggerType.PointerUp);
+			return target != null;
+		}
+
 		// Moves the pointer onto the object: pointer exit to what it leaves, enter to what it
 		// reaches. False when nothing matches.
 		public static bool Hover(string nameOrPath)
@@ -310,10 +341,23 @@ namespace UnityStandIn
 			return roots;
 		}
 
+		// "NAME#N" is the Nth active object of that name or path (1-based, in hierarchy order), for clones that share a name.
 		private static GameObject Find(string nameOrPath)
 		{
 			if (string.IsNullOrEmpty(nameOrPath)) return null;
 			string key = nameOrPath.Trim().Trim('/');
+			int hash = key.LastIndexOf('#');
+			int nth;
+			if (hash > 0 && int.TryParse(key.Substring(hash + 1), NumberStyles.Integer, CultureInfo.InvariantCulture, out nth) && nth > 0)
+			{
+				string name = key.Substring(0, hash);
+				foreach (GameObject go in ActiveObjects())
+				{
+					string path = PathOf(go);
+					if ((go.name == name || path == name || path.EndsWith("/" + name, StringComparison.Ordinal)) && --nth == 0) return go;
+				}
+				return null;
+			}
 			GameObject best = null;
 			int bestRank = -1;
 			foreach (GameObject go in ActiveObjects())
