@@ -88,6 +88,7 @@ public static class SceneParts
 		{ "SafeHouseCraftingTable.craftingRecipeUiSlotPrefab", "recipesScrollRect/Grid" },
 		{ "SafeHouseCraftingTable.ingredientSlotPrefab", "Ingredients/Grid" },
 		{ "ItemDataUiSlot.iconImage", "itemGo" },
+		{ "SkillUpgradeTree.linkPrefab", "linksParentGo" },
 	};
 
 	// Parts whose own object is the screen or window their Show turns on: hidden until shown.
@@ -120,6 +121,9 @@ public static class SceneParts
 		{ "Prefabs/UI/UnlearnSkillButton", new[] { typeof(Image), typeof(Button), typeof(SkillUpgradeItemUnlearnButton) } },
 	};
 
+	// Prefabs saved hidden: their clones show when the code turns them on.
+	static readonly HashSet<string> HiddenPrefabs = new HashSet<string> { "Prefabs/UI/UnlearnSkillButton" };
+
 	public static void RegisterPrefabs()
 	{
 		foreach (var entry in ResourcePrefabs)
@@ -130,6 +134,7 @@ public static class SceneParts
 				go.AddComponent<RectTransform>();
 				foreach (var type in entry.Value)
 					Kit.Fill(go.AddComponent(type));
+				go.SetActive(!HiddenPrefabs.Contains(entry.Key));
 			}));
 		}
 	}
@@ -163,13 +168,7 @@ public static class SceneParts
 			c.ingredientSlotPrefab.GetComponentInChildren<ItemDataUiSlot>(true).itemLocation = PlayerInventoryItemLocation.CraftingRecipe) },
 		// The code's comment gives 3 entries a page as its example.
 		{ "JournalCritterDescriptionsController", On<JournalCritterDescriptionsController>(c => c.numEntriesPerPage = 3) },
-		// A tree per tab; which skill sits in which tree was the scene's layout, not here, so the trees start empty.
-		{ "SkillUpgradeTable", On<SkillUpgradeTable>(c => EachOf<UpgradeTreeTabType>(type =>
-		{
-			var tree = Kit.Add<SkillUpgradeTree>(c.screenGo.transform, "Trees/" + type);
-			tree.upgradeTreeTabType = type;
-			c.upgradeTrees.Add(tree);
-		})) },
+		{ "SkillUpgradeTable", On<SkillUpgradeTable>(SkillTrees) },
 		{ "JobSelectionMissionInfo", On<JobSelectionMissionInfo>(c => EachOf<InvestigationClueType>(type =>
 			Kit.Add<JobSelectionMissionInfoClueIcons>(c.cluesDetectedGo.transform, type.ToString()).clueType = type)) },
 		{ "SettingsMenuController", On<SettingsMenuController>(Settings) },
@@ -225,6 +224,43 @@ public static class SceneParts
 		c.PlayerInventorySidearmBulletSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentBulletSlotPosition = ++position;
+	}
+
+	// The skills of each tab's tree (Config/Shops/SkillUpgrades/Skill_<name>), each after the skill it needs ("Name<Needed").
+	static readonly Dictionary<UpgradeTreeTabType, string[]> SkillTreeItems = new Dictionary<UpgradeTreeTabType, string[]>
+	{
+		{ UpgradeTreeTabType.Investigation, new[] { "FieldKit", "Deduction1<FieldKit", "Deduction2<Deduction1", "Deduction3<Deduction2",
+			"AudioInvestigation1<FieldKit", "VisualInvestigation1<FieldKit", "TreasureHunter<VisualInvestigation1", "RecycleSigns", "Counterfeit<RecycleSigns" } },
+		{ UpgradeTreeTabType.Guns, new[] { "Sidearms", "GunAttachments1<Sidearms", "MachineGunAttachments2<GunAttachments1",
+			"RifleAttachments2<GunAttachments1", "GrenadeLauncherDamage<RifleAttachments2" } },
+		{ UpgradeTreeTabType.Survival, new[] { "FieldMedic", "HeavyArmor", "HeavyArmorTraining<HeavyArmor", "Gambling" } },
+		{ UpgradeTreeTabType.Traps, new[] { "Utilities1", "Utilities2<Utilities1" } },
+	};
+
+	// A tree per tab, its skills a row apart by how many skills lead to them.
+	static void SkillTrees(SkillUpgradeTable c)
+	{
+		EachOf<UpgradeTreeTabType>(type =>
+		{
+			var tree = Kit.Add<SkillUpgradeTree>(c.screenGo.transform, "Trees/" + type);
+			tree.upgradeTreeTabType = type;
+			c.upgradeTrees.Add(tree);
+			var items = new Dictionary<string, SkillUpgradeItem>();
+			int column = 0;
+			foreach (var entry in SkillTreeItems[type])
+			{
+				var parts = entry.Split('<');
+				var item = Kit.Add<SkillUpgradeItem>(tree.transform, "Skills/" + parts[0]);
+				item.skillUpgradeStats = Resources.Load<SkillUpgradeStats>("Config/Shops/SkillUpgrades/Skill_" + parts[0]);
+				int row = 0;
+				for (var needed = parts; needed.Length > 1; needed = Array.Find(SkillTreeItems[type], e => e.Split('<')[0] == needed[1]).Split('<'))
+					row++;
+				if (parts.Length > 1)
+					item.requiredSkillUpgrades.Add(items[parts[1]]);
+				item.transform.localPosition = new Vector3(column++ * 150f, row * -150f, 0f);
+				items[parts[0]] = item;
+			}
+		});
 	}
 
 	// The safehouse's hotspots, and its windows apart from each other on the screen (the storage window moves itself
