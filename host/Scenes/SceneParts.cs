@@ -47,6 +47,7 @@ public static class SceneParts
 		{ "SafeHouseTrunkItems", new[] { "Guns/Grid:GridLayoutGroup", "Traps/Grid:GridLayoutGroup", "Misc/Grid:GridLayoutGroup",
 			"AmmoAttachments/Grid:GridLayoutGroup" } },
 		{ "ItemDataUiSlot", new[] { "quantityTextPrefab:Text" } },
+		{ "JournalEnemyPageWeaknesses", new[] { "weaknessesLevel2Go/lvl2Title/latin:Text", "weaknessesLevel3Go/lvl3Title/latin:Text" } },
 		{ "ItemDataInfoPopup", new[] { "aboveGo/Background/Name:Text", "aboveGo/Background/Description:Text",
 			"aboveGo/Background/StatList/Stat/Name:Text", "aboveGo/Background/StatList/Stat/Value:Text", "aboveGo/KeyHelper/Name:Text",
 			"aboveGo/KeyHelper/Bg", "belowGo/Background/Name:Text", "belowGo/Background/Description:Text",
@@ -89,6 +90,12 @@ public static class SceneParts
 		{ "SafeHouseCraftingTable.ingredientSlotPrefab", "Ingredients/Grid" },
 		{ "ItemDataUiSlot.iconImage", "itemGo" },
 		{ "SkillUpgradeTree.linkPrefab", "linksParentGo" },
+		{ "JournalEnemyPageWeaknesses.lvl2Title", "weaknessesLevel2Go" },
+		{ "JournalEnemyPageWeaknesses.lvl2Description", "weaknessesLevel2Go" },
+		{ "JournalEnemyPageWeaknesses.lvl2WeaknessDisplayPrefab", "weaknessesLevel2Go" },
+		{ "JournalEnemyPageWeaknesses.lvl3Title", "weaknessesLevel3Go" },
+		{ "JournalEnemyPageWeaknesses.lvl3Description", "weaknessesLevel3Go" },
+		{ "JournalEnemyPageWeaknesses.lvl3WeaknessDisplayPrefab", "weaknessesLevel3Go" },
 	};
 
 	// Parts whose own object is the screen or window their Show turns on: hidden until shown.
@@ -154,6 +161,7 @@ public static class SceneParts
 		{ "BlackMarketController", On<BlackMarketController>(Store) },
 		{ "SafeHouseController", On<SafeHouseController>(SafeHouse) },
 		{ "SafeHousePlayerItems", On<SafeHousePlayerItems>(PlayerSlots) },
+		{ "JournalUIPanel", On<JournalUIPanel>(JournalBookmarks) },
 		// The stat row each item window clones, and the key hint it shows for items the player holds.
 		{ "ItemDataInfoPopup", On<ItemDataInfoPopup>(c =>
 		{
@@ -261,6 +269,19 @@ public static class SceneParts
 				items[parts[0]] = item;
 			}
 		});
+	}
+
+	// The journal's bookmarks: a tab per enemy family, the critters tab, and a page per boss that has stats
+	// (Config/Enemies/Bosses), each labelled by its "Text".
+	static readonly EnemyType[] JournalBosses = { EnemyType.Banshee, EnemyType.Kelpie, EnemyType.Shadow, EnemyType.Nightmare };
+
+	static void JournalBookmarks(JournalUIPanel c)
+	{
+		EachOf<FamilyTraitAttribute>(type =>
+			Kit.Button(c.transform, "BookmarksEnemyFamilies/" + type, "").gameObject.AddComponent<EnemyJournalFamilyInfo>().familyType = type);
+		Kit.Button(c.transform, "BookmarksEnemyFamilies/Critters", "").gameObject.AddComponent<EnemyJournalCritterInfo>().familyType = FamilyTraitAttribute.Poltergeists;
+		foreach (var type in JournalBosses)
+			Kit.Button(c.transform, "BookmarksEnemyPages/" + type, "").gameObject.AddComponent<EnemyJournalInfo>().enemyType = type;
 	}
 
 	// The safehouse's hotspots, and its windows apart from each other on the screen (the storage window moves itself
