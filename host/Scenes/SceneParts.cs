@@ -47,6 +47,9 @@ public static class SceneParts
 		{ "SafeHouseTrunkItems", new[] { "Guns/Grid:GridLayoutGroup", "Traps/Grid:GridLayoutGroup", "Misc/Grid:GridLayoutGroup",
 			"AmmoAttachments/Grid:GridLayoutGroup" } },
 		{ "ItemDataUiSlot", new[] { "quantityTextPrefab:Text" } },
+		{ "BarBlackjackController", new[] { "playerCardPrefab:Image", "enemyCardPrefab:Image", "playerMoneyPrefab:Image",
+			"enemyMoneyPrefab:Image", "gamblingSkillActivatedCanvasGroup/Text:Text" } },
+		{ "BlueprintShopBlueprintStatsWindow", new[] { "buySchematicButton:Text" } },
 		{ "JournalEnemyPageWeaknesses", new[] { "weaknessesLevel2Go/lvl2Title/latin:Text", "weaknessesLevel3Go/lvl3Title/latin:Text" } },
 		{ "ItemDataInfoPopup", new[] { "aboveGo/Background/Name:Text", "aboveGo/Background/Description:Text",
 			"aboveGo/Background/StatList/Stat/Name:Text", "aboveGo/Background/StatList/Stat/Value:Text", "aboveGo/KeyHelper/Name:Text",
@@ -90,6 +93,9 @@ public static class SceneParts
 		{ "SafeHouseCraftingTable.ingredientSlotPrefab", "Ingredients/Grid" },
 		{ "ItemDataUiSlot.iconImage", "itemGo" },
 		{ "SkillUpgradeTree.linkPrefab", "linksParentGo" },
+		{ "BlueprintShopController.blueprintItemPrefab", "Blueprints/Grid" },
+		{ "BlueprintShopController.playerClueItemPrefab", "Clues/Grid" },
+		{ "BlueprintShopBlueprintStatsWindow.ingredientSlotPrefab", "requiredItemsContainerGo" },
 		{ "JournalEnemyPageWeaknesses.lvl2Title", "weaknessesLevel2Go" },
 		{ "JournalEnemyPageWeaknesses.lvl2Description", "weaknessesLevel2Go" },
 		{ "JournalEnemyPageWeaknesses.lvl2WeaknessDisplayPrefab", "weaknessesLevel2Go" },
@@ -150,6 +156,8 @@ public static class SceneParts
 	public static readonly Dictionary<string, string[]> Own = new Dictionary<string, string[]>
 	{
 		{ "BlackMarketItem", new[] { "Button" } },
+		{ "BlueprintShopBlueprintItem", new[] { "Button" } },
+		{ "BlueprintShopPlayerClueItem", new[] { "Button" } },
 	};
 
 	// Serialized values, set once the fields are filled.
@@ -162,6 +170,19 @@ public static class SceneParts
 		{ "SafeHouseController", On<SafeHouseController>(SafeHouse) },
 		{ "SafeHousePlayerItems", On<SafeHousePlayerItems>(PlayerSlots) },
 		{ "JournalUIPanel", On<JournalUIPanel>(JournalBookmarks) },
+		{ "BarController", On<BarController>(Bar) },
+		{ "BarBlackjackController", On<BarBlackjackController>(Blackjack) },
+		{ "QuestController", On<QuestController>(c =>
+		{
+			Dialogue(c, c.redbackDialogueTree, NPCPeople.Redback, "Got a job for you. Come see me at the bar.");
+			Dialogue(c, c.banjoDialogueTree, NPCPeople.Banjo, "Meet me at the bar, we need to talk.");
+		}) },
+		// Lines type out and wait for Space or a click; a press while typing shows the whole line.
+		{ "DialogueController", On<DialogueController>(c =>
+		{
+			c.waitForInput = true;
+			c.skipOnInput = true;
+		}) },
 		// The stat row each item window clones, and the key hint it shows for items the player holds.
 		{ "ItemDataInfoPopup", On<ItemDataInfoPopup>(c =>
 		{
@@ -215,6 +236,9 @@ public static class SceneParts
 
 	static void Settings(GameSettings c)
 	{
+		// Sign rarities from grey up to gold.
+		var rarityColors = new[] { Color.grey, Color.white, Color.green, Color.cyan, Color.magenta, Color.yellow };
+		EachOf<ClueRarity>(rarity => c.ClueRarityColors.Add(new ClueRarityColorContainer { rarity = rarity, color = rarityColors[(int)rarity % rarityColors.Length] }));
 		EachOf<ClueType>(type => c.JournalItemSlotBgSprites.Add(new JournalItemSlotBgContainer { clueType = type, sprite = Kit.Asset<Sprite>("slot_" + type) }));
 		int position = 0;
 		foreach (var type in InventorySlotOrder)
@@ -282,6 +306,75 @@ public static class SceneParts
 		Kit.Button(c.transform, "BookmarksEnemyFamilies/Critters", "").gameObject.AddComponent<EnemyJournalCritterInfo>().familyType = FamilyTraitAttribute.Poltergeists;
 		foreach (var type in JournalBosses)
 			Kit.Button(c.transform, "BookmarksEnemyPages/" + type, "").gameObject.AddComponent<EnemyJournalInfo>().enemyType = type;
+	}
+
+	// The bar's hotspots by the NPC each opens, and its conversations, kept short: who speaks, one line, and the
+	// answers, each with what it does (none: the talk ends).
+	static readonly (string field, NPCPeople npc, string line, (string answer, Func<NodeCanvas.Framework.ActionTask> act)[] answers)[] BarDialogues =
+	{
+		("bartenderDialogue", NPCPeople.Bartender, "What'll it be?", null),
+		("shadyBlueprintGuyDialogue", NPCPeople.Redback, "Blueprints for sale, and I pay for signs.",
+			new (string, Func<NodeCanvas.Framework.ActionTask>)[] { ("Show me what you've got", () => new NodeCanvas.Tasks.Actions.DialogueShowBlueprintShop()), ("Not now", null) }),
+		("questGiverDialogue", NPCPeople.Zoe, "Bring me anything strange you find out there.", null),
+		("hunterDialogue", NPCPeople.Banjo, "Fancy a hand of cards?",
+			new (string, Func<NodeCanvas.Framework.ActionTask>)[] { ("Deal me in", () => new DialogueShowBlackjackTable()), ("Not now", null) }),
+		("bouncerDialogue", NPCPeople.Bouncer, "Keep it civil in here.", null),
+		("gamblingHunterDialogue", NPCPeople.Kenny, "Cards are hot tonight. Care to lose some cash?",
+			new (string, Func<NodeCanvas.Framework.ActionTask>)[] { ("Deal me in", () => new DialogueShowBlackjackTable()), ("Not now", null) }),
+		("helixDialogue", NPCPeople.Helix, "Good work out there.", null),
+	};
+
+	static readonly (string field, BarHotspotType type)[] BarHotspots =
+	{
+		("hotspotBartender", BarHotspotType.Bartender), ("hotspotHunter", BarHotspotType.Hunter), ("hotspotResearcher", BarHotspotType.QuestGiver),
+		("hotspotShadyDealer", BarHotspotType.ShadyBlueprintGuy), ("hotspotBouncer", BarHotspotType.Bouncer), ("hotspotGamblingHunter", BarHotspotType.GamblingHunter),
+	};
+
+	static void Bar(BarController c)
+	{
+		foreach (var (field, type) in BarHotspots)
+			((BarHotspot)Kit.Get(c, field)).hotspotType = type;
+		foreach (var (field, npc, line, answers) in BarDialogues)
+			Dialogue(c, (NodeCanvas.DialogueTrees.DialogueTreeController)Kit.Get(c, field), npc, line, answers);
+	}
+
+	// A conversation: the NPC (an actor under the owner, named after them) says the line, then the player picks an answer.
+	static void Dialogue(Component owner, NodeCanvas.DialogueTrees.DialogueTreeController tree, NPCPeople npc, string line,
+		(string answer, Func<NodeCanvas.Framework.ActionTask> act)[] answers = null)
+	{
+		var actor = Kit.Add<DialogueInitializeNPCStats>(owner.transform, "Actors/" + npc);
+		actor.npcStats = Array.Find(Resources.LoadAll<NPCStats>("Config/NPC"), x => x.npcType == npc);
+		tree.graph.Say(actor, line);
+		if (answers == null)
+			return;
+		var choice = new NodeCanvas.DialogueTrees.DialogueTree.MultipleChoiceNode { showLastStatement = true };
+		foreach (var (answer, act) in answers)
+		{
+			var option = new NodeCanvas.DialogueTrees.DialogueTree.Choice { statement = new NodeCanvas.DialogueTrees.Statement(answer) };
+			if (act != null)
+				option.nodes.Add(new NodeCanvas.DialogueTrees.DialogueTree.ActionNode { action = act() });
+			choice.choices.Add(option);
+		}
+		tree.graph.Add(choice);
+	}
+
+	// The card table's timings, five card places a side, and a note sprite for each betting increment the configs use.
+	static void Blackjack(BarBlackjackController c)
+	{
+		c.dealCardRate = 0.25f;
+		c.cardMoveDuration = 0.2f;
+		c.moneyAddDuration = 0.2f;
+		c.moneyWinAddDuration = 0.2f;
+		c.moneyWinDelayBetweenNotes = 0.05f;
+		for (int i = 1; i <= 5; i++)
+		{
+			c.playerCardPositions.Add(Kit.Path(c.screenGo.transform, "PlayerCards/" + i));
+			c.enemyCardPositions.Add(Kit.Path(c.screenGo.transform, "EnemyCards/" + i));
+		}
+		foreach (var limit in RpgDataConfigs.so.reputationBettingLimits)
+			if (!c.moneySpriteContainers.Exists(x => x.cashValue == limit.bettingIncrement))
+				c.moneySpriteContainers.Add(new BlackjackMoneySpriteContainer { cashValue = limit.bettingIncrement,
+					moneySprites = new List<Sprite> { Kit.Asset<Sprite>("note_" + limit.bettingIncrement) } });
 	}
 
 	// The safehouse's hotspots, and its windows apart from each other on the screen (the storage window moves itself
@@ -354,6 +447,7 @@ public static class SceneParts
 
 	static void Store(BlackMarketController c)
 	{
+		Dialogue(c, c.shopKeeperDialogue, NPCPeople.Noah, "Take a look around. Cash only.");
 		EachOf<BlackMarketHotspotType>(type =>
 			Kit.Add<BlackMarketHotspot>(c.transform, "Screen/Hotspots/" + type).hotspotType = type);
 		foreach (var hotspot in StoreTabs)
