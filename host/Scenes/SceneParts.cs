@@ -131,6 +131,7 @@ public static class SceneParts
 	{
 		{ "Prefabs/UI/InventorySlotLockedBySkill", new[] { typeof(Image) } },
 		{ "Prefabs/UI/ItemSkillRequirementImage", new[] { typeof(Image), typeof(ItemSkillRequirementImage) } },
+		{ "Prefabs/UI/GenericHoverPopup", new[] { typeof(Text) } },
 		{ "Prefabs/UI/UnlearnSkillButton", new[] { typeof(Image), typeof(Button), typeof(SkillUpgradeItemUnlearnButton) } },
 	};
 
