@@ -10,6 +10,10 @@ public static class Boot
 	{
 		Engine.RegisterScene("Start", StartScene.Build);
 		Engine.RegisterScene("StartOnce", StartOnceScene.Build);
+		Engine.RegisterScene("ProceduralLevel", MissionScene.Build);
+		Engine.RegisterScene("Tutorial1", MissionScene.Build);
+		Engine.RegisterScene("Tutorial3", MissionScene.Build);
+		MissionScene.RegisterPrefabs();
 		InitConfigs();
 		SceneParts.RegisterPrefabs();
 		SceneManager.LoadScene("Start");

@@ -41,6 +41,67 @@ public static class SceneParts
 			"rewardItemPrefab/Value:Text", "fullCompletionRewardItem/Title:Text", "fullCompletionRewardItem/Value:Text",
 			"startButtonDisabledMessageGo/Bg/Message:Text" } },
 		{ "JobSelectionLocationController", new[] { "barLocationGo:Button", "safehouseLocationGo:Button", "blackMarketLocationGo:Button" } },
+		{ "SafeHouseStorageItems", new[] { "weaponryTabButton/Selected", "miscTabButton/Selected", "clueTabButton/Selected",
+			"weaponryScrollviewGo:ScrollRect", "weaponryScrollviewGo/Grid:GridLayoutGroup", "miscScrollviewGo:ScrollRect",
+			"miscScrollviewGo/Grid:GridLayoutGroup", "cluesScrollviewGo:ScrollRect", "cluesScrollviewGo/Grid:GridLayoutGroup" } },
+		{ "SafeHouseTrunkItems", new[] { "Guns/Grid:GridLayoutGroup", "Traps/Grid:GridLayoutGroup", "Misc/Grid:GridLayoutGroup",
+			"AmmoAttachments/Grid:GridLayoutGroup" } },
+		{ "ItemDataUiSlot", new[] { "quantityTextPrefab:Text" } },
+		{ "BarBlackjackController", new[] { "playerCardPrefab:Image", "enemyCardPrefab:Image", "playerMoneyPrefab:Image",
+			"enemyMoneyPrefab:Image", "gamblingSkillActivatedCanvasGroup/Text:Text" } },
+		{ "BlueprintShopBlueprintStatsWindow", new[] { "buySchematicButton:Text" } },
+		{ "JournalEnemyPageWeaknesses", new[] { "weaknessesLevel2Go/lvl2Title/latin:Text", "weaknessesLevel3Go/lvl3Title/latin:Text" } },
+		{ "ItemDataInfoPopup", new[] { "aboveGo/Background/Name:Text", "aboveGo/Background/Description:Text",
+			"aboveGo/Background/StatList/Stat/Name:Text", "aboveGo/Background/StatList/Stat/Value:Text", "aboveGo/KeyHelper/Name:Text",
+			"aboveGo/KeyHelper/Bg", "belowGo/Background/Name:Text", "belowGo/Background/Description:Text",
+			"belowGo/Background/StatList/Stat/Name:Text", "belowGo/Background/StatList/Stat/Value:Text", "belowGo/KeyHelper/Name:Text",
+			"belowGo/KeyHelper/Bg", "cluePopupGo/Icon:Image", "cluePopupGo/Name:Text", "cluePopupGo/Rarity:Text",
+			"cluePopupGo/Rarity/Level:Text", "cluePopupGo/Type:Text", "cluePopupGo/Description:Text", "cluePopupGo/Price:Text",
+			"craftingRecipeGo/Icon:Image", "craftingRecipeGo/Name:Text", "craftingRecipeGo/Type:Text", "craftingRecipeGo/Description:Text",
+			"skillGo/Icon:Image", "skillGo/Name:Text", "skillGo/Description:Text" } },
+		{ "CraftingTableIngredientUiSlot", new[] { "Name:Text", "Slot:ItemDataUiSlot" } },
+		{ "CraftingRecipeUiSlot", new[] { "Name:Text", "Icon:Image" } },
+		{ "SafeHouseCraftingTable", new[] { "craftButton:Text", "recipesScrollRect/Grid:GridLayoutGroup", "Ingredients/Grid:GridLayoutGroup" } },
+	};
+
+	// Fields ("Class.field") that refer to a part of another controller, built before it.
+	public static readonly Dictionary<string, Func<object>> References = new Dictionary<string, Func<object>>
+	{
+		{ "SafeHouseItemDragController.storageItems", () => SafeHouseOf().storageItemsWindow },
+		{ "SafeHouseItemDragController.trunkItems", () => SafeHouseOf().trunkItemsWindow },
+		{ "SafeHouseItemDragController.playerItems", () => SafeHouseOf().playerItemsWindow },
+		{ "SafeHouseItemDragController.craftingTable", () => SafeHouseOf().craftingTable },
+	};
+
+	static SafeHouseController SafeHouseOf()
+	{
+		return UnityEngine.Object.FindObjectOfType<SafeHouseController>();
+	}
+
+	// Fields ("Class.field") whose object sits deeper than a direct child: the path of its parent under the class's object
+	// (slot templates inside the grid their clones fill, an icon inside the item a drag moves).
+	public static readonly Dictionary<string, string> Under = new Dictionary<string, string>
+	{
+		{ "SafeHouseStorageItems.weaponryItemSlotPrefab", "weaponryScrollviewGo/Grid" },
+		{ "SafeHouseStorageItems.miscItemSlotPrefab", "miscScrollviewGo/Grid" },
+		{ "SafeHouseStorageItems.clueSlotPrefab", "cluesScrollviewGo/Grid" },
+		{ "SafeHouseTrunkItems.gunItemSlotPrefab", "Guns/Grid" },
+		{ "SafeHouseTrunkItems.trapItemSlotPrefab", "Traps/Grid" },
+		{ "SafeHouseTrunkItems.miscItemSlotPrefab", "Misc/Grid" },
+		{ "SafeHouseTrunkItems.ammoAttachmentItemSlotPrefab", "AmmoAttachments/Grid" },
+		{ "SafeHouseCraftingTable.craftingRecipeUiSlotPrefab", "recipesScrollRect/Grid" },
+		{ "SafeHouseCraftingTable.ingredientSlotPrefab", "Ingredients/Grid" },
+		{ "ItemDataUiSlot.iconImage", "itemGo" },
+		{ "SkillUpgradeTree.linkPrefab", "linksParentGo" },
+		{ "BlueprintShopController.blueprintItemPrefab", "Blueprints/Grid" },
+		{ "BlueprintShopController.playerClueItemPrefab", "Clues/Grid" },
+		{ "BlueprintShopBlueprintStatsWindow.ingredientSlotPrefab", "requiredItemsContainerGo" },
+		{ "JournalEnemyPageWeaknesses.lvl2Title", "weaknessesLevel2Go" },
+		{ "JournalEnemyPageWeaknesses.lvl2Description", "weaknessesLevel2Go" },
+		{ "JournalEnemyPageWeaknesses.lvl2WeaknessDisplayPrefab", "weaknessesLevel2Go" },
+		{ "JournalEnemyPageWeaknesses.lvl3Title", "weaknessesLevel3Go" },
+		{ "JournalEnemyPageWeaknesses.lvl3Description", "weaknessesLevel3Go" },
+		{ "JournalEnemyPageWeaknesses.lvl3WeaknessDisplayPrefab", "weaknessesLevel3Go" },
 	};
 
 	// Parts whose own object is the screen or window their Show turns on: hidden until shown.
@@ -69,8 +130,13 @@ public static class SceneParts
 	static readonly Dictionary<string, Type[]> ResourcePrefabs = new Dictionary<string, Type[]>
 	{
 		{ "Prefabs/UI/InventorySlotLockedBySkill", new[] { typeof(Image) } },
+		{ "Prefabs/UI/ItemSkillRequirementImage", new[] { typeof(Image), typeof(ItemSkillRequirementImage) } },
+		{ "Prefabs/UI/GenericHoverPopup", new[] { typeof(Text) } },
 		{ "Prefabs/UI/UnlearnSkillButton", new[] { typeof(Image), typeof(Button), typeof(SkillUpgradeItemUnlearnButton) } },
 	};
+
+	// Prefabs saved hidden: their clones show when the code turns them on.
+	static readonly HashSet<string> HiddenPrefabs = new HashSet<string> { "Prefabs/UI/UnlearnSkillButton" };
 
 	public static void RegisterPrefabs()
 	{
@@ -82,6 +148,7 @@ public static class SceneParts
 				go.AddComponent<RectTransform>();
 				foreach (var type in entry.Value)
 					Kit.Fill(go.AddComponent(type));
+				go.SetActive(!HiddenPrefabs.Contains(entry.Key));
 			}));
 		}
 	}
@@ -90,6 +157,8 @@ public static class SceneParts
 	public static readonly Dictionary<string, string[]> Own = new Dictionary<string, string[]>
 	{
 		{ "BlackMarketItem", new[] { "Button" } },
+		{ "BlueprintShopBlueprintItem", new[] { "Button" } },
+		{ "BlueprintShopPlayerClueItem", new[] { "Button" } },
 	};
 
 	// Serialized values, set once the fields are filled.
@@ -99,15 +168,37 @@ public static class SceneParts
 		{ "GameSettings", On<GameSettings>(Settings) },
 		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
 		{ "BlackMarketController", On<BlackMarketController>(Store) },
+		{ "SafeHouseController", On<SafeHouseController>(SafeHouse) },
+		{ "SafeHousePlayerItems", On<SafeHousePlayerItems>(PlayerSlots) },
+		{ "JournalUIPanel", On<JournalUIPanel>(JournalBookmarks) },
+		{ "BarController", On<BarController>(Bar) },
+		{ "BarBlackjackController", On<BarBlackjackController>(Blackjack) },
+		{ "QuestController", On<QuestController>(c =>
+		{
+			Dialogue(c, c.redbackDialogueTree, NPCPeople.Redback, "Got a job for you. Come see me at the bar.");
+			Dialogue(c, c.banjoDialogueTree, NPCPeople.Banjo, "Meet me at the bar, we need to talk.");
+		}) },
+		// Lines type out and wait for Space or a click; a press while typing shows the whole line.
+		{ "DialogueController", On<DialogueController>(c =>
+		{
+			c.waitForInput = true;
+			c.skipOnInput = true;
+		}) },
+		// The stat row each item window clones, and the key hint it shows for items the player holds.
+		{ "ItemDataInfoPopup", On<ItemDataInfoPopup>(c =>
+		{
+			foreach (var window in new[] { c.aboveGo, c.belowGo })
+			{
+				window.transform.Find("Background/StatList/Stat").gameObject.SetActive(false);
+				window.transform.Find("KeyHelper").gameObject.SetActive(false);
+			}
+		}) },
+		// The table's ingredient rows take the player's items; the blueprint shop's only show what a recipe needs.
+		{ "SafeHouseCraftingTable", On<SafeHouseCraftingTable>(c =>
+			c.ingredientSlotPrefab.GetComponentInChildren<ItemDataUiSlot>(true).itemLocation = PlayerInventoryItemLocation.CraftingRecipe) },
 		// The code's comment gives 3 entries a page as its example.
 		{ "JournalCritterDescriptionsController", On<JournalCritterDescriptionsController>(c => c.numEntriesPerPage = 3) },
-		// A tree per tab; which skill sits in which tree was the scene's layout, not here, so the trees start empty.
-		{ "SkillUpgradeTable", On<SkillUpgradeTable>(c => EachOf<UpgradeTreeTabType>(type =>
-		{
-			var tree = Kit.Add<SkillUpgradeTree>(c.screenGo.transform, "Trees/" + type);
-			tree.upgradeTreeTabType = type;
-			c.upgradeTrees.Add(tree);
-		})) },
+		{ "SkillUpgradeTable", On<SkillUpgradeTable>(SkillTrees) },
 		{ "JobSelectionMissionInfo", On<JobSelectionMissionInfo>(c => EachOf<InvestigationClueType>(type =>
 			Kit.Add<JobSelectionMissionInfoClueIcons>(c.cluesDetectedGo.transform, type.ToString()).clueType = type)) },
 		{ "SettingsMenuController", On<SettingsMenuController>(Settings) },
@@ -146,6 +237,10 @@ public static class SceneParts
 
 	static void Settings(GameSettings c)
 	{
+		// Sign rarities from grey up to gold.
+		var rarityColors = new[] { Color.grey, Color.white, Color.green, Color.cyan, Color.magenta, Color.yellow };
+		EachOf<ClueRarity>(rarity => c.ClueRarityColors.Add(new ClueRarityColorContainer { rarity = rarity, color = rarityColors[(int)rarity % rarityColors.Length] }));
+		EachOf<ClueType>(type => c.JournalItemSlotBgSprites.Add(new JournalItemSlotBgContainer { clueType = type, sprite = Kit.Asset<Sprite>("slot_" + type) }));
 		int position = 0;
 		foreach (var type in InventorySlotOrder)
 		{
@@ -162,6 +257,173 @@ public static class SceneParts
 		c.PlayerInventorySidearmBulletSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentBulletSlotPosition = ++position;
+	}
+
+	// The skills of each tab's tree (Config/Shops/SkillUpgrades/Skill_<name>), each after the skill it needs ("Name<Needed").
+	static readonly Dictionary<UpgradeTreeTabType, string[]> SkillTreeItems = new Dictionary<UpgradeTreeTabType, string[]>
+	{
+		{ UpgradeTreeTabType.Investigation, new[] { "FieldKit", "Deduction1<FieldKit", "Deduction2<Deduction1", "Deduction3<Deduction2",
+			"AudioInvestigation1<FieldKit", "VisualInvestigation1<FieldKit", "TreasureHunter<VisualInvestigation1", "RecycleSigns", "Counterfeit<RecycleSigns" } },
+		{ UpgradeTreeTabType.Guns, new[] { "Sidearms", "GunAttachments1<Sidearms", "MachineGunAttachments2<GunAttachments1",
+			"RifleAttachments2<GunAttachments1", "GrenadeLauncherDamage<RifleAttachments2" } },
+		{ UpgradeTreeTabType.Survival, new[] { "FieldMedic", "HeavyArmor", "HeavyArmorTraining<HeavyArmor", "Gambling" } },
+		{ UpgradeTreeTabType.Traps, new[] { "Utilities1", "Utilities2<Utilities1" } },
+	};
+
+	// A tree per tab, its skills a row apart by how many skills lead to them.
+	static void SkillTrees(SkillUpgradeTable c)
+	{
+		EachOf<UpgradeTreeTabType>(type =>
+		{
+			var tree = Kit.Add<SkillUpgradeTree>(c.screenGo.transform, "Trees/" + type);
+			tree.upgradeTreeTabType = type;
+			c.upgradeTrees.Add(tree);
+			var items = new Dictionary<string, SkillUpgradeItem>();
+			int column = 0;
+			foreach (var entry in SkillTreeItems[type])
+			{
+				var parts = entry.Split('<');
+				var item = Kit.Add<SkillUpgradeItem>(tree.transform, "Skills/" + parts[0]);
+				item.skillUpgradeStats = Resources.Load<SkillUpgradeStats>("Config/Shops/SkillUpgrades/Skill_" + parts[0]);
+				int row = 0;
+				for (var needed = parts; needed.Length > 1; needed = Array.Find(SkillTreeItems[type], e => e.Split('<')[0] == needed[1]).Split('<'))
+					row++;
+				if (parts.Length > 1)
+					item.requiredSkillUpgrades.Add(items[parts[1]]);
+				item.transform.localPosition = new Vector3(column++ * 150f, row * -150f, 0f);
+				items[parts[0]] = item;
+			}
+		});
+	}
+
+	// The journal's bookmarks: a tab per enemy family, the critters tab, and a page per boss that has stats
+	// (Config/Enemies/Bosses), each labelled by its "Text".
+	static readonly EnemyType[] JournalBosses = { EnemyType.Banshee, EnemyType.Kelpie, EnemyType.Shadow, EnemyType.Nightmare };
+
+	static void JournalBookmarks(JournalUIPanel c)
+	{
+		EachOf<FamilyTraitAttribute>(type =>
+			Kit.Button(c.transform, "BookmarksEnemyFamilies/" + type, "").gameObject.AddComponent<EnemyJournalFamilyInfo>().familyType = type);
+		Kit.Button(c.transform, "BookmarksEnemyFamilies/Critters", "").gameObject.AddComponent<EnemyJournalCritterInfo>().familyType = FamilyTraitAttribute.Poltergeists;
+		foreach (var type in JournalBosses)
+			Kit.Button(c.transform, "BookmarksEnemyPages/" + type, "").gameObject.AddComponent<EnemyJournalInfo>().enemyType = type;
+	}
+
+	// The bar's hotspots by the NPC each opens, and its conversations, kept short: who speaks, one line, and the
+	// answers, each with what it does (none: the talk ends).
+	static readonly (string field, NPCPeople npc, string line, (string answer, Func<NodeCanvas.Framework.ActionTask> act)[] answers)[] BarDialogues =
+	{
+		("bartenderDialogue", NPCPeople.Bartender, "What'll it be?", null),
+		("shadyBlueprintGuyDialogue", NPCPeople.Redback, "Blueprints for sale, and I pay for signs.",
+			new (string, Func<NodeCanvas.Framework.ActionTask>)[] { ("Show me what you've got", () => new NodeCanvas.Tasks.Actions.DialogueShowBlueprintShop()), ("Not now", null) }),
+		("questGiverDialogue", NPCPeople.Zoe, "Bring me anything strange you find out there.", null),
+		("hunterDialogue", NPCPeople.Banjo, "Fancy a hand of cards?",
+			new (string, Func<NodeCanvas.Framework.ActionTask>)[] { ("Deal me in", () => new DialogueShowBlackjackTable()), ("Not now", null) }),
+		("bouncerDialogue", NPCPeople.Bouncer, "Keep it civil in here.", null),
+		("gamblingHunterDialogue", NPCPeople.Kenny, "Cards are hot tonight. Care to lose some cash?",
+			new (string, Func<NodeCanvas.Framework.ActionTask>)[] { ("Deal me in", () => new DialogueShowBlackjackTable()), ("Not now", null) }),
+		("helixDialogue", NPCPeople.Helix, "Good work out there.", null),
+	};
+
+	static readonly (string field, BarHotspotType type)[] BarHotspots =
+	{
+		("hotspotBartender", BarHotspotType.Bartender), ("hotspotHunter", BarHotspotType.Hunter), ("hotspotResearcher", BarHotspotType.QuestGiver),
+		("hotspotShadyDealer", BarHotspotType.ShadyBlueprintGuy), ("hotspotBouncer", BarHotspotType.Bouncer), ("hotspotGamblingHunter", BarHotspotType.GamblingHunter),
+	};
+
+	static void Bar(BarController c)
+	{
+		foreach (var (field, type) in BarHotspots)
+			((BarHotspot)Kit.Get(c, field)).hotspotType = type;
+		foreach (var (field, npc, line, answers) in BarDialogues)
+			Dialogue(c, (NodeCanvas.DialogueTrees.DialogueTreeController)Kit.Get(c, field), npc, line, answers);
+	}
+
+	// A conversation: the NPC (an actor under the owner, named after them) says the line, then the player picks an answer.
+	static void Dialogue(Component owner, NodeCanvas.DialogueTrees.DialogueTreeController tree, NPCPeople npc, string line,
+		(string answer, Func<NodeCanvas.Framework.ActionTask> act)[] answers = null)
+	{
+		var actor = Kit.Add<DialogueInitializeNPCStats>(owner.transform, "Actors/" + npc);
+		actor.npcStats = Array.Find(Resources.LoadAll<NPCStats>("Config/NPC"), x => x.npcType == npc);
+		tree.graph.Say(actor, line);
+		if (answers == null)
+			return;
+		var choice = new NodeCanvas.DialogueTrees.DialogueTree.MultipleChoiceNode { showLastStatement = true };
+		foreach (var (answer, act) in answers)
+		{
+			var option = new NodeCanvas.DialogueTrees.DialogueTree.Choice { statement = new NodeCanvas.DialogueTrees.Statement(answer) };
+			if (act != null)
+				option.nodes.Add(new NodeCanvas.DialogueTrees.DialogueTree.ActionNode { action = act() });
+			choice.choices.Add(option);
+		}
+		tree.graph.Add(choice);
+	}
+
+	// The card table's timings, five card places a side, and a note sprite for each betting increment the configs use.
+	static void Blackjack(BarBlackjackController c)
+	{
+		c.dealCardRate = 0.25f;
+		c.cardMoveDuration = 0.2f;
+		c.moneyAddDuration = 0.2f;
+		c.moneyWinAddDuration = 0.2f;
+		c.moneyWinDelayBetweenNotes = 0.05f;
+		for (int i = 1; i <= 5; i++)
+		{
+			c.playerCardPositions.Add(Kit.Path(c.screenGo.transform, "PlayerCards/" + i));
+			c.enemyCardPositions.Add(Kit.Path(c.screenGo.transform, "EnemyCards/" + i));
+		}
+		foreach (var limit in RpgDataConfigs.so.reputationBettingLimits)
+			if (!c.moneySpriteContainers.Exists(x => x.cashValue == limit.bettingIncrement))
+				c.moneySpriteContainers.Add(new BlackjackMoneySpriteContainer { cashValue = limit.bettingIncrement,
+					moneySprites = new List<Sprite> { Kit.Asset<Sprite>("note_" + limit.bettingIncrement) } });
+	}
+
+	// The safehouse's hotspots, and its windows apart from each other on the screen (the storage window moves itself
+	// between left and right), so a dragged item lands on the slot under the pointer.
+	static void SafeHouse(SafeHouseController c)
+	{
+		EachOf<SafeHouseHotspotType>(type => Kit.Add<SafeHouseHotspot>(c.transform, "Screen/Hotspots/" + type).hotspotType = type);
+		c.playerItemsWindow.transform.localPosition = new Vector3(-2000f, 0f, 0f);
+		c.trunkItemsWindow.transform.localPosition = new Vector3(2000f, 0f, 0f);
+		c.craftingTable.transform.localPosition = new Vector3(-2000f, 0f, 0f);
+	}
+
+	// The player's inventory window: a slot per kind of item, in the order of InventorySlotOrder, a slot apart, with the
+	// ammo, attachment and sight slots each gun, sidearm and piece of gear shows beside it.
+	static void PlayerSlots(SafeHousePlayerItems c)
+	{
+		var slots = new Dictionary<string, ItemDataUiSlot>();
+		float x = 0f;
+		ItemDataUiSlot Slot(string name, ItemType type, int forcedPosition = 0)
+		{
+			var slot = Kit.Add<ItemDataUiSlot>(c.transform, "Slots/" + name);
+			slot.slotItemType = type;
+			slot.itemLocation = PlayerInventoryItemLocation.Inventory;
+			slot.forcedSlotPosition = forcedPosition;
+			slot.transform.localPosition = new Vector3(x, 0f, 0f);
+			x += 100f;
+			slots[name] = slot;
+			return slot;
+		}
+		var settings = UnityEngine.Object.FindObjectOfType<GameSettings>();
+		int extraGear = 0;
+		foreach (var type in InventorySlotOrder)
+			if (type == ItemType.ExtraGear)
+				Slot("ExtraGear" + (++extraGear), type, extraGear == 1 ? settings.PlayerInventoryExtraGear1SlotPosition : settings.PlayerInventoryExtraGear2SlotPosition);
+			else
+				Slot(type.ToString(), type);
+		var gun = slots["Gun"];
+		gun.bulletSlot = Slot("GunBullet", ItemType.PistolAmmo, settings.PlayerInventoryGunBulletSlotPosition);
+		gun.attachmentSlot = Slot("GunAttachment", ItemType.GunAttachment, settings.PlayerInventoryGunAttachmentSlotPosition);
+		gun.sightSlot = Slot("GunSight", ItemType.GunSight, settings.PlayerInventoryGunSightSlotPosition);
+		gun.attachmentSlot.bulletSlot = Slot("GunAttachmentBullet", ItemType.GrenadeLauncherAmmo, settings.PlayerInventoryGunAttachmentBulletSlotPosition);
+		var sidearm = slots["Sidearm"];
+		sidearm.bulletSlot = Slot("SidearmBullet", ItemType.PistolAmmo, settings.PlayerInventorySidearmBulletSlotPosition);
+		sidearm.attachmentSlot = Slot("SidearmAttachment", ItemType.GunAttachment, settings.PlayerInventorySidearmAttachmentSlotPosition);
+		sidearm.attachmentSlot.bulletSlot = Slot("SidearmAttachmentBullet", ItemType.GrenadeLauncherAmmo, settings.PlayerInventorySidearmAttachmentBulletSlotPosition);
+		slots["Headgear"].attachmentSlot = slots["Lense"];
+		slots["Armour"].attachmentSlot = slots["ArmourAttachment"];
+		slots["Boots"].attachmentSlot = slots["BootsAttachment"];
 	}
 
 	// The black market's hotspots, and the tabs each opens with the kinds of items they list, grouped as
@@ -186,6 +448,7 @@ public static class SceneParts
 
 	static void Store(BlackMarketController c)
 	{
+		Dialogue(c, c.shopKeeperDialogue, NPCPeople.Noah, "Take a look around. Cash only.");
 		EachOf<BlackMarketHotspotType>(type =>
 			Kit.Add<BlackMarketHotspot>(c.transform, "Screen/Hotspots/" + type).hotspotType = type);
 		foreach (var hotspot in StoreTabs)
