@@ -24,6 +24,57 @@ public class BlackjackTests : PlayTest
 	static int Bet { get { return RpgDataConfigs.so.GetCurrentBlackjackBettingIncrement(false); } }
 
 	[Fact]
+	public void AHandPaysThePotToTheWinner()
+	{
+		OpenTable();
+		Random.InitState(7);
+		int gold = Player.gold;
+
+		Click(Table.potPlusButton);
+		Assert.Equal(gold - Bet, Player.gold);
+		Assert.Equal("POT $" + Bet, Table.potFunds.text);
+		Click(Table.dealButton);
+
+		// Hit once, then stand; the hands' values show as the cards land.
+		int player = 0, enemy = 0;
+		bool hit = false;
+		for (int frame = 0; frame < 3000 && !Table.potPlusButton.gameObject.activeSelf; frame++)
+		{
+			Engine.Step();
+			int value;
+			if (int.TryParse(Table.playerHandValue.text, out value) && value > 0) player = value;
+			if (int.TryParse(Table.enemyHandValue.text, out value) && value > 0) enemy = value;
+			if (Table.hitButton.gameObject.activeInHierarchy)
+			{
+				Click(hit ? Table.standButton : Table.hitButton);
+				hit = true;
+			}
+		}
+		Assert.True(Table.potPlusButton.gameObject.activeSelf, "the round did not end");
+
+		bool won = player <= 21 && (enemy > 21 || player > enemy);
+		bool draw = player <= 21 && player == enemy;
+		Assert.Equal(gold - Bet + (won ? 2 * Bet : draw ? Bet : 0), Player.gold);
+		Assert.Equal("POT $0", Table.potFunds.text);
+		Assert.Equal("CASH $" + Player.gold, Table.playerFunds.text);
+	}
+
+	// The pot grows by one increment a click up to the limit of the player's reputation.
+	[Fact]
+	public void ThePotStopsAtTheReputationsBettingLimit()
+	{
+		OpenTable();
+		int limit = RpgDataConfigs.so.GetCurrentBlackjackBettingLimit(false);
+		Assert.True(limit < RpgDataConfigs.so.GetBlackjackMaximumBettingLimit(false));
+
+		for (int i = 0; i <= limit / Bet; i++)
+			Click(Table.potPlusButton);
+
+		Assert.Equal("POT $" + limit, Table.potFunds.text);
+		Assert.Equal("Need more reputation to bet higher", Table.potMaximumBettingLimitText.text);
+	}
+
+	[Fact]
 	public void WithLessThanOneIncrementNothingCanBeBet()
 	{
 		OpenTable();

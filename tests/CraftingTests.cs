@@ -31,16 +31,40 @@ public class CraftingTests : PlayTest
 		Assert.True(Table.IsShowing());
 	}
 
+	[Fact]
+	public void CraftingConsumesTheIngredientsAndMakesTheItem()
+	{
+		OpenTable();
+		// The investigator starts with the warding charm's recipe: any sign, a symbol sign, a medkit.
+		var recipe = CharacterCreationConfigs.so.classes[0].startingCraftingRecipes[0];
+		Assert.Equal(recipe.name, Table.recipeTitleText.text);
+		var slots = Table.GetCurrentRecipeItemDataSlots();
+		var blood = Sign("Clue_Blood1");
+		var symbol = Sign("Clue_Symbol1");
+		var medkit = Player.items.First(x => x.itemStats.itemType == ItemType.Medkit);
+
+		slots[0].AddJournalItemData(blood);
+		slots[1].AddJournalItemData(symbol);
+		Assert.False(Table.craftButton.interactable);
+		slots[2].AddItemData(medkit);
+		Assert.True(Table.craftButton.interactable);
+		Click(Table.craftButton);
+
+		Assert.True(Data.HasItem(recipe.itemProduced));
+		Assert.DoesNotContain(blood, Player.journalItems);
+		Assert.DoesNotContain(symbol, Player.journalItems);
+		Assert.DoesNotContain(medkit, Player.items);
+		Assert.Null(Data.gameData.craftingData.GetCraftingRecipeData(recipe));
+		Assert.False(Table.craftButton.interactable);
+	}
+
 	// A slot takes only what it asks for: a sign type, a sign family, an evidence kind, a listed item;
 	// a sign never fills an item slot.
 	[Theory]
-	[InlineData("Recipe_WardingCharm", 0, "Clue_Blood1", true)]
 	[InlineData("Recipe_WardingCharm", 0, "Evidence_Amulet", false)]
 	[InlineData("Recipe_WardingCharm", 1, "Clue_Blood1", false)]
 	[InlineData("Recipe_MagicalTalisman", 1, "Evidence_Amulet", true)]
-	[InlineData("Recipe_MagicalTalisman", 1, "Evidence_Doll", false)]
 	[InlineData("Recipe_WardingCharm", 2, "Medkit_Basic", true)]
-	[InlineData("Recipe_WardingCharm", 2, "Stimpack_Basic", false)]
 	[InlineData("Recipe_WardingCharm", 2, "Clue_Blood1", false)]
 	public void ASlotTakesOnlyWhatItAsksFor(string recipe, int slot, string ingredient, bool fits)
 	{

@@ -101,18 +101,36 @@ public abstract class PlayTest : GameHarness
 
 	protected static void Click(GameObject go)
 	{
-		Assert.True(UIHost.Click(UIHost.PathOf(go)), "nothing to click at " + UIHost.PathOf(go));
+		Assert.True(UIHost.Click(PathOf(go)), "nothing to click at " + PathOf(go));
 		Engine.Run(0.2f);
 	}
 
-	// The active button whose label reads text; answers of a popup and rows of a list are clones
-	// of one template, so the one clicked is renamed to be found by its path.
+	// The object's path for UIHost; clones of one template share a path, so "PATH#N" names the Nth of them
+	// in hierarchy order.
+	protected static string PathOf(GameObject go)
+	{
+		string path = UIHost.PathOf(go);
+		var same = new List<GameObject>();
+		Walk(go.transform.root, path, same);
+		return same.Count > 1 ? path + "#" + (same.IndexOf(go) + 1) : path;
+	}
+
+	static void Walk(Transform t, string path, List<GameObject> same)
+	{
+		if (!t.gameObject.activeInHierarchy)
+			return;
+		if (UIHost.PathOf(t.gameObject) == path)
+			same.Add(t.gameObject);
+		foreach (Transform child in t)
+			Walk(child, path, same);
+	}
+
+	// The active button whose label reads text (the answers of a popup).
 	protected static Button Labelled(string text)
 	{
 		var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.activeInHierarchy && b.interactable
 			&& b.GetComponentsInChildren<Text>().Any(t => t.text == text && t.GetComponentInParent<Button>() == b));
 		Assert.True(button != null, "no button labelled " + text);
-		button.gameObject.name = "Labelled " + text;
 		return button;
 	}
 

@@ -16,10 +16,8 @@ public class SettingsTests : PlayTest
 	static Transform Row(KeyBindingType binding)
 	{
 		string label = binding.ToDescription();
-		var name = Object.FindObjectsOfType<Text>().First(t => t.gameObject.activeInHierarchy && t.name == "Name"
-			&& t.text == label && t.transform.parent.Find("ChangeButton") != null);
-		name.transform.parent.name = "Row " + binding;
-		return name.transform.parent;
+		return Object.FindObjectsOfType<Text>().First(t => t.gameObject.activeInHierarchy && t.name == "Name"
+			&& t.text == label && t.transform.parent.Find("ChangeButton") != null).transform.parent;
 	}
 
 	static string KeyShown(KeyBindingType binding)
@@ -80,7 +78,7 @@ public class SettingsTests : PlayTest
 
 		var change = Row(KeyBindingType.Escape).Find("ChangeButton").GetComponent<Button>();
 		Assert.False(change.interactable);
-		UIHost.Click(UIHost.PathOf(change.gameObject));
+		UIHost.Click(PathOf(change.gameObject));
 		Engine.Run(0.2f);
 		Assert.False(Settings.IsChangingKeyBinding());
 	}

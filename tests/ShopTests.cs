@@ -10,6 +10,17 @@ public class ShopTests : PlayTest
 {
 	static BlackMarketController Market { get { return Singleton<BlackMarketController>.instance; } }
 
+	// Clicks the store row of that item: its hotspot, then its tab.
+	static void ClickStoreRow(ItemStats stats)
+	{
+		var hotspot = Market.hotspotData.First(h => h.tabsData.Any(t => t.tab.itemTypes.Contains(stats.itemType)));
+		Click(Object.FindObjectsOfType<BlackMarketHotspot>().First(x => x.hotspotType == hotspot.hotspotType));
+		var tab = hotspot.tabsData.First(t => t.tab.itemTypes.Contains(stats.itemType));
+		if (!tab.tab.IsShowing())
+			Click(tab.tabTitle);
+		Click(ItemIn(tab.tab, stats));
+	}
+
 	static BlackMarketItem ItemIn(Component tab, ItemStats stats)
 	{
 		var item = tab.GetComponentsInChildren<BlackMarketItem>().FirstOrDefault(x => x.storeItemData != null && x.storeItemData.itemStats == stats);
@@ -25,12 +36,10 @@ public class ShopTests : PlayTest
 		DriveTo(x => x.blackMarketLocationGo);
 		Assert.Equal(MainMenuLocationType.BlackMarket, Menu.currentMainMenuLocation);
 
-		Click(Object.FindObjectsOfType<BlackMarketHotspot>().First(x => x.hotspotType == BlackMarketHotspotType.Gear));
 		var boots = BlackMarketStoreItemConfigs.so.allStoreItems.First(x => x.itemStats.itemType == ItemType.Boots);
-		var shopTab = Market.hotspotData.First(x => x.hotspotType == BlackMarketHotspotType.Gear).tabsData.First(x => x.tab.IsShowing()).tab;
 		int gold = Player.gold;
 
-		Click(ItemIn(shopTab, boots.itemStats));
+		ClickStoreRow(boots.itemStats);
 		Click(Market.itemStatsWindow.buyButton);
 		Assert.Equal(gold - boots.cost, Player.gold);
 		Assert.True(Data.HasItem(boots.itemStats));
@@ -40,6 +49,47 @@ public class ShopTests : PlayTest
 		Answer("Sell");
 		Assert.Equal(gold - boots.cost + Mathf.FloorToInt(BlackMarketStoreItemConfigs.so.GetSellPriceOfItem(boots.itemStats)), Player.gold);
 		Assert.False(Data.HasItem(boots.itemStats));
+	}
+
+	// The store offers no Buy for what the player can't have yet: the level first, then the cash, and
+	// a second medkit or unlock.
+	[Theory]
+	[InlineData("Gun_Smg", "LEVEL 3 REQUIRED")]
+	[InlineData("Gun_Shotgun", "NOT ENOUGH CASH")]
+	[InlineData("Medkit_Basic", "ALREADY BOUGHT")]
+	public void WhatCannotBeBoughtHasNoBuyButton(string item, string why)
+	{
+		StartGame();
+		NewGame();
+		DriveTo(x => x.blackMarketLocationGo);
+		int gold = Player.gold;
+
+		ClickStoreRow(ItemConfigs.so.allItemStats.First(x => x.name == item));
+
+		Assert.False(Market.itemStatsWindow.buyButton.gameObject.activeSelf);
+		Assert.Equal(why, Market.itemStatsWindow.cantBuyText.text);
+		Assert.Equal(gold, Player.gold);
+	}
+
+	[Fact]
+	public void BuyingARecipeTakesItsPriceAndOwnsIt()
+	{
+		StartGame();
+		NewGame();
+		DriveTo(x => x.barLocationGo);
+		new DialogueShowBlueprintShop().ExecuteAction(Singleton<BarController>.instance, null);
+		var shop = Singleton<BarController>.instance.blueprintShopController;
+		Assert.True(shop.IsShowing());
+		var recipe = CraftingTableConfigs.so.shopRecipes.First(x => x.id == "recipe_journal_ghoul");
+		int gold = Player.gold;
+
+		Click(shop.GetComponentsInChildren<BlueprintShopBlueprintItem>().First(x => x.craftingRecipeStats == recipe));
+		Click(shop.blueprintStatsWindow.buySchematicButton);
+
+		Assert.Equal(gold - recipe.price, Player.gold);
+		Assert.True(Data.gameData.craftingData.PlayerOwnsCraftingRecipe(recipe));
+		// A journal page recipe gives its page at once.
+		Assert.True(Data.HasFakeItem(((FakeItemStats)recipe.itemProduced).fakeItemType));
 	}
 
 	// Selling one of a stack or the whole stack, at the store's price: a gun at cost × the sell

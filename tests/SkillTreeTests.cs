@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
@@ -27,27 +25,14 @@ public class SkillTreeTests : PlayTest
 		Assert.True(Table.IsShowing());
 	}
 
-	// The skill's item in the Investigation tree. Which skill sat where in the trees was the scene's
-	// layout, which is not here; the item is made as the scene held it: an icon, a "Selected" child.
+	// The skill's item, its tree's tab opened as the player would.
 	static SkillUpgradeItem Item(SkillUpgradeStats skill)
 	{
-		var tree = Table.upgradeTrees.First(x => x.upgradeTreeTabType == UpgradeTreeTabType.Investigation);
-		var item = tree.GetComponentsInChildren<SkillUpgradeItem>(true).FirstOrDefault(x => x.skillUpgradeStats == skill);
-		if (item == null)
-		{
-			var go = new GameObject(skill.name, typeof(RectTransform));
-			go.SetActive(false);
-			go.transform.SetParent(tree.transform, false);
-			new GameObject("Selected", typeof(RectTransform)).transform.SetParent(go.transform, false);
-			item = go.AddComponent<SkillUpgradeItem>();
-			item.skillUpgradeStats = skill;
-			item.iconImage = go.AddComponent<Image>();
-			item.requiredSkillUpgrades = new List<SkillUpgradeItem>();
-			go.SetActive(true);
-			Engine.Run(0.1f);
-		}
-		Click(Table.investigationTabButton);
-		return item;
+		var tree = Table.upgradeTrees.First(x => x.GetComponentsInChildren<SkillUpgradeItem>(true).Any(i => i.skillUpgradeStats == skill));
+		var tab = tree.upgradeTreeTabType;
+		Click(tab == UpgradeTreeTabType.Investigation ? Table.investigationTabButton : tab == UpgradeTreeTabType.Guns ? Table.gunsTabButton
+			: tab == UpgradeTreeTabType.Survival ? Table.survivalTabButton : Table.trapsTabButton);
+		return tree.GetComponentsInChildren<SkillUpgradeItem>().First(i => i.skillUpgradeStats == skill);
 	}
 
 	void Learn(SkillUpgradeStats skill)
@@ -60,7 +45,7 @@ public class SkillTreeTests : PlayTest
 	void Unlearn(SkillUpgradeStats skill)
 	{
 		var item = Item(skill);
-		Assert.True(UIHost.Hover(UIHost.PathOf(item.gameObject)));
+		Assert.True(UIHost.Hover(PathOf(item.gameObject)));
 		Click(item.GetComponentInChildren<SkillUpgradeItemUnlearnButton>());
 	}
 
@@ -105,10 +90,9 @@ public class SkillTreeTests : PlayTest
 		Assert.False(Data.IsSkillUnlocked(skill));
 	}
 
-	// Each unlearn costs the linear step more than the one before; the skills every class starts with
-	// can't be unlearnt.
+	// Each unlearn costs the linear step more than the one before.
 	[Fact]
-	public void EachUnlearnCostsMoreAndBasicSkillsStay()
+	public void EachUnlearnCostsMoreThanTheOneBefore()
 	{
 		OpenTable();
 		Data.AddGoldToPlayer(1000);
@@ -124,9 +108,35 @@ public class SkillTreeTests : PlayTest
 		var rpg = RpgDataConfigs.so;
 		Assert.True(rpg.unlearnSkillHasLinearCost);
 		Assert.Equal(gold - (rpg.unlearnSkillStartCost + rpg.unlearnSkillLinearAdditionCost), Player.gold);
-		var basic = SkillUpgradeConfigs.so.defaultStartingSkills[0];
-		Unlearn(basic);
-		Assert.Equal("Not Allowed: You can't unlearn basic skills", PopupText());
-		Assert.True(Data.IsSkillUnlocked(basic));
+	}
+
+	// Unlearning is refused for the skills every class starts with, without the gold it costs, and
+	// while a skill that needs it is learnt (then the button does nothing).
+	[Theory]
+	[InlineData("basic", "Not Allowed: You can't unlearn basic skills")]
+	[InlineData("poor", "Not Enough Gold: You don't have enough gold to unlearn this skill")]
+	[InlineData("linked", "")]
+	public void ASkillThatCannotBeUnlearntStays(string why, string popup)
+	{
+		OpenTable();
+		var skill = Deduction1;
+		if (why == "basic")
+			skill = SkillUpgradeConfigs.so.defaultStartingSkills.First(x => !Item(x).HasChildrenSkillsThatAreLeant());
+		else
+			Learn(skill);
+		if (why == "poor")
+			Data.AddGoldToPlayer(-Player.gold);
+		if (why == "linked")
+		{
+			Data.AddExperienceToPlayer(RpgDataConfigs.so.GetExperienceNeededForLevel(SkillUpgradeConfigs.so.ghostDeductionLevel2Skill.levelRequired));
+			Learn(SkillUpgradeConfigs.so.ghostDeductionLevel2Skill);
+		}
+		int gold = Player.gold;
+
+		Unlearn(skill);
+
+		Assert.Equal(popup, PopupText());
+		Assert.True(Data.IsSkillUnlocked(skill));
+		Assert.Equal(gold, Player.gold);
 	}
 }
