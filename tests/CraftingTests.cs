@@ -96,4 +96,25 @@ public class CraftingTests : PlayTest
 		crafting.UpdateCraftingRecipeProgress(recipe, recipe.requiredItems[2], null, null);
 		Assert.False(data.HasAllCraftingMaterials());
 	}
+
+	// What sits on a recipe's slots is saved with the game and is there again in the next run.
+	[Fact]
+	public void ARecipesSlotsAreThereAgainAfterARestart()
+	{
+		StartGame();
+		NewGame();
+		var recipe = Config<CraftingRecipeStats>("Recipe_WardingCharm");
+		var medkit = Player.items.First(x => x.itemStats.itemType == ItemType.Medkit);
+		Data.UpdateCraftingRecipeProgress(recipe, recipe.requiredItems[0], null, Sign("Clue_Blood1"));
+		Data.UpdateCraftingRecipeProgress(recipe, recipe.requiredItems[1], null, Sign("Clue_Symbol1"));
+		Data.UpdateCraftingRecipeProgress(recipe, recipe.requiredItems[2], medkit, null);
+
+		Restart();
+		Program.Run("click MainMenu/Buttons/ContinueGame");
+		Engine.Run(3f);
+
+		var progress = Data.gameData.craftingData.GetCraftingRecipeData(recipe);
+		Assert.True(progress.HasAllCraftingMaterials());
+		Assert.Same(Config<ClueStats>("Clue_Symbol1"), progress.itemSlotData.First(x => x.recipeItemSlotId == 1).currentAttachedJournalItemData.clueStats);
+	}
 }

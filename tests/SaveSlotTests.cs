@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
@@ -16,8 +17,9 @@ public class SaveSlotTests : PlayTest
 	{
 		StartGame();
 		NewGame("Keeper");
-		int gold = Player.gold;
-		int level = Player.level;
+		var before = Player;
+		var owned = Data.gameData.craftingData.ownedCraftingRecipes.Select(x => x.id).ToList();
+		int quests = Data.GetCompletedQuests().Count;
 
 		string raw = Encoding.UTF8.GetString(File.ReadAllBytes(SavePath(0)));
 		Assert.DoesNotContain("playerData", raw);
@@ -30,8 +32,16 @@ public class SaveSlotTests : PlayTest
 
 		Assert.True(Data.IsWithinGame());
 		Assert.Equal("Keeper", Player.nickname);
-		Assert.Equal(gold, Player.gold);
-		Assert.Equal(level, Player.level);
+		Assert.Equal(before.gold, Player.gold);
+		Assert.Equal(before.level, Player.level);
+		Assert.Equal(before.experience, Player.experience);
+		// Items, skills, recipes and quests are saved by id and found again in the configs.
+		Assert.Equal(before.items.Select(x => x.itemStats.id + " x" + x.quantity + " @" + x.itemLocation + x.slotPosition),
+			Player.items.Select(x => x.itemStats.id + " x" + x.quantity + " @" + x.itemLocation + x.slotPosition));
+		Assert.Equal(before.skills.Select(x => x.skillUpgradeStats.id), Player.skills.Select(x => x.skillUpgradeStats.id));
+		Assert.Equal(before.fakeItemTypes, Player.fakeItemTypes);
+		Assert.Equal(owned, Data.gameData.craftingData.ownedCraftingRecipes.Select(x => x.id));
+		Assert.Equal(quests, Data.GetCompletedQuests().Count);
 		Assert.True(Singleton<JobSelectionController>.instance.IsShowing());
 	}
 

@@ -117,4 +117,42 @@ public class ShopTests : PlayTest
 		Assert.Equal(gold + price, Player.gold);
 		Assert.Equal(sellAll || quantity == 1 ? 0 : quantity - 1, Player.items.Where(x => x.itemStats == stats).Sum(x => x.quantity));
 	}
+
+	// Bought ammo fills the stack the player has up to its limit, then starts a new stack.
+	[Fact]
+	public void AmmoFillsItsStackThenStartsANewOne()
+	{
+		StartGame();
+		NewGame();
+		var box = BlackMarketStoreItemConfigs.so.allStoreItems.First(x => x.itemStats.name == "Bullet_PistolCopper");
+		var limit = BlackMarketStoreItemConfigs.so.gunAmmo.First(x => x.bulletItemType == box.itemStats.itemType).stackLimit;
+		int held = Player.items.Where(x => x.itemStats == box.itemStats).Sum(x => x.quantity);
+		Data.AddGoldToPlayer(10000);
+
+		int boxes = (limit - held) / box.quantity + 1;
+		for (int i = 0; i < boxes; i++)
+			Data.BoughtItem(box);
+
+		var stacks = Player.items.Where(x => x.itemStats == box.itemStats).Select(x => x.quantity).ToList();
+		Assert.Equal(new[] { limit, held + boxes * box.quantity - limit }, stacks);
+	}
+
+	// Selling the gun the player carries moves its ammo out of the inventory's gun slots.
+	[Fact]
+	public void SellingTheCarriedSidearmMovesItsAmmoOut()
+	{
+		StartGame();
+		NewGame();
+		var pistol = Player.items.First(x => x.itemStats.name == "Gun_Pistol");
+		var rounds = Player.items.First(x => x.itemStats.name == "Bullet_PistolCopper");
+		Assert.Equal(PlayerInventoryItemLocation.Inventory, pistol.itemLocation);
+		Assert.Equal(PlayerInventoryItemLocation.Inventory, rounds.itemLocation);
+
+		var sold = new StoreItemData { itemStats = pistol.itemStats, quantity = 1 };
+		sold.SetItemDataUid(pistol.uid);
+		Data.SoldItem(sold);
+
+		Assert.DoesNotContain(pistol, Player.items);
+		Assert.NotEqual(PlayerInventoryItemLocation.Inventory, rounds.itemLocation);
+	}
 }
