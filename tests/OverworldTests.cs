@@ -60,4 +60,40 @@ public class OverworldTests : PlayTest
 		Assert.Null(GameController.Config);
 		Assert.True(Board.IsShowing());
 	}
+
+	// Each location is driven to from the map and its Back drives home again.
+	[Theory]
+	[InlineData(MainMenuLocationType.Bar)]
+	[InlineData(MainMenuLocationType.Safehouse)]
+	[InlineData(MainMenuLocationType.BlackMarket)]
+	public void ALocationsBackDrivesBackToTheMap(MainMenuLocationType location)
+	{
+		StartGame();
+		NewGame();
+		UnityEngine.UI.Button back;
+		if (location == MainMenuLocationType.Bar)
+		{
+			DriveTo(x => x.barLocationGo);
+			back = Singleton<BarController>.instance.backButton;
+		}
+		else if (location == MainMenuLocationType.Safehouse)
+		{
+			DriveTo(x => x.safehouseLocationGo);
+			back = Singleton<SafeHouseController>.instance.backButton;
+		}
+		else
+		{
+			DriveTo(x => x.blackMarketLocationGo);
+			back = Singleton<BlackMarketController>.instance.backButton;
+		}
+		Assert.Equal(location, Menu.currentMainMenuLocation);
+		Assert.False(Board.IsShowing());
+
+		Click(back);
+		Engine.Run(Board.delayBetweenLocations + 1f);
+
+		Assert.True(Board.IsShowing());
+		Assert.Equal(MainMenuLocationType.JobSelection, Menu.currentMainMenuLocation);
+		Assert.False(back.gameObject.activeInHierarchy);
+	}
 }

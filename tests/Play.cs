@@ -176,7 +176,6 @@ public abstract class PlayTest : GameHarness
 	{
 		Engine.Reset();
 		UIHost.Reset();
-		typeof(MainMenuController).GetField("hasLoadedStartOnce", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		ResetStatics();
 		StartGame();
 	}
