@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-public class MainMenuTests : GameHarness
+public class MainMenuTests : PlayTest
 {
 	[Fact]
 	public void StartShowsTheMainMenuAndQuitEndsTheRun()

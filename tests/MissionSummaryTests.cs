@@ -38,6 +38,30 @@ public class MissionSummaryTests : PlayTest
 		return summary;
 	}
 
+	[Fact]
+	public void TheSummaryShowsWhatTheMissionEarnedAndSpent()
+	{
+		StartGame();
+		NewGame();
+
+		Menu.popupController.postGameStatsController.ShowMissionSummary(EndMission(false));
+		Engine.Run(0.5f);
+
+		Assert.True(Summary.screenGo.activeSelf);
+		Assert.Equal("SCOUTING CONTRACT", Summary.jobNameText.text);
+		Assert.Equal("Alive", Summary.jobStatusText.text);
+		Assert.Equal("120", Value(Summary.statsSection, "XP Gained"));
+		Assert.Equal("2/5", Value(Summary.statsSection, "Sign Collected"));
+		Assert.Equal("3", Value(Summary.statsSection, "Enemies Killed"));
+		// 24 rounds of a 24-round box that costs 30.
+		Assert.Equal("$30", Value(Summary.expensesSection, "Ammo"));
+		Assert.Equal("-$30", Value(Summary.expensesSection, "TOTAL"));
+		Assert.Equal("$150", Value(Summary.jobEarningsSection, "TOTAL EARNED"));
+
+		Click(Summary.continueButton);
+		Assert.False(Summary.screenGo.activeSelf);
+	}
+
 	// A death shows what it cost: the experience and signs lost and the death cut of the earnings.
 	[Fact]
 	public void ADeathShowsWhatItCost()

@@ -100,4 +100,18 @@ public class SettingsTests : PlayTest
 		Restart();
 		Assert.Equal(KeyCode.J, Bindings.GetKeycodeFromBinding(KeyBindingType.Journal));
 	}
+
+	// A settings file that is not JSON (a crash mid-write) is replaced by the defaults.
+	[Fact]
+	public void ASettingsFileThatIsNotJsonGivesTheDefaults()
+	{
+		string file = Path.Combine(dataDir, "localSettingsData.dat");
+		File.WriteAllText(file, "{ not json");
+
+		StartGame();
+
+		Assert.True(Singleton<LocalSettings>.instance.localSettingsData.tutorialsOn);
+		Assert.Equal(KeyCode.J, Bindings.GetKeycodeFromBinding(KeyBindingType.Journal));
+		Assert.True(JsonUtility.FromJson<LocalSettingsData>(File.ReadAllText(file)).soundOn);
+	}
 }

@@ -14,7 +14,9 @@ public static class SceneParts
 	public static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
 	{
 		{ "SettingsMenuController", new[] { "saveChangesButton:CanvasGroup", "keyBindingItemPrefab/Name:Text",
-			"keyBindingItemPrefab/ChangeButtonKey:Text", "keyBindingItemPrefab/ChangeButton:Button" } },
+			"keyBindingItemPrefab/ChangeButtonKey:Text", "keyBindingItemPrefab/ChangeButton:Button", "changeKeyBindingGo/Title:Text" } },
+		{ "RewardPopupController", new[] { "goldRewardGo/Bg/Text:Text", "expRewardGo/Bg/Text:Text", "item1RewardGo/Text:Text",
+			"item2RewardGo/Text:Text" } },
 		{ "JournalUIPanel", new[] { "EnemyDescription/WeaknessesLevel1:Text", "EnemyClasses/Poltergeists", "CantSummonGo:Text",
 			"CritterDescriptions:JournalCritterDescriptionsController", "CluePages:JournalCluePagesController",
 			"AllClueBonusStatsPopup:JournalAllClueBonusStatsPopup" } },

@@ -94,7 +94,17 @@ namespace UnityEngine
 
 		internal static void Populate(string json, object target, bool resolveAssetPaths)
 		{
-			Populate(JObject.Parse(json), target, resolveAssetPaths);
+			JObject parsed;
+			try
+			{
+				parsed = JObject.Parse(json);
+			}
+			catch (JsonReaderException e)
+			{
+				// The engine reports text that is not JSON as an ArgumentException.
+				throw new ArgumentException("JSON parse error: " + e.Message, e);
+			}
+			Populate(parsed, target, resolveAssetPaths);
 		}
 
 		internal static void Populate(JObject json, object target, bool resolveAssetPaths)
