@@ -1,5 +1,5 @@
 // The enemy prefabs a mission spawns (Prefabs.Awake loads them from "Prefabs/Enemies/..."): the minions
-// (spiderling, ghoul), the ghast spawner with its ghast, and the bosses a summon brings (banshee, kelpie, shadow), each built once with the components and
+// (spiderling, ghoul), the ghast spawner with its ghast, and the bosses a summon brings (banshee, kelpie, shadow, nightmare), each built once with the components and
 // children the enemy code gets from them, its stats asset, its blackboard values and the tasks of its
 // behaviour tree in the order the tree runs them.
 using NodeCanvas.BehaviourTrees;
@@ -14,7 +14,7 @@ public static class MissionEnemies
 		Minion("Prefabs/Enemies/Spiderling", "Config/Enemies/Minions/Minion_Spiderling", 0.3f, 0.6f, 3.5f, 5f);
 		Minion("Prefabs/Enemies/Ghoul", "Config/Enemies/Minions/Minion_Ghoul", 0.4f, 1.8f, 3f, 10f);
 		Engine.RegisterResource("Prefabs/Enemies/GhastSpawner", Engine.CreatePrefab("GhastSpawner", GhastSpawner));
-		foreach (var boss in new[] { "Banshee", "Kelpie", "Shadow" })
+		foreach (var boss in new[] { "Banshee", "Kelpie", "Shadow", "Nightmare" })
 			Boss("Prefabs/Enemies/" + boss);
 	}
 
