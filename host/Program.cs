@@ -50,6 +50,11 @@ public static class Program
 			case "release":
 				Engine.ReleaseKey(ParseKey(argument));
 				break;
+			case "mouse":
+				var xy = argument.Split(' ');
+				Engine.SetMousePosition(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture),
+					float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture));
+				break;
 			case "type":
 				if (!UIHost.Type(argument))
 					Console.WriteLine("> no input field is selected");

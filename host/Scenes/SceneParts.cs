@@ -15,6 +15,7 @@ public static class SceneParts
 	{
 		{ "SettingsMenuController", new[] { "saveChangesButton:CanvasGroup", "keyBindingItemPrefab/Name:Text",
 			"keyBindingItemPrefab/ChangeButtonKey:Text", "keyBindingItemPrefab/ChangeButton:Button", "changeKeyBindingGo/Title:Text" } },
+		{ "LoadingScreenWasKilledWakeUpSequence", new[] { "diedFadeImageAnimator:Image" } },
 		{ "RewardPopupController", new[] { "goldRewardGo/Bg/Text:Text", "expRewardGo/Bg/Text:Text", "item1RewardGo/Text:Text",
 			"item2RewardGo/Text:Text" } },
 		{ "JournalUIPanel", new[] { "EnemyDescription/WeaknessesLevel1:Text", "EnemyClasses/Poltergeists", "CantSummonGo:Text",
