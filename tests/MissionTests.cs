@@ -1,0 +1,90 @@
+using System.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// J26/J28/J24/J14: a scouting job played from the job board: the generated house, walking into a room,
+// the dev panel's kill-all, a clue collected, then the retreat at the van (or a death) into the mission
+// summary and back to the job board with what the mission earned saved.
+public class MissionTests : PlayTest
+{
+	static MissionSummaryController Summary { get { return Menu.popupController.postGameStatsController.missionSummaryController; } }
+
+	// New game, the scouting unlock bought, a scouting offer picked on the board and started.
+	void StartScoutingJob()
+	{
+		StartGame();
+		NewGame();
+		Player.cheatModeEnabled = true;
+		Data.BoughtItem(BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == FakeItemType.ScoutingJobsUnlock));
+		var board = Singleton<JobSelectionController>.instance;
+		Click(board.jobSelectionLocationController.missions.First(x => x.gameObject.activeInHierarchy && x.jobSelectionMissionType == JobSelectionMissionType.Scouting));
+		Click(board.missionStartButton);
+		Engine.Run(15f);
+		Assert.True(MainMenuController.IsInMission());
+	}
+
+	static void Walk(KeyCode key, float seconds)
+	{
+		Engine.HoldKey(key);
+		Engine.Run(seconds);
+		Engine.ReleaseKey(key);
+		Engine.Run(0.3f);
+	}
+
+	// F9 shows the dev panel (cheat mode is on), whose keys and buttons then work.
+	static void DevPanel()
+	{
+		Program.Run("key F9");
+	}
+
+	// Back at the van: the trunk opens with the inventory key and its Retreat button ends the mission.
+	static void Retreat()
+	{
+		Walk(KeyCode.A, 4f);
+		Program.Run("key I");
+		Engine.Run(0.5f);
+		Assert.True(UIHost.Click("UI/Main/TrunkInventory/RetreatButton"));
+		Engine.Run(20f);
+	}
+
+	static string Row(MissionSummarySectionController section, string title)
+	{
+		var row = section.GetComponentsInChildren<MissionSummarySectionStatController>().FirstOrDefault(x => x.titleText.text == title);
+		return row == null ? null : row.valueText.text;
+	}
+
+	[Fact]
+	public void AScoutingJobRetreatedFromPaysItsKillsLessThePenalty()
+	{
+		StartScoutingJob();
+		var rooms = Singleton<RoomController>.instance.GetRooms();
+		Assert.Equal(3, rooms.Count);
+		Assert.All(rooms, x => Assert.False(x.hasPlayerEnteredRoom));
+		int gold = Player.gold;
+
+		Walk(KeyCode.D, 2f);
+		Assert.True(rooms.Exists(x => x.hasPlayerEnteredRoom));
+		DevPanel();
+		UIHost.PressGuiButton("Kill all Enemies and hazards");
+		Engine.Run(1f);
+		Retreat();
+
+		Assert.False(MainMenuController.IsInMission());
+		Assert.True(Summary.screenGo.activeSelf);
+		Assert.Equal("Alive", Summary.jobStatusText.text);
+		int bonus = int.Parse(Row(Summary.jobEarningsSection, "KILLMINION").TrimStart('$'));
+		Assert.True(bonus > 0);
+		int penalty = Mathf.FloorToInt(bonus * (1f - RpgDataConfigs.so.retreatPenaltyMultiplier));
+		Assert.True(penalty > 0);
+		Assert.Equal(gold + bonus - penalty, Player.gold);
+
+		Click(Summary.continueButton);
+		Assert.False(Summary.screenGo.activeSelf);
+		Assert.True(Singleton<JobSelectionController>.instance.IsShowing());
+		Restart();
+		Program.Run("click MainMenu/Buttons/ContinueGame");
+		Engine.Run(3f);
+		Assert.Equal(gold + bonus - penalty, Player.gold);
+	}
+}
