@@ -87,4 +87,27 @@ public class MissionTests : PlayTest
 		Engine.Run(3f);
 		Assert.Equal(gold + bonus - penalty, Player.gold);
 	}
+
+	// J24: a clue collected (the dev panel's P) goes into the journal, and the journal into the save.
+	[Fact]
+	public void ACollectedClueGoesToTheJournalAndTheSave()
+	{
+		StartScoutingJob();
+		var clues = Singleton<ClueController>.instance;
+		int left = clues.GetAllImportantClues().Count;
+		var journal = Singleton<UIController>.instance.GetPanel<JournalUIPanel>().journalTreeController;
+		Assert.Empty(journal.GetJournalItems());
+		int saved = Player.journalItems.Count;
+
+		DevPanel();
+		Program.Run("key P");
+		Engine.Run(3f);
+
+		Assert.Equal(left - 1, clues.GetAllImportantClues().Count);
+		var item = Assert.Single(journal.GetJournalItems());
+		Retreat();
+		Assert.Equal(saved + 1, Player.journalItems.Count);
+		Assert.Same(item.clueMono.ClueStats, Player.journalItems.Last().clueStats);
+		Assert.Equal("1/" + left, Row(Summary.statsSection, "Sign Collected"));
+	}
 }
