@@ -110,4 +110,28 @@ public class MissionTests : PlayTest
 		Assert.Same(item.clueMono.ClueStats, Player.journalItems.Last().clueStats);
 		Assert.Equal("1/" + left, Row(Summary.statsSection, "Sign Collected"));
 	}
+
+	// J14: a death keeps only the death share of the earnings (no retreat penalty) and wakes in the safehouse.
+	[Fact]
+	public void ADeathKeepsTheDeathShareAndWakesInTheSafehouse()
+	{
+		StartScoutingJob();
+		int gold = Player.gold;
+		DevPanel();
+		UIHost.PressGuiButton("Kill all Enemies and hazards");
+		Engine.Run(1f);
+
+		for (int i = 0; i < 50 && MainMenuController.IsInMission(); i++)
+			Program.Run("key T");
+		Engine.Run(20f);
+
+		Assert.False(MainMenuController.IsInMission());
+		Assert.True(Singleton<SafeHouseController>.instance.IsShowing());
+		Assert.Equal("N/A", Summary.jobStatusText.text);
+		int bonus = int.Parse(Row(Summary.jobEarningsSection, "KILLMINION").TrimStart('$'));
+		int lost = Mathf.FloorToInt(bonus * (1f - RpgDataConfigs.so.goldDeathPenaltyMulti));
+		Assert.True(bonus > 0 && lost > 0);
+		Assert.Equal("$" + lost, Row(Summary.jobEarningsSection, "66.6% Death Cut"));
+		Assert.Equal(gold + bonus - lost, Player.gold);
+	}
 }
