@@ -8,52 +8,6 @@ using Xunit;
 // summary and back to the job board with what the mission earned saved.
 public class MissionTests : PlayTest
 {
-	static MissionSummaryController Summary { get { return Menu.popupController.postGameStatsController.missionSummaryController; } }
-
-	// New game, the scouting unlock bought, a scouting offer picked on the board and started.
-	void StartScoutingJob()
-	{
-		StartGame();
-		NewGame();
-		Player.cheatModeEnabled = true;
-		Data.BoughtItem(BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == FakeItemType.ScoutingJobsUnlock));
-		var board = Singleton<JobSelectionController>.instance;
-		Click(board.jobSelectionLocationController.missions.First(x => x.gameObject.activeInHierarchy && x.jobSelectionMissionType == JobSelectionMissionType.Scouting));
-		Click(board.missionStartButton);
-		Engine.Run(15f);
-		Assert.True(MainMenuController.IsInMission());
-	}
-
-	static void Walk(KeyCode key, float seconds)
-	{
-		Engine.HoldKey(key);
-		Engine.Run(seconds);
-		Engine.ReleaseKey(key);
-		Engine.Run(0.3f);
-	}
-
-	// F9 shows the dev panel (cheat mode is on), whose keys and buttons then work.
-	static void DevPanel()
-	{
-		Program.Run("key F9");
-	}
-
-	// Back at the van: the trunk opens with the inventory key and its Retreat button ends the mission.
-	static void Retreat()
-	{
-		Walk(KeyCode.A, 4f);
-		Program.Run("key I");
-		Engine.Run(0.5f);
-		Assert.True(UIHost.Click("UI/Main/TrunkInventory/RetreatButton"));
-		Engine.Run(20f);
-	}
-
-	static string Row(MissionSummarySectionController section, string title)
-	{
-		var row = section.GetComponentsInChildren<MissionSummarySectionStatController>().FirstOrDefault(x => x.titleText.text == title);
-		return row == null ? null : row.valueText.text;
-	}
-
 	[Fact]
 	public void AScoutingJobRetreatedFromPaysItsKillsLessThePenalty()
 	{

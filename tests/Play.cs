@@ -184,4 +184,56 @@ public abstract class PlayTest : GameHarness
 	{
 		return System.IO.Path.Combine(dataDir, "gameData" + slot + ".dat");
 	}
+
+	protected static MissionSummaryController Summary { get { return Menu.popupController.postGameStatsController.missionSummaryController; } }
+
+	// New game, the scouting unlock bought, a scouting offer picked on the board and started.
+	protected void StartScoutingJob()
+	{
+		StartGame();
+		NewGame();
+		Player.cheatModeEnabled = true;
+		Data.BoughtItem(BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == FakeItemType.ScoutingJobsUnlock));
+		var board = Singleton<JobSelectionController>.instance;
+		Click(board.jobSelectionLocationController.missions.First(x => x.gameObject.activeInHierarchy && x.jobSelectionMissionType == JobSelectionMissionType.Scouting));
+		Click(board.missionStartButton);
+		Engine.Run(15f);
+		Assert.True(MainMenuController.IsInMission());
+	}
+
+	protected static void Walk(KeyCode key, float seconds)
+	{
+		Engine.HoldKey(key);
+		Engine.Run(seconds);
+		Engine.ReleaseKey(key);
+		Engine.Run(0.3f);
+	}
+
+	// F9 shows the dev panel (cheat mode is on), whose keys and buttons then work.
+	protected static void DevPanel()
+	{
+		Program.Run("key F9");
+	}
+
+	// Back at the van: the trunk opens with the inventory key and its Retreat button ends the mission.
+	protected static void Retreat()
+	{
+		var player = Singleton<PlayerController>.instance.transform;
+		var van = Singleton<TrunkInventoryController>.instance.transform.position;
+		for (int step = 0; step < 100 && Vector3.Distance(player.position, van) > 2.5f; step++)
+		{
+			var to = van - player.position;
+			Walk(Mathf.Abs(to.x) > Mathf.Abs(to.z) ? (to.x > 0 ? KeyCode.D : KeyCode.A) : (to.z > 0 ? KeyCode.W : KeyCode.S), 0.2f);
+		}
+		Program.Run("key I");
+		Engine.Run(0.5f);
+		Assert.True(UIHost.Click("UI/Main/TrunkInventory/RetreatButton"));
+		Engine.Run(20f);
+	}
+
+	protected static string Row(MissionSummarySectionController section, string title)
+	{
+		var row = section.GetComponentsInChildren<MissionSummarySectionStatController>().FirstOrDefault(x => x.titleText.text == title);
+		return row == null ? null : row.valueText.text;
+	}
 }
