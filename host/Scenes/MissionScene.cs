@@ -46,6 +46,8 @@ public static class MissionScene
 		MissionUI.Build();
 		Van();
 		MissionHouse.Build();
+		if (GameController.LoadedSceneName == SceneName.Tutorial1)
+			MissionTutorial.Build();
 	}
 
 	// The hazard controller's own spawn lists, kept when a mission config leaves its lists empty: spiderlings

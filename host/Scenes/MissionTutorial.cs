@@ -1,0 +1,86 @@
+// Scene "Tutorial1" on top of the mission scene (MissionScene.Build calls this): what the first tutorial's scene held on top: the
+// checklist window (TutorialChecklistController with its pages of tasks, the task row it clones), the trigger
+// area at the bloody corpse in the bedroom (its collider switched on with its page), and the objects the last page
+// switches on when done (complete the tutorial quest, begin the next, free the van's retreat button).
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class MissionTutorial
+{
+	// Called by MissionScene.Build when the scene is Tutorial1.
+	public static void Build()
+	{
+		var canvas = GameObject.FindGameObjectWithTag(Tags.Canvas).transform;
+
+		// The end of the tutorial: switched on when the last page's task completes.
+		var end = new GameObject("TutorialEnd");
+		end.SetActive(false);
+		end.AddComponent<TutorialCompleteQuestActivator>().questStats = QuestConfigs.so.tutorial1Quest;
+		end.AddComponent<TutorialBeginQuestActivator>().questStats = QuestConfigs.so.tutorial2Quest;
+		end.AddComponent<TutorialEnableButtonActivator>().button = canvas.FindByName("RetreatButton").GetComponent<Button>();
+
+		// The corpse area: completes "find the body" once that task is shown and the player stays in it.
+		var corpse = new GameObject("BloodyCorpseTrigger");
+		corpse.transform.position = new Vector3(12.25f, 0f, 1.75f);
+		var area = corpse.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.center = new Vector3(0f, 1f, 0f);
+		area.size = new Vector3(6f, 2f, 6f);
+		corpse.AddComponent<TutorialCompleteChecklistItemTrigger>().triggerType = TutorialCompleteChecklistItemTriggerType.FoundCorpse;
+
+		// The page that sends the player to the body switches the corpse area on.
+		area.enabled = false;
+		var corpsePageShown = new GameObject("TutorialColliders1");
+		corpsePageShown.SetActive(false);
+		corpsePageShown.AddComponent<TutorialColliderActivator>().colliders = new List<TutorialColliderActivatorContainer>
+		{
+			new TutorialColliderActivatorContainer { collider = area, state = true },
+		};
+
+		// The checklist window: a title and the task rows (a Toggle with its Label), cloned from the hidden row.
+		var checklistGo = Kit.Path(canvas, "TutorialChecklist");
+		var window = Kit.Add<CanvasGroup>(checklistGo.transform, "Window");
+		window.gameObject.SetActive(false);
+		var title = Kit.Text(window.transform, "Title");
+		var row = Kit.Path(window.transform, "Tasks/Task");
+		var toggle = Kit.Add<Toggle>(row.transform, "Toggle");
+		Kit.Text(toggle.transform, "Label");
+		row.SetActive(false);
+
+		var checklist = checklistGo.AddComponent<TutorialChecklistController>();
+		checklist.tutorialId = 1;
+		checklist.shouldShowFirstChecklistOnStart = true;
+		checklist.canvasGroup = window;
+		checklist.titleText = title;
+		checklist.taskItemPrefab = row;
+		checklist.dialogueController = Object.FindObjectOfType<DialogueController>();
+		checklist.tutorialChecklistContainers = new List<TutorialChecklistContainer>
+		{
+			Page("Get your bearings", 3f, null, null,
+				(TutorialChecklistType.Tutorial1_MoveYourPlayer, "Move around [WASD]"),
+				(TutorialChecklistType.Tutorial1_Sprint, "Sprint [Shift]")),
+			Page("Investigate the house", 0f, null, null,
+				(TutorialChecklistType.Tutorial1_GoIntoHouse, "Go into the house"),
+				(TutorialChecklistType.Tutorial1_EquipEmfGadget, "Equip your EMF reader"),
+				(TutorialChecklistType.Tutorial1_UseEmfGadget, "Find a clue with the EMF reader")),
+			Page("Find the victim", 0f, corpsePageShown, null,
+				(TutorialChecklistType.Tutorial1_FindBloodyCorpse, "Find the bloody corpse")),
+			Page("Study the clues", 0f, null, end,
+				(TutorialChecklistType.Tutorial1_ToggleJournal, "Open your journal [J]"),
+				(TutorialChecklistType.Tutorial1_DragItemsToJournalSlots, "Drag a clue into a journal slot"),
+				(TutorialChecklistType.Tutorial1_DecipherCorrectEnemy, "Decipher the enemy")),
+		};
+	}
+
+	// One page of the checklist; the last item switches on `done` when completed.
+	static TutorialChecklistContainer Page(string title, float delay, GameObject shown, GameObject done, params (TutorialChecklistType type, string text)[] items)
+	{
+		var page = new TutorialChecklistContainer { title = title, continuesToNextChecklist = true, delayBeforeDisplaying = delay,
+			activatedOnDisplay = shown, tutorialChecklistItems = new List<TutorialChecklistItem>() };
+		foreach (var (type, text) in items)
+			page.tutorialChecklistItems.Add(new TutorialChecklistItem { tutorialChecklistType = type, description = text });
+		page.tutorialChecklistItems[page.tutorialChecklistItems.Count - 1].activatedOnCompletion = done;
+		return page;
+	}
+}
