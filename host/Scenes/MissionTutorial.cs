@@ -58,8 +58,7 @@ public static class MissionTutorial
 		checklist.tutorialChecklistContainers = new List<TutorialChecklistContainer>
 		{
 			Page("Get your bearings", 3f, null, null,
-				(TutorialChecklistType.Tutorial1_MoveYourPlayer, "Move around [WASD]"),
-				(TutorialChecklistType.Tutorial1_Sprint, "Sprint [Shift]")),
+				(TutorialChecklistType.Tutorial1_MoveYourPlayer, "Move around [WASD]")),
 			Page("Investigate the house", 0f, null, null,
 				(TutorialChecklistType.Tutorial1_GoIntoHouse, "Go into the house"),
 				(TutorialChecklistType.Tutorial1_EquipEmfGadget, "Equip your EMF reader"),
