@@ -7,14 +7,18 @@ using UnityStandIn;
 
 public static class MissionInventory
 {
-	// The trunk's sections in the order the panel numbers them: section type, slots, item type, ammo/attachment slots.
-	static readonly (InventoryTrunkItemSectionType type, int slots, ItemType item, bool ammo)[] TrunkSections =
+	// The trunk's sections in the order the panel numbers them: section type, slots (as many as GameSettings gives
+	// the section, so the save's slot positions land in their section), item type, ammo/attachment slots.
+	static (InventoryTrunkItemSectionType type, int slots, ItemType item, bool ammo)[] TrunkSections(GameSettings s)
 	{
-		(InventoryTrunkItemSectionType.Guns, 2, ItemType.Gun, false),
-		(InventoryTrunkItemSectionType.Traps, 1, ItemType.BossTrap, false),
-		(InventoryTrunkItemSectionType.Misc, 4, ItemType.Misc, false),
-		(InventoryTrunkItemSectionType.AmmoAndAttachments, 4, ItemType.Misc, true),
-	};
+		return new[]
+		{
+			(InventoryTrunkItemSectionType.Guns, s.TrunkWeaponItemsMaxSlots, ItemType.Gun, false),
+			(InventoryTrunkItemSectionType.Traps, s.TrunkTrapItemsMaxSlots, ItemType.BossTrap, false),
+			(InventoryTrunkItemSectionType.Misc, s.TrunkMiscItemsMaxSlots, ItemType.Misc, false),
+			(InventoryTrunkItemSectionType.AmmoAndAttachments, s.TrunkAmmoAndAttachmentItemsMaxSlots, ItemType.Misc, true),
+		};
+	}
 
 	static GameObject quantityText;
 
@@ -40,7 +44,7 @@ public static class MissionInventory
 
 	public static void TrunkSlots(Transform panel)
 	{
-		foreach (var section in TrunkSections)
+		foreach (var section in TrunkSections(Singleton<GameSettings>.instance))
 		{
 			var go = Kit.Path(panel, "Sections/" + section.type);
 			go.AddComponent<InventoryTrunkItemSection>().sectionType = section.type;

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandIn;
 
@@ -40,7 +41,13 @@ public static class MissionPrefabs
 				Ui(go);
 				Kit.Add<Image>(go.transform, "Icon");
 				Kit.Text(go.transform, "Quantity");
-				Kit.Fill(go.AddComponent<InventorySlotItem>());
+				var item = go.AddComponent<InventorySlotItem>();
+				Kit.Fill(item);
+				// Its drag events, wired to the item as the prefab's EventTrigger held them.
+				go.AddComponent<SceneEventTrigger>()
+					.On(EventTriggerType.BeginDrag, o => o.GetComponent<InventorySlotItem>().OnBeginDrag())
+					.On(EventTriggerType.Drag, o => o.GetComponent<InventorySlotItem>().OnDrag())
+					.On(EventTriggerType.EndDrag, o => o.GetComponent<InventorySlotItem>().OnEndDrag());
 			} },
 		{ "Prefabs/UI/InventorySlotGlow", go => Ui(go).AddComponent<Image>() },
 		{ "Prefabs/UI/ItemSkillRequirementImage", go => Ui(go).AddComponent<Image>() },

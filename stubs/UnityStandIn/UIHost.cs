@@ -122,6 +122,13 @@ namespace UnityStandIn
 			eventData.pointerPress = press;
 			if (press != null) Execute(press, eventData, EventTriggerType.PointerDown);
 			Engine.HoldMouseButton(0);
+			// The drag events go to the nearest object that handles them, as the EventSystem sends them.
+			GameObject dragged = HandlerUp(source, typeof(IPointerDownHandler), EventTriggerType.BeginDrag);
+			if (dragged != null)
+			{
+				eventData.pointerPress = dragged;
+				Execute(dragged, eventData, EventTriggerType.BeginDrag);
+			}
 			Engine.Run(0.1f);
 
 			GameObject target = Find(to);
@@ -130,11 +137,13 @@ namespace UnityStandIn
 				PointerEventData over = NewEventData(target);
 				MoveHover(target, over);
 				Engine.SetMousePosition(over.position.x, over.position.y);
+				if (dragged != null) Execute(dragged, eventData, EventTriggerType.Drag);
 				Engine.Run(0.1f);
 			}
 			Engine.ReleaseMouseButton(0);
 			Engine.Step();
 			if (press != null) Execute(press, eventData, EventTriggerType.PointerUp);
+			if (dragged != null) Execute(dragged, eventData, EventTriggerType.EndDrag);
 			return target != null;
 		}
 
