@@ -20,6 +20,18 @@ public static class MissionTutorial
 		end.AddComponent<TutorialBeginQuestActivator>().questStats = QuestConfigs.so.tutorial2Quest;
 		end.AddComponent<TutorialEnableButtonActivator>().button = canvas.FindByName("RetreatButton").GetComponent<Button>();
 
+		// The tutorial's own clue, always at the same spot in the entrance: an EMF clue of blood, on a box there.
+		var clue = new GameObject("TutorialClueBox");
+		clue.layer = LayerMask.NameToLayer(Layers.Furniture);
+		clue.transform.position = new Vector3(3.5f, 0f, 2.75f);
+		var box = clue.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, 0.3f, 0f);
+		box.size = new Vector3(0.6f, 0.6f, 0.6f);
+		clue.AddComponent<MeshRenderer>();
+		var forced = clue.AddComponent<ForceClue>();
+		forced.investigationClueType = InvestigationClueType.Emf;
+		forced.clueFamilyType = ClueFamilyType.Blood;
+
 		// The corpse area: completes "find the body" once that task is shown and the player stays in it.
 		var corpse = new GameObject("BloodyCorpseTrigger");
 		corpse.transform.position = new Vector3(12.25f, 0f, 1.75f);
