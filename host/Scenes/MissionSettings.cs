@@ -1,6 +1,6 @@
 // GameSettings values a save and a mission read (the StartOnce scene's GameSettings held them): the slot
 // each item type takes in the player's inventory, the journal item backgrounds, gravity, the height below which the house's inside is
-// hidden, the start message per mission type and the screen damage effect. Only unset values are filled.
+// hidden, the start message per mission type, the screen damage effect and the journal's clue bonuses. Only unset values are filled.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,8 +14,27 @@ public static class MissionSettings
 		ItemType.Countermeasure, ItemType.Lense, ItemType.ArmourAttachment, ItemType.BootsAttachment, ItemType.UtilityItem,
 	};
 
+	// The bonus a clue of each bonus kind gives once placed in the journal: for all minions, and for the deduced one.
+	static readonly (JournalClueBonusStatType kind, BonusStatType general, BonusStatType specific, float value)[] ClueBonuses =
+	{
+		(JournalClueBonusStatType.Damage, BonusStatType.BonusDamage, BonusStatType.SpecificMinionBonusDamage, 5f),
+		(JournalClueBonusStatType.Armor, BonusStatType.Armor, BonusStatType.SpecificMinionBonusArmor, 5f),
+		(JournalClueBonusStatType.Evasion, BonusStatType.Evasion, BonusStatType.SpecificMinionBonusEvasion, 5f),
+		(JournalClueBonusStatType.Loot, BonusStatType.LootFind, BonusStatType.LootFind, 5f),
+		(JournalClueBonusStatType.Critical, BonusStatType.CriticalHit, BonusStatType.SpecificMinionBonusCriticalHit, 5f),
+	};
+
 	public static void Apply(GameSettings s)
 	{
+		if (s.JournalClueMinionBonusStats == null || s.JournalClueMinionBonusStats.Count == 0)
+		{
+			s.JournalClueMinionBonusStats = new List<JournalClueBonusStatContainer>();
+			foreach (var (kind, general, specific, value) in ClueBonuses)
+				s.JournalClueMinionBonusStats.Add(new JournalClueBonusStatContainer { clueBonusStatType = kind,
+					generalBonusStat = new BonusStat { bonusStatType = general, value = value, isPercentageBased = true },
+					specificBonusStat = new BonusStat { bonusStatType = specific, value = value * 2f, isPercentageBased = true },
+					clueRarityExtraBonuses = new List<JournalClueBonusStatRarityEffectContainer>() });
+		}
 		if (s.PlayerInventorySlotPositions == null || s.PlayerInventorySlotPositions.Count == 0)
 		{
 			s.PlayerInventorySlotPositions = new List<InventoryItemTypeSlotPosition>();

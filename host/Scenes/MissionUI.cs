@@ -57,6 +57,7 @@ public static class MissionUI
 			"TreeController/MinionDeductions:JournalMinionEnemyDeductions", "CluePages/Pg1:JournalCluePageController",
 			"CluePages/Pg2:JournalCluePageController", "CluePages/Pg3:JournalCluePageController", "Marker:UiFollowMouse",
 			"EnemyDescription/WeaknessesLevel1:Text", "EnemyDescription/WeaknessesLevel1:JournalSelectableText", "HoverPopup:JournalHoverItemPopup",
+			"HoverPopup/Info/Bonuses/BonusStats/General:Text", "HoverPopup/Info/Bonuses/BonusStats/Specific:Text",
 			"EnemyWeaknesses:CanvasGroup", "EnemyWeaknesses/lvl2Title:Text", "EnemyWeaknesses/lvl2Title/latin:Text", "EnemyWeaknesses/lvl3Title:Text",
 			"EnemyWeaknesses/lvl3Title/latin:Text", "TreeController/journalItemPrefab:UiDraggable" } },
 		// The clue-found popup: a background and icons per gadget, shown one set at a time, and the name and type lines.
@@ -117,6 +118,8 @@ public static class MissionUI
 			MissionInventory.TrunkSlots(go.transform);
 		if (name == PanelEnum.EquipmentStats)
 			QuickSlots(go.transform.Find("SlotsList"));
+		if (name == PanelEnum.Journal)
+			JournalSlots(go.transform.Find("TreeController"));
 		Kit.Fill(panel);
 
 		var elements = typeof(UIPanel).Assembly.GetType(name + "ElementEnum");
@@ -158,6 +161,37 @@ public static class MissionUI
 			Kit.Set(quickSlot, "defaultSlotName", item.ToString());
 			Kit.Set(quickSlot, "defaultIconSprite", Kit.Asset<Sprite>("quickslot_" + item.ToString().ToLower()));
 			Kit.Set(quickSlot, "defaultIconSelectedSprite", Kit.Asset<Sprite>("quickslot_" + item.ToString().ToLower() + "_selected"));
+		}
+	}
+
+	// The deduction tree's slots clues are dropped into: the summoning tier, then the identity and the two
+	// weakness tiers, each under the part the tree shows with it. Slots for clues are clue slots (their options
+	// pick the trait); the tree casts every clue-type slot to one.
+	static readonly (string path, JournalItemDeductionType deduction)[] JournalSlotLayout =
+	{
+		("SummonSlots/Slot1", JournalItemDeductionType.Summon),
+		("SummonSlots/Slot2", JournalItemDeductionType.Summon),
+		("IdentitySlots/Slot1", JournalItemDeductionType.Identity),
+		("WeaknessLevel2/Slot1", JournalItemDeductionType.Weakness1),
+		("WeaknessLevel3/Slot1", JournalItemDeductionType.Weakness2),
+	};
+
+	static void JournalSlots(Transform tree)
+	{
+		foreach (var (path, deduction) in JournalSlotLayout)
+		{
+			var go = Kit.Path(tree, path);
+			go.AddComponent<Image>();
+			go.AddComponent<Button>();
+			foreach (var part in new[] { "GlowImage", "Icon", "Image" })
+				Kit.Add<Image>(go.transform, part);
+			Kit.Path(go.transform, "Options");
+			Kit.Fill(Kit.Add<JournalItemSlotBonusStatsController>(go.transform, "BonusStats"));
+			var slot = go.AddComponent<JournalItemClueSlot>();
+			slot.ClueType = ClueType.Clue;
+			slot.DeductionType = deduction;
+			Kit.Fill(slot);
+			slot.slotSprites = new List<Sprite> { Kit.Asset<Sprite>("journal_slot_clue"), Kit.Asset<Sprite>("journal_slot_evidence"), Kit.Asset<Sprite>("journal_slot_item") };
 		}
 	}
 
