@@ -20,17 +20,10 @@ public static class MissionTutorial
 		end.AddComponent<TutorialBeginQuestActivator>().questStats = QuestConfigs.so.tutorial2Quest;
 		end.AddComponent<TutorialEnableButtonActivator>().button = canvas.FindByName("RetreatButton").GetComponent<Button>();
 
-		// The tutorial's own clue, always at the same spot in the entrance: an EMF clue of blood, on a box there.
-		var clue = new GameObject("TutorialClueBox");
-		clue.layer = LayerMask.NameToLayer(Layers.Furniture);
-		clue.transform.position = new Vector3(3.5f, 0f, 2.75f);
-		var box = clue.AddComponent<BoxCollider>();
-		box.center = new Vector3(0f, 0.3f, 0f);
-		box.size = new Vector3(0.6f, 0.6f, 0.6f);
-		clue.AddComponent<MeshRenderer>();
-		var forced = clue.AddComponent<ForceClue>();
-		forced.investigationClueType = InvestigationClueType.Emf;
-		forced.clueFamilyType = ClueFamilyType.Blood;
+		// The tutorial's own clues, always at the same spots in the entrance, one each side of the way in: EMF
+		// clues of blood and of a symbol, each on a box.
+		ClueBox("TutorialClueBox1", new Vector3(3.5f, 0f, 2.75f), ClueFamilyType.Blood);
+		ClueBox("TutorialClueBox2", new Vector3(3.5f, 0f, 4.75f), ClueFamilyType.Symbol);
 
 		// The corpse area: completes "find the body" once that task is shown and the player stays in it.
 		var corpse = new GameObject("BloodyCorpseTrigger");
@@ -82,6 +75,20 @@ public static class MissionTutorial
 				(TutorialChecklistType.Tutorial1_DragItemsToJournalSlots, "Drag a clue into a journal slot"),
 				(TutorialChecklistType.Tutorial1_DecipherCorrectEnemy, "Decipher the enemy")),
 		};
+	}
+
+	static void ClueBox(string name, Vector3 position, ClueFamilyType family)
+	{
+		var clue = new GameObject(name);
+		clue.layer = LayerMask.NameToLayer(Layers.Furniture);
+		clue.transform.position = position;
+		var box = clue.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, 0.3f, 0f);
+		box.size = new Vector3(0.6f, 0.6f, 0.6f);
+		clue.AddComponent<MeshRenderer>();
+		var forced = clue.AddComponent<ForceClue>();
+		forced.investigationClueType = InvestigationClueType.Emf;
+		forced.clueFamilyType = family;
 	}
 
 	// One page of the checklist; the last item switches on `done` when completed.

@@ -58,6 +58,10 @@ public static class MissionUI
 			"CluePages/Pg2:JournalCluePageController", "CluePages/Pg3:JournalCluePageController", "Marker:UiFollowMouse",
 			"EnemyDescription/WeaknessesLevel1:Text", "EnemyDescription/WeaknessesLevel1:JournalSelectableText", "HoverPopup:JournalHoverItemPopup",
 			"HoverPopup/Info/Bonuses/BonusStats/General:Text", "HoverPopup/Info/Bonuses/BonusStats/Specific:Text",
+			"TreeController/MinionDeductions/summoningSlotGo/Text:Text", "TreeController/MinionDeductions/identitySlotGo/Text:Text",
+			"TreeController/MinionDeductions/weakness1SlotGo/Text:Text", "TreeController/MinionDeductions/weakness2SlotGo/Text:Text",
+			"TreeController/MinionDeductions/summoningSlotGo/hoverGo/Text:Text", "TreeController/MinionDeductions/identitySlotGo/hoverGo/Text:Text",
+			"TreeController/MinionDeductions/weakness1SlotGo/hoverGo/Text:Text", "TreeController/MinionDeductions/weakness2SlotGo/hoverGo/Text:Text",
 			"EnemyWeaknesses:CanvasGroup", "EnemyWeaknesses/lvl2Title:Text", "EnemyWeaknesses/lvl2Title/latin:Text", "EnemyWeaknesses/lvl3Title:Text",
 			"EnemyWeaknesses/lvl3Title/latin:Text", "TreeController/journalItemPrefab:UiDraggable" } },
 		// The clue-found popup: a background and icons per gadget, shown one set at a time, and the name and type lines.
@@ -186,7 +190,13 @@ public static class MissionUI
 			foreach (var part in new[] { "GlowImage", "Icon", "Image" })
 				Kit.Add<Image>(go.transform, part);
 			Kit.Path(go.transform, "Options");
-			Kit.Fill(Kit.Add<JournalItemSlotBonusStatsController>(go.transform, "BonusStats"));
+			var bonuses = Kit.Add<JournalItemSlotBonusStatsController>(go.transform, "BonusStats");
+			Kit.Fill(bonuses);
+			// The bonus chooser the slot shows once its tier is analysed.
+			var chooser = Kit.Add<JournalItemSlotBonusStatsButton>(bonuses.transform, "Selector");
+			chooser.gameObject.AddComponent<Image>();
+			Kit.Fill(chooser);
+			chooser.gameObject.SetActive(false);
 			var slot = go.AddComponent<JournalItemClueSlot>();
 			slot.ClueType = ClueType.Clue;
 			slot.DeductionType = deduction;
