@@ -21,9 +21,9 @@ public static class MissionTutorial
 		end.AddComponent<TutorialEnableButtonActivator>().button = canvas.FindByName("RetreatButton").GetComponent<Button>();
 
 		// The tutorial's own clues, always at the same spots in the entrance, one each side of the way in: EMF
-		// clues of blood and of a symbol, each on a box.
+		// clues of blood and of pathology, each on a box.
 		ClueBox("TutorialClueBox1", new Vector3(3.5f, 0f, 2.75f), ClueFamilyType.Blood);
-		ClueBox("TutorialClueBox2", new Vector3(3.5f, 0f, 4.75f), ClueFamilyType.Symbol);
+		ClueBox("TutorialClueBox2", new Vector3(3.5f, 0f, 4.75f), ClueFamilyType.Pathology);
 
 		// The corpse area: completes "find the body" once that task is shown and the player stays in it.
 		var corpse = new GameObject("BloodyCorpseTrigger");

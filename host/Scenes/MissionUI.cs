@@ -182,14 +182,29 @@ public static class MissionUI
 
 	static void JournalSlots(Transform tree)
 	{
+		float x = 0f;
 		foreach (var (path, deduction) in JournalSlotLayout)
 		{
 			var go = Kit.Path(tree, path);
+			// Each slot at its own place on the page, farther apart than a drop reaches.
+			x += 100f;
+			go.transform.position = new Vector3(x, 300f, 0f);
 			go.AddComponent<Image>();
 			go.AddComponent<Button>();
 			foreach (var part in new[] { "GlowImage", "Icon", "Image" })
 				Kit.Add<Image>(go.transform, part);
-			Kit.Path(go.transform, "Options");
+			// The words a clue slot offers to decipher its clue, one selector each, with its label and selected mark.
+			for (int i = 1; i <= 6; i++)
+			{
+				var word = Kit.Path(go.transform, "Options/Words/Word" + i);
+				word.AddComponent<Image>();
+				word.AddComponent<Button>();
+				Kit.Text(word.transform, "Text");
+				Kit.Path(word.transform, "Selected").SetActive(false);
+				word.AddComponent<JournalClueSelector>();
+			}
+			// Shown when the slot offers its words.
+			go.transform.Find("Options").gameObject.SetActive(false);
 			var bonuses = Kit.Add<JournalItemSlotBonusStatsController>(go.transform, "BonusStats");
 			Kit.Fill(bonuses);
 			// The bonus chooser the slot shows once its tier is analysed.
