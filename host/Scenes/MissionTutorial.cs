@@ -21,9 +21,9 @@ public static class MissionTutorial
 		end.AddComponent<TutorialEnableButtonActivator>().button = canvas.FindByName("RetreatButton").GetComponent<Button>();
 
 		// The tutorial's own clues, always at the same spots in the entrance, one each side of the way in: EMF
-		// clues of blood and of pathology, each on a box.
+		// clues of blood and of pathology (a set one: a bite), each on a box.
 		ClueBox("TutorialClueBox1", new Vector3(3.5f, 0f, 2.75f), ClueFamilyType.Blood);
-		ClueBox("TutorialClueBox2", new Vector3(3.5f, 0f, 4.75f), ClueFamilyType.Pathology);
+		ClueBox("TutorialClueBox2", new Vector3(3.5f, 0f, 4.75f), ClueFamilyType.Pathology, "Config/Clues/Clues/Pathology/Clue_Pathology1");
 
 		// The corpse area: completes "find the body" once that task is shown and the player stays in it.
 		var corpse = new GameObject("BloodyCorpseTrigger");
@@ -77,7 +77,7 @@ public static class MissionTutorial
 		};
 	}
 
-	static void ClueBox(string name, Vector3 position, ClueFamilyType family)
+	static void ClueBox(string name, Vector3 position, ClueFamilyType family, string stats = null)
 	{
 		var clue = new GameObject(name);
 		clue.layer = LayerMask.NameToLayer(Layers.Furniture);
@@ -89,6 +89,9 @@ public static class MissionTutorial
 		var forced = clue.AddComponent<ForceClue>();
 		forced.investigationClueType = InvestigationClueType.Emf;
 		forced.clueFamilyType = family;
+		// The tutorial's set clue, so its journal deduction has a known answer.
+		if (stats != null)
+			forced.overrideClueStats = new List<ClueStats> { Resources.Load<ClueStats>(stats) };
 	}
 
 	// One page of the checklist; the last item switches on `done` when completed.
