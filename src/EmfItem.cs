@@ -181,6 +181,6 @@ public class EmfItem : BaseItem
         // even with no clue nearby.
         Singleton<UIController>.instance.GetPanel<EquipmentStatsUIPanel>().UpdateEmfScanner(playerIntensity + disruptionIntensity,
             (cursorIntensity * baseIntensity) + disruptionIntensity);
-        if (emfScannerLights != null) emfScannerLights.intensity = (cursorIntensity * baseIntensity) + disruptionIntensity;
+        emfScannerLights.intensity = (cursorIntensity * baseIntensity) + disruptionIntensity;
     }
 }

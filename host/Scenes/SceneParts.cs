@@ -168,6 +168,8 @@ public static class SceneParts
 	static readonly Dictionary<string, Action<Component>> Values = new Dictionary<string, Action<Component>>
 	{
 		{ "SoundController", On<SoundController>(MixerGroups) },
+		// The wake-up shows while the safehouse zooms in three times (1 s, 1 s, 0.75 s).
+		{ "LoadingScreenWasKilledWakeUpSequence", On<LoadingScreenWasKilledWakeUpSequence>(c => c.hideAfterDuration = 3f) },
 		{ "GameSettings", On<GameSettings>(Settings) },
 		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
 		{ "BlackMarketController", On<BlackMarketController>(Store) },
