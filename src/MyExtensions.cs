@@ -330,15 +330,12 @@ public static class MyExtensions
 	/// </summary>
 	private static T FindInHierarchy<T>(GameObject go) where T : Component
 	{
-		for (Transform t = go.transform; t != null; t = t.parent)
+		T component = go.GetComponentInParentRecursive<T>();
+		if (component == null)
 		{
-			T component = t.GetComponent<T>();
-			if (component != null)
-			{
-				return component;
-			}
+			component = go.GetComponentInChildren<T>(true);
 		}
-		return go.GetComponentInChildren<T>(true);
+		return component;
 	}
 
 	/// <summary>

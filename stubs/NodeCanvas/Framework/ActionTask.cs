@@ -113,15 +113,6 @@ namespace NodeCanvas.Framework
 	// An action whose agent is the owner's component of type T.
 	public abstract class ActionTask<T> : ActionTask where T : Component
 	{
-		public new T agent
-		{
-			get
-			{
-				var a = base.agent;
-				if (a == null)
-					return null;
-				return a as T ?? a.GetComponent<T>();
-			}
-		}
+		public new T agent { get { return AgentAs<T>(); } }
 	}
 }

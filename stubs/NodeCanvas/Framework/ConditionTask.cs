@@ -22,15 +22,6 @@ namespace NodeCanvas.Framework
 	// A condition whose agent is the owner's component of type T.
 	public abstract class ConditionTask<T> : ConditionTask where T : Component
 	{
-		public new T agent
-		{
-			get
-			{
-				var a = base.agent;
-				if (a == null)
-					return null;
-				return a as T ?? a.GetComponent<T>();
-			}
-		}
+		public new T agent { get { return AgentAs<T>(); } }
 	}
 }

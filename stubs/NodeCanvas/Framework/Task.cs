@@ -30,6 +30,14 @@ namespace NodeCanvas.Framework
 		// The component the task acts on (the owner of the graph that runs it).
 		public Component agent { get { return m_Agent; } }
 
+		// The agent as a T: the agent itself when it is one, else its object's T (ActionTask<T>, ConditionTask<T>).
+		protected T AgentAs<T>() where T : Component
+		{
+			if (m_Agent == null)
+				return null;
+			return m_Agent as T ?? m_Agent.GetComponent<T>();
+		}
+
 		public IBlackboard blackboard { get { return m_Blackboard; } }
 
 		// The line the editor shows for the task.
