@@ -178,11 +178,7 @@ public static class SceneParts
 		{ "JournalUIPanel", On<JournalUIPanel>(JournalBookmarks) },
 		{ "BarController", On<BarController>(Bar) },
 		{ "BarBlackjackController", On<BarBlackjackController>(Blackjack) },
-		{ "QuestController", On<QuestController>(c =>
-		{
-			Dialogue(c, c.redbackDialogueTree, NPCPeople.Redback, "Got a job for you. Come see me at the bar.");
-			Dialogue(c, c.banjoDialogueTree, NPCPeople.Banjo, "Meet me at the bar, we need to talk.");
-		}) },
+		{ "QuestController", On<QuestController>(Conversations.Phone) },
 		// Lines type out and wait for Space or a click; a press while typing shows the whole line.
 		{ "DialogueController", On<DialogueController>(c =>
 		{
@@ -314,22 +310,7 @@ public static class SceneParts
 			Kit.Button(c.transform, "BookmarksEnemyPages/" + type, "").gameObject.AddComponent<EnemyJournalInfo>().enemyType = type;
 	}
 
-	// The bar's hotspots by the NPC each opens, and its conversations, kept short: who speaks, one line, and the
-	// answers, each with what it does (none: the talk ends).
-	static readonly (string field, NPCPeople npc, string line, (string answer, Func<NodeCanvas.Framework.ActionTask> act)[] answers)[] BarDialogues =
-	{
-		("bartenderDialogue", NPCPeople.Bartender, "What'll it be?", null),
-		("shadyBlueprintGuyDialogue", NPCPeople.Redback, "Blueprints for sale, and I pay for signs.",
-			new (string, Func<NodeCanvas.Framework.ActionTask>)[] { ("Show me what you've got", () => new NodeCanvas.Tasks.Actions.DialogueShowBlueprintShop()), ("Not now", null) }),
-		("questGiverDialogue", NPCPeople.Zoe, "Bring me anything strange you find out there.", null),
-		("hunterDialogue", NPCPeople.Banjo, "Fancy a hand of cards?",
-			new (string, Func<NodeCanvas.Framework.ActionTask>)[] { ("Deal me in", () => new DialogueShowBlackjackTable()), ("Not now", null) }),
-		("bouncerDialogue", NPCPeople.Bouncer, "Keep it civil in here.", null),
-		("gamblingHunterDialogue", NPCPeople.Kenny, "Cards are hot tonight. Care to lose some cash?",
-			new (string, Func<NodeCanvas.Framework.ActionTask>)[] { ("Deal me in", () => new DialogueShowBlackjackTable()), ("Not now", null) }),
-		("helixDialogue", NPCPeople.Helix, "Good work out there.", null),
-	};
-
+	// The bar's hotspots by the NPC each opens; its conversations are in Conversations.
 	static readonly (string field, BarHotspotType type)[] BarHotspots =
 	{
 		("hotspotBartender", BarHotspotType.Bartender), ("hotspotHunter", BarHotspotType.Hunter), ("hotspotResearcher", BarHotspotType.QuestGiver),
@@ -340,28 +321,7 @@ public static class SceneParts
 	{
 		foreach (var (field, type) in BarHotspots)
 			((BarHotspot)Kit.Get(c, field)).hotspotType = type;
-		foreach (var (field, npc, line, answers) in BarDialogues)
-			Dialogue(c, (NodeCanvas.DialogueTrees.DialogueTreeController)Kit.Get(c, field), npc, line, answers);
-	}
-
-	// A conversation: the NPC (an actor under the owner, named after them) says the line, then the player picks an answer.
-	static void Dialogue(Component owner, NodeCanvas.DialogueTrees.DialogueTreeController tree, NPCPeople npc, string line,
-		(string answer, Func<NodeCanvas.Framework.ActionTask> act)[] answers = null)
-	{
-		var actor = Kit.Add<DialogueInitializeNPCStats>(owner.transform, "Actors/" + npc);
-		actor.npcStats = Array.Find(Resources.LoadAll<NPCStats>("Config/NPC"), x => x.npcType == npc);
-		tree.graph.Say(actor, line);
-		if (answers == null)
-			return;
-		var choice = new NodeCanvas.DialogueTrees.DialogueTree.MultipleChoiceNode { showLastStatement = true };
-		foreach (var (answer, act) in answers)
-		{
-			var option = new NodeCanvas.DialogueTrees.DialogueTree.Choice { statement = new NodeCanvas.DialogueTrees.Statement(answer) };
-			if (act != null)
-				option.nodes.Add(new NodeCanvas.DialogueTrees.DialogueTree.ActionNode { action = act() });
-			choice.choices.Add(option);
-		}
-		tree.graph.Add(choice);
+		Conversations.Bar(c);
 	}
 
 	// The card table's timings, five card places a side, and a note sprite for each betting increment the configs use.
@@ -453,7 +413,7 @@ public static class SceneParts
 
 	static void Store(BlackMarketController c)
 	{
-		Dialogue(c, c.shopKeeperDialogue, NPCPeople.Noah, "Take a look around. Cash only.");
+		Conversations.Shopkeeper(c);
 		EachOf<BlackMarketHotspotType>(type =>
 			Kit.Add<BlackMarketHotspot>(c.transform, "Screen/Hotspots/" + type).hotspotType = type);
 		foreach (var hotspot in StoreTabs)

@@ -52,6 +52,12 @@ public static class StartScene
 		menu.eventSystemController = Kit.Add<EventSystem>(root, "EventSystem");
 		menu.eventSystemController.gameObject.AddComponent<StandaloneInputModule>();
 
+		// The popups sit beside the menu, not under it: ShowMenu(false) turns the menu off for a mission, and the quest
+		// popups the game registers (GameDataController.RegisterAllDataCallbacks) keep running during it.
+		menu.popupController = Kit.Root<PopupController>("PopupController");
+		Kit.Fill(menu.popupController);
+		Kit.HideScreens(menu.popupController, false);
+
 		Kit.Fill(menu);
 		Kit.HideScreens(menu, false);
 

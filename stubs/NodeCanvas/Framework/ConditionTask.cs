@@ -1,4 +1,4 @@
-// Stand-in for NodeCanvas.Framework.ConditionTask and ConditionTask<T>: OnInit once, then OnCheck answers each time the graph asks.
+// Stand-in for NodeCanvas.Framework.ConditionTask and ConditionTask<T>: OnInit once, then OnCheck answers each time the graph asks (turned round when inverted).
 using UnityEngine;
 
 namespace NodeCanvas.Framework
@@ -6,6 +6,9 @@ namespace NodeCanvas.Framework
 	public abstract class ConditionTask : Task
 	{
 		protected virtual bool OnCheck() { return true; }
+
+		// The graph's "not": the condition passes when OnCheck fails.
+		public bool invert { get; set; }
 
 		// ---- driver side (the stand-in's own) ----
 
@@ -15,7 +18,7 @@ namespace NodeCanvas.Framework
 			SetOwner(agent, blackboard);
 			if (!Initialize())
 				return false;
-			return OnCheck();
+			return invert ? !OnCheck() : OnCheck();
 		}
 	}
 
