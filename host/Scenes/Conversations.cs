@@ -113,7 +113,7 @@ public static class Conversations
 			Do(new DialogueShowFinishedEAMessage()));
 	}
 
-	// The shopkeeper: his quests, then the store unlock he sells for its price in the store's stock.
+	// The shopkeeper: his quests, then the store unlock he sells, for its price in the store's stock.
 	public static void Shopkeeper(BlackMarketController c)
 	{
 		var q = QuestConfigs.so;
@@ -123,14 +123,15 @@ public static class Conversations
 		Build(c.shopKeeperDialogue,
 			If(Not(Flag(DialogueDataBoolsEnum.hasNoahSaidIntroDialogue)), N(Say(noah, "Noah. I run this place. Cash only, no questions."),
 				SetFlag(DialogueDataBoolsEnum.hasNoahSaidIntroDialogue))),
-			Quests(noah, N(If(new DialogueHasFakeItem { fakeItem = FakeItemType.BlackmarketStoreUnlock1 }, N(Say(noah, "Take a look around.")), N(
-					Say(noah, "I can get you the " + unlock.itemStats.myName + " for " + price + "."),
-					Choose(("Buy it (" + price + ")", null, N(If(new DialogueHasGold { amount = unlock.cost },
-							N(If(new DialogueBuyStoreUnlock { itemStats = unlock.itemStats, cost = unlock.cost }, N(Say(noah, "Done. Special ammo is on the shelves.")))),
-							N(Say(noah, "That's " + price + ". Come back when you have it."))))),
-						("Not now", null, N()))))),
+			Quests(noah, N(),
 				(q.ghoulPartsQuest4, q.tutorial3bQuest, true, "I need ghoul fangs for my research. Two of them.", N(Say(noah, "Perfect specimens.")), null),
-				(q.getGrimoireLeshiiQuest8, q.ghoulPartsQuest4, false, "There's a grimoire on the leshii out there. Find it.", N(Say(noah, "I'll read it tonight.")), null))[0]);
+				(q.getGrimoireLeshiiQuest8, q.ghoulPartsQuest4, false, "There's a grimoire on the leshii out there. Find it.", N(Say(noah, "I'll read it tonight.")), null))[0],
+			If(new DialogueHasFakeItem { fakeItem = FakeItemType.BlackmarketStoreUnlock1 }, N(Say(noah, "Take a look around.")), N(
+				Say(noah, "I can get you the " + unlock.itemStats.myName + " for " + price + "."),
+				Choose(("Buy it (" + price + ")", null, N(If(new DialogueHasGold { amount = unlock.cost },
+						N(If(new DialogueBuyStoreUnlock { itemStats = unlock.itemStats, cost = unlock.cost }, N(Say(noah, "Done. Special ammo is on the shelves.")))),
+						N(Say(noah, "That's " + price + ". Come back when you have it."))))),
+					("Not now", null, N())))));
 	}
 
 	// The calls QuestController.TalkToNPC places.

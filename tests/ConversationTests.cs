@@ -1,0 +1,98 @@
+using System.Linq;
+using NodeCanvas.DialogueTrees;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// J10/J11: the conversations as a player has them: an NPC clicked, lines read on with Space, answers clicked;
+// the game's dialogue and quest tasks the trees run begin, complete and pay quests and sell unlocks.
+public class ConversationTests : PlayTest
+{
+	static DialogueController Dialogue { get { return Singleton<DialogueController>.instance; } }
+
+	// Clicks the NPC and reads on until they ask something (answers or a popup) or the talk ends.
+	static void Talk(Component npc, DialogueTreeController talk)
+	{
+		Click(npc);
+		ReadOn(talk);
+	}
+
+	static void Reply(string answer, DialogueTreeController talk)
+	{
+		Answer(answer);
+		ReadOn(talk);
+	}
+
+	static void ReadOn(DialogueTreeController talk)
+	{
+		for (int i = 0; i < 100 && talk.isRunning && !Dialogue.optionsGroup.gameObject.activeSelf && !Menu.popupController.IsShowing(); i++)
+		{
+			Engine.PressKey(KeyCode.Space);
+			Engine.Run(0.3f);
+		}
+	}
+
+	[Fact]
+	public void TheQuestGiverGivesAQuestAndPaysForWhatItAsksOnceBrought()
+	{
+		StartGame();
+		NewGame();
+		DriveTo(x => x.barLocationGo);
+		var bar = Singleton<BarController>.instance;
+		var quest = QuestConfigs.so.fetchQuest2;
+
+		Talk(bar.hotspotResearcher, bar.questGiverDialogue);
+		Reply("I'm in", bar.questGiverDialogue);
+		Assert.True(Data.IsQuestInProgress(quest));
+		Assert.Equal("NEW QUEST!", Menu.popupController.questPopupController.titleText.text);
+		Engine.Run(10f);
+
+		// Without the idol she only names what she still needs.
+		Talk(bar.hotspotResearcher, bar.questGiverDialogue);
+		Assert.Contains("[quest objective: Bring the strange idol to Zoe]", Dialogue.actorSpeech.text);
+		ReadOn(bar.questGiverDialogue);
+		Assert.True(Data.IsQuestInProgress(quest));
+
+		var idol = quest.objectives[0].requiredClues[0];
+		Player.journalItems.Add(new JournalItemData { clueStats = idol, clueRarity = ClueRarity.Common, quantity = 1 });
+		int gold = Player.gold;
+		int experience = Player.totalExperienceEarnt;
+		Talk(bar.hotspotResearcher, bar.questGiverDialogue);
+		Assert.Contains("Strange Idol", PopupText());
+		Reply("Yes", bar.questGiverDialogue);
+		Engine.Run(5f);
+		ReadOn(bar.questGiverDialogue);
+
+		Assert.True(Data.HasCompletedQuest(quest));
+		Assert.DoesNotContain(Player.journalItems, x => x.clueStats == idol);
+		Assert.Equal(gold + quest.questReward.gold, Player.gold);
+		Assert.Equal(experience + quest.questReward.experience, Player.totalExperienceEarnt);
+		Assert.True(Data.HasFakeItem(FakeItemType.InfestationJobsUnlock));
+		Assert.False(bar.questGiverDialogue.isRunning);
+	}
+
+	[Fact]
+	public void TheShopkeeperSellsHisUnlockForItsPriceOnly()
+	{
+		StartGame();
+		NewGame();
+		var store = Singleton<BlackMarketController>.instance;
+		var unlock = BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == FakeItemType.BlackmarketStoreUnlock1);
+		Data.AddGoldToPlayer(unlock.cost - 1 - Player.gold);
+
+		// He greets a first visit on his own, offers his quest, then the unlock; short of its price he refuses.
+		DriveTo(x => x.blackMarketLocationGo);
+		ReadOn(store.shopKeeperDialogue);
+		Reply("Not now", store.shopKeeperDialogue);
+		Reply("Buy it ($" + unlock.cost + ")", store.shopKeeperDialogue);
+		Assert.False(Data.HasFakeItem(FakeItemType.BlackmarketStoreUnlock1));
+		Assert.Equal(unlock.cost - 1, Player.gold);
+
+		Data.AddGoldToPlayer(1);
+		Talk(store.transform.Find("Screen/Hotspots/Shopkeeper"), store.shopKeeperDialogue);
+		Reply("Not now", store.shopKeeperDialogue);
+		Reply("Buy it ($" + unlock.cost + ")", store.shopKeeperDialogue);
+		Assert.True(Data.HasFakeItem(FakeItemType.BlackmarketStoreUnlock1));
+		Assert.Equal(0, Player.gold);
+	}
+}
