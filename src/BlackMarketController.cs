@@ -218,6 +218,12 @@ public class BlackMarketController : Singleton<BlackMarketController>
 
     public void Hide()
     {
+        // Leaving with a hotspot's tabs open closes them as Escape would, so their titles and the
+        // player tab (which keeps the hotspots from being clicked) don't stay for the next visit.
+        if (IsShowingTabs())
+        {
+            HideTabs();
+        }
         screen.SetActive(false);
         // Set on every exit, whether or not any payment happened; the code reading it decides what
         // it means.
