@@ -1,65 +1,126 @@
-// The level of the mission scene: a root tagged Level holding the procedural generator and, under it, a
-// small one-story house layout as a layout prefab held it (rooms of 3.5-unit floor panels with colliders,
-// walls, furniture that may hold clues, the env with its exterior structure, decors and ground, the layout
-// template and van points).
+// The level of the mission scene: a root tagged Level holding the procedural generator, and the house layouts
+// the generator chooses from, registered as layout prefabs at the path it loads them from
+// (Procedural/<level type>/Layouts/Final). Each is a one-story house as a layout prefab held it: rooms of
+// 3.5-unit floor panels with colliders, walls with doorways and doors, furniture (ProceduralFurniture) that may
+// hold clues, a corpse, a potential utility spot with the trap boxes, a wall clock, a painting and a television,
+// the env with its exterior structure, decors and ground, the layout template and van points.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityStandIn;
 
 public static class MissionHouse
 {
 	public const float Panel = 3.5f;
 
-	// The rooms: type, first panel (x, z), panels along x and z, and the walls each side has
-	// ("N", "S", "W", "E"; a side joining another room has a doorway).
+	// The rooms: type, first panel (x, z), panels along x and z, the sides with walls ("N", "S", "W", "E"),
+	// the sides open along their whole length, the sides with one doorway (the first panel) holding a door, and
+	// the sides with one doorway left for the neighbour's door.
 	struct Room
 	{
 		public ProceduralRoomType type;
 		public int x, z, w, d;
-		public string walls, doorways;
-		public Room(ProceduralRoomType type, int x, int z, int w, int d, string walls, string doorways)
+		public string walls, open, doors, gaps;
+		public Room(ProceduralRoomType type, int x, int z, int w, int d, string walls, string open, string doors, string gaps)
 		{
-			this.type = type; this.x = x; this.z = z; this.w = w; this.d = d; this.walls = walls; this.doorways = doorways;
+			this.type = type; this.x = x; this.z = z; this.w = w; this.d = d;
+			this.walls = walls; this.open = open; this.doors = doors; this.gaps = gaps;
 		}
 	}
 
-	// Entrance (front door on the west, toward the van), a hallway, and a bedroom behind it.
-	static readonly Room[] Rooms =
+	// Two layouts: an entrance open to the front yard on the west (toward the van), a hallway and a bedroom
+	// behind it; the second has a kitchen north of the entrance.
+	static readonly Dictionary<string, Room[]> Layouts = new Dictionary<string, Room[]>
 	{
-		new Room(ProceduralRoomType.Entrance, 0, 0, 2, 2, "NS", "WE"),
-		new Room(ProceduralRoomType.Hallway, 2, 0, 1, 2, "NS", "WE"),
-		new Room(ProceduralRoomType.Bedroom, 3, 0, 2, 2, "NSE", "W"),
+		{ "house_layout_single_1", new[]
+			{
+				new Room(ProceduralRoomType.Entrance, 0, 0, 2, 2, "NS", "W", "E", ""),
+				new Room(ProceduralRoomType.Hallway, 2, 0, 1, 2, "NS", "", "E", "W"),
+				new Room(ProceduralRoomType.Bedroom, 3, 0, 2, 2, "NSE", "", "", "W"),
+			} },
+		{ "house_layout_single_2", new[]
+			{
+				new Room(ProceduralRoomType.Entrance, 0, 0, 2, 2, "S", "W", "EN", ""),
+				new Room(ProceduralRoomType.Hallway, 2, 0, 1, 2, "NS", "", "E", "W"),
+				new Room(ProceduralRoomType.Bedroom, 3, 0, 2, 2, "NSE", "", "", "W"),
+				new Room(ProceduralRoomType.Kitchen, 0, 2, 2, 2, "NWE", "", "", "S"),
+			} },
 	};
+
+	// The layouts' pivot: the middle of the entrance-to-bedroom row, so that a flipped or rotated house stays
+	// clear of the van.
+	static readonly Vector3 Pivot = new Vector3(7f, 0f, 1.75f);
+
+	public static void Register()
+	{
+		foreach (var layout in Layouts)
+			Engine.RegisterResource("Procedural/House/Layouts/Final/" + layout.Key, Engine.CreatePrefab(layout.Key, go => BuildLayout(go, layout.Value)));
+		Engine.RegisterResource("Prefabs/Env/BlacklightClueGenerator", Engine.CreatePrefab("BlacklightClueGenerator", BlacklightClueGenerator));
+	}
+
+	// What a corpse spawns to lay its blacklight trail: one generator following a straight path to a clue spot in
+	// another room, marking it with a blank hint every metre, and the first blood mark by the corpse.
+	static void BlacklightClueGenerator(GameObject go)
+	{
+		var hint = Engine.CreatePrefab("uv_hint", h => h.AddComponent<MeshRenderer>());
+		var uv = new Material(Shader.Find("Standard")) { name = "uv_hint" };
+		var selector = go.AddComponent<BlacklightClueGeneratorSelector>();
+		selector.initialBloodDistanceOffset = 0.5f;
+		selector.initialBloodDotDistanceSearch = 0.5f;
+		selector.initialBloodDefault = hint;
+		selector.initialBloodDefaultUvMaterial = uv;
+		var generator = Kit.Add<BlacklightClueGenerator>(go.transform, "trail");
+		generator.useSeeker = true;
+		generator.distanceBetweenPoints = 0.25f;
+		generator.minPathDistance = 2f;
+		generator.maxPathDistance = 30f;
+		generator.distanceBetweenClues = 1f;
+		generator.startOffset = 0.5f;
+		generator.heightOffset = 0.01f;
+		generator.numHintsToDuplicate = 3;
+		generator.hintsFadeOffset = 1;
+		generator.cluePrefabs = new List<GameObject> { hint };
+		generator.clueHintMaterials = new List<Material> { uv };
+		generator.curvedPrefabs = new List<BlacklightClueCurvedPrefabContainer>();
+	}
 
 	public static void Build()
 	{
 		var level = new GameObject("Level");
 		level.tag = Tags.Level;
-		var generator = level.AddComponent<ProceduralRoomGenerator>();
+		level.AddComponent<ProceduralRoomGenerator>();
+	}
 
-		var layoutGo = Kit.Path(level.transform, "house_layout_small");
+	static void BuildLayout(GameObject layoutGo, Room[] rooms)
+	{
+		layoutGo.transform.position = Pivot;
 		var layout = layoutGo.AddComponent<ProceduralHouseLayout>();
 		layout.houseLevelType = HouseLevelType.SingleStory;
-		// The layout's own flags keep it as authored: the house is not flipped or rotated.
-		layout.excludedOrientations = new List<ProceduralHouseLayoutOrientations>
-		{
-			ProceduralHouseLayoutOrientations.Rotate, ProceduralHouseLayoutOrientations.Flip, ProceduralHouseLayoutOrientations.FlipRotate
-		};
+		layout.excludedOrientations = new List<ProceduralHouseLayoutOrientations>();
 		layout.env = Env(layoutGo.transform);
-		layout.vanStartingPoints = Kit.Path(layoutGo.transform, "VanStartingPoints");
+		layout.vanStartingPoints = Part(layoutGo.transform, "VanStartingPoints");
 
 		var story = Kit.Add<ProceduralHouseStory>(layoutGo.transform, "GroundFloor");
+		story.transform.localPosition = -Pivot;
 		story.houseGenerationBounds = new HouseGenerationBound { houseGenerationBoundType = HouseGenerationBoundType.GroundFloor };
-		foreach (var room in Rooms)
+		foreach (var room in rooms)
 			BuildRoom(story.transform, room);
 
 		var template = Kit.Add<ProceduralLevelLayoutTemplate>(layoutGo.transform, "LayoutTemplate");
 		template.onlyOnExteriorRoof = Kit.Path(template.transform, "onlyOnExteriorRoof");
 	}
 
+	// A direct child of the layout, placed so that its contents keep their house coordinates.
+	static GameObject Part(Transform layout, string name)
+	{
+		var go = Kit.Path(layout, name);
+		go.transform.localPosition = -Pivot;
+		return go;
+	}
+
 	// Env: the exterior structure (one variant per orientation), the yards' decors per orientation and the ground.
 	static Transform Env(Transform layout)
 	{
-		var env = Kit.Path(layout, "Env").transform;
+		var env = Part(layout, "Env").transform;
 		var structure = Kit.Add<ProceduralExteriorHouseStructure>(env, "exterior_house_structure");
 		foreach (var variant in new[] { "normal", "rot", "flip", "flip_rot" })
 		{
@@ -71,8 +132,8 @@ public static class MissionHouse
 		ground.tag = Tags.ExteriorGroundFloor;
 		ground.layer = LayerMask.NameToLayer(Layers.Floor);
 		var collider = ground.AddComponent<BoxCollider>();
-		collider.center = new Vector3(5f, -0.15f, 3.5f);
-		collider.size = new Vector3(60f, 0.3f, 40f);
+		collider.center = new Vector3(Pivot.x, -0.15f, Pivot.z);
+		collider.size = new Vector3(60f, 0.3f, 60f);
 		return env;
 	}
 
@@ -86,23 +147,46 @@ public static class MissionHouse
 		for (int i = 0; i < r.w; i++)
 			for (int j = 0; j < r.d; j++)
 				FloorPanel(go.transform, i, j);
-		foreach (var side in r.walls)
-			Walls(go.transform, r, side, false);
-		foreach (var side in r.doorways)
-			Walls(go.transform, r, side, true);
+		foreach (var side in r.walls + r.open + r.doors + r.gaps)
+			Walls(go.transform, r, side);
 		if (r.type == ProceduralRoomType.Entrance || r.type == ProceduralRoomType.Hallway)
 			SpawnBounds(go.transform, r);
 		ClueSpots(go.transform, r);
+		Contents(go.transform, r);
 	}
 
 	// Furniture that may hold a clue: a cabinet against the north wall and a crate by the south wall.
 	static void ClueSpots(Transform room, Room r)
 	{
-		Furniture(room, "cabinet", new Vector3(0f, 0f, (r.d - 1) * Panel + 1.2f), new Vector3(1f, 1.2f, 0.5f));
-		Furniture(room, "crate", new Vector3((r.w - 1) * Panel, 0f, -1.2f), new Vector3(0.7f, 0.6f, 0.7f));
+		Furniture(room, "cabinet", new Vector3(0f, 0f, (r.d - 1) * Panel + 1.2f), new Vector3(1f, 1.2f, 0.5f)).AddComponent<PotentialClue>();
+		Furniture(room, "crate", new Vector3((r.w - 1) * Panel, 0f, -1.2f), new Vector3(0.7f, 0.6f, 0.7f)).AddComponent<PotentialClue>();
 	}
 
-	static void Furniture(Transform room, string name, Vector3 position, Vector3 size)
+	// What a room of each type holds besides: the entrance a wall clock and a painting, the hallway the potential
+	// utility spot (a storage shelf whose electrical and gas boxes stand beside it once it is the one chosen),
+	// the bedroom the corpse and a television.
+	static void Contents(Transform room, Room r)
+	{
+		float north = r.d * Panel - Panel / 2f - 0.15f;
+		if (r.type == ProceduralRoomType.Entrance)
+		{
+			WallObject<WallClock>(room, "wall_clock", new Vector3(2.5f, 2f, north));
+			WallObject<WallPainting>(room, "painting", new Vector3(2.5f, 1.8f, -Panel / 2f + 0.15f));
+		}
+		else if (r.type == ProceduralRoomType.Hallway)
+			UtilitySpot(room, new Vector3(1.2f, 0f, 3.2f));
+		else if (r.type == ProceduralRoomType.Bedroom)
+		{
+			// The corpse lies on the floor in the middle of the first panel; it is furniture holding the body.
+			var corpse = Furniture(room, "corpse", new Vector3(Panel / 2f, 0f, Panel / 2f), new Vector3(1.6f, 0.4f, 0.6f));
+			var body = Kit.Add<Corpse>(corpse.transform, "body");
+			foreach (var part in new[] { body.infestedCorpseAttacher, body.parasticCorpseAttacher, body.blacklightClueGeneratorAttacher, body.corpseBlood })
+				part.SetActive(true);
+			WallObject<Television>(room, "television", new Vector3(r.w * Panel - Panel / 2f - 0.4f, 0.8f, Panel));
+		}
+	}
+
+	static GameObject Furniture(Transform room, string name, Vector3 position, Vector3 size)
 	{
 		var go = Kit.Path(room, "furniture/" + name);
 		go.layer = LayerMask.NameToLayer(Layers.Furniture);
@@ -111,7 +195,39 @@ public static class MissionHouse
 		box.center = new Vector3(0f, size.y / 2f, 0f);
 		box.size = size;
 		go.AddComponent<MeshRenderer>();
-		go.AddComponent<PotentialClue>();
+		go.AddComponent<ProceduralFurniture>();
+		return go;
+	}
+
+	static void WallObject<T>(Transform room, string name, Vector3 position) where T : Component
+	{
+		var go = Kit.Add<T>(room, "furniture/" + name).gameObject;
+		go.transform.localPosition = position;
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.1f);
+	}
+
+	// The storage shelf (a StorageBox once chosen) and, switched on when chosen, the electrical and gas boxes.
+	static void UtilitySpot(Transform room, Vector3 position)
+	{
+		var shelf = Furniture(room, "storage_shelf", position, new Vector3(0.6f, 1.6f, 1f));
+		shelf.AddComponent<PotentialUtility>().utilityType = UtilityType.StorageShelf;
+		var boxes = Kit.Path(shelf.transform, "utility_boxes");
+		boxes.SetActive(false);
+		shelf.AddComponent<PotentialUtilityEnabledOnChosen>().enableOnChosen = boxes;
+		UtilityBox<ElectricalBox>(boxes.transform, "electrical_box", new Vector3(0f, 1.2f, -1f));
+		UtilityBox<GasBox>(boxes.transform, "gas_box", new Vector3(0f, 0f, 1f));
+	}
+
+	static void UtilityBox<T>(Transform parent, string name, Vector3 position) where T : Component
+	{
+		var go = Kit.Add<T>(parent, name).gameObject;
+		go.layer = LayerMask.NameToLayer(Layers.Furniture);
+		go.transform.localPosition = position;
+		go.AddComponent<MeshRenderer>();
+		var box = go.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, 0.3f, 0f);
+		box.size = new Vector3(0.4f, 0.6f, 0.6f);
 	}
 
 	// A floor panel: its collider to stand on, and the floor5_lrg mesh the room fits its RoomInfo to.
@@ -129,8 +245,9 @@ public static class MissionHouse
 		mesh.AddComponent<MeshRenderer>();
 	}
 
-	// One wall section per panel along a side; doorways leave a gap in the middle.
-	static void Walls(Transform room, Room r, char side, bool doorway)
+	// One wall section per panel along a side. A side open along its length has a doorway on each panel; a side
+	// with a door or a gap has one doorway, on its first panel, the door standing in it.
+	static void Walls(Transform room, Room r, char side)
 	{
 		var direction = side == 'N' ? CardinalDirection.North : side == 'S' ? CardinalDirection.South : side == 'W' ? CardinalDirection.West : CardinalDirection.East;
 		var folder = Kit.Path(room, direction.ToString().ToLower() + "_walls").transform;
@@ -138,6 +255,7 @@ public static class MissionHouse
 		int count = alongX ? r.w : r.d;
 		for (int k = 0; k < count; k++)
 		{
+			bool doorway = r.open.IndexOf(side) >= 0 || (k == 0 && (r.doors + r.gaps).IndexOf(side) >= 0);
 			var go = Kit.Path(folder, "wall_" + k);
 			float half = Panel / 2f;
 			go.transform.localPosition = alongX
@@ -152,10 +270,44 @@ public static class MissionHouse
 			{
 				WallPiece(go.transform, "wall_left", alongX, -1.25f, 1f);
 				WallPiece(go.transform, "wall_right", alongX, 1.25f, 1f);
+				if (k == 0 && r.doors.IndexOf(side) >= 0)
+					Door(go.transform, alongX);
 			}
 			else
 				WallPiece(go.transform, "wall_mesh", alongX, 0f, Panel);
 		}
+	}
+
+	// A door in a doorway: the door object facing across the wall, its leaf hinged at one side of the opening
+	// (the collider the player kicks or clicks), and the leaf's mesh with the parts the door code switches.
+	static void Door(Transform wall, bool alongX)
+	{
+		var frame = Kit.Path(wall, "door_frame");
+		frame.transform.localEulerAngles = new Vector3(0f, alongX ? 0f : 90f, 0f);
+		var leaf = Kit.Path(frame.transform, "door");
+		leaf.layer = LayerMask.NameToLayer(Layers.Doors);
+		leaf.transform.localPosition = new Vector3(-0.75f, 0f, 0f);
+		var collider = leaf.AddComponent<BoxCollider>();
+		collider.center = new Vector3(0.75f, 1.25f, 0f);
+		collider.size = new Vector3(1.5f, 2.5f, 0.1f);
+		var mesh = Kit.Path(leaf.transform, "door_mesh");
+		mesh.layer = leaf.layer;
+		mesh.AddComponent<MeshRenderer>();
+		var properties = Kit.Add<DoorProperties>(leaf.transform, "door_mesh");
+		properties.jammedDoorCollider = Kit.Add<JammedDoorCollider>(mesh.transform, "handle");
+		properties.lockedDoorChains.SetActive(false);
+		properties.enchantedSymbol.SetActive(false);
+		var door = frame.AddComponent<DoorObject>();
+		door.doorTransform = leaf.transform;
+		door.SetDoorMeshGo(mesh);
+		Kit.Set(door, "openTime", 0.5f);
+		Kit.Set(door, "closeTime", 0.5f);
+		Kit.Set(door, "openAngle", 90f);
+		Kit.Set(door, "openTimeSprinting", 0.25f);
+		Kit.Set(door, "openAngleSprinting", 100f);
+		Kit.Set(door, "openCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+		Kit.Set(door, "openCurveSprinting", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+		Kit.Set(door, "closeCurve", AnimationCurve.Linear(0f, 1f, 1f, 0f));
 	}
 
 	static void WallPiece(Transform wall, string name, bool alongX, float offset, float length)

@@ -1,6 +1,6 @@
 // Scene "ProceduralLevel" (the tutorials' scenes load the same way): the mission's controllers, the player,
 // the hazard controller's spawn lists, the camera rig, the in-game UI with its panels, the van and the level
-// root with the procedural generator and a small house layout, named and nested as the mission code looks them up.
+// root with the procedural generator (the house layouts it chooses from are prefabs), named and nested as the mission code looks them up.
 using System;
 using UnityEngine;
 
@@ -22,6 +22,7 @@ public static class MissionScene
 		MissionPrefabs.Register();
 		MissionItemModels.Register();
 		MissionEnemies.Register();
+		MissionHouse.Register();
 		MissionPlayer.RegisterClips();
 	}
 
