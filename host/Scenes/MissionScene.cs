@@ -40,6 +40,7 @@ public static class MissionScene
 			Kit.HideScreens(c, true);
 		}
 		Hazards(Singleton<HazardController>.instance);
+		MissionTrapBoxes.Set();
 		// The object holding the values the shaders share.
 		new GameObject("_GAME").AddComponent<ShaderGlobals>();
 		MissionPlayer.Build();
