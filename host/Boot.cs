@@ -6,18 +6,20 @@ using UnityStandIn;
 // What the engine did before the first scene: register the scenes, preload the configs, load "Start".
 public static class Boot
 {
-	public static void Start()
+	// openScene: the scene the editor start (`--editor SCENE`) plays on its own, else "Start".
+	public static void Start(string openScene = null)
 	{
 		Engine.RegisterScene("Start", StartScene.Build);
 		Engine.RegisterScene("StartOnce", StartOnceScene.Build);
 		Engine.RegisterScene("ProceduralLevel", MissionScene.Build);
 		Engine.RegisterScene("Tutorial1", MissionScene.Build);
 		Engine.RegisterScene("Tutorial3", MissionScene.Build);
+		DevScenes.Register(openScene);
 		MissionScene.RegisterPrefabs();
 		InitConfigs();
 		SceneParts.RegisterPrefabs();
-		SceneManager.LoadScene("Start");
-		// The menu loads StartOnce, then sets itself up.
+		SceneManager.LoadScene(openScene ?? "Start");
+		// The menu loads StartOnce, then sets itself up (an open scene starts meanwhile).
 		Engine.Run(1f);
 		// The configs built in code: missions set them up again, but the overworld journal reads them before any mission.
 		Singleton<ConfigData>.instance.Setup();

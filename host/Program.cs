@@ -3,16 +3,19 @@ using UnityEngine;
 using UnityStandIn;
 
 // The start: boots the game as the engine would, then reads commands from standard input, one a line
-// (click, drag FROM TO, key/hold/release, type, gui, wait, show, quit),
+// (click, drag FROM TO, key/hold/release, mouse, scroll, type, gui, wait, show, quit),
 // running frames between them, until `quit` or the end of input.
 public static class Program
 {
 	// Frames run after each command, so its effects show before the next one.
 	const float SettleSeconds = 0.2f;
 
+	// `--editor [SCENE]`: Application.isEditor answers true, and SCENE (if named) is played on its own.
 	public static int Main(string[] args)
 	{
-		Boot.Start();
+		int editor = Array.IndexOf(args, "--editor");
+		Engine.IsEditor = editor >= 0;
+		Boot.Start(Engine.IsEditor && editor + 1 < args.Length ? args[editor + 1] : null);
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -54,6 +57,9 @@ public static class Program
 				var xy = argument.Split(' ');
 				Engine.SetMousePosition(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture),
 					float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture));
+				break;
+			case "scroll":
+				Engine.Scroll(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
 				break;
 			case "type":
 				if (!UIHost.Type(argument))

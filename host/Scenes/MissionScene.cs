@@ -28,6 +28,7 @@ public static class MissionScene
 	public static void Build()
 	{
 		MissionSettings.Apply(Singleton<GameSettings>.instance);
+		DevScenes.Loadouts(Singleton<GameSettings>.instance);
 		// The mission starts with the van driving up to the house.
 		var game = new GameObject("GameController").AddComponent<GameController>();
 		game.DisableDrivingIntoMission = false;

@@ -28,6 +28,7 @@ public static class MissionUI
 		{ PanelEnum.Journal, new[] { "TreeController/journalItemPrefab" } },
 		// The stats window; the panel updates it when shown.
 		{ PanelEnum.PlayerInventory, new[] { "PlayerStats" } },
+		{ PanelEnum.Dev, new[] { "DotIcon (debug)" } },
 	};
 
 	// Element kinds of the *ElementEnum classes and the element and UI components they stand for.
@@ -79,6 +80,8 @@ public static class MissionUI
 			"StatsGun/Attachment/AmmoCount_pistol_empty", "SlotsList:UiFadeOld", "StatsEMF:UiGadgetGauge", "StatsAudio:VectorObject2D",
 			"StatsAudio:UiGadgetAudio" } },
 		{ PanelEnum.GameStatic, new[] { "GadgetParabolicIcon:UiFollowMouse", "GadgetParabolicIcon/GadgetParabolicRecord" } },
+		// The dev texts under what F9 shows and hides; the dot that replaces the crosshair.
+		{ PanelEnum.Dev, new[] { "DevGUI/Timescale:Text", "DevGUI/Hotkeys:Text", "DevGUI/Descriptions:Text", "DotIcon (debug):Image" } },
 	};
 
 	public static void Build()

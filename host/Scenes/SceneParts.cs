@@ -105,6 +105,10 @@ public static class SceneParts
 		{ "JournalEnemyPageWeaknesses.lvl3Title", "weaknessesLevel3Go" },
 		{ "JournalEnemyPageWeaknesses.lvl3Description", "weaknessesLevel3Go" },
 		{ "JournalEnemyPageWeaknesses.lvl3WeaknessDisplayPrefab", "weaknessesLevel3Go" },
+		// The quick menu's buttons show with its screen.
+		{ "QuickMenuController.journalMenuButton", "screenGo" },
+		{ "QuickMenuController.inventoryMenuButton", "screenGo" },
+		{ "QuickMenuController.skillsMenuButton", "screenGo" },
 	};
 
 	// Parts whose own object is the screen or window their Show turns on: hidden until shown.

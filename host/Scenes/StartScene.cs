@@ -54,9 +54,17 @@ public static class StartScene
 
 		Kit.Fill(menu);
 		Kit.HideScreens(menu, false);
+		BuildControllers();
+	}
 
+	// The controllers but those named: a scene played on its own in the editor holds them too (its
+	// GameController makes the GameDataController).
+	public static void BuildControllers(params Type[] except)
+	{
 		foreach (var type in Controllers)
 		{
+			if (Array.IndexOf(except, type) >= 0)
+				continue;
 			var go = new GameObject(type.Name, typeof(RectTransform));
 			var c = go.AddComponent(type);
 			Kit.Fill(c);

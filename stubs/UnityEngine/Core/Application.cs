@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application: data paths, isEditor/isPlaying, and Quit (which the host reads).
+// Stand-in for UnityEngine.Application: data paths, isEditor (the host's editor start)/isPlaying, and Quit (which the host reads).
 using System;
 using System.IO;
 
@@ -28,7 +28,7 @@ namespace UnityEngine
 		// The folder the game runs from.
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
-		public static bool isEditor { get { return false; } }
+		public static bool isEditor { get { return UnityStandIn.Engine.IsEditor; } }
 
 		public static bool isPlaying { get { return true; } }
 

@@ -13,6 +13,9 @@ namespace UnityStandIn
 		// Set by Application.Quit; the host stops when it sees it.
 		public static bool QuitRequested { get; internal set; }
 
+		// Application.isEditor: the host's editor start (`--editor`) sets it.
+		public static bool IsEditor { get; set; }
+
 		// LogError, failed Assert and exceptions printed since the last Reset.
 		public static int ErrorCount { get; internal set; }
 
@@ -30,6 +33,12 @@ namespace UnityStandIn
 		public static void RegisterScene(string name, Action builder)
 		{
 			SceneManager.Register(name, builder);
+		}
+
+		// The builder registered for that scene name, or null.
+		public static Action SceneBuilder(string name)
+		{
+			return SceneManager.BuilderOf(name);
 		}
 
 		// Resources.Load(path) answers obj; a GameObject becomes a prefab asset (out of the scenes, never awake).
@@ -117,6 +126,7 @@ namespace UnityStandIn
 			PlayerPrefs.Unload();
 			Application.ResetPaths();
 			QuitRequested = false;
+			IsEditor = false;
 			ErrorCount = 0;
 			LastException = null;
 		}

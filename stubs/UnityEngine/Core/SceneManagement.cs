@@ -169,6 +169,12 @@ namespace UnityEngine.SceneManagement
 
 		// ---- driven by UnityStandIn.Engine ----
 
+		internal static Action BuilderOf(string name)
+		{
+			Action builder;
+			return s_Builders.TryGetValue(name, out builder) ? builder : null;
+		}
+
 		internal static void Register(string name, Action builder)
 		{
 			if (!s_BuildOrder.Contains(name))
