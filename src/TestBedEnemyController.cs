@@ -47,6 +47,9 @@ public class TestBedEnemyController : MonoBehaviour {
             Destroy(currentEnemyGo.GetComponentInChildren<TestBedEnemyController>());
         }
         currentEnemyGo.SetActive(true);
+        // Like the dev panel's spawns, the test bed's enemies share a pack id the hazard controller
+        // counts, which a kill looks up.
+        currentEnemyGo.GetComponentInChildren<Enemy>().SetPackId(10000);
         currentEnemyGo.GetComponentInChildren<Enemy>().OnDeath += OnDeath;
     }
 

@@ -22,10 +22,10 @@ public abstract class GameHarness : IDisposable
 		typeof(MainMenuController).GetField("hasLoadedStartOnce", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 	}
 
-	// Boots to the main menu as `dotnet run --project host` does.
-	protected void StartGame()
+	// Boots to the main menu as `dotnet run --project host` does (or plays openScene on its own, as `--editor SCENE`).
+	protected void StartGame(string openScene = null)
 	{
-		Boot.Start();
+		Boot.Start(openScene);
 	}
 
 	public void Dispose()

@@ -40,10 +40,12 @@ public static class DevScenes
 		s.Hack_WeaponsLoadouts = new List<Hack_WeaponsLoadout>
 		{
 			new Hack_WeaponsLoadout { loadoutName = "Shotgun and pistol",
-				playerItems = new List<InventoryItemConfig> { Item("Guns/Gun_Shotgun"), Item("Guns/Gun_Pistol"), Item("Medical/Medkit_Basic", 2) },
+				playerItems = new List<InventoryItemConfig> { Item("Guns/Gun_Shotgun"), Item("Guns/Bullets/Bullet_ShotgunCopper", 24),
+					Item("Guns/Gun_Pistol"), Item("Guns/Bullets/Bullet_PistolCopper", 36), Item("Medical/Medkit_Basic", 2) },
 				trunkItems = new List<InventoryItemConfig> { Item("Gadgets/Gadget_Emf") } },
 			new Hack_WeaponsLoadout { loadoutName = "Smg and revolver",
-				playerItems = new List<InventoryItemConfig> { Item("Guns/Gun_Smg"), Item("Guns/Gun_Revolver"), Item("ExtraGear/ExtraGear_Grenade", 3) },
+				playerItems = new List<InventoryItemConfig> { Item("Guns/Gun_Smg"), Item("Guns/Bullets/Bullet_SmgCopper", 60),
+					Item("Guns/Gun_Revolver"), Item("Guns/Bullets/Bullet_RevolverCopper", 18), Item("ExtraGear/ExtraGear_Grenade", 3) },
 				trunkItems = new List<InventoryItemConfig> { Item("Gadgets/Gadget_Thermal") } },
 		};
 	}
@@ -61,7 +63,17 @@ public static class DevScenes
 		game.DisableEnemies = true;
 		var items = Object.FindObjectOfType<ItemDatabase>();
 		Kit.Set(items, "playerStartItems", new List<InventoryItemConfig> { Item("Guns/Gun_Shotgun"), Item("Guns/Gun_Pistol") });
-		Kit.Set(items, "trunkStartItems", new List<InventoryItemConfig> { Item("Guns/Gun_Smg"), Item("Guns/Gun_Revolver") });
+		Kit.Set(items, "trunkStartItems", new List<InventoryItemConfig> { Item("Guns/Gun_Smg"), Item("Guns/Gun_Revolver"),
+			Item("Guns/Bullets/Bullet_ShotgunCopper", 60), Item("Guns/Bullets/Bullet_SmgCopper", 60) });
+
+		// The level's rooms as the scene laid them out (it is not generated): one around the test bed.
+		var room = Kit.Add<RoomInfo>(new GameObject("Rooms").AddComponent<RoomControllerHelper>().transform, "TestRoom");
+		room.CanSpawnEnemies = true;
+		room.gameObject.layer = LayerMask.NameToLayer(Layers.IgnoreRaycast);
+		var area = room.gameObject.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.center = MissionPlayer.Start + new Vector3(2f, 1f, 0f);
+		area.size = new Vector3(12f, 2f, 12f);
 
 		var testBed = new GameObject("TestBed");
 		testBed.AddComponent<TestBedGunSwitcher>();

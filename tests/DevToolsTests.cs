@@ -1,0 +1,69 @@
+using System.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// J18/J33-J36: the developer tools as the editor runs them: the cheat panels without a cheat save, and the
+// developer scenes played on their own.
+public class DevToolsTests : PlayTest
+{
+	// The editor start: the menu's F9 panel, then in a mission the dev panel's loadout and dot crosshair.
+	[Fact]
+	public void InTheEditorF9OpensTheCheatPanelsAndALoadoutEquipsItsWeapons()
+	{
+		Engine.IsEditor = true;
+		StartGame();
+		NewGame();
+		Assert.False(Player.cheatModeEnabled);
+		Program.Run("key F9");
+		UIHost.PressGuiButton("Load Empty Job");
+		Engine.Run(15f);
+		Assert.True(MainMenuController.IsInMission());
+
+		var dev = Singleton<UIController>.instance.GetPanel<DevUIPanel>();
+		Assert.False(dev.IsShowingDevUI());
+		DevPanel();
+		Assert.True(dev.IsShowingDevUI());
+		UIHost.PressGuiButton("Loadout: Smg and revolver");
+		Engine.Run(0.5f);
+		var items = Singleton<ItemDatabase>.instance.GetAllPlayerItems().Select(x => x.itemStats.id).ToList();
+		Assert.Contains("gun_smg", items);
+		Assert.Contains("gun_revolver", items);
+		Program.Run("key Alpha1");
+		Engine.Run(1f);
+		Assert.Equal("gun_smg", Singleton<PlayerController>.instance.GetInventory().GetItemFromTorso(TorsoPosition.RightHand).inventoryItem.itemStats.id);
+
+		var dot = dev.transform.Find("DotIcon (debug)").gameObject;
+		Assert.False(dot.activeSelf);
+		UIHost.PressGuiButton("Replace Crosshair with dot");
+		Engine.Run(0.2f);
+		Assert.True(dot.activeSelf);
+		UIHost.PressGuiButton("Put Crosshair back to normal");
+		Engine.Run(0.2f);
+		Assert.False(dot.activeSelf);
+	}
+
+	// "Prototype": the wheel cycles the guns; a middle click kills an enemy, which is back a second later.
+	[Fact]
+	public void ThePrototypeTestBedCyclesGunsAndRespawnsAKilledEnemy()
+	{
+		Engine.IsEditor = true;
+		StartGame("Prototype");
+		Engine.Run(2f);
+		Program.Run("key Alpha1");
+		Engine.Run(1f);
+		Engine.Scroll(1f);
+		Engine.Run(0.5f);
+		Assert.Equal("Current gun: Gun_Smg", Singleton<UIController>.instance.GetPanel<GameUIPanel>().GetComponentsInChildren<UnityEngine.UI.Text>().First(x => x.name == "PlayerMessage").text);
+		Assert.Equal("gun_smg", Singleton<PlayerController>.instance.GetInventory().GetItemFromTorso(TorsoPosition.RightHand).inventoryItem.itemStats.id);
+
+		var spiderling = Object.FindObjectsOfType<Enemy>().First(x => x.name.StartsWith("Spiderling"));
+		var at = Camera.main.WorldToScreenPoint(spiderling.transform.position + Vector3.up * 0.3f);
+		Engine.SetMousePosition(at.x, at.y);
+		Engine.PressMouseButton(2);
+		Engine.Run(0.5f);
+		Assert.True(spiderling == null || !spiderling.IsAlive());
+		Engine.Run(1f);
+		Assert.Contains(Object.FindObjectsOfType<Enemy>(), x => x.name.StartsWith("Spiderling") && x != spiderling && x.IsAlive());
+	}
+}
