@@ -66,4 +66,23 @@ public class DevToolsTests : PlayTest
 		Engine.Run(1f);
 		Assert.Contains(Object.FindObjectsOfType<Enemy>(), x => x.name.StartsWith("Spiderling") && x != spiderling && x.IsAlive());
 	}
+
+	// "RoomBuilder": the room under the test theme takes the theme's walls and floor, its south and east
+	// walls hidden to look in, and its furniture may hold clues.
+	[Fact]
+	public void TheRoomBuilderPreviewsItsRoomWithTheTestTheme()
+	{
+		Engine.IsEditor = true;
+		StartGame("RoomBuilder");
+		var room = Object.FindObjectOfType<RoomBuilderTestTheme>().GetComponentInChildren<ProceduralRoom>();
+		var walls = room.GetComponentsInChildren<ProceduralWall>(true).ToDictionary(x => x.direction);
+		Assert.NotNull(walls[CardinalDirection.North].transform.Find("wall_wood(Clone)"));
+		Assert.NotNull(walls[CardinalDirection.West].transform.Find("wall_wood_doorway(Clone)"));
+		Assert.NotNull(walls[CardinalDirection.East].transform.Find("wall_brick(Clone)"));
+		Assert.True(walls[CardinalDirection.North].transform.Find("wall_wood(Clone)").gameObject.activeSelf);
+		Assert.False(walls[CardinalDirection.South].isShowing);
+		Assert.False(walls[CardinalDirection.East].transform.Find("wall_brick(Clone)").gameObject.activeSelf);
+		Assert.All(room.GetComponentsInChildren<ProceduralFloorPanel>(), x => Assert.Equal("floor_wood", x.GetComponentInChildren<Renderer>().material.name));
+		Assert.NotNull(room.transform.Find("furniture/cabinet").GetComponent<ClueMono>());
+	}
 }

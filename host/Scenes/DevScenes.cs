@@ -50,9 +50,10 @@ public static class DevScenes
 		};
 	}
 
-	// The mission scene as a test bed: no drive-in, difficulty window, ghast, clues or spawned enemies; the
-	// player starts with a gun and a sidearm, the trunk holds the other two; the enemies stand by the player.
-	static void Prototype()
+	// The mission scene as the developer scenes hold it: no drive-in, difficulty window, ghast, clues or
+	// spawned enemies; the player starts with a gun and a sidearm, the trunk holds the other two and ammo; the
+	// level's rooms are laid out in the scene (not generated): one around the player.
+	public static void TestMission()
 	{
 		MissionScene.Build();
 		var game = Object.FindObjectOfType<GameController>();
@@ -66,7 +67,6 @@ public static class DevScenes
 		Kit.Set(items, "trunkStartItems", new List<InventoryItemConfig> { Item("Guns/Gun_Smg"), Item("Guns/Gun_Revolver"),
 			Item("Guns/Bullets/Bullet_ShotgunCopper", 60), Item("Guns/Bullets/Bullet_SmgCopper", 60) });
 
-		// The level's rooms as the scene laid them out (it is not generated): one around the test bed.
 		var room = Kit.Add<RoomInfo>(new GameObject("Rooms").AddComponent<RoomControllerHelper>().transform, "TestRoom");
 		room.CanSpawnEnemies = true;
 		room.gameObject.layer = LayerMask.NameToLayer(Layers.IgnoreRaycast);
@@ -74,7 +74,12 @@ public static class DevScenes
 		area.isTrigger = true;
 		area.center = MissionPlayer.Start + new Vector3(2f, 1f, 0f);
 		area.size = new Vector3(12f, 2f, 12f);
+	}
 
+	// The enemy and gun test bed: the enemies stand by the player.
+	static void Prototype()
+	{
+		TestMission();
 		var testBed = new GameObject("TestBed");
 		testBed.AddComponent<TestBedGunSwitcher>();
 		var balance = testBed.AddComponent<RpgBalanceTester>();
@@ -97,7 +102,108 @@ public static class DevScenes
 		go.name = name;
 	}
 
+	// A bedroom (floor panels, a wall to the north, a doorway to the west, the outer walls south and east,
+	// a cabinet that may hold a clue, its roominfo area) under a RoomBuilderTestTheme holding a theme: a
+	// structure theme (walls, doorway, pillar, a door and a wooden floor) and an exterior one, south of the
+	// test mission's house.
 	static void RoomBuilder()
 	{
+		TestMission();
+		var builder = new GameObject("RoomBuilder").AddComponent<RoomBuilderTestTheme>();
+		builder.transform.position = new Vector3(0f, 0f, -14f);
+		builder.testTheme = Theme();
+		var go = Kit.Path(builder.transform, "Bedroom");
+		var room = go.AddComponent<ProceduralRoom>();
+		room.roomType = ProceduralRoomType.Bedroom;
+		room.canMoveOneUnitUpDirections = new List<CardinalDirection>();
+		for (int i = 0; i < 2; i++)
+			for (int j = 0; j < 2; j++)
+			{
+				var panel = Kit.Path(go.transform, "floor_panels/floor_" + i + "_" + j);
+				panel.layer = LayerMask.NameToLayer(Layers.Floor);
+				panel.transform.localPosition = new Vector3(i * MissionHouse.Panel, 0f, j * MissionHouse.Panel);
+				panel.AddComponent<ProceduralFloorPanel>();
+				panel.AddComponent<BoxCollider>().size = new Vector3(MissionHouse.Panel, 0.2f, MissionHouse.Panel);
+				Kit.Path(panel.transform, "floor5_lrg").AddComponent<MeshRenderer>();
+			}
+		Wall(go.transform, CardinalDirection.North, new Vector3(1.75f, 0f, 5.25f), WallSectionType.wall);
+		Wall(go.transform, CardinalDirection.West, new Vector3(-1.75f, 0f, 1.75f), WallSectionType.wall_doorway);
+		Wall(go.transform, CardinalDirection.South, new Vector3(1.75f, 0f, -1.75f), WallSectionType.wall_exterior);
+		Wall(go.transform, CardinalDirection.East, new Vector3(5.25f, 0f, 1.75f), WallSectionType.wall_exterior);
+		var cabinet = Kit.Path(go.transform, "furniture/cabinet");
+		cabinet.transform.localPosition = new Vector3(0f, 0f, 4.7f);
+		cabinet.AddComponent<BoxCollider>().size = new Vector3(1f, 1.2f, 0.5f);
+		cabinet.AddComponent<PotentialClue>();
+		var info = Kit.Path(go.transform, "roominfo");
+		info.AddComponent<BoxCollider>().size = new Vector3(7f, 3f, 7f);
+		info.transform.localPosition = new Vector3(1.75f, 1.5f, 1.75f);
+	}
+
+	static void Wall(Transform room, CardinalDirection direction, Vector3 position, WallSectionType type)
+	{
+		var go = Kit.Path(room, direction.ToString().ToLower() + "_walls/wall_0");
+		go.transform.localPosition = position;
+		var wall = go.AddComponent<ProceduralWall>();
+		wall.direction = direction;
+		wall.wallType = type;
+		wall.RemoveWallConditions = new List<ProceduralRemoveWallCondition>();
+		wall.windowLinkedFurniture = new List<ProceduralFurniture>();
+		// The greybox the theme's wall replaces.
+		Kit.Path(go.transform, "greybox").AddComponent<ProceduralDestroyMarker>();
+	}
+
+	static ProceduralLevelStats Theme()
+	{
+		var structure = Kit.Asset<ProceduralStructureStats>("structure_wood");
+		structure.wall = Part("wall_wood");
+		structure.wallDoorway = Part("wall_wood_doorway");
+		structure.pillar = Part("pillar_wood");
+		structure.doors = new List<GameObject> { Part("door_wood") };
+		structure.windows = new List<GameObject>();
+		var floor = Kit.Asset<ProceduralFloorStats>("floor_wood");
+		floor.material = Kit.Asset<Material>("floor_wood");
+		floor.surfaceInfo = Kit.Asset<SurfaceInfoStats>("surface_wood");
+		structure.floorStats = new List<ProceduralFloorStats> { floor };
+		var exterior = Kit.Asset<ProceduralExteriorStats>("exterior_brick");
+		exterior.wall = Part("wall_brick");
+		exterior.pillar = Part("pillar_brick");
+		exterior.doors = new List<GameObject> { Part("door_wood") };
+		exterior.windows = new List<GameObject>();
+		var theme = Kit.Asset<ProceduralLevelStats>("theme_test");
+		theme.structureThemes = new List<ProceduralStructureStats> { structure };
+		theme.exteriorThemes = new List<ProceduralExteriorStats> { exterior };
+		var kitchen = Kit.Asset<ProceduralKitchenStats>("kitchen_wood");
+		kitchen.floorStats = structure.floorStats;
+		kitchen.proceduralKitchenPresetsStats = Kit.Asset<ProceduralKitchenPresetsStats>("kitchen_presets");
+		kitchen.proceduralKitchenPresetsStats.source = new ProceduralKitchenPresetsStats.KitchenPresetSource
+		{
+			cabinetsMat = Kit.Asset<Material>("cabinets"), doorsMats = Kit.Asset<Material>("doors"),
+			drawersMats = Kit.Asset<Material>("drawers"), counterMat = Kit.Asset<Material>("counter"),
+		};
+		kitchen.proceduralKitchenPresetsStats.presets = new List<ProceduralKitchenPresetsStats.KitchenPreset>
+		{
+			new ProceduralKitchenPresetsStats.KitchenPreset
+			{
+				cabinetsMat = Kit.Asset<Material>("cabinets_oak"),
+				doorsDrawersMats = new List<ProceduralKitchenPresetsStats.DoorsDrawersMats>
+				{
+					new ProceduralKitchenPresetsStats.DoorsDrawersMats { doorsMat = Kit.Asset<Material>("doors_oak"), drawersMat = Kit.Asset<Material>("drawers_oak") },
+				},
+				counterMats = new List<Material> { Kit.Asset<Material>("counter_marble") },
+			},
+		};
+		theme.kitchenThemes = new List<ProceduralKitchenStats> { kitchen };
+		theme.bathroomThemes = new List<ProceduralBathroomStats>();
+		return theme;
+	}
+
+	// A blank themed part, hidden with the wall it is on.
+	static GameObject Part(string name)
+	{
+		return Engine.CreatePrefab(name, go =>
+		{
+			go.AddComponent<MeshRenderer>();
+			go.AddComponent<ProceduralHideRendererOnWallToggled>();
+		});
 	}
 }
