@@ -68,6 +68,8 @@ public static class Program
 			case "show":
 				foreach (var entry in UIHost.Show())
 					Console.WriteLine(entry);
+				foreach (var entry in WorldView.Show())
+					Console.WriteLine(entry);
 				return;
 			case "quit":
 				Application.Quit();

@@ -29,11 +29,41 @@ public static class MissionPlayer
 		("shotgunBoltAction", 0.5f), ("shotgunFire", 0.3f),
 	};
 
-	// The clips, registered as assets under "Animations/Player/<name>" for the animation config to name.
+	static MyEvent Roll;
+
+	// The events the roll clip raises on the player: the roll's event as it starts, the dodge's end as it ends.
+	static AnimationEvent[] RollEvents(float length)
+	{
+		return new[]
+		{
+			new AnimationEvent { time = 0f, functionName = "PlayEvent", objectReferenceParameter = Roll },
+			new AnimationEvent { time = length, functionName = "EndDodgeFromAnimationEvent" },
+		};
+	}
+
+	// An event asset, named as the event controllers match it.
+	static MyEvent Event(MyEventType type)
+	{
+		var e = ScriptableObject.CreateInstance<MyEvent>();
+		e.name = type.ToString();
+		return e;
+	}
+
+	// The clips, registered as assets under "Animations/Player/<name>" for the animation config to name; a reload
+	// clip raises the gun's reload event, the gun's fire clip its fire event, the roll its own.
 	public static void RegisterClips()
 	{
+		Roll = Event(MyEventType.Roll);
 		foreach (var clip in Clips)
-			UnityStandIn.Engine.RegisterResource("Animations/Player/" + clip.name, new AnimationClip { name = clip.name, length = clip.length });
+		{
+			var asset = new AnimationClip { name = clip.name, length = clip.length };
+			if (clip.name == "dodgeAction")
+				asset.events = RollEvents(clip.length);
+			else
+				asset.events = new[] { new AnimationEvent { time = clip.length / 2f, functionName = "PlayEvent",
+					objectReferenceParameter = Event(clip.name.EndsWith("Fire") ? MyEventType.Fire : MyEventType.Reload) } };
+			UnityStandIn.Engine.RegisterResource("Animations/Player/" + clip.name, asset);
+		}
 	}
 
 	public static void Build()
@@ -52,6 +82,12 @@ public static class MissionPlayer
 		foreach (var clip in Clips)
 			clips.Add(Resources.Load<AnimationClip>("Animations/Player/" + clip.name));
 		animator.runtimeAnimatorController.animationClips = clips.ToArray();
+		// The roll state plays the dodge clip at the speed the animation controller sets.
+		animator.runtimeAnimatorController.stateClips["Roll"] = "dodgeAction";
+		animator.runtimeAnimatorController.stateSpeedParameters["Roll"] = "AnimSpeed";
+		// The clips' events go to the event controller; the roll's entry plays nothing itself (the armour picks its sound).
+		player.AddComponent<PlayerEventController>().genericEvents = new[] { new MyEventData { name = "Roll", myEvent = Roll,
+			audioEvents = new List<MyAudioEventData>(), spawnEvents = new List<MySpawnEventData>() } };
 		var root = player.transform;
 		var cog = Kit.Path(root, "Root/COG").transform;
 		cog.localPosition = new Vector3(0f, 1f, 0f);
@@ -66,7 +102,14 @@ public static class MissionPlayer
 			Kit.Path(root, "TracerEffects/tracer_" + i).AddComponent<LineRenderer>().enabled = false;
 
 		Kit.Fill(player.AddComponent<PlayerAnimationController>());
-		Kit.Fill(player.AddComponent<PlayerStatusController>());
+		var status = player.AddComponent<PlayerStatusController>();
+		// The roll: 4 units in 0.6 s, then a short push on (a step's move, at walking speed) and a moment before the next.
+		status.dodgeDuration = 0.6f;
+		status.dodgeDistance = 4f;
+		status.dodgeSpeedAfterRoll = status.dodgeSpeedAfterRollPlus = status.dodgeSpeedAfterRollMinus = 4f;
+		status.dodgeMoveDirectionAfterRoll = status.dodgeMoveDirectionAfterRollPlus = status.dodgeMoveDirectionAfterRollMinus = 0.08f;
+		status.dodgeExtraCooldown = 0.1f;
+		Kit.Fill(status);
 		var inventory = player.AddComponent<InventoryController>();
 		Kit.Set(inventory, "flashLight", root.Find("player lights/Flashlight"));
 		Kit.Set(inventory, "blackLight", root.Find("player lights/Blacklight"));

@@ -208,6 +208,7 @@ public static class SceneParts
 			Kit.Add<JobSelectionMissionInfoClueIcons>(c.cluesDetectedGo.transform, type.ToString()).clueType = type)) },
 		{ "SettingsMenuController", On<SettingsMenuController>(Settings) },
 		{ "JobSelectionLocationController", On<JobSelectionLocationController>(JobBoard) },
+		{ "JobSelectionMissionInfoRewardInfo", On<JobSelectionMissionInfoRewardInfo>(PlaySettings.RewardHelp) },
 	};
 
 	public static void SetValues(Component c)
@@ -262,6 +263,7 @@ public static class SceneParts
 		c.PlayerInventorySidearmBulletSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentSlotPosition = ++position;
 		c.PlayerInventorySidearmAttachmentBulletSlotPosition = ++position;
+		PlaySettings.Apply(c);
 	}
 
 	// The skills of each tab's tree (Config/Shops/SkillUpgrades/Skill_<name>), each after the skill it needs ("Name<Needed").

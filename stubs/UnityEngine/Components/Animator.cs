@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator and its kin (AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController, AnimationClip, AnimationEvent, AnimatorUpdateMode, StateMachineBehaviour): no clip is sampled; the animator keeps its parameters, layer weights and the state each layer was told to play, and Update advances that state's time.
+// Stand-in for UnityEngine.Animator and its kin (AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController, AnimationClip, AnimationEvent, AnimatorUpdateMode, StateMachineBehaviour): no clip is sampled; the animator keeps its parameters, layer weights and the state each layer was told to play, and Update (run by the player loop after the scripts' Update) advances that state's time and raises the events of its clip that it passes.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -58,12 +58,19 @@ namespace UnityEngine
 
 		/// <summary>Length in seconds; a blank clip has 0 unless set.</summary>
 		public float length { get; set; }
+
+		/// <summary>The events the clip raises on its animator's object as its time passes them.</summary>
+		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 	}
 
 	public class AnimationEvent
 	{
 		public AnimationEvent() { }
 
+		/// <summary>Seconds into the clip.</summary>
+		public float time { get; set; }
+		/// <summary>The method called on each MonoBehaviour of the animator's object (with this event when it takes one).</summary>
+		public string functionName { get; set; } = "";
 		public Object objectReferenceParameter { get; set; }
 	}
 
@@ -75,6 +82,11 @@ namespace UnityEngine
 
 		/// <summary>The stand-in's own: the tag of each state by name, which GetCurrentAnimatorStateInfo reports.</summary>
 		public Dictionary<string, string> stateTags { get; } = new Dictionary<string, string>();
+
+		/// <summary>The stand-in's own: the clip each state plays by state name (else the clip of the state's own name),
+		/// and the float parameter that multiplies a state's speed.</summary>
+		public Dictionary<string, string> stateClips { get; } = new Dictionary<string, string>();
+		public Dictionary<string, string> stateSpeedParameters { get; } = new Dictionary<string, string>();
 	}
 
 	/// <summary>A script an Animator state runs. The stand-in's Animator has no state machine and calls none of these.</summary>
@@ -95,6 +107,7 @@ namespace UnityEngine
 			public float weight;
 			public string state = "";
 			public float time;
+			public bool started;
 		}
 
 		readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
@@ -175,6 +188,8 @@ namespace UnityEngine
 			var l = m_Layers[layer >= 0 && layer < m_Layers.Count ? layer : 0];
 			l.state = stateName;
 			l.time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * ClipLength(stateName);
+			// An event at the time it starts from is raised by the first update.
+			l.started = true;
 		}
 
 		/// <summary>Goes to the named state at once; there is no blend to show.</summary>
@@ -200,11 +215,26 @@ namespace UnityEngine
 			};
 		}
 
-		/// <summary>Advances every layer's state by deltaTime times speed.</summary>
+		/// <summary>Advances every layer's state by deltaTime times speed (and its speed parameter), raising the events
+		/// of the state's clip that the time passes, once for a clip's run.</summary>
 		public void Update(float deltaTime)
 		{
-			foreach (var l in m_Layers)
-				l.time += deltaTime * speed;
+			foreach (var l in m_Layers.ToArray())
+			{
+				float from = l.time;
+				bool started = l.started;
+				l.started = false;
+				string state = l.state;
+				string parameter;
+				float multiplier = runtimeAnimatorController != null && runtimeAnimatorController.stateSpeedParameters.TryGetValue(state, out parameter) ? GetFloat(parameter) : 1f;
+				l.time += deltaTime * speed * multiplier;
+				var clip = Clip(state);
+				if (clip == null || clip.events == null)
+					continue;
+				foreach (var e in clip.events)
+					if ((e.time > from || started && e.time == from) && e.time <= l.time && l.state == state && isActiveAndEnabled)
+						gameObject.SendMessage(e.functionName, e, SendMessageOptions.RequireReceiver);
+			}
 		}
 
 		/// <summary>Stops playback: every layer goes back to no state.</summary>
@@ -217,14 +247,25 @@ namespace UnityEngine
 			}
 		}
 
-		// The length of the controller's clip of that name, else 1 second.
+		// The length of the state's clip, else 1 second.
 		float ClipLength(string stateName)
 		{
-			if (runtimeAnimatorController != null && runtimeAnimatorController.animationClips != null)
-				foreach (var clip in runtimeAnimatorController.animationClips)
-					if (clip != null && clip.name == stateName && clip.length > 0f)
-						return clip.length;
-			return 1f;
+			var clip = Clip(stateName);
+			return clip != null && clip.length > 0f ? clip.length : 1f;
+		}
+
+		// The controller's clip the state plays.
+		AnimationClip Clip(string stateName)
+		{
+			if (runtimeAnimatorController == null || runtimeAnimatorController.animationClips == null || string.IsNullOrEmpty(stateName))
+				return null;
+			string name;
+			if (!runtimeAnimatorController.stateClips.TryGetValue(stateName, out name))
+				name = stateName;
+			foreach (var clip in runtimeAnimatorController.animationClips)
+				if (clip != null && clip.name == name)
+					return clip;
+			return null;
 		}
 	}
 

@@ -385,6 +385,30 @@ namespace UnityEngine
 			}
 		}
 
+		// The animators of active objects run after the scripts' Update, as the engine's animation update does.
+		static void AdvanceAnimators(float scaled)
+		{
+			foreach (var go in s_GameObjects.ToArray())
+			{
+				if (go.m_Destroyed || !go.activeInHierarchy)
+					continue;
+				foreach (var c in go.m_Components.ToArray())
+				{
+					var animator = c as Animator;
+					if (animator == null || !animator.enabled)
+						continue;
+					try
+					{
+						animator.Update(animator.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.Step : scaled);
+					}
+					catch (Exception e)
+					{
+						Debug.LogException(e);
+					}
+				}
+			}
+		}
+
 		static void SendToRunning(string message)
 		{
 			foreach (var mb in Running())
@@ -446,6 +470,7 @@ namespace UnityEngine
 			SendToRunning("Update");
 			RunInvokes();
 			Coroutines.Run(Coroutines.Phase.Update);
+			AdvanceAnimators(scaled);
 			SendToRunning("LateUpdate");
 
 			Invoke(beforeGUI);

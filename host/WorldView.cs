@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+// What the camera shows a console player in a mission, for `show`: each world object a player sees (the player, enemies, the
+// boss, doors, furniture, corpses, the van, dropped items, signs the blacklight reveals) with its screen position in
+// the coordinates `mouse X Y` takes and its distance from the player; then what the equipped gadgets read (the
+// EMF needle and lamps, the parabolic mic's wave, the thermal scanner's snow and the breath hint). An object the
+// game hides (inactive, renderers off, off screen) is not listed.
+public static class WorldView
+{
+	public static List<string> Show()
+	{
+		var lines = new List<string>();
+		var camera = Camera.main;
+		if (!MainMenuController.IsInMission() || camera == null || !Singleton<PlayerController>.HasInstance())
+			return lines;
+		var player = Singleton<PlayerController>.instance.transform.position;
+		foreach (var (kind, go) in Objects())
+		{
+			var at = Center(go);
+			var screen = camera.WorldToScreenPoint(at);
+			if (!Visible(go) || screen.z <= 0f || screen.x < 0f || screen.y < 0f || screen.x > camera.pixelWidth || screen.y > camera.pixelHeight)
+				continue;
+			lines.Add(string.Format(CultureInfo.InvariantCulture, "[world] {0} {1} at {2:0} {3:0} ({4:0.0} m)", kind,
+				go.name.Replace("(Clone)", ""), screen.x, screen.y, Vector3.Distance(player, at)));
+		}
+		Gauges(lines);
+		return lines;
+	}
+
+	static IEnumerable<(string kind, GameObject go)> Objects()
+	{
+		yield return ("player", Singleton<PlayerController>.instance.gameObject);
+		foreach (var enemy in Object.FindObjectsOfType<Enemy>().Where(x => x.IsAlive()))
+			yield return (enemy.enemyStats != null && enemy.enemyStats.IsBossEnemy() ? "boss" : "enemy", enemy.gameObject);
+		foreach (var door in Object.FindObjectsOfType<DoorObject>())
+			yield return ("door", door.gameObject);
+		// Furniture: the outermost objects of the furniture layer.
+		int furniture = LayerMask.NameToLayer(Layers.Furniture);
+		foreach (var collider in Object.FindObjectsOfType<Collider>())
+			if (collider.gameObject.layer == furniture && (collider.transform.parent == null || collider.transform.parent.gameObject.layer != furniture))
+				yield return ("furniture", collider.gameObject);
+		foreach (var corpse in Object.FindObjectsOfType<Corpse>())
+			yield return ("corpse", corpse.gameObject);
+		var van = GameObject.FindGameObjectWithTag(Tags.CarInventory);
+		if (van != null)
+			yield return ("van", van);
+		foreach (var clue in Object.FindObjectsOfType<ClueMono>().Where(x => x.IsLevelItem() && !x.collected))
+			yield return ("item", clue.gameObject);
+		foreach (var sign in Object.FindObjectsOfType<BlacklightClueMono>())
+			yield return ("uv sign", sign.gameObject);
+	}
+
+	// Where a shot or a click aims at it: the middle of its collider, else its position.
+	static Vector3 Center(GameObject go)
+	{
+		var collider = go.GetComponent<Collider>();
+		return collider != null && collider.enabled ? collider.bounds.center : go.transform.position;
+	}
+
+	// Active, and drawn by one of its renderers if it has any.
+	static bool Visible(GameObject go)
+	{
+		if (!go.activeInHierarchy)
+			return false;
+		var renderers = go.GetComponentsInChildren<Renderer>(true);
+		return renderers.Length == 0 || renderers.Any(r => r.enabled && r.gameObject.activeInHierarchy);
+	}
+
+	// What the gadgets' gauges show: the needle's sweep (the scripts turn it from +50 to -50 degrees), the lamps lit,
+	// the wave's height, the snow's opacity, the breath's opacity.
+	static void Gauges(List<string> lines)
+	{
+		foreach (var gauge in Object.FindObjectsOfType<UiGadgetGauge>().Where(x => x.gameObject.activeInHierarchy))
+		{
+			float angle = gauge.needle.localEulerAngles.z;
+			if (angle > 180f)
+				angle -= 360f;
+			lines.Add(Line("EMF needle", (50f - angle) / 100f));
+		}
+		foreach (var lights in Object.FindObjectsOfType<EmfScannerLights>().Where(x => x.gameObject.activeInHierarchy))
+			lines.Add("[gauge] EMF lamps " + lights.onLights.Count(x => x.activeSelf) + "/" + lights.onLights.Length);
+		foreach (var wave in Object.FindObjectsOfType<UiGadgetAudio>().Where(x => x.gameObject.activeInHierarchy))
+			lines.Add(Line("parabolic wave", wave.opacity));
+		foreach (var thermal in Object.FindObjectsOfType<UiGadgetThermal>().Where(x => x.gameObject.activeInHierarchy))
+			lines.Add(Line("thermal snow", thermal.noise.color.a));
+		foreach (var vapour in Object.FindObjectsOfType<ParticleSystem>().Where(x => x.transform.parent != null && x.transform.parent.name.StartsWith("ThermalBreathVapor")))
+			if (vapour.main.startColor.color.a > 0f)
+				lines.Add(Line("thermal breath", vapour.main.startColor.color.a));
+	}
+
+	static string Line(string what, float value)
+	{
+		return "[gauge] " + what + " " + value.ToString("0.00", CultureInfo.InvariantCulture);
+	}
+}
