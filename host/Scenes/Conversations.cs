@@ -38,13 +38,13 @@ public static class Conversations
 			If(InProgress(q.tutorial2bQuest), N(
 				Say(banjo, "Next job: something is breeding in a basement on Elm Street. [questreward]", q.tutorial3Quest),
 				Tutorial(q.tutorial2bQuest),
-				Say(banjo, "It's on your map."))),
+				Say(banjo, "It's on your map.")), N(
 			If(InProgress(q.tutorial3Quest), N(
 				If(new DialogueCanCompleteQuest { questStats = q.tutorial3Quest }, N(
 					Say(banjo, "You made it out of Elm Street. Barely."),
 					Tutorial(q.tutorial3Quest),
 					Do(new DialogueBeginQuest { questStats = q.tutorial3bQuest })),
-				N(Say(banjo, "Elm Street is waiting. [questobjective]", q.tutorial3Quest))))),
+				N(Say(banjo, "Elm Street is waiting. [questobjective]", q.tutorial3Quest))))))),
 			If(InProgress(q.tutorial3bQuest), N(
 				Say(banjo, "That dark room eats rookies. Nobody walks out of it the first time. You did fine. [questreward]", q.tutorial3bQuest),
 				SetFlag(DialogueDataBoolsEnum.hasBanjoExplainedShadowRoomDeath),
