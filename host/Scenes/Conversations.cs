@@ -85,10 +85,9 @@ public static class Conversations
 				(q.killBossForPartsQuest9, q.findAllCluesQuest7, false, "I need proof the big ones die. Kill one.", N(Say(zoe, "So they do die.")), null),
 				(q.killBossForEctoplasmQuest10, q.killBossForPartsQuest9, false, "One more. I need its ectoplasm.", N(Say(zoe, "That's what I needed.")), null))[0]);
 
-		Build(c.gamblingHunterDialogue,
+		Build(c.gamblingHunterDialogue, N(
 			If(Not(Flag(DialogueDataBoolsEnum.hasKennySaidIntroDialogue)), N(Say(kenny, "Kenny. I play cards, and I play them well."),
-				SetFlag(DialogueDataBoolsEnum.hasKennySaidIntroDialogue))),
-			Cards(kenny, "Cards are hot tonight. Care to lose some cash?")[0]);
+				SetFlag(DialogueDataBoolsEnum.hasKennySaidIntroDialogue)))).Concat(Cards(kenny, "Cards are hot tonight. Care to lose some cash?")).ToArray());
 
 		// The 10 and 20 are the bounds the steal task's comment gives.
 		Build(c.bouncerDialogue, Say(bouncer, "Keep it civil in here."), Choose(("Sorry.", null, N()),
