@@ -52,7 +52,8 @@ public static class Conversations
 				Do(new DialogueGiveItemRewardFromQuest { questStats = q.tutorial3bQuest }),
 				Say(banjo, "Scouting jobs are yours now. Go earn."))))));
 
-		// Redback: the tutorial's sale of signs, his quests, his blueprint shop; from the safehouse, his phone call.
+		// Redback: the tutorial's sale of signs, his quests, his blueprint shop; from the safehouse, his phone call. The
+		// shadow page's $200 is his own price (no store lists the page).
 		var page = Resources.Load<FakeItemStats>("Config/Items/FakeItems/Fake_JournalShadowPage");
 		var trust = Resources.Load<FakeItemStats>("Config/Items/FakeItems/Fake_ShadyMerchantStoreUnlock1");
 		var isPhoneCall = new BBParameter<bool> { name = "isPhoneCall" };
