@@ -38,13 +38,13 @@ public static class Conversations
 			If(InProgress(q.tutorial2bQuest), N(
 				Say(banjo, "Next job: something is breeding in a basement on Elm Street. [questreward]", q.tutorial3Quest),
 				Tutorial(q.tutorial2bQuest),
-				Say(banjo, "It's on your map."))),
+				Say(banjo, "It's on your map.")), N(
 			If(InProgress(q.tutorial3Quest), N(
 				If(new DialogueCanCompleteQuest { questStats = q.tutorial3Quest }, N(
 					Say(banjo, "You made it out of Elm Street. Barely."),
 					Tutorial(q.tutorial3Quest),
 					Do(new DialogueBeginQuest { questStats = q.tutorial3bQuest })),
-				N(Say(banjo, "Elm Street is waiting. [questobjective]", q.tutorial3Quest))))),
+				N(Say(banjo, "Elm Street is waiting. [questobjective]", q.tutorial3Quest))))))),
 			If(InProgress(q.tutorial3bQuest), N(
 				Say(banjo, "That dark room eats rookies. Nobody walks out of it the first time. You did fine. [questreward]", q.tutorial3bQuest),
 				SetFlag(DialogueDataBoolsEnum.hasBanjoExplainedShadowRoomDeath),
@@ -52,7 +52,8 @@ public static class Conversations
 				Do(new DialogueGiveItemRewardFromQuest { questStats = q.tutorial3bQuest }),
 				Say(banjo, "Scouting jobs are yours now. Go earn."))))));
 
-		// Redback: the tutorial's sale of signs, his quests, his blueprint shop; from the safehouse, his phone call.
+		// Redback: the tutorial's sale of signs, his quests, his blueprint shop; from the safehouse, his phone call. The
+		// shadow page's $200 is his own price (no store lists the page).
 		var page = Resources.Load<FakeItemStats>("Config/Items/FakeItems/Fake_JournalShadowPage");
 		var trust = Resources.Load<FakeItemStats>("Config/Items/FakeItems/Fake_ShadyMerchantStoreUnlock1");
 		var isPhoneCall = new BBParameter<bool> { name = "isPhoneCall" };
@@ -85,10 +86,9 @@ public static class Conversations
 				(q.killBossForPartsQuest9, q.findAllCluesQuest7, false, "I need proof the big ones die. Kill one.", N(Say(zoe, "So they do die.")), null),
 				(q.killBossForEctoplasmQuest10, q.killBossForPartsQuest9, false, "One more. I need its ectoplasm.", N(Say(zoe, "That's what I needed.")), null))[0]);
 
-		Build(c.gamblingHunterDialogue,
+		Build(c.gamblingHunterDialogue, N(
 			If(Not(Flag(DialogueDataBoolsEnum.hasKennySaidIntroDialogue)), N(Say(kenny, "Kenny. I play cards, and I play them well."),
-				SetFlag(DialogueDataBoolsEnum.hasKennySaidIntroDialogue))),
-			Cards(kenny, "Cards are hot tonight. Care to lose some cash?")[0]);
+				SetFlag(DialogueDataBoolsEnum.hasKennySaidIntroDialogue)))).Concat(Cards(kenny, "Cards are hot tonight. Care to lose some cash?")).ToArray());
 
 		// The 10 and 20 are the bounds the steal task's comment gives.
 		Build(c.bouncerDialogue, Say(bouncer, "Keep it civil in here."), Choose(("Sorry.", null, N()),
