@@ -58,6 +58,53 @@ public class CraftingTests : PlayTest
 		Assert.False(Table.craftButton.interactable);
 	}
 
+	// Signs collected in a mission and the medkit, dragged from storage onto the warding charm's slots (the
+	// medkit first moved there from the loadout): Craft uses them up and makes the charm.
+	[Fact]
+	public void SignsFromAMissionCraftTheWardingCharm()
+	{
+		// Which signs a mission holds is random; with this seed a symbol sign is among them.
+		UnityEngine.Random.InitState(2);
+		StartScoutingJob();
+		CollectClues(3);
+		Retreat();
+		Click(Summary.continueButton);
+		DriveTo(x => x.safehouseLocationGo);
+		var safehouse = Singleton<SafeHouseController>.instance;
+		var storage = safehouse.storageItemsWindow;
+		Click(Hotspot(SafeHouseHotspotType.Storage));
+		Click(safehouse.leftStorageTabButton);
+		Click(storage.miscTabButton);
+		Drag(safehouse.playerItemsWindow.GetAllItemDataSlots().First(x => x.hasItem && x.itemData.itemStats.itemType == ItemType.Medkit),
+			storage.GetMiscItemDataSlots().First(x => !x.hasItem));
+		Click(storage.exitButton);
+
+		Click(Hotspot(SafeHouseHotspotType.CraftingTable));
+		var slots = Table.GetCurrentRecipeItemDataSlots();
+		Click(storage.clueTabButton);
+		var used = new System.Collections.Generic.List<JournalItemData>();
+		foreach (var slot in new[] { slots[1], slots[0] })
+		{
+			var sign = storage.GetComponentsInChildren<ItemDataUiSlot>().First(x => x.isClueSlot && x.hasItem && slot.craftingRecipeItemSlot.CanClueBePlacedOnSlot(x.journalItemData.clueStats));
+			used.Add(sign.journalItemData);
+			Drag(sign, slot);
+		}
+		Click(storage.miscTabButton);
+		var medkit = storage.GetMiscItemDataSlots().First(x => x.hasItem && x.itemData.itemStats.itemType == ItemType.Medkit);
+		var medkitData = medkit.itemData;
+		Drag(medkit, slots[2]);
+		Click(Table.craftButton);
+
+		Assert.True(Data.HasItem(CharacterCreationConfigs.so.classes[0].startingCraftingRecipes[0].itemProduced));
+		Assert.DoesNotContain(medkitData, Player.items);
+		Assert.All(used, x => Assert.DoesNotContain(x, Player.journalItems));
+	}
+
+	static SafeHouseHotspot Hotspot(SafeHouseHotspotType type)
+	{
+		return UnityEngine.Object.FindObjectsOfType<SafeHouseHotspot>().First(x => x.hotspotType == type);
+	}
+
 	// A slot takes only what it asks for: a sign type, a sign family, an evidence kind, a listed item;
 	// a sign never fills an item slot.
 	[Theory]

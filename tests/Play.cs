@@ -201,6 +201,24 @@ public abstract class PlayTest : GameHarness
 		Assert.True(MainMenuController.IsInMission());
 	}
 
+	// Drags the first onto the second (a slot's item onto another slot), as the mouse would.
+	protected static void Drag(Component from, Component to)
+	{
+		Assert.True(UIHost.Drag(PathOf(from.gameObject), PathOf(to.gameObject)), "nothing to drag at " + PathOf(from.gameObject));
+		Engine.Run(0.2f);
+	}
+
+	// The dev panel's P collects one of the level's clues, once for each of count.
+	protected static void CollectClues(int count)
+	{
+		DevPanel();
+		for (int i = 0; i < count; i++)
+		{
+			Program.Run("key P");
+			Engine.Run(3f);
+		}
+	}
+
 	protected static void Walk(KeyCode key, float seconds)
 	{
 		Engine.HoldKey(key);

@@ -51,6 +51,32 @@ public class ShopTests : PlayTest
 		Assert.False(Data.HasItem(boots.itemStats));
 	}
 
+	// Leaving with a tab open and coming back: only the clicked hotspot's tab titles show, its rows are
+	// listed and a purchase goes through.
+	[Fact]
+	public void ASecondVisitAfterLeavingWithATabOpenBuysAgain()
+	{
+		StartGame();
+		NewGame();
+		DriveTo(x => x.blackMarketLocationGo);
+		var boots = BlackMarketStoreItemConfigs.so.allStoreItems.First(x => x.itemStats.itemType == ItemType.Boots);
+		ClickStoreRow(boots.itemStats);
+		Click(Market.itemStatsWindow.buyButton);
+		Click(Market.backButton);
+		Engine.Run(Singleton<JobSelectionController>.instance.delayBetweenLocations + 1f);
+		DriveTo(x => x.blackMarketLocationGo);
+		var unlock = BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == FakeItemType.ScoutingJobsUnlock);
+		int gold = Player.gold;
+
+		ClickStoreRow(unlock.itemStats);
+		var titles = Market.tabTitlePrefab.transform.parent.Cast<Transform>().Where(x => x.gameObject.activeSelf && x.name == Market.tabTitlePrefab.name + "(Clone)");
+		Assert.Equal(Market.hotspotData.First(h => h.tabsData.Any(t => t.tab.itemTypes.Contains(ItemType.FakeItem))).tabsData.Select(t => t.name),
+			titles.Select(x => x.Find("Name").GetComponent<UnityEngine.UI.Text>().text));
+		Click(Market.itemStatsWindow.buyButton);
+		Assert.Equal(gold - unlock.cost, Player.gold);
+		Assert.True(Data.HasFakeItem(FakeItemType.ScoutingJobsUnlock));
+	}
+
 	// The store offers no Buy for what the player can't have yet: the level first, then the cash, and
 	// a second medkit or unlock.
 	[Theory]
@@ -90,6 +116,30 @@ public class ShopTests : PlayTest
 		Assert.True(Data.gameData.craftingData.PlayerOwnsCraftingRecipe(recipe));
 		// A journal page recipe gives its page at once.
 		Assert.True(Data.HasFakeItem(((FakeItemStats)recipe.itemProduced).fakeItemType));
+	}
+
+	// A sign collected in a mission is listed at the shady dealer's and sells for the price shown.
+	[Fact]
+	public void ASignFromAMissionSellsForItsPrice()
+	{
+		StartScoutingJob();
+		CollectClues(1);
+		Retreat();
+		Click(Summary.continueButton);
+		DriveTo(x => x.barLocationGo);
+		new DialogueShowBlueprintShop().ExecuteAction(Singleton<BarController>.instance, null);
+		var shop = Singleton<BarController>.instance.blueprintShopController;
+		var sign = Player.journalItems.Last();
+		int gold = Player.gold;
+
+		Click(shop.GetComponentsInChildren<BlueprintShopPlayerClueItem>().Single(x => x.journalItemData == sign));
+		int price = int.Parse(shop.clueStatsWindow.sellPriceText.text.TrimStart('$'));
+		Click(shop.clueStatsWindow.sellButton);
+
+		Assert.True(price > 0);
+		Assert.Equal(gold + price, Player.gold);
+		Assert.DoesNotContain(sign, Player.journalItems);
+		Assert.Empty(shop.GetComponentsInChildren<BlueprintShopPlayerClueItem>());
 	}
 
 	// Selling one of a stack or the whole stack, at the store's price: a gun at cost × the sell
