@@ -155,7 +155,8 @@ public class CharacterCreationController : Singleton<CharacterCreationController
 
 	/// <summary>
 	/// Skipping marks the whole tutorial chain as done without its popups, so the save opens on
-	/// the overworld from then on.
+	/// the overworld from then on, and leaves the player what the tutorials pay (the last one's
+	/// unlock of scouting jobs), as a player who played them through has.
 	/// </summary>
 	private void CompleteTutorialQuests()
 	{
@@ -176,6 +177,7 @@ public class CharacterCreationController : Singleton<CharacterCreationController
 			{
 				questData.BeginQuest(questStats, false);
 				questData.CompleteQuest(questStats, false);
+				Singleton<GameDataController>.instance.GivePlayerQuestRewards(questStats);
 			}
 		}
 	}

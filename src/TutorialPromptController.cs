@@ -358,7 +358,11 @@ public class TutorialPromptController : Singleton<TutorialPromptController> {
         }
     }
 
+    /// <summary>
+    /// Every hide ends here, so the next condition may show its prompt.
+    /// </summary>
     public void SetTutorialComplete(TutorialDisplayer tutorialDisplayer) {
+        isShowingTutorial = false;
         tutorialData.SetTutorialComplete(tutorialDisplayer);
         SaveData();
     }

@@ -95,7 +95,7 @@ public static class MissionTutorial
 	}
 
 	// One page of the checklist; the last item switches on `done` when completed.
-	static TutorialChecklistContainer Page(string title, float delay, GameObject shown, GameObject done, params (TutorialChecklistType type, string text)[] items)
+	public static TutorialChecklistContainer Page(string title, float delay, GameObject shown, GameObject done, params (TutorialChecklistType type, string text)[] items)
 	{
 		var page = new TutorialChecklistContainer { title = title, continuesToNextChecklist = true, delayBeforeDisplaying = delay,
 			activatedOnDisplay = shown, tutorialChecklistItems = new List<TutorialChecklistItem>() };

@@ -61,6 +61,10 @@ public static class StartScene
 			var c = go.AddComponent(type);
 			Kit.Fill(c);
 			Kit.HideScreens(c, true);
+			if (c is TutorialPromptController prompts)
+				TutorialPrompts.Build(prompts);
+			if (c is JobSelectionController overworld)
+				OverworldTutorial.Build(overworld);
 		}
 	}
 }
