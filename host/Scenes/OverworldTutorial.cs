@@ -11,6 +11,8 @@ public static class OverworldTutorial
 {
 	public static void Build(JobSelectionController c)
 	{
+		// The bar stands on the map from the start: the first tutorial returns to the map without redoing it from the quests.
+		c.jobSelectionLocationController.barLocationGo.SetActive(true);
 		c.tutorial2checklistControllerPrefab = Engine.CreatePrefab("Tutorial2Checklist", root =>
 		{
 			root.AddComponent<RectTransform>();

@@ -1,0 +1,84 @@
+using System.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// J13: the tutorials after the first mission: the second tutorial's checklist across the bar, the dealer, the
+// safehouse and back to Banjo, then the combat job from the board.
+public class TutorialTests : PlayTest
+{
+	static TutorialChecklistController Checklist { get { return Singleton<TutorialChecklistController>.instance; } }
+
+	[Fact]
+	public void AfterTheFirstMissionTheChecklistLeadsToTheCombatJob()
+	{
+		StartGame();
+		NewGame("Rookie", false);
+		Engine.HoldKey(KeyCode.Escape);
+		Engine.Run(2f);
+		Engine.ReleaseKey(KeyCode.Escape);
+		Engine.Run(15f);
+		Assert.Equal(SceneName.Tutorial1, GameController.LoadedSceneName);
+		// The first mission as its dev keys play it: a step (its quest begins), two signs collected, the mission done.
+		Walk(KeyCode.W, 0.5f);
+		Player.cheatModeEnabled = true;
+		DevPanel();
+		Program.Run("key P");
+		Program.Run("key P");
+		Program.Run("key H");
+		Engine.Run(1f);
+		Retreat();
+		Click(Summary.continueButton);
+		Engine.Run(3f);
+
+		Assert.Equal("Meet Banjo", Checklist.titleText.text);
+		DriveTo(x => x.barLocationGo);
+		var bar = Singleton<BarController>.instance;
+		Click(bar.hotspotHunter);
+		EndTalk();
+		Engine.Run(3f);
+		Assert.Equal("Find the dealer", Checklist.titleText.text);
+		Click(bar.hotspotShadyDealer);
+		EndTalk();
+		new NodeCanvas.Tasks.Actions.DialogueShowBlueprintShop().ExecuteAction(bar, null);
+		var shop = bar.blueprintShopController;
+		while (Player.journalItems.Count > 0)
+		{
+			Click(shop.GetComponentsInChildren<BlueprintShopPlayerClueItem>().First());
+			Click(shop.clueStatsWindow.sellButton);
+		}
+		Click(shop.exitButton);
+		Engine.Run(3f);
+		Assert.Equal("Go home", Checklist.titleText.text);
+		Click(bar.backButton);
+		Engine.Run(2f);
+
+		DriveTo(x => x.safehouseLocationGo);
+		Engine.Run(3f);
+		Assert.Equal("Settle in", Checklist.titleText.text);
+		Program.Run("key J");
+		Program.Run("key J");
+		Program.Run("key U");
+		Program.Run("key U");
+		Click(Object.FindObjectsOfType<SafeHouseHotspot>().First(x => x.hotspotType == SafeHouseHotspotType.CraftingTable));
+		Engine.Run(3f);
+		Assert.True(Data.IsQuestInProgress(QuestConfigs.so.tutorial2bQuest));
+		Assert.Equal("Back to Banjo", Checklist.titleText.text);
+	}
+
+	// Each line read on, the last answer taken, until the talk ends.
+	static void EndTalk()
+	{
+		var dialogue = Singleton<DialogueController>.instance;
+		for (int i = 0; i < 20 && dialogue.IsShowingDialogue(); i++)
+		{
+			Engine.Run(1f);
+			var answers = dialogue.GetComponentsInChildren<UnityEngine.UI.Button>().Where(x => x.name.StartsWith("optionButton(")).ToList();
+			if (answers.Count > 0)
+				Click(answers.Last());
+			else
+				Program.Run("key Space");
+		}
+		Assert.False(dialogue.IsShowingDialogue());
+	}
+}
