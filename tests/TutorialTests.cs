@@ -64,6 +64,22 @@ public class TutorialTests : PlayTest
 		Engine.Run(3f);
 		Assert.True(Data.IsQuestInProgress(QuestConfigs.so.tutorial2bQuest));
 		Assert.Equal("Back to Banjo", Checklist.titleText.text);
+		Click(Singleton<SafeHouseController>.instance.backButton);
+		Engine.Run(2f);
+		DriveTo(x => x.barLocationGo);
+		Click(bar.hotspotHunter);
+		EndTalk();
+		Assert.True(Data.IsQuestInProgress(QuestConfigs.so.tutorial3Quest));
+		Click(bar.backButton);
+		Engine.Run(2f);
+
+		var board = Singleton<JobSelectionController>.instance;
+		Click(board.jobSelectionLocationController.tutorial3Mission);
+		Click(board.missionStartButton);
+		Engine.Run(15f);
+		Assert.Equal(SceneName.Tutorial3, GameController.LoadedSceneName);
+		Engine.Run(4f);
+		foreach (var l in UIHost.Show()) System.Console.WriteLine("DBG " + l);
 	}
 
 	// Each line read on, the last answer taken, until the talk ends.

@@ -48,6 +48,8 @@ public static class MissionScene
 		MissionHouse.Build();
 		if (GameController.LoadedSceneName == SceneName.Tutorial1)
 			MissionTutorial.Build();
+		if (GameController.LoadedSceneName == SceneName.Tutorial3)
+			MissionTutorial3.Build();
 	}
 
 	// The hazard controller's own spawn lists, kept when a mission config leaves its lists empty: spiderlings

@@ -43,22 +43,8 @@ public static class MissionTutorial
 			new TutorialColliderActivatorContainer { collider = area, state = true },
 		};
 
-		// The checklist window: a title and the task rows (a Toggle with its Label), cloned from the hidden row.
-		var checklistGo = Kit.Path(canvas, "TutorialChecklist");
-		var window = Kit.Add<CanvasGroup>(checklistGo.transform, "Window");
-		window.gameObject.SetActive(false);
-		var title = Kit.Text(window.transform, "Title");
-		var row = Kit.Path(window.transform, "Tasks/Task");
-		var toggle = Kit.Add<Toggle>(row.transform, "Toggle");
-		Kit.Text(toggle.transform, "Label");
-		row.SetActive(false);
-
-		var checklist = checklistGo.AddComponent<TutorialChecklistController>();
+		var checklist = Checklist(Kit.Path(canvas, "TutorialChecklist"));
 		checklist.tutorialId = 1;
-		checklist.shouldShowFirstChecklistOnStart = true;
-		checklist.canvasGroup = window;
-		checklist.titleText = title;
-		checklist.taskItemPrefab = row;
 		checklist.dialogueController = Object.FindObjectOfType<DialogueController>();
 		checklist.tutorialChecklistContainers = new List<TutorialChecklistContainer>
 		{
@@ -75,6 +61,24 @@ public static class MissionTutorial
 				(TutorialChecklistType.Tutorial1_DragItemsToJournalSlots, "Drag a clue into a journal slot"),
 				(TutorialChecklistType.Tutorial1_DecipherCorrectEnemy, "Decipher the enemy")),
 		};
+	}
+
+	// A checklist on that object: its window (with its own canvas) holding a title and the task rows (a Toggle with
+	// its Label), cloned from the hidden row; it shows its first page when it starts.
+	public static TutorialChecklistController Checklist(GameObject go)
+	{
+		var window = Kit.Add<CanvasGroup>(go.transform, "Window");
+		window.gameObject.AddComponent<Canvas>();
+		window.gameObject.SetActive(false);
+		var row = Kit.Path(window.transform, "Tasks/Task");
+		Kit.Text(Kit.Add<Toggle>(row.transform, "Toggle").transform, "Label");
+		row.SetActive(false);
+		var checklist = go.AddComponent<TutorialChecklistController>();
+		checklist.shouldShowFirstChecklistOnStart = true;
+		checklist.canvasGroup = window;
+		checklist.titleText = Kit.Text(window.transform, "Title");
+		checklist.taskItemPrefab = row;
+		return checklist;
 	}
 
 	static void ClueBox(string name, Vector3 position, ClueFamilyType family, string stats = null)

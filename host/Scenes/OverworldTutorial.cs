@@ -4,7 +4,6 @@
 // after the safehouse visit, the combat job on the board).
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityStandIn;
 
 public static class OverworldTutorial
@@ -16,13 +15,6 @@ public static class OverworldTutorial
 		c.tutorial2checklistControllerPrefab = Engine.CreatePrefab("Tutorial2Checklist", root =>
 		{
 			root.AddComponent<RectTransform>();
-			var window = Kit.Add<CanvasGroup>(root.transform, "Window");
-			window.gameObject.AddComponent<Canvas>();
-			window.gameObject.SetActive(false);
-			var row = Kit.Path(window.transform, "Tasks/Task");
-			Kit.Text(Kit.Add<Toggle>(row.transform, "Toggle").transform, "Label");
-			row.SetActive(false);
-
 			// Redback can be talked to once Banjo sent the player to him.
 			var dealer = Switched(root, "DealerHotspotOn");
 			var hotspot = dealer.AddComponent<TutorialEnableBarHotspotActivator>();
@@ -38,13 +30,9 @@ public static class OverworldTutorial
 			shown.showMissionTypes = true;
 			shown.missionType = JobSelectionMissionType.Tutorial3;
 
-			var checklist = root.AddComponent<TutorialChecklistController>();
+			var checklist = MissionTutorial.Checklist(root);
 			// As the code reads it: with tutorial 2b running the checklist starts at its sixth page.
 			checklist.tutorialId = 1;
-			checklist.shouldShowFirstChecklistOnStart = true;
-			checklist.canvasGroup = window;
-			checklist.titleText = Kit.Text(window.transform, "Title");
-			checklist.taskItemPrefab = row;
 			checklist.tutorialChecklistContainers = new List<TutorialChecklistContainer>
 			{
 				MissionTutorial.Page("Meet Banjo", 0f, null, null,
