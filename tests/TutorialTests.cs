@@ -7,6 +7,7 @@ using Xunit;
 // safehouse and back to Banjo, then the combat job from the board.
 public class TutorialTests : PlayTest
 {
+	static QuestConfigs q { get { return QuestConfigs.so; } }
 	static TutorialChecklistController Checklist { get { return Singleton<TutorialChecklistController>.instance; } }
 
 	[Fact]
@@ -55,6 +56,7 @@ public class TutorialTests : PlayTest
 
 		DriveTo(x => x.safehouseLocationGo);
 		Engine.Run(3f);
+		System.Console.WriteLine("DBG2 " + Object.FindObjectsOfType<TutorialChecklistController>().Length + " " + typeof(Singleton<TutorialChecklistController>).GetField("initializedThroughGetter", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null));
 		Assert.Equal("Settle in", Checklist.titleText.text);
 		Program.Run("key J");
 		Program.Run("key J");
@@ -78,8 +80,30 @@ public class TutorialTests : PlayTest
 		Click(board.missionStartButton);
 		Engine.Run(15f);
 		Assert.Equal(SceneName.Tutorial3, GameController.LoadedSceneName);
+		foreach (var t in Object.FindObjectsOfType<Transform>().Where(x => x.name.StartsWith("Tutorial2Checklist"))) System.Console.WriteLine("DBG3 " + t.name + " " + t.gameObject.activeInHierarchy + " " + (t.GetComponent<TutorialChecklistController>() != null) + " " + t.Find("Window").gameObject.activeSelf);
 		Engine.Run(4f);
-		foreach (var l in UIHost.Show()) System.Console.WriteLine("DBG " + l);
+		Assert.Equal("Arm yourself", Checklist.titleText.text);
+		Program.Run("key Alpha2");
+		Engine.Run(3f);
+		Assert.Equal("Shoot", Checklist.titleText.text);
+
+		// The house's end (the shadow room) is not built: back at the van, the menu's dev button gives the quest's objective.
+		Retreat();
+		Click(Summary.continueButton);
+		Program.Run("key F9");
+		UIHost.PressGuiButton("Complete current quest");
+		Engine.Run(1f);
+		DriveTo(x => x.barLocationGo);
+		Click(bar.hotspotHunter);
+		EndTalk();
+		int gold = Player.gold;
+		Restart();
+		Program.Run("click MainMenu/Buttons/ContinueGame");
+		Engine.Run(3f);
+		Assert.All(new[] { q.tutorial1Quest, q.tutorial2Quest, q.tutorial2aQuest, q.tutorial2bQuest, q.tutorial3Quest, q.tutorial3bQuest },
+			x => Assert.True(Data.HasCompletedQuest(x), x.id));
+		Assert.True(Data.HasFakeItem(FakeItemType.ScoutingJobsUnlock));
+		Assert.Equal(gold, Player.gold);
 	}
 
 	// Each line read on, the last answer taken, until the talk ends.
@@ -95,6 +119,7 @@ public class TutorialTests : PlayTest
 			else
 				Program.Run("key Space");
 		}
+		foreach (var t in Object.FindObjectsOfType<TutorialChecklistController>()) System.Console.WriteLine("DBG4 " + UIHost.PathOf(t.gameObject) + " " + t.titleText.text);
 		Assert.False(dialogue.IsShowingDialogue());
 	}
 }
