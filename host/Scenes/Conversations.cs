@@ -38,13 +38,13 @@ public static class Conversations
 			If(InProgress(q.tutorial2bQuest), N(
 				Say(banjo, "Next job: something is breeding in a basement on Elm Street. [questreward]", q.tutorial3Quest),
 				Tutorial(q.tutorial2bQuest),
-				Say(banjo, "It's on your map."))),
+				Say(banjo, "It's on your map.")), N(
 			If(InProgress(q.tutorial3Quest), N(
 				If(new DialogueCanCompleteQuest { questStats = q.tutorial3Quest }, N(
 					Say(banjo, "You made it out of Elm Street. Barely."),
 					Tutorial(q.tutorial3Quest),
 					Do(new DialogueBeginQuest { questStats = q.tutorial3bQuest })),
-				N(Say(banjo, "Elm Street is waiting. [questobjective]", q.tutorial3Quest))))),
+				N(Say(banjo, "Elm Street is waiting. [questobjective]", q.tutorial3Quest))))))),
 			If(InProgress(q.tutorial3bQuest), N(
 				Say(banjo, "That dark room eats rookies. Nobody walks out of it the first time. You did fine. [questreward]", q.tutorial3bQuest),
 				SetFlag(DialogueDataBoolsEnum.hasBanjoExplainedShadowRoomDeath),
@@ -85,10 +85,9 @@ public static class Conversations
 				(q.killBossForPartsQuest9, q.findAllCluesQuest7, false, "I need proof the big ones die. Kill one.", N(Say(zoe, "So they do die.")), null),
 				(q.killBossForEctoplasmQuest10, q.killBossForPartsQuest9, false, "One more. I need its ectoplasm.", N(Say(zoe, "That's what I needed.")), null))[0]);
 
-		Build(c.gamblingHunterDialogue,
+		Build(c.gamblingHunterDialogue, N(
 			If(Not(Flag(DialogueDataBoolsEnum.hasKennySaidIntroDialogue)), N(Say(kenny, "Kenny. I play cards, and I play them well."),
-				SetFlag(DialogueDataBoolsEnum.hasKennySaidIntroDialogue))),
-			Cards(kenny, "Cards are hot tonight. Care to lose some cash?")[0]);
+				SetFlag(DialogueDataBoolsEnum.hasKennySaidIntroDialogue)))).Concat(Cards(kenny, "Cards are hot tonight. Care to lose some cash?")).ToArray());
 
 		// The 10 and 20 are the bounds the steal task's comment gives.
 		Build(c.bouncerDialogue, Say(bouncer, "Keep it civil in here."), Choose(("Sorry.", null, N()),
@@ -113,7 +112,7 @@ public static class Conversations
 			Do(new DialogueShowFinishedEAMessage()));
 	}
 
-	// The shopkeeper: his quests, then the store unlock he sells for its price in the store's stock.
+	// The shopkeeper: his quests, then the store unlock he sells, for its price in the store's stock.
 	public static void Shopkeeper(BlackMarketController c)
 	{
 		var q = QuestConfigs.so;
@@ -123,14 +122,15 @@ public static class Conversations
 		Build(c.shopKeeperDialogue,
 			If(Not(Flag(DialogueDataBoolsEnum.hasNoahSaidIntroDialogue)), N(Say(noah, "Noah. I run this place. Cash only, no questions."),
 				SetFlag(DialogueDataBoolsEnum.hasNoahSaidIntroDialogue))),
-			Quests(noah, N(If(new DialogueHasFakeItem { fakeItem = FakeItemType.BlackmarketStoreUnlock1 }, N(Say(noah, "Take a look around.")), N(
-					Say(noah, "I can get you the " + unlock.itemStats.myName + " for " + price + "."),
-					Choose(("Buy it (" + price + ")", null, N(If(new DialogueHasGold { amount = unlock.cost },
-							N(If(new DialogueBuyStoreUnlock { itemStats = unlock.itemStats, cost = unlock.cost }, N(Say(noah, "Done. Special ammo is on the shelves.")))),
-							N(Say(noah, "That's " + price + ". Come back when you have it."))))),
-						("Not now", null, N()))))),
+			Quests(noah, N(),
 				(q.ghoulPartsQuest4, q.tutorial3bQuest, true, "I need ghoul fangs for my research. Two of them.", N(Say(noah, "Perfect specimens.")), null),
-				(q.getGrimoireLeshiiQuest8, q.ghoulPartsQuest4, false, "There's a grimoire on the leshii out there. Find it.", N(Say(noah, "I'll read it tonight.")), null))[0]);
+				(q.getGrimoireLeshiiQuest8, q.ghoulPartsQuest4, false, "There's a grimoire on the leshii out there. Find it.", N(Say(noah, "I'll read it tonight.")), null))[0],
+			If(new DialogueHasFakeItem { fakeItem = FakeItemType.BlackmarketStoreUnlock1 }, N(Say(noah, "Take a look around.")), N(
+				Say(noah, "I can get you the " + unlock.itemStats.myName + " for " + price + "."),
+				Choose(("Buy it (" + price + ")", null, N(If(new DialogueHasGold { amount = unlock.cost },
+						N(If(new DialogueBuyStoreUnlock { itemStats = unlock.itemStats, cost = unlock.cost }, N(Say(noah, "Done. Special ammo is on the shelves.")))),
+						N(Say(noah, "That's " + price + ". Come back when you have it."))))),
+					("Not now", null, N())))));
 	}
 
 	// The calls QuestController.TalkToNPC places.
