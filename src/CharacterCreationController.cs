@@ -155,8 +155,9 @@ public class CharacterCreationController : Singleton<CharacterCreationController
 
 	/// <summary>
 	/// Skipping marks the whole tutorial chain as done without its popups, so the save opens on
-	/// the overworld from then on, and leaves the player what the tutorials pay (the last one's
-	/// unlock of scouting jobs), as a player who played them through has.
+	/// the overworld from then on. What the tutorials hand over stays with the player (the last
+	/// one's unlock of scouting jobs, so the board's first jobs can be taken); their gold and
+	/// experience are pay for work not done.
 	/// </summary>
 	private void CompleteTutorialQuests()
 	{
@@ -177,7 +178,10 @@ public class CharacterCreationController : Singleton<CharacterCreationController
 			{
 				questData.BeginQuest(questStats, false);
 				questData.CompleteQuest(questStats, false);
-				Singleton<GameDataController>.instance.GivePlayerQuestRewards(questStats);
+				foreach (var itemStats in questStats.questReward.items)
+				{
+					Singleton<GameDataController>.instance.gameData.playerData.BoughtItem(new StoreItemData { itemStats = itemStats, quantity = 1, requiredLevel = 1, itemLocation = PlayerInventoryItemLocation.Storage }, false);
+				}
 			}
 		}
 	}

@@ -66,7 +66,7 @@ public class CharacterCreationTests : PlayTest
 	}
 
 	// Playing the tutorials takes the EMF out of the inventory (the first tutorial hands it over);
-	// skipping them leaves it there.
+	// skipping them leaves it there, and leaves what the last one hands over: scouting jobs, without its pay.
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
@@ -77,5 +77,7 @@ public class CharacterCreationTests : PlayTest
 
 		var emf = Player.items.First(x => x.itemStats.itemType == ItemType.Emf);
 		Assert.Equal(skipTutorials, emf.itemLocation == PlayerInventoryItemLocation.Inventory);
+		Assert.Equal(skipTutorials, Data.HasFakeItem(FakeItemType.ScoutingJobsUnlock));
+		Assert.Equal(RpgDataConfigs.so.startingGold, Player.gold);
 	}
 }

@@ -40,9 +40,9 @@ public class OverworldTests : PlayTest
 		Assert.False(Board.IsShowing());
 	}
 
-	// Each kind of job waits for its own unlock; until then its offer is dimmed and Start does nothing.
+	// Each kind of job waits for its own unlock (skipping the tutorials hands over scouting's); until then its offer
+	// is dimmed and Start does nothing.
 	[Theory]
-	[InlineData(JobSelectionMissionType.Scouting)]
 	[InlineData(JobSelectionMissionType.Infested)]
 	[InlineData(JobSelectionMissionType.Hunting)]
 	public void ALockedKindOfJobCannotBeStarted(JobSelectionMissionType type)

@@ -4,14 +4,15 @@ using UnityStandIn;
 using Xunit;
 
 // J13: the tutorials after the first mission: the second tutorial's checklist across the bar, the dealer, the
-// safehouse and back to Banjo, then the combat job from the board.
+// safehouse and back to Banjo, the combat job from the board with its checklist, and Banjo closing the tutorials
+// with their quests and the scouting unlock in the save.
 public class TutorialTests : PlayTest
 {
 	static QuestConfigs q { get { return QuestConfigs.so; } }
 	static TutorialChecklistController Checklist { get { return Singleton<TutorialChecklistController>.instance; } }
 
 	[Fact]
-	public void AfterTheFirstMissionTheChecklistLeadsToTheCombatJob()
+	public void AfterTheFirstMissionTheTutorialsLeadToTheirEndAndTheSaveKeepsTheirRewards()
 	{
 		StartGame();
 		NewGame("Rookie", false);
@@ -56,7 +57,6 @@ public class TutorialTests : PlayTest
 
 		DriveTo(x => x.safehouseLocationGo);
 		Engine.Run(3f);
-		System.Console.WriteLine("DBG2 " + Object.FindObjectsOfType<TutorialChecklistController>().Length + " " + typeof(Singleton<TutorialChecklistController>).GetField("initializedThroughGetter", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null));
 		Assert.Equal("Settle in", Checklist.titleText.text);
 		Program.Run("key J");
 		Program.Run("key J");
@@ -64,14 +64,14 @@ public class TutorialTests : PlayTest
 		Program.Run("key U");
 		Click(Object.FindObjectsOfType<SafeHouseHotspot>().First(x => x.hotspotType == SafeHouseHotspotType.CraftingTable));
 		Engine.Run(3f);
-		Assert.True(Data.IsQuestInProgress(QuestConfigs.so.tutorial2bQuest));
+		Assert.True(Data.IsQuestInProgress(q.tutorial2bQuest));
 		Assert.Equal("Back to Banjo", Checklist.titleText.text);
 		Click(Singleton<SafeHouseController>.instance.backButton);
 		Engine.Run(2f);
 		DriveTo(x => x.barLocationGo);
 		Click(bar.hotspotHunter);
 		EndTalk();
-		Assert.True(Data.IsQuestInProgress(QuestConfigs.so.tutorial3Quest));
+		Assert.True(Data.IsQuestInProgress(q.tutorial3Quest));
 		Click(bar.backButton);
 		Engine.Run(2f);
 
@@ -80,7 +80,6 @@ public class TutorialTests : PlayTest
 		Click(board.missionStartButton);
 		Engine.Run(15f);
 		Assert.Equal(SceneName.Tutorial3, GameController.LoadedSceneName);
-		foreach (var t in Object.FindObjectsOfType<Transform>().Where(x => x.name.StartsWith("Tutorial2Checklist"))) System.Console.WriteLine("DBG3 " + t.name + " " + t.gameObject.activeInHierarchy + " " + (t.GetComponent<TutorialChecklistController>() != null) + " " + t.Find("Window").gameObject.activeSelf);
 		Engine.Run(4f);
 		Assert.Equal("Arm yourself", Checklist.titleText.text);
 		Program.Run("key Alpha2");
@@ -110,7 +109,7 @@ public class TutorialTests : PlayTest
 	static void EndTalk()
 	{
 		var dialogue = Singleton<DialogueController>.instance;
-		for (int i = 0; i < 20 && dialogue.IsShowingDialogue(); i++)
+		for (int i = 0; i < 20 && (dialogue.IsShowingDialogue() || DialogueController.IsShowingQuestRewards()); i++)
 		{
 			Engine.Run(1f);
 			var answers = dialogue.GetComponentsInChildren<UnityEngine.UI.Button>().Where(x => x.name.StartsWith("optionButton(")).ToList();
@@ -119,7 +118,6 @@ public class TutorialTests : PlayTest
 			else
 				Program.Run("key Space");
 		}
-		foreach (var t in Object.FindObjectsOfType<TutorialChecklistController>()) System.Console.WriteLine("DBG4 " + UIHost.PathOf(t.gameObject) + " " + t.titleText.text);
 		Assert.False(dialogue.IsShowingDialogue());
 	}
 }
