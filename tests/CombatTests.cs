@@ -11,8 +11,9 @@ public class CombatTests : PlayTest
 	[Fact]
 	public void ShootingASpiderlingDeadCountsTheKill()
 	{
-		// Where the spiderlings spawn and how they move is random; one seed makes the fight the same each run.
-		Random.InitState(7);
+		// Where the spiderlings spawn and how they move is random, as is the house the generator builds; one seed
+		// makes the fight the same each run.
+		Random.InitState(1);
 		StartScoutingJob();
 		int experience = Player.experience;
 		DevPanel();

@@ -37,4 +37,53 @@ public class HouseTests : PlayTest
 
 		Assert.Contains(uv, clues.GetCollectedClues());
 	}
+
+	// The storage box at the hallway's utility spot, reached through the entrance's inner door: a click opens the
+	// door, then the box; a shelf switch loads its upgrade into the trap the player carries.
+	[Fact]
+	public void ATrapBoxInTheHouseIsOpenedSetAndLoadsTheTrap()
+	{
+		// The first layout, as authored (the generator turns the house at random).
+		Random.InitState(1);
+		var trap = Resources.Load<TrapStats>("Config/Items/Traps/Trap_SpectralProjector");
+		StartScoutingJob(() =>
+		{
+			Data.BoughtItem(new StoreItemData { itemStats = trap, quantity = 1 });
+			Data.BoughtItem(new StoreItemData { itemStats = ItemConfigs.so.toolboxFakeItem, quantity = 1 });
+			Data.UnlockSkill(SkillUpgradeConfigs.so.ghostUtilities1);
+		});
+		// God mode: the house's spiderlings leave the player be.
+		DevPanel();
+		Program.Run("key C");
+		var door = Object.FindObjectsOfType<DoorObject>().OrderBy(x => x.transform.position.x).First();
+		WalkTo(door.transform.position + Vector3.left * 1.5f, 0.6f);
+		MouseOver(door.doorTransform.gameObject);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
+		Assert.True(door.IsOpen());
+
+		var shelf = Object.FindObjectOfType<StorageBox>();
+		WalkTo(door.transform.position + Vector3.right * 2.25f, 0.6f);
+		WalkTo(shelf.transform.position + Vector3.left * 1f, 0.6f);
+		MouseOver(shelf.gameObject);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
+
+		var box = Singleton<StorageBoxController>.instance;
+		Assert.True(box.IsShowing());
+		Assert.True(box.PlayerHasCompatibleTrap());
+		Assert.False(box.cantOperateGo.activeSelf);
+		var upgrade = box.storageShelf1Switches.switches.First();
+		Click(upgrade);
+		Assert.Equal(upgrade.itemStats.myName, box.option1Text.text);
+		Assert.Contains(upgrade.itemStats, box.GetSelectedItemStats());
+		Assert.Same(trap, Singleton<ItemDatabase>.instance.GetPlayerItem(ItemType.BossTrap).itemStats);
+	}
+
+	static void MouseOver(GameObject go)
+	{
+		var at = Camera.main.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
+		Engine.SetMousePosition(at.x, at.y);
+		Engine.Run(0.2f);
+	}
 }

@@ -11,9 +11,12 @@ public class MissionTests : PlayTest
 	[Fact]
 	public void AScoutingJobRetreatedFromPaysItsKillsLessThePenalty()
 	{
+		// The generator chooses and turns the house at random; with this seed it is the first layout, as
+		// authored, its open entrance facing the van.
+		Random.InitState(1);
 		StartScoutingJob();
 		var rooms = Singleton<RoomController>.instance.GetRooms();
-		Assert.Equal(3, rooms.Count);
+		Assert.Equal(Singleton<ProceduralRoomGenerator>.instance.houseLayout.GetComponentsInChildren<ProceduralRoom>().Length, rooms.Count);
 		Assert.All(rooms, x => Assert.False(x.hasPlayerEnteredRoom));
 		int gold = Player.gold;
 

@@ -187,12 +187,13 @@ public abstract class PlayTest : GameHarness
 
 	protected static MissionSummaryController Summary { get { return Menu.popupController.postGameStatsController.missionSummaryController; } }
 
-	// New game, the scouting unlock bought, a scouting offer picked on the board and started.
-	protected void StartScoutingJob()
+	// New game, the scouting unlock bought (and what prepare adds), a scouting offer picked on the board and started.
+	protected void StartScoutingJob(System.Action prepare = null)
 	{
 		StartGame();
 		NewGame();
 		Player.cheatModeEnabled = true;
+		prepare?.Invoke();
 		Data.BoughtItem(BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == FakeItemType.ScoutingJobsUnlock));
 		var board = Singleton<JobSelectionController>.instance;
 		Click(board.jobSelectionLocationController.missions.First(x => x.gameObject.activeInHierarchy && x.jobSelectionMissionType == JobSelectionMissionType.Scouting));
@@ -215,16 +216,21 @@ public abstract class PlayTest : GameHarness
 		Program.Run("key F9");
 	}
 
+	// Steps toward a point, along the axis it is farther on, until within that distance of it.
+	protected static void WalkTo(Vector3 to, float within)
+	{
+		var player = Singleton<PlayerController>.instance.transform;
+		for (int step = 0; step < 100 && Vector3.Distance(player.position, to) > within; step++)
+		{
+			var way = to - player.position;
+			Walk(Mathf.Abs(way.x) > Mathf.Abs(way.z) ? (way.x > 0 ? KeyCode.D : KeyCode.A) : (way.z > 0 ? KeyCode.W : KeyCode.S), 0.2f);
+		}
+	}
+
 	// Back at the van: the trunk opens with the inventory key and its Retreat button ends the mission.
 	protected static void Retreat()
 	{
-		var player = Singleton<PlayerController>.instance.transform;
-		var van = Singleton<TrunkInventoryController>.instance.transform.position;
-		for (int step = 0; step < 100 && Vector3.Distance(player.position, van) > 2.5f; step++)
-		{
-			var to = van - player.position;
-			Walk(Mathf.Abs(to.x) > Mathf.Abs(to.z) ? (to.x > 0 ? KeyCode.D : KeyCode.A) : (to.z > 0 ? KeyCode.W : KeyCode.S), 0.2f);
-		}
+		WalkTo(Singleton<TrunkInventoryController>.instance.transform.position, 2.5f);
 		Program.Run("key I");
 		Engine.Run(0.5f);
 		Assert.True(UIHost.Click("UI/Main/TrunkInventory/RetreatButton"));

@@ -48,7 +48,7 @@ public static class MissionHouse
 
 	// The layouts' pivot: the middle of the entrance-to-bedroom row, so that a flipped or rotated house stays
 	// clear of the van.
-	static readonly Vector3 Pivot = new Vector3(7f, 0f, 1.75f);
+	static readonly Vector3 Pivot = new Vector3(10.5f, 0f, 1.75f);
 
 	public static void Register()
 	{
@@ -174,7 +174,7 @@ public static class MissionHouse
 			WallObject<WallPainting>(room, "painting", new Vector3(2.5f, 1.8f, -Panel / 2f + 0.15f));
 		}
 		else if (r.type == ProceduralRoomType.Hallway)
-			UtilitySpot(room, new Vector3(1.2f, 0f, 3.2f));
+			UtilitySpot(room, new Vector3(1.35f, 0f, 3.2f));
 		else if (r.type == ProceduralRoomType.Bedroom)
 		{
 			// The corpse lies on the floor in the middle of the first panel; it is furniture holding the body.
@@ -279,17 +279,18 @@ public static class MissionHouse
 	}
 
 	// A door in a doorway: the door object facing across the wall, its leaf hinged at one side of the opening
-	// (the collider the player kicks or clicks), and the leaf's mesh with the parts the door code switches.
+	// (the collider the player kicks, clicks or runs into), and the leaf's mesh with the parts the door code switches.
 	static void Door(Transform wall, bool alongX)
 	{
 		var frame = Kit.Path(wall, "door_frame");
 		frame.transform.localEulerAngles = new Vector3(0f, alongX ? 0f : 90f, 0f);
 		var leaf = Kit.Path(frame.transform, "door");
 		leaf.layer = LayerMask.NameToLayer(Layers.Doors);
-		leaf.transform.localPosition = new Vector3(-0.75f, 0f, 0f);
+		leaf.transform.localPosition = new Vector3(0.75f, 0f, 0f);
 		var collider = leaf.AddComponent<BoxCollider>();
-		collider.center = new Vector3(0.75f, 1.25f, 0f);
+		collider.center = new Vector3(-0.75f, 1.25f, 0f);
 		collider.size = new Vector3(1.5f, 2.5f, 0.1f);
+		leaf.AddComponent<DoorSprintCollider>();
 		var mesh = Kit.Path(leaf.transform, "door_mesh");
 		mesh.layer = leaf.layer;
 		mesh.AddComponent<MeshRenderer>();

@@ -1,5 +1,5 @@
-// The trap boxes' scene values (the electrical, gas and storage box screens the mission scene holds): the boss traps
-// each box works with (the traps of the item data), and what its switches and shelves load into the trap (the utility
+// The trap boxes' scene values (the electrical, gas and storage box screens the mission scene holds): the text of
+// the notice a box shows when it can't be worked, the boss traps each box works with (the traps of the item data), and what its switches and shelves load into the trap (the utility
 // items of the item data): a switch button each on the electrical box, one shelf switch each on the storage box,
 // shelf by the item's kind.
 using System.Linq;
@@ -12,6 +12,9 @@ public static class MissionTrapBoxes
 	{
 		var traps = Resources.LoadAll<TrapStats>("Config/Items/Traps").Where(x => x.itemType == ItemType.BossTrap).ToList();
 		var utilities = Resources.LoadAll<UtilityItemStats>("Config/Items/Utilities");
+
+		foreach (var notice in new[] { Singleton<ElectricalBoxController>.instance.cantOperateGo, Singleton<GasBoxController>.instance.cantOperateGo, Singleton<StorageBoxController>.instance.cantOperateGo })
+			Kit.Text(notice.transform, "Text");
 
 		var electrical = Singleton<ElectricalBoxController>.instance;
 		electrical.compatibleTrapStats = traps;
