@@ -78,6 +78,18 @@ public class HouseTests : PlayTest
 		Assert.Equal(upgrade.itemStats.myName, box.option1Text.text);
 		Assert.Contains(upgrade.itemStats, box.GetSelectedItemStats());
 		Assert.Same(trap, Singleton<ItemDatabase>.instance.GetPlayerItem(ItemType.BossTrap).itemStats);
+
+		// The electrical box beside it: a switch loads its upgrade too.
+		Program.Run("key Escape");
+		Assert.False(box.IsShowing());
+		MouseOver(Object.FindObjectOfType<ElectricalBox>().gameObject);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
+		var electrical = Singleton<ElectricalBoxController>.instance;
+		Assert.True(electrical.IsShowing());
+		Assert.True(electrical.PlayerHasCompatibleTrap());
+		Click(electrical.electricalBoxSwitches.switches[1]);
+		Assert.Contains(electrical.electricalBoxSwitches.switchItemStats[1], electrical.GetSelectedItemStats());
 	}
 
 	static void MouseOver(GameObject go)

@@ -215,8 +215,8 @@ public static class MissionHouse
 		var boxes = Kit.Path(shelf.transform, "utility_boxes");
 		boxes.SetActive(false);
 		shelf.AddComponent<PotentialUtilityEnabledOnChosen>().enableOnChosen = boxes;
-		UtilityBox<ElectricalBox>(boxes.transform, "electrical_box", new Vector3(0f, 1.2f, -1f));
-		UtilityBox<GasBox>(boxes.transform, "gas_box", new Vector3(0f, 0f, 1f));
+		UtilityBox<ElectricalBox>(boxes.transform, "electrical_box", new Vector3(0f, 0.8f, -0.9f));
+		UtilityBox<GasBox>(boxes.transform, "gas_box", new Vector3(0f, 0f, 0.9f));
 	}
 
 	static void UtilityBox<T>(Transform parent, string name, Vector3 position) where T : Component
