@@ -20,7 +20,7 @@ public static class MissionUI
 	{
 		{ PanelEnum.Game, new[] { "Difficulty", "BigMessage", "CompletedMission", "CompletedMissionPrompt", "RetreatedMission",
 			"RetreatCancelMessage", "StartGameMessage", "EnemyHealthbar", "BossHealthbar", "Indicators/Arrow", "Indicators/UiDamageNumber",
-			"ThermalOverlay" } },
+			"ThermalOverlay", "PlayerMessageBox" } },
 		{ PanelEnum.Clues, new[] { "CluePopup" } },
 		// The gadget readouts, shown while that gadget is in hand.
 		{ PanelEnum.EquipmentStats, new[] { "StatsEMF", "StatsAudio" } },
@@ -44,7 +44,7 @@ public static class MissionUI
 	static readonly Dictionary<PanelEnum, string[]> Parts = new Dictionary<PanelEnum, string[]>
 	{
 		{ PanelEnum.Game, new[] { "Difficulty/EasyButton:Button", "Difficulty/MediumButton:Button", "Difficulty/HardButton:Button",
-			"StartGameMessage:Text", "HealthBar:UiPlayerHealthRemoved", "HealthBar/PlayerHealthRemoved", "HealthBar/PlayerHealthFill",
+			"StartGameMessage:Text", "PlayerMessageBox/PlayerMessage:Text", "HealthBar:UiPlayerHealthRemoved", "HealthBar/PlayerHealthRemoved", "HealthBar/PlayerHealthFill",
 			"InteractionTimer:TranslateFollowUI", "InteractionTimer/InteractionTimerPercentage", "ThermalOverlay:UiGadgetThermal",
 			"ThermalOverlay:UiFollowMouse", "ThermalOverlay/RecordIndicator", "ThermalOverlay/RecordFlash", "Indicators/UiDamageNumber:Text",
 			"Indicators/UiDamageNumber:TranslateFollowUI",

@@ -265,7 +265,7 @@ namespace UnityStandIn
 		// ---- listing ----
 
 		// The active UI in hierarchy order: "Path/To/Text: the text" for each enabled Text with
-		// text (not fully transparent), "[click] Path" for each clickable object (" (disabled)" when not interactable,
+		// text (not fully transparent), "[fill] Path: 0.80" for each enabled Image whose fill a script set, "[click] Path" for each clickable object (" (disabled)" when not interactable,
 		// " (on)"/" (off)" for a Toggle), "[input] Path: value" for an InputField, Dropdown
 		// (with its options) or Slider; then what OnGUI drew in the last frame ("[gui] label"
 		// for a button or toggle, "GUI: text" for a label). Objects under a CanvasGroup whose
@@ -280,6 +280,9 @@ namespace UnityStandIn
 				Text text = go.GetComponent<Text>();
 				if (text != null && text.isActiveAndEnabled && text.color.a > 0.001f && text.text.Trim().Length > 0)
 					lines.Add(path + ": " + OneLine(text.text));
+				Image image = go.GetComponent<Image>();
+				if (image != null && image.isActiveAndEnabled && image.fillSet)
+					lines.Add("[fill] " + path + ": " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
 
 				InputField field = go.GetComponent<InputField>();
 				Dropdown dropdown = go.GetComponent<Dropdown>();

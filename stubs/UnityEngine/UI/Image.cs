@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Image: keeps its sprite, fill amount and aspect flag.
+// Stand-in for UnityEngine.UI.Image: keeps its sprite, fill amount (and whether a script set it, for the UI listing) and aspect flag.
 namespace UnityEngine.UI
 {
 	public class Image : MaskableGraphic
@@ -16,8 +16,11 @@ namespace UnityEngine.UI
 		public float fillAmount
 		{
 			get { return m_FillAmount; }
-			set { m_FillAmount = Mathf.Clamp01(value); }
+			set { m_FillAmount = Mathf.Clamp01(value); fillSet = true; }
 		}
+
+		// The stand-in's own: a script set the fill (a bar or timer a player reads).
+		internal bool fillSet { get; private set; }
 
 		public bool preserveAspect
 		{
