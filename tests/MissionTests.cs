@@ -27,7 +27,7 @@ public class MissionTests : PlayTest
 		Assert.False(MainMenuController.IsInMission());
 		Assert.True(Summary.screenGo.activeSelf);
 		Assert.Equal("Alive", Summary.jobStatusText.text);
-		int bonus = int.Parse(Row(Summary.jobEarningsSection, "KILLMINION").TrimStart('$'));
+		int bonus = int.Parse(Row(Summary.jobEarningsSection, "KILL A MINION").TrimStart('$'));
 		Assert.True(bonus > 0);
 		int penalty = Mathf.FloorToInt(bonus * (1f - RpgDataConfigs.so.retreatPenaltyMultiplier));
 		Assert.True(penalty > 0);
@@ -82,7 +82,7 @@ public class MissionTests : PlayTest
 		Assert.False(MainMenuController.IsInMission());
 		Assert.True(Singleton<SafeHouseController>.instance.IsShowing());
 		Assert.Equal("N/A", Summary.jobStatusText.text);
-		int bonus = int.Parse(Row(Summary.jobEarningsSection, "KILLMINION").TrimStart('$'));
+		int bonus = int.Parse(Row(Summary.jobEarningsSection, "KILL A MINION").TrimStart('$'));
 		int lost = Mathf.FloorToInt(bonus * (1f - RpgDataConfigs.so.goldDeathPenaltyMulti));
 		Assert.True(bonus > 0 && lost > 0);
 		Assert.Equal("$" + lost, Row(Summary.jobEarningsSection, "66.6% Death Cut"));
