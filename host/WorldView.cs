@@ -5,7 +5,7 @@ using UnityEngine;
 
 // What the camera shows a console player in a mission, for `show`: each world object a player sees (the player, enemies, the
 // boss, doors, furniture, corpses, the van, dropped items, signs the blacklight reveals) with its screen position in
-// the coordinates `mouse X Y` takes and its distance from the player; then what the equipped gadgets read (the
+// the coordinates `mouse X Y` takes, its distance from the player and whether a wall stands between; then what the equipped gadgets read (the
 // EMF needle and lamps, the parabolic mic's wave, the thermal scanner's snow and the breath hint). An object the
 // game hides (inactive, renderers off, off screen) is not listed.
 public static class WorldView
@@ -17,14 +17,18 @@ public static class WorldView
 		if (!MainMenuController.IsInMission() || camera == null || !Singleton<PlayerController>.HasInstance())
 			return lines;
 		var player = Singleton<PlayerController>.instance.transform.position;
+		// A wall between the player's chest and the object: shots stop at it.
+		var chest = player + Vector3.up;
+		int walls = LayerMask.GetMask(Layers.Walls);
 		foreach (var (kind, go) in Objects())
 		{
 			var at = Center(go);
 			var screen = camera.WorldToScreenPoint(at);
 			if (!Visible(go) || screen.z <= 0f || screen.x < 0f || screen.y < 0f || screen.x > camera.pixelWidth || screen.y > camera.pixelHeight)
 				continue;
-			lines.Add(string.Format(CultureInfo.InvariantCulture, "[world] {0} {1} at {2:0} {3:0} ({4:0.0} m)", kind,
-				go.name.Replace("(Clone)", ""), screen.x, screen.y, Vector3.Distance(player, at)));
+			lines.Add(string.Format(CultureInfo.InvariantCulture, "[world] {0} {1} at {2:0} {3:0} ({4:0.0} m{5})", kind,
+				go.name.Replace("(Clone)", ""), screen.x, screen.y, Vector3.Distance(player, at),
+				kind != "player" && Physics.Linecast(chest, at, walls, QueryTriggerInteraction.Ignore) ? ", behind a wall" : ""));
 		}
 		Gauges(lines);
 		return lines;
