@@ -29,7 +29,16 @@ public static class MissionItemModels
 		{ ItemType.Parabolic, ("Prefabs/Items/Parabolic", go => { }) },
 		{ ItemType.Medkit, ("Prefabs/Items/Medkit", go => { }) },
 		{ ItemType.Stimpack, ("Prefabs/Items/Stimpack", go => { }) },
+		{ ItemType.ExtraGear, ("Prefabs/Items/Grenade", go => { }) },
 	};
+
+	// The grenade once thrown: a small ball that falls and bounces, and explodes after its delay with a flash.
+	static void ThrownGrenade(GameObject go)
+	{
+		go.AddComponent<SphereCollider>().radius = 0.1f;
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<Grenade>().explosionPrefab = Engine.CreatePrefab("GrenadeExplosion", fx => fx.AddComponent<ParticleSystem>());
+	}
 
 	// The EMF reader's light bar: five lamps, lit from the first as the reading rises.
 	static void EmfLights(GameObject go)
@@ -62,6 +71,7 @@ public static class MissionItemModels
 			var path = entry.Value.path;
 			Engine.RegisterResource(path, Engine.CreatePrefab(path.Substring(path.LastIndexOf('/') + 1), entry.Value.build));
 		}
+		Engine.RegisterResource("Prefabs/Items/GrenadeThrown", Engine.CreatePrefab("GrenadeThrown", ThrownGrenade));
 	}
 
 	static GameObject Child(GameObject parent, string name)

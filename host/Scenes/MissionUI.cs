@@ -44,7 +44,7 @@ public static class MissionUI
 	static readonly Dictionary<PanelEnum, string[]> Parts = new Dictionary<PanelEnum, string[]>
 	{
 		{ PanelEnum.Game, new[] { "Difficulty/EasyButton:Button", "Difficulty/MediumButton:Button", "Difficulty/HardButton:Button",
-			"StartGameMessage:Text", "PlayerMessageBox/PlayerMessage:Text", "HealthBar:UiPlayerHealthRemoved", "HealthBar/PlayerHealthRemoved", "HealthBar/PlayerHealthFill",
+			"StartGameMessage:Text", "PlayerMessageBox/PlayerMessage:Text", "HealthBar:Image", "HealthBar:UiPlayerHealthRemoved", "HealthBar/PlayerHealthRemoved", "HealthBar/PlayerHealthFill",
 			"InteractionTimer:TranslateFollowUI", "InteractionTimer/InteractionTimerPercentage", "ThermalOverlay:UiGadgetThermal",
 			"ThermalOverlay:UiFollowMouse", "ThermalOverlay/RecordIndicator", "ThermalOverlay/RecordFlash", "Indicators/UiDamageNumber:Text",
 			"Indicators/UiDamageNumber:TranslateFollowUI",
@@ -132,8 +132,13 @@ public static class MissionUI
 				foreach (var value in Enum.GetNames(kind))
 					Element(go.transform, value, Kinds[kind.Name]);
 		if (name == PanelEnum.Game)
+		{
 			foreach (var bar in go.GetComponentsInChildren<HealthBar>(true))
 				HealthBarTimings(bar);
+			// The bar's lost-maximum part (a stimpack's cost) is the image beside its fill; the bar's own image masks it.
+			var removed = go.GetComponentInChildren<UiPlayerHealthRemoved>(true);
+			removed.removedHealthObj = removed.transform.Find("PlayerHealthRemoved").gameObject;
+		}
 		if (HiddenParts.TryGetValue(name, out parts))
 			foreach (var part in parts)
 				go.transform.Find(part).gameObject.SetActive(false);
