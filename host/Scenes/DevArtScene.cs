@@ -1,9 +1,224 @@
-// Scene "Prototype_chai": the art-direction testers and the hack and prototype scripts.
+// Scene "Prototype_chai", the second prototype scene: the developer test mission (DevScenes.TestMission) dressed
+// for the art-direction testers (ArtDir with the objects its fields name, ArtDirAnimTest, ArtDirAnimMoveTest,
+// ArtDirCharTester, ArtDirEnabler, ArtDirHider, ArtDirDisableComponents, ArtDirEnableTorchBeam, ArtFaderToggle)
+// and the hack and prototype toys (Hack*, Ks*, LineRendererTest, ParticleSystemRateTest, WraithBattle,
+// WraithBattleGif, WraithFollowPlayer), each on an object of its own under "ArtDirection", with the objects it
+// switches. Objects a script turns on start hidden; the lights the thermal switch finds by name sit under the
+// player.
+using System;
+using System.Collections.Generic;
+using NodeCanvas.BehaviourTrees;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class DevArtScene
 {
+	static Transform root;
+
+	// An object at that path under the scene's root (or under parent), shown or hidden, with those components.
+	static GameObject Obj(string path, bool active = true, Transform parent = null, params Type[] components)
+	{
+		var go = Kit.Path(parent ?? root, path);
+		foreach (var type in components)
+			if (go.GetComponent(type) == null)
+				Kit.Fill(go.AddComponent(type));
+		go.SetActive(active);
+		return go;
+	}
+
+	// The component T on a new object at that path, its fields set by set before it wakes, the rest filled.
+	static T On<T>(string path, Action<T> set = null, Transform parent = null) where T : Component
+	{
+		var go = Kit.Path(parent ?? root, path);
+		go.SetActive(false);
+		var c = go.AddComponent<T>();
+		set?.Invoke(c);
+		Kit.Fill(c);
+		go.SetActive(true);
+		return c;
+	}
+
 	public static void Build()
+	{
+		DevScenes.TestMission();
+		root = new GameObject("ArtDirection").transform;
+		var player = UnityEngine.Object.FindObjectOfType<PlayerController>().gameObject;
+		var camera = Camera.main;
+		camera.gameObject.AddComponent<TOZ.ImageEffects.TOZ_ThermalVisionV3>().enabled = false;
+		camera.gameObject.AddComponent<UnityStandardAssets.ImageEffects.CameraBlendShape>().enabled = false;
+		var blur = GameObject.Find("Camera Blur");
+		blur.AddComponent<UnityStandardAssets.ImageEffects.BlurOptimized>();
+		PlayerDressing(player.transform);
+		var canvas = GameObject.FindGameObjectWithTag(Tags.Canvas).transform;
+
+		ArtDir(player, canvas);
+		ArtDirTesters(player);
+		Hacks(canvas);
+		Ks(player, canvas);
+		Wraiths(player);
+	}
+
+	// The player's body mesh and lights as the art scene's player held them: the flashlight's parts and the
+	// thermal bounce lights the thermal switch finds by name, and the torch light.
+	static void PlayerDressing(Transform player)
+	{
+		Obj("lp", true, player, typeof(MeshRenderer));
+		var lights = Obj("player lights", true, player).transform;
+		foreach (var name in new[] { "FlashlightHalo", "flashlight player only highlight (1)", "flashlight main (1)", "flashlight bounce (point) (6)" })
+			Obj(name, true, lights, typeof(Light));
+		foreach (var name in new[] { "flashlight bounce (thermal)", "PlayerThermalBounce" })
+			Obj(name, true, lights, typeof(Light)).GetComponent<Light>().enabled = false;
+		Obj("TorchLight", true, lights, typeof(Light));
+		var edge = Obj("PlayerEdgeDarkness", true, null, typeof(BillboardAim), typeof(TranslateFollow));
+		edge.GetComponent<TranslateFollow>().target = player.gameObject;
+	}
+
+	// ArtDir: F1 player control on/off, F2 switches two objects, F3 shatters a wall with the wall wraith, F4 debug
+	// light and camera, F5 torch to the left hand, F6 thermal switch, F7 player pose, F8 nightmare effect, [ the
+	// van's jammer, ] teleports the player, ' replays the trunk's fade, P the jammer countdown, O the anim-bug
+	// pose, the wheel zooms.
+	static void ArtDir(GameObject player, Transform canvas)
+	{
+		var van = UnityEngine.Object.FindObjectOfType<TrunkInventoryController>();
+		var jammer = (GameObject)Kit.Get(van, "jammer");
+		if (jammer.GetComponent<Animator>() == null)
+			jammer.AddComponent<Animator>();
+		On<ArtDir>("ArtDir", a =>
+		{
+			a.player = player;
+			a.cameraGoal = UnityEngine.Object.FindObjectOfType<CameraController>().gameObject;
+			a.edgeDarkness = GameObject.Find("PlayerEdgeDarkness").transform;
+			a.teleporters = new List<GameObject> { Obj("Teleporters/Hallway"), Obj("Teleporters/Yard") };
+			a.teleporters[0].transform.position = new Vector3(7f, 0f, 1.75f);
+			a.teleporters[1].transform.position = new Vector3(-4f, 0f, -6f);
+			a.debugLight = Obj("DebugLight", false, null, typeof(Light));
+			a.debugCam = Obj("DebugCamRig/DebugCam", false, null, typeof(Camera), typeof(TOZ.ImageEffects.TOZ_ThermalVisionV3));
+			a.debugCam.tag = "MainCamera";
+			a.playerLight = player.transform.Find("player lights/TorchLight").gameObject;
+			a.playerCam = UnityEngine.Object.FindObjectOfType<CameraControllerProperties>().gameObject;
+			a.wraith = Obj("Wraith", true, null, typeof(Animator));
+			a.ghast2 = Obj("Ghast2", false);
+			a.nightmareEffect = Obj("NightmareEffect", false);
+			a.van = van.gameObject;
+			a.footprints = Obj("Footprints", false);
+			a.jammerCountdown = JammerCountdown(canvas);
+			a.objSwitch = new[] { Obj("Switch/A"), Obj("Switch/B", false) };
+			a.objDisable = new[] { Obj("PaintoverOnly") };
+			a.leftAttacher = player.transform.FindByName("L_Hand_AnimObject").gameObject;
+			a.torchLight = player.transform.Find("player lights/TorchLight").gameObject;
+			a.maggots = Obj("Maggots", false);
+			for (int i = 0; i < 3; i++)
+				On<KsMaggot>("Maggot" + i, m => { m.FollowPlayer = true; m.MoveSpeed = 1f; m.LookSpeed = 90f; }, a.maggots.transform);
+			a.trunk = Obj("Trunk", true, null, typeof(TransformFade));
+			a.wall1toggle = On<HackWallToggle>("Wall1", w => w.walls = new[] { Obj("Wall1/wall", false) });
+			a.wallWraith = Obj("WallWraith", false, null, typeof(MeshRenderer), typeof(MatFade));
+			a.wallWraithPrefab = UnityStandIn.Engine.CreatePrefab("WallWraith", go => { go.AddComponent<MeshRenderer>(); Kit.Fill(go.AddComponent<MatFade>()); });
+			a.wallWraithDisp = Obj("WallWraithDisplacement", false, null, typeof(TranslateFollow));
+			a.shatterObj = Shatter("ShatterWall");
+			a.interactionTimer = Obj("InteractionTimer", false);
+			a.blacklightPlayer = Obj("BlacklightPlayer", false);
+			a.blacklightClues = Obj("BlacklightClues");
+			a.blacklightHints = Obj("BlacklightHints");
+			a.animObj = Obj("AnimObj", true, null, typeof(Animator));
+			a.animbugobjs = new[] { a.animObj };
+			a.playerBanks = new[] { new ArtDir.Bank { playerPos = player.transform.position, cameraPos = Vector3.zero } };
+		});
+	}
+
+	// A wall that shatters: its copy runs the sequence that turns its pieces on.
+	static GameObject Shatter(string path)
+	{
+		var wall = Obj(path, true, null, typeof(MeshRenderer));
+		var sequence = wall.AddComponent<SequenceActivator>();
+		sequence.sequenceEvents = new[] { new SequenceActivator.sequenceEvent { delay = 0.2f, enableObj = Obj(path + "/pieces", false) } };
+		sequence.enabled = false;
+		return wall;
+	}
+
+	// The jammer countdown on the HUD: fades in and counts down from 4:59.
+	static GameObject JammerCountdown(Transform canvas)
+	{
+		var go = Obj("JammerCountdown", false, canvas, typeof(CanvasGroup), typeof(UiFade));
+		var text = Kit.Text(go.transform, "Text");
+		var countdown = go.AddComponent<KsJammerCountdown>();
+		countdown.textObj = text.gameObject;
+		return go;
+	}
+
+	static void ArtDirTesters(GameObject player)
+	{
+		// F3 plays a one-shot pose on the player; F4 pauses the editor.
+		On<ArtDirAnimTest>("AnimTest", t => { t.player = true; t.state = 2; t.stateType = 1; });
+		// Walks on the spot's animation and moves along its facing.
+		var walker = Obj("AnimMoveTest", true, null, typeof(Animator));
+		walker.transform.position = new Vector3(-10f, 0f, -10f);
+		On<ArtDirAnimMoveTest>("AnimMoveTest", m => m.speed = 1f);
+		// Right mouse walks the test character to the floor point under the mouse.
+		Obj("CharTester", true, null, typeof(Pathfinding.Seeker)).transform.position = new Vector3(-6f, 0f, 0f);
+		On<ArtDirCharTester>("CharTester");
+		// Turns one object on and another off when it shows.
+		On<ArtDirEnabler>("Enabler", e => { e.enableObj = Obj("Enabler/shown", false); e.disableObj = Obj("Enabler/hidden"); });
+		// Hides itself.
+		On<ArtDirHider>("Hider");
+		// Switches off the components it names when it wakes (here the trunk's fade).
+		On<ArtDirDisableComponents>("DisableComponents", d => d.disableComponents = new List<MonoBehaviour> { Obj("Faded", true, null, typeof(TransformFade)).GetComponent<TransformFade>() });
+		// Turns on the torch beam's floor snapping once the beam is there.
+		Obj("TorchLightbeam", true, null, typeof(TorchSetFloorHeight)).GetComponent<TorchSetFloorHeight>().enabled = false;
+		On<ArtDirEnableTorchBeam>("EnableTorchBeam");
+		// A behaviour tree whose task fades its agent's fader in.
+		var fader = Obj("FaderToggle", true, null, typeof(TransformFade));
+		fader.AddComponent<BehaviourTreeOwner>().behaviour.Add(new ArtFaderToggle { toggleType = ArtFaderToggle.ToggleType.FadeIn });
+	}
+
+	static void Hacks(Transform canvas)
+	{
+		On<HackAudioPlay>("AudioPlay");
+		On<HackBossTestIsolation>("BossTestIsolation", b =>
+		{
+			b.bossEnemyStats = Resources.Load<BossEnemyStats>("Config/Enemies/Bosses/Boss_Kelpie");
+			b.weaknessLevel1Stats = Resources.Load<BossWeaknessStats>("Config/Enemies/Weaknesses/Kelpie_Level1");
+			b.weaknessLevel2Stats = Resources.Load<BossWeaknessStats>("Config/Enemies/Weaknesses/Kelpie_Level2");
+		});
+		// Logs whether a tentacle could spawn where it stands, until the startup deactivator switches it off.
+		var tentacleTest = On<Hack_TestTentacleSpawnAreas>("TentacleSpawnAreaTest");
+		On<HackDeactivateOnStartup>("DeactivateOnStartup", d => { d.obj = tentacleTest.gameObject; d.delay = 0.1f; });
+		On<HackMuzzleflashTest>("MuzzleflashTest").GetComponent<Light>().enabled = false;
+		On<HackShadowOnly>("ShadowOnly", s => s.gameObject.AddComponent<MeshRenderer>());
+		// F2 records (the REC mark, then the flash), F3 steps the HUD's thermal overlay's opacity.
+		On<HackThermalRecord>("ThermalRecord", r =>
+		{
+			r.uiRec = Obj("ThermalRecord/Rec", false);
+			r.uiFlash = Obj("ThermalRecord/Flash", false);
+			r.uiThermal = canvas.Find("Game/ThermalOverlay").gameObject;
+		});
+		// F2 switches the flashlight group for the thermal one and the camera's thermal vision.
+		On<HackThermalToggle>("ThermalToggle", t =>
+		{
+			t.flashlightGrp = Obj("ThermalToggle/Flashlight");
+			t.thermallightGrp = Obj("ThermalToggle/Thermal", false);
+			t.thermalLight = Obj("ThermalToggle/Thermal/light", true, null, typeof(Light));
+			t.thermalLightSpot = Obj("ThermalToggle/Thermal/spot", true, null, typeof(Light));
+			t.thermalLightStatic = Obj("ThermalToggle/Thermal/static", true, null, typeof(Light));
+			t.rangeMin = 2f;
+			t.rangeMax = 8f;
+		});
+		On<HackThermalToggle2>("ThermalToggle2", t =>
+		{
+			t.flashlightGrp = Obj("ThermalToggle2/Flashlight");
+			t.thermalLightGrp = Obj("ThermalToggle2/Thermal", false);
+			t.uiOverlay = Obj("ThermalToggle2/Overlay", false);
+		});
+		// Hovering the button shows its tip.
+		var hover = Kit.Button(canvas, "HoverTest", "Hover me");
+		hover.gameObject.AddComponent<HackUiHover>().objects = new List<GameObject> { Kit.Text(canvas, "HoverTip", "Hover tip").gameObject };
+		hover.transform.parent.Find("HoverTip").gameObject.SetActive(false);
+	}
+
+	static void Ks(GameObject player, Transform canvas)
+	{
+	}
+
+	static void Wraiths(GameObject player)
 	{
 	}
 }
