@@ -69,6 +69,12 @@ public static class DevArtScene
 		foreach (var name in new[] { "flashlight bounce (thermal)", "PlayerThermalBounce" })
 			Obj(name, true, lights, typeof(Light)).GetComponent<Light>().enabled = false;
 		Obj("TorchLight", true, lights, typeof(Light));
+		// Its animation events: the third is the footstep.
+		var events = player.gameObject.AddComponent<PlayerEventController>();
+		events.genericEvents = new MyEventData[3];
+		for (int i = 0; i < 3; i++)
+			events.genericEvents[i] = new MyEventData { name = "event" + i, myEvent = Kit.Asset<MyEvent>("event" + i),
+				audioEvents = new List<MyAudioEventData> { Kit.Sound("footstep" + i) }, spawnEvents = new List<MySpawnEventData>() };
 		var edge = Obj("PlayerEdgeDarkness", true, null, typeof(BillboardAim), typeof(TranslateFollow));
 		edge.GetComponent<TranslateFollow>().target = player.gameObject;
 	}
@@ -216,9 +222,118 @@ public static class DevArtScene
 
 	static void Ks(GameObject player, Transform canvas)
 	{
+		// Footprints showing one after another.
+		On<KsFootprints>("KsFootprints", f => f.footprints = new[] { Obj("KsFootprints/left", false), Obj("KsFootprints/right", false), Obj("KsFootprints/left2", false) });
+		// Walking into its area swaps the player's footstep sound (the player's third generic event).
+		var steps = On<KsFootstepSoundSwitcher>("KsFootstepSoundSwitcher", f => { f.AudioEventEnter = Kit.Sound("footstep_wood"); f.AudioEventExit = Kit.Sound("footstep_grass"); });
+		steps.transform.position = new Vector3(1.75f, 0f, 1.75f);
+		var area = steps.gameObject.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.size = new Vector3(3f, 2f, 3f);
+		// The clues of a group it turns into clues, and the objects it hides.
+		On<KsForceRightClue>("KsForceRightClue", f =>
+		{
+			f.potentialCluesGrp = Obj("KsForceRightClue/clues");
+			Obj("KsForceRightClue/clues/book", true, null, typeof(BoxCollider));
+			f.disableObjs = new[] { Obj("KsForceRightClue/decoy") };
+		});
+		// F6: the dodge boots: the chair thrown at the player, time slowed, and the player's ghost taking over.
+		var boots = Obj("KsGhostDodgeBoots", true, null, typeof(SequenceActivator), typeof(KsFurnitureShake));
+		boots.GetComponent<SequenceActivator>().enabled = false;
+		boots.GetComponent<KsFurnitureShake>().enabled = false;
+		On<KsGhostDodgeBoots>("KsGhostDodgeBoots", b =>
+		{
+			b.playerLp = player.transform.Find("lp").gameObject;
+			b.playerMat = Kit.Asset<Material>("player");
+			b.ghostMat = Kit.Asset<Material>("ghost");
+			b.flashlight = Obj("KsGhostDodgeBoots/flashlight", true, null, typeof(Light), typeof(TorchFlicker));
+			b.flashlight.GetComponent<TorchFlicker>().enabled = false;
+			b.chairToThrow = Obj("KsGhostDodgeBoots/chair", true, null, typeof(BoxCollider), typeof(Rigidbody), typeof(ThrowableObject), typeof(TransformFade), typeof(SequenceActivator));
+			b.chairToThrow.GetComponent<TransformFade>().enabled = false;
+			b.chairToThrow.GetComponent<SequenceActivator>().enabled = false;
+			b.chairToThrow.transform.position = player.transform.position + new Vector3(3f, 0f, 0f);
+		});
+		// A door lit while the mouse is over it.
+		Obj("KsHighlightDoor", true, null, typeof(BoxCollider), typeof(KsHighlightDoor)).layer = LayerMask.NameToLayer(Layers.Doors);
+		// Shows and hides objects when it shows.
+		On<KsJournalHack>("KsJournalHack", j => { j.enableObjs = new[] { Obj("KsJournalHack/page", false) }; j.disableObjs = new[] { Obj("KsJournalHack/cover") }; });
+		// A left click on the cabinet: the player hides in it and the ghast walks past; a second click resets.
+		var cabinet = Obj("KsRadarDetectorGhast/cabinet", true, null, typeof(BoxCollider));
+		cabinet.transform.position = player.transform.position + new Vector3(0f, 0f, -3f);
+		cabinet.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 0.6f);
+		cabinet.GetComponent<BoxCollider>().center = Vector3.up;
+		cabinet.layer = LayerMask.NameToLayer(Layers.Furniture);
+		On<KsRadarDetectorGhast>("KsRadarDetectorGhast", r =>
+		{
+			r.raycastLayerMask = LayerMask.GetMask(Layers.Furniture);
+			r.cabinet = cabinet;
+			r.cabinet_door1 = Obj("KsRadarDetectorGhast/cabinet/door1", true, null, typeof(TransformFade));
+			r.cabinet_door2 = Obj("KsRadarDetectorGhast/cabinet/door2", true, null, typeof(TransformFade));
+			r.cabinet_door1.GetComponent<TransformFade>().enabled = false;
+			r.cabinet_door2.GetComponent<TransformFade>().enabled = false;
+			r.ghast = Obj("KsRadarDetectorGhast/ghast", false);
+			var timer = Kit.Add<Image>(canvas, "RadarTimer/fill");
+			timer.transform.parent.gameObject.AddComponent<Image>();
+			r.interactionTimer = timer.gameObject;
+			r.stealthLight = Obj("KsRadarDetectorGhast/stealthLight", false, null, typeof(Light));
+		});
+		// F6: tentacles rise, one clenches the player, who is held ("Immobilized").
+		On<KsTentaclesGround>("KsTentaclesGround", t =>
+		{
+			t.tentaclesGrp = Obj("KsTentaclesGround/tentacles", false);
+			t.tentacleClench = Obj("KsTentaclesGround/clench", false);
+			t.uiImmobilized = Kit.Text(canvas, "Immobilized", "Immobilized").gameObject;
+			t.uiImmobilized.SetActive(false);
+			var sequence = t.gameObject.AddComponent<SequenceActivator>();
+			sequence.sequenceEvents = new[] { new SequenceActivator.sequenceEvent { delay = 0.1f, enableObj = t.tentaclesGrp } };
+			sequence.enabled = false;
+		});
+		// While the player is in a pose (not State 0, as ArtDir's F7 sets), its faders and objects show.
+		On<KsTrapSetup>("KsTrapSetup", t =>
+		{
+			t.faders = new ArtFader[] { Obj("KsTrapSetup/glow", true, null, typeof(TransformFade)).GetComponent<TransformFade>() };
+			t.objs = new[] { Obj("KsTrapSetup/trap", false) };
+		});
+		// The menu blur behind a faded-in canvas group, on the camera named "Camera Blur".
+		var blurred = Obj("KsUiBlurBG", true, canvas, typeof(CanvasGroup), typeof(KsUiBlurBG));
+		blurred.GetComponent<CanvasGroup>().alpha = 0f;
+		On<KsUiPointer>("KsUiPointer", p => p.GenericPointer = Kit.Asset<Texture2D>("pointer"));
+		// Tabs: a click shows that tab's page and marks the button.
+		var select = On<KsUiSelect>("KsUiSelect", k =>
+		{
+			k.items = new[] { Obj("KsUiSelect/page1", true, canvas), Obj("KsUiSelect/page2", false, canvas) };
+			k.resetFades = new GameObject[0];
+		}, canvas);
+		for (int i = 0; i < 2; i++)
+		{
+			int page = i;
+			var tab = Kit.Button(select.transform, "Tab" + (i + 1), "Tab " + (i + 1));
+			tab.onClick.AddListener(() => { select.ToggleUI(page); select.ToggleButton(tab.gameObject); });
+		}
+		Kit.Text(select.transform, "page1/Text", "Page 1");
+		Kit.Text(select.transform, "page2/Text", "Page 2");
 	}
 
+	// V: a wraith bursts through a wall (the player thrown), moves to its attack spot, attacks and calls its
+	// minions; E slides the player; C: a wraith follows the player or stops.
 	static void Wraiths(GameObject player)
 	{
+		On<WraithBattle>("WraithBattle", w => { w.wallWraith = Obj("WraithBattle/wallWraith", false, null, typeof(MeshRenderer), typeof(MatFade));
+			w.wallWraithDisp = Obj("WraithBattle/wallWraithDisp", false, null, typeof(TranslateFollow)); w.shatterObj = Shatter("WraithBattle/wall");
+			w.attackPositionWraith = Obj("WraithBattle/attack", false, null, typeof(Animator)).transform; w.minionGhost = Obj("WraithBattle/minion", false);
+			w.movespeedToAttackPosition = 4f; w.timeBetweenMinionSpawn = 0.2f; w.state1WaitTime = 0.5f; w.state2WaitTime = 0.5f; w.state3WaitTime = 0.5f; });
+		On<WraithBattleGif>("WraithBattleGif", w => { w.wallWraith = Obj("WraithBattleGif/wallWraith", false, null, typeof(MeshRenderer), typeof(MatFade));
+			w.wallWraithDisp = Obj("WraithBattleGif/wallWraithDisp", false, null, typeof(TranslateFollow)); w.shatterObj = Shatter("WraithBattleGif/wall");
+			w.attackPositionWraith = Obj("WraithBattleGif/attack", false, null, typeof(Animator)).transform; w.minionGhost = Obj("WraithBattleGif/minion", false);
+			w.walltoggle1 = Obj("WraithBattleGif/walltoggle1");
+			w.movespeedToAttackPosition = 4f; w.timeBetweenMinionSpawn = 0.2f; w.state1WaitTime = 0.5f; w.state2WaitTime = 0.5f; w.state3WaitTime = 0.5f; });
+		var follower = On<WraithFollowPlayer>("WraithFollowPlayer");
+		Kit.Set(follower, "player", player.transform);
+		Kit.Set(follower, "followSpeed", 2f);
+		follower.transform.position = player.transform.position + new Vector3(-5f, 0f, -5f);
+		// A line drawn as a moving sine, and a particle system at a set rate.
+		Obj("LineRendererTest", true, null, typeof(LineRendererTest));
+		On<ParticleSystemRateTest>("ParticleSystemRateTest", p => p.rate = 25f);
 	}
+
 }

@@ -147,6 +147,13 @@ namespace UnityEngine
 				foreach (var f in FieldsOf(t))
 				{
 					var v = f.GetValue(target);
+					// A script's dictionary is not serialized: the copy starts with an empty one, as its initializer gives.
+					if (v != null && target is Component && t.Assembly != typeof(Object).Assembly && f.FieldType.IsGenericType
+						&& f.FieldType.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+					{
+						f.SetValue(target, Activator.CreateInstance(v.GetType()));
+						continue;
+					}
 					var nv = Copy(v, map, visited);
 					if (!ReferenceEquals(v, nv))
 						f.SetValue(target, nv);
