@@ -85,4 +85,42 @@ public class DevToolsTests : PlayTest
 		Assert.All(room.GetComponentsInChildren<ProceduralFloorPanel>(), x => Assert.Equal("floor_wood", x.GetComponentInChildren<Renderer>().material.name));
 		Assert.NotNull(room.transform.Find("furniture/cabinet").GetComponent<ClueMono>());
 	}
+
+	// "Prototype_chai": the art-direction keys and the toys' keys and mouse triggers act on their objects.
+	[Fact]
+	public void TheArtDirectionKeysAndTheToysActInPrototypeChai()
+	{
+		Engine.IsEditor = true;
+		StartGame("Prototype_chai");
+		Engine.Run(2f);
+		var door = Object.FindObjectOfType<KsHighlightDoor>().gameObject;
+		var at = Camera.main.WorldToScreenPoint(door.transform.position + Vector3.up);
+		Engine.SetMousePosition(at.x, at.y);
+		Engine.Run(0.1f);
+		Assert.Equal(LayerMask.NameToLayer(Layers.Highlight), door.layer);
+		var radar = Object.FindObjectOfType<KsRadarDetectorGhast>();
+		at = Camera.main.WorldToScreenPoint(radar.cabinet.transform.position + Vector3.up);
+		Engine.SetMousePosition(at.x, at.y);
+		Program.Run("key Mouse0");
+		Engine.Run(2f);
+		Assert.True(radar.ghast.activeSelf);
+
+		var art = Object.FindObjectOfType<ArtDir>();
+		var player = Singleton<PlayerController>.instance.transform;
+		Program.Run("key F2");
+		Assert.False(art.objSwitch[0].activeSelf);
+		Assert.True(art.objSwitch[1].activeSelf);
+		Program.Run("key RightBracket");
+		Assert.Equal(art.teleporters[0].transform.position, player.position);
+		Program.Run("key P");
+		Assert.StartsWith("4:5", art.jammerCountdown.GetComponentInChildren<UnityEngine.UI.Text>().text);
+		Program.Run("key F6");
+		Assert.True(art.maggots.activeSelf);
+		Assert.True(Camera.main.GetComponent<TOZ.ImageEffects.TOZ_ThermalVisionV3>().enabled);
+
+		var battle = Object.FindObjectOfType<WraithBattle>();
+		Program.Run("key V");
+		Assert.False(battle.shatterObj.activeSelf);
+		Assert.True(battle.wallWraith.activeSelf);
+	}
 }

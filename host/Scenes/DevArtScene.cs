@@ -118,7 +118,7 @@ public static class DevArtScene
 			a.trunk = Obj("Trunk", true, null, typeof(TransformFade));
 			a.wall1toggle = On<HackWallToggle>("Wall1", w => w.walls = new[] { Obj("Wall1/wall", false) });
 			a.wallWraith = Obj("WallWraith", false, null, typeof(MeshRenderer), typeof(MatFade));
-			a.wallWraithPrefab = UnityStandIn.Engine.CreatePrefab("WallWraith", go => { go.AddComponent<MeshRenderer>(); Kit.Fill(go.AddComponent<MatFade>()); });
+			a.wallWraithPrefab = WallWraith();
 			a.wallWraithDisp = Obj("WallWraithDisplacement", false, null, typeof(TranslateFollow));
 			a.shatterObj = Shatter("ShatterWall");
 			a.interactionTimer = Obj("InteractionTimer", false);
@@ -129,6 +129,12 @@ public static class DevArtScene
 			a.animbugobjs = new[] { a.animObj };
 			a.playerBanks = new[] { new ArtDir.Bank { playerPos = player.transform.position, cameraPos = Vector3.zero } };
 		});
+	}
+
+	// The wraith that comes through a shattered wall, fading in.
+	static GameObject WallWraith()
+	{
+		return UnityStandIn.Engine.CreatePrefab("WallWraith", go => { go.AddComponent<MeshRenderer>(); Kit.Fill(go.AddComponent<MatFade>()); });
 	}
 
 	// A wall that shatters: its copy runs the sequence that turns its pieces on.
@@ -254,7 +260,11 @@ public static class DevArtScene
 			b.chairToThrow.transform.position = player.transform.position + new Vector3(3f, 0f, 0f);
 		});
 		// A door lit while the mouse is over it.
-		Obj("KsHighlightDoor", true, null, typeof(BoxCollider), typeof(KsHighlightDoor)).layer = LayerMask.NameToLayer(Layers.Doors);
+		var door = Obj("KsHighlightDoor", true, null, typeof(BoxCollider), typeof(KsHighlightDoor));
+		door.layer = LayerMask.NameToLayer(Layers.Doors);
+		door.transform.position = player.transform.position + new Vector3(-1f, 0f, -5f);
+		door.GetComponent<BoxCollider>().size = new Vector3(1.2f, 2f, 0.3f);
+		door.GetComponent<BoxCollider>().center = Vector3.up;
 		// Shows and hides objects when it shows.
 		On<KsJournalHack>("KsJournalHack", j => { j.enableObjs = new[] { Obj("KsJournalHack/page", false) }; j.disableObjs = new[] { Obj("KsJournalHack/cover") }; });
 		// A left click on the cabinet: the player hides in it and the ghast walks past; a second click resets.
@@ -319,11 +329,11 @@ public static class DevArtScene
 	static void Wraiths(GameObject player)
 	{
 		On<WraithBattle>("WraithBattle", w => { w.wallWraith = Obj("WraithBattle/wallWraith", false, null, typeof(MeshRenderer), typeof(MatFade));
-			w.wallWraithDisp = Obj("WraithBattle/wallWraithDisp", false, null, typeof(TranslateFollow)); w.shatterObj = Shatter("WraithBattle/wall");
+			w.wallWraithDisp = Obj("WraithBattle/wallWraithDisp", false, null, typeof(TranslateFollow)); w.shatterObj = Shatter("WraithBattle/wall"); w.wallWraithPrefab = WallWraith();
 			w.attackPositionWraith = Obj("WraithBattle/attack", false, null, typeof(Animator)).transform; w.minionGhost = Obj("WraithBattle/minion", false);
 			w.movespeedToAttackPosition = 4f; w.timeBetweenMinionSpawn = 0.2f; w.state1WaitTime = 0.5f; w.state2WaitTime = 0.5f; w.state3WaitTime = 0.5f; });
 		On<WraithBattleGif>("WraithBattleGif", w => { w.wallWraith = Obj("WraithBattleGif/wallWraith", false, null, typeof(MeshRenderer), typeof(MatFade));
-			w.wallWraithDisp = Obj("WraithBattleGif/wallWraithDisp", false, null, typeof(TranslateFollow)); w.shatterObj = Shatter("WraithBattleGif/wall");
+			w.wallWraithDisp = Obj("WraithBattleGif/wallWraithDisp", false, null, typeof(TranslateFollow)); w.shatterObj = Shatter("WraithBattleGif/wall"); w.wallWraithPrefab = WallWraith();
 			w.attackPositionWraith = Obj("WraithBattleGif/attack", false, null, typeof(Animator)).transform; w.minionGhost = Obj("WraithBattleGif/minion", false);
 			w.walltoggle1 = Obj("WraithBattleGif/walltoggle1");
 			w.movespeedToAttackPosition = 4f; w.timeBetweenMinionSpawn = 0.2f; w.state1WaitTime = 0.5f; w.state2WaitTime = 0.5f; w.state3WaitTime = 0.5f; });

@@ -1,4 +1,4 @@
-// Stand-in for the engine's player loop: live objects, Awake/OnEnable/Start/Update.../OnDisable/OnDestroy, Invoke timers, deferred Destroy.
+// Stand-in for the engine's player loop: live objects, Awake/OnEnable/Start/Update.../OnDisable/OnDestroy, OnMouseEnter/Exit, Invoke timers, deferred Destroy.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -443,6 +443,7 @@ namespace UnityEngine
 			if (fixedSteps == 10)
 				s_FixedAccumulator = 0;
 
+			SendMouseMessages();
 			SendToRunning("Update");
 			RunInvokes();
 			Coroutines.Run(Coroutines.Phase.Update);
@@ -459,6 +460,33 @@ namespace UnityEngine
 			Time.s_Time += scaled;
 			Time.s_UnscaledTime += Time.Step;
 			Input.EndFrame();
+		}
+
+		static GameObject s_MouseOver;
+		static Vector3 s_MouseChecked = new Vector3(float.NaN, 0f, 0f);
+
+		// OnMouseEnter / OnMouseExit to the scripts of the collider under the mouse (on the main camera's ray),
+		// checked when the mouse moves or while it rests on one.
+		static void SendMouseMessages()
+		{
+			if (Input.mousePosition == s_MouseChecked && s_MouseOver == null)
+				return;
+			s_MouseChecked = Input.mousePosition;
+			GameObject over = null;
+			var camera = Camera.main;
+			RaycastHit hit;
+			if (camera != null && Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit))
+				over = hit.collider.gameObject;
+			if (over == s_MouseOver)
+				return;
+			var left = s_MouseOver;
+			s_MouseOver = over;
+			if (left != null)
+				foreach (var c in left.GetComponents<MonoBehaviour>())
+					Messages.Send(c, "OnMouseExit");
+			if (over != null)
+				foreach (var c in over.GetComponents<MonoBehaviour>())
+					Messages.Send(c, "OnMouseEnter");
 		}
 
 		static void Invoke(Action hook)
@@ -493,6 +521,8 @@ namespace UnityEngine
 			s_AwakeQueue.Clear();
 			s_DeferDepth = 0;
 			s_FixedAccumulator = 0;
+			s_MouseOver = null;
+			s_MouseChecked = new Vector3(float.NaN, 0f, 0f);
 			Coroutines.Clear();
 		}
 	}
