@@ -86,9 +86,30 @@ public class DevToolsTests : PlayTest
 		Assert.NotNull(room.transform.Find("furniture/cabinet").GetComponent<ClueMono>());
 	}
 
-	// "Prototype_chai": the art-direction keys and the toys' keys and mouse triggers act on their objects.
+	// "ArtDirection": the art-direction keys act on the objects ArtDir names.
 	[Fact]
-	public void TheArtDirectionKeysAndTheToysActInPrototypeChai()
+	public void TheArtDirectionKeysActOnTheirObjects()
+	{
+		Engine.IsEditor = true;
+		StartGame("ArtDirection");
+		Engine.Run(1f);
+		var art = Object.FindObjectOfType<ArtDir>();
+		Program.Run("key F2");
+		Assert.False(art.objSwitch[0].activeSelf);
+		Assert.True(art.objSwitch[1].activeSelf);
+		Program.Run("key P");
+		Assert.StartsWith("4:5", art.jammerCountdown.GetComponentInChildren<UnityEngine.UI.Text>().text);
+		Program.Run("key F6");
+		Assert.True(art.maggots.activeSelf);
+		Assert.True(Camera.main.GetComponent<TOZ.ImageEffects.TOZ_ThermalVisionV3>().enabled);
+		Program.Run("key RightBracket");
+		Assert.Equal(art.teleporters[0].transform.position, art.player.transform.position);
+		Assert.Equal(0, Engine.ErrorCount);
+	}
+
+	// "Prototype_chai": the toys' mouse triggers and keys act on their objects.
+	[Fact]
+	public void TheHackAndPrototypeToysActInPrototypeChai()
 	{
 		Engine.IsEditor = true;
 		StartGame("Prototype_chai");
@@ -105,22 +126,10 @@ public class DevToolsTests : PlayTest
 		Engine.Run(2f);
 		Assert.True(radar.ghast.activeSelf);
 
-		var art = Object.FindObjectOfType<ArtDir>();
-		var player = Singleton<PlayerController>.instance.transform;
-		Program.Run("key F2");
-		Assert.False(art.objSwitch[0].activeSelf);
-		Assert.True(art.objSwitch[1].activeSelf);
-		Program.Run("key RightBracket");
-		Assert.Equal(art.teleporters[0].transform.position, player.position);
-		Program.Run("key P");
-		Assert.StartsWith("4:5", art.jammerCountdown.GetComponentInChildren<UnityEngine.UI.Text>().text);
-		Program.Run("key F6");
-		Assert.True(art.maggots.activeSelf);
-		Assert.True(Camera.main.GetComponent<TOZ.ImageEffects.TOZ_ThermalVisionV3>().enabled);
-
 		var battle = Object.FindObjectOfType<WraithBattle>();
 		Program.Run("key V");
 		Assert.False(battle.shatterObj.activeSelf);
 		Assert.True(battle.wallWraith.activeSelf);
+		Assert.Equal(0, Engine.ErrorCount);
 	}
 }

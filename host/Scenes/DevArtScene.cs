@@ -1,10 +1,10 @@
-// Scene "Prototype_chai", the second prototype scene: the developer test mission (DevScenes.TestMission) dressed
-// for the art-direction testers (ArtDir with the objects its fields name, ArtDirAnimTest, ArtDirAnimMoveTest,
+// The developer scenes of the art-direction testers and the hack and prototype toys, on the developer test
+// mission (DevScenes.TestMission) with its player dressed as the art scenes held it (body mesh, flashlight parts,
+// footstep events): "ArtDirection" (ArtDir with the objects its fields name, ArtDirAnimTest, ArtDirAnimMoveTest,
 // ArtDirCharTester, ArtDirEnabler, ArtDirHider, ArtDirDisableComponents, ArtDirEnableTorchBeam, ArtFaderToggle)
-// and the hack and prototype toys (Hack*, Ks*, LineRendererTest, ParticleSystemRateTest, WraithBattle,
-// WraithBattleGif, WraithFollowPlayer), each on an object of its own under "ArtDirection", with the objects it
-// switches. Objects a script turns on start hidden; the lights the thermal switch finds by name sit under the
-// player.
+// and "Prototype_chai", the second prototype scene (the Hack*, Ks*, LineRendererTest, ParticleSystemRateTest and
+// Wraith* toys), each script on an object of its own with the objects it switches. Objects a script turns on
+// start hidden.
 using System;
 using System.Collections.Generic;
 using NodeCanvas.BehaviourTrees;
@@ -38,24 +38,38 @@ public static class DevArtScene
 		return c;
 	}
 
-	public static void Build()
+	// Scene "ArtDirection": ArtDir with its objects and the art-direction testers.
+	public static void ArtDirection()
 	{
-		DevScenes.TestMission();
-		root = new GameObject("ArtDirection").transform;
-		var player = UnityEngine.Object.FindObjectOfType<PlayerController>().gameObject;
-		var camera = Camera.main;
-		camera.gameObject.AddComponent<TOZ.ImageEffects.TOZ_ThermalVisionV3>().enabled = false;
-		camera.gameObject.AddComponent<UnityStandardAssets.ImageEffects.CameraBlendShape>().enabled = false;
-		var blur = GameObject.Find("Camera Blur");
-		blur.AddComponent<UnityStandardAssets.ImageEffects.BlurOptimized>();
-		PlayerDressing(player.transform);
-		var canvas = GameObject.FindGameObjectWithTag(Tags.Canvas).transform;
-
-		ArtDir(player, canvas);
+		var player = Dressed("ArtDirection");
+		ArtDir(player, GameObject.FindGameObjectWithTag(Tags.Canvas).transform);
 		ArtDirTesters(player);
+	}
+
+	// Scene "Prototype_chai": the hack and prototype toys.
+	public static void Prototypes()
+	{
+		var player = Dressed("Prototypes");
+		var canvas = GameObject.FindGameObjectWithTag(Tags.Canvas).transform;
 		Hacks(canvas);
 		Ks(player, canvas);
 		Wraiths(player);
+	}
+
+	// The test mission, its camera's effects and the dressed player; the root the scene's objects go under.
+	static GameObject Dressed(string rootName)
+	{
+		DevScenes.TestMission();
+		root = new GameObject(rootName).transform;
+		var player = UnityEngine.Object.FindObjectOfType<PlayerController>().gameObject;
+		var camera = Camera.main;
+		// The camera sits back along its view for ArtDir's wheel to zoom it in.
+		camera.transform.parent.localPosition = new Vector3(0f, 0f, -4f);
+		camera.gameObject.AddComponent<TOZ.ImageEffects.TOZ_ThermalVisionV3>().enabled = false;
+		camera.gameObject.AddComponent<UnityStandardAssets.ImageEffects.CameraBlendShape>().enabled = false;
+		GameObject.Find("Camera Blur").AddComponent<UnityStandardAssets.ImageEffects.BlurOptimized>();
+		PlayerDressing(player.transform);
+		return player;
 	}
 
 	// The player's body mesh and lights as the art scene's player held them: the flashlight's parts and the

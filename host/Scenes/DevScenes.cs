@@ -1,8 +1,8 @@
 // The developer scenes the code names, and the scene the editor start plays on its own:
 // "Prototype" (the mission scene with the enemy and gun test bed: TestBedEnemySpawner with a live spiderling and
 // ghoul under it, TestBedGunSwitcher, RpgBalanceTester), "RoomBuilder" (a room under a RoomBuilderTestTheme
-// and its theme) and "Prototype_chai" (DevArtScene: the art-direction testers and the hack and prototype
-// scripts). The weapon loadouts of the dev panel are GameSettings values a mission reads.
+// and its theme), "ArtDirection" and "Prototype_chai" (DevArtScene: the art-direction testers; the hack and
+// prototype scripts). The weapon loadouts of the dev panel are GameSettings values a mission reads.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityStandIn;
@@ -13,7 +13,8 @@ public static class DevScenes
 	{
 		Engine.RegisterScene("Prototype", Prototype);
 		Engine.RegisterScene("RoomBuilder", RoomBuilder);
-		Engine.RegisterScene("Prototype_chai", DevArtScene.Build);
+		Engine.RegisterScene("Prototype_chai", DevArtScene.Prototypes);
+		Engine.RegisterScene("ArtDirection", DevArtScene.ArtDirection);
 		// A mission scene started on its own makes its GameDataController from this prefab.
 		Engine.RegisterResource("Prefabs/Singletons/GameDataController",
 			Engine.CreatePrefab("GameDataController", go => go.AddComponent<GameDataController>()));
