@@ -32,6 +32,8 @@ public static class MissionScene
 		// The mission starts with the van driving up to the house.
 		var game = new GameObject("GameController").AddComponent<GameController>();
 		game.DisableDrivingIntoMission = false;
+		// Its own ghast spawner, for the scene played on its own (a mission from the menu takes its config's).
+		game.GhastSpawnerPrefab = Resources.Load<GameObject>("Prefabs/Enemies/GhastSpawner");
 		foreach (var type in Controllers)
 		{
 			var c = new GameObject(type.Name).AddComponent(type);
@@ -47,7 +49,8 @@ public static class MissionScene
 		MissionUI.Build();
 		Van();
 		MissionHouse.Build();
-		if (GameController.LoadedSceneName == SceneName.Tutorial1)
+		// Loaded from the menu, or played on its own in the editor.
+		if (GameController.IsCurrentScene(SceneName.Tutorial1))
 			MissionTutorial.Build();
 	}
 
