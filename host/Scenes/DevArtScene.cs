@@ -207,6 +207,11 @@ public static class DevArtScene
 		});
 		// Logs whether a tentacle could spawn where it stands, until the startup deactivator switches it off.
 		var tentacleTest = On<Hack_TestTentacleSpawnAreas>("TentacleSpawnAreaTest");
+		tentacleTest.transform.position = new Vector3(-8f, 0f, -8f);
+		var spawnArea = Obj("TentacleSpawnAreaTest/area", true, null, typeof(BoxCollider));
+		spawnArea.tag = Tags.TentacleSpawnArea;
+		spawnArea.layer = LayerMask.NameToLayer(Layers.IgnoreRaycast);
+		spawnArea.GetComponent<BoxCollider>().isTrigger = true;
 		On<HackDeactivateOnStartup>("DeactivateOnStartup", d => { d.obj = tentacleTest.gameObject; d.delay = 0.1f; });
 		On<HackMuzzleflashTest>("MuzzleflashTest").GetComponent<Light>().enabled = false;
 		On<HackShadowOnly>("ShadowOnly", s => s.gameObject.AddComponent<MeshRenderer>());
