@@ -13,7 +13,10 @@ public class DevToolsTests : PlayTest
 	{
 		Engine.IsEditor = true;
 		StartGame();
+		// The quick menu's buttons show with its screen, not on the title screen.
+		Assert.False(Menu.quickMenuController.journalMenuButton.gameObject.activeInHierarchy);
 		NewGame();
+		Assert.True(Menu.quickMenuController.journalMenuButton.gameObject.activeInHierarchy);
 		Assert.False(Player.cheatModeEnabled);
 		Program.Run("key F9");
 		UIHost.PressGuiButton("Load Empty Job");

@@ -28,6 +28,7 @@ public static class MissionUI
 		{ PanelEnum.Journal, new[] { "TreeController/journalItemPrefab" } },
 		// The stats window; the panel updates it when shown.
 		{ PanelEnum.PlayerInventory, new[] { "PlayerStats" } },
+		// The dot the dev panel shows in place of the crosshair.
 		{ PanelEnum.Dev, new[] { "DotIcon (debug)" } },
 	};
 
