@@ -4,7 +4,7 @@ using UnityStandIn;
 using Xunit;
 
 // J26/J24/J31: the house a mission is played in, chosen, oriented and built by the generator from the layouts in
-// the resources; the UV clue a corpse lays; a door kicked open; a trap box at the house's utility spot.
+// the resources; the UV clue a corpse lays; a door and a trap box at the house's utility spot opened.
 public class HouseTests : PlayTest
 {
 	[Fact]
