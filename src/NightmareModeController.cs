@@ -88,6 +88,7 @@ public class NightmareModeController : Singleton<NightmareModeController>
         this.AllowZapTrapsToBeActivated(false);
         this.effectTimer = Time.time + this.effectDuration;
         this.IsNightmareModeActive = true;
+        Debug.Log("Nightmare mode on: tentacles from " + this.tentacleSpawnDelay + " s, every " + this.tentacleSpawnRate + " s, for " + this.effectDuration + " s");
     }
 
     public void DeactiveNightmareMode()
@@ -100,6 +101,7 @@ public class NightmareModeController : Singleton<NightmareModeController>
             base.GetComponent<NightmareModeLevelFloater>().StopSpawning();
         }
         this.IsNightmareModeActive = false;
+        Debug.Log("Nightmare mode off");
         Singleton<CameraController>.instance.EnableNightmareMode(false, 0f);
         this.AllowZapTrapsToBeActivated(false);
         this.tentacleGos.ForEach(delegate (GameObject x)
@@ -178,6 +180,7 @@ public class NightmareModeController : Singleton<NightmareModeController>
         {
             GameObject item = UnityEngine.Object.Instantiate<GameObject>(this.tentaclePrefab);
             this.tentacleGos.Add(item);
+            Debug.Log("Spawned: " + item.name);
         }
     }
 

@@ -228,7 +228,8 @@ public class TrapItemMono : ItemMono
             }
                    
             Singleton<PlayerController>.instance.SetElectrocutedValues(Singleton<PlayerStats>.instance.GetTrapDuration(trapStats), 0f);
-            Singleton<PlayerController>.instance.TakeDamage(Singleton<PlayerStats>.instance.GetTrapDamage(trapStats) * trapStats.selfDamageMutliplier, null, true, this.trapStats.playerDamageFeedback);
+            // Past the invulnerability set above, so the shock lands and its recovery gives control back.
+            Singleton<PlayerController>.instance.TakeDamage(Singleton<PlayerStats>.instance.GetTrapDamage(trapStats) * trapStats.selfDamageMutliplier, null, true, this.trapStats.playerDamageFeedback, ignoreInvincibility: true);
 
         }
         else if (trapStats.trapType == TrapType.C4)

@@ -190,12 +190,22 @@ public abstract class PlayTest : GameHarness
 	// New game, the scouting unlock bought, a scouting offer picked on the board and started.
 	protected void StartScoutingJob()
 	{
+		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock);
+	}
+
+	// New game, the job kind's unlock and the black market items of those ids bought, the first offer of that kind
+	// on the board (whose mission passes pick, if given) picked and started.
+	protected void StartJob(JobSelectionMissionType kind, FakeItemType unlock, System.Func<MissionControllerConfig, bool> pick = null, params string[] items)
+	{
 		StartGame();
 		NewGame();
 		Player.cheatModeEnabled = true;
-		Data.BoughtItem(BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == FakeItemType.ScoutingJobsUnlock));
+		Data.BoughtItem(BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == unlock));
+		foreach (var id in items)
+			Data.BoughtItem(BlackMarketStoreItemConfigs.so.allStoreItems.First(x => x.itemStats.id == id));
 		var board = Singleton<JobSelectionController>.instance;
-		Click(board.jobSelectionLocationController.missions.First(x => x.gameObject.activeInHierarchy && x.jobSelectionMissionType == JobSelectionMissionType.Scouting));
+		Click(board.jobSelectionLocationController.missions.First(x => x.gameObject.activeInHierarchy && x.jobSelectionMissionType == kind
+			&& (pick == null || pick(x.missionConfig))));
 		Click(board.missionStartButton);
 		Engine.Run(15f);
 		Assert.True(MainMenuController.IsInMission());
@@ -215,16 +225,21 @@ public abstract class PlayTest : GameHarness
 		Program.Run("key F9");
 	}
 
+	// Walks toward the target, along its farther axis first, until within that distance of it.
+	protected static void WalkUpTo(Transform target, float distance, float step = 0.2f)
+	{
+		var player = Singleton<PlayerController>.instance.transform;
+		for (int i = 0; i < 100 && Vector3.Distance(player.position, target.position) > distance; i++)
+		{
+			var to = target.position - player.position;
+			Walk(Mathf.Abs(to.x) > Mathf.Abs(to.z) ? (to.x > 0 ? KeyCode.D : KeyCode.A) : (to.z > 0 ? KeyCode.W : KeyCode.S), step);
+		}
+	}
+
 	// Back at the van: the trunk opens with the inventory key and its Retreat button ends the mission.
 	protected static void Retreat()
 	{
-		var player = Singleton<PlayerController>.instance.transform;
-		var van = Singleton<TrunkInventoryController>.instance.transform.position;
-		for (int step = 0; step < 100 && Vector3.Distance(player.position, van) > 2.5f; step++)
-		{
-			var to = van - player.position;
-			Walk(Mathf.Abs(to.x) > Mathf.Abs(to.z) ? (to.x > 0 ? KeyCode.D : KeyCode.A) : (to.z > 0 ? KeyCode.W : KeyCode.S), 0.2f);
-		}
+		WalkUpTo(Singleton<TrunkInventoryController>.instance.transform, 2.5f);
 		Program.Run("key I");
 		Engine.Run(0.5f);
 		Assert.True(UIHost.Click("UI/Main/TrunkInventory/RetreatButton"));

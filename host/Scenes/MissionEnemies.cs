@@ -29,6 +29,8 @@ public static class MissionEnemies
 			Body<Enemy>(body, null, 0.5f, 2.2f, 3f);
 			var tree = body.AddComponent<BehaviourTreeOwner>().behaviour;
 			tree.Add(new HackTargetPlayer { maxPlayerDist = 0f });
+			if (name == "Nightmare")
+				MissionTraps.Nightmare(go, tree);
 			tree.Add(new MyAttackMelee
 			{
 				chargeFollowSpeed = 3f, chargeTime = 0.8f, attackDistance = 1.5f, attackTime = 0.4f, recoveryTime = 1f,
@@ -77,7 +79,13 @@ public static class MissionEnemies
 		blackboard.AddVariable("MovementSpeed", speed);
 		blackboard.AddVariable("RotationSpeed", 360f);
 		Kit.Path(go.transform, "RemoveOnDeath");
-		Kit.Path(go.transform, "Root/COG");
+		// The joints root: a solid body on the joints' layer, which traps catch.
+		var joints = Kit.Path(go.transform, "Root/COG");
+		joints.layer = LayerMask.NameToLayer(Layers.EnemyJoints);
+		var box = joints.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, height / 2f, 0f);
+		box.size = new Vector3(radius * 2f, height, radius * 2f);
+		joints.AddComponent<Rigidbody>().isKinematic = true;
 		Kit.Path(go.transform, "body").AddComponent<SkinnedMeshRenderer>();
 
 		var actions = Kit.Path(go.transform, "actions").AddComponent<EnemyPrototypeActions>();

@@ -22,6 +22,7 @@ public static class MissionScene
 		MissionPrefabs.Register();
 		MissionItemModels.Register();
 		MissionEnemies.Register();
+		MissionTraps.Register();
 		MissionPlayer.RegisterClips();
 	}
 
@@ -46,6 +47,7 @@ public static class MissionScene
 		MissionUI.Build();
 		Van();
 		MissionHouse.Build();
+		MissionTraps.Build();
 		if (GameController.LoadedSceneName == SceneName.Tutorial1)
 			MissionTutorial.Build();
 	}

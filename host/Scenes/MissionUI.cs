@@ -47,7 +47,7 @@ public static class MissionUI
 			"StartGameMessage:Text", "HealthBar:UiPlayerHealthRemoved", "HealthBar/PlayerHealthRemoved", "HealthBar/PlayerHealthFill",
 			"InteractionTimer:TranslateFollowUI", "InteractionTimer/InteractionTimerPercentage", "ThermalOverlay:UiGadgetThermal",
 			"ThermalOverlay:UiFollowMouse", "ThermalOverlay/RecordIndicator", "ThermalOverlay/RecordFlash", "Indicators/UiDamageNumber:Text",
-			"Indicators/UiDamageNumber:TranslateFollowUI",
+			"Indicators/UiDamageNumber:TranslateFollowUI", "Indicators/Arrow:Image", "Indicators/Arrow:ArrowIndicatorUI",
 			"Stats/MiscItems/Medkit/Icon:Image", "Stats/MiscItems/Medkit/Text:Text", "Stats/MiscItems/Stimpack/Icon:Image",
 			"Stats/MiscItems/Stimpack/Text:Text", "Stats/MiscItems/Throwable/Icon:Image", "Stats/MiscItems/Throwable/Text:Text",
 			"EnemyHealthbar:HealthBar", "BossHealthbar:HealthBar" } },

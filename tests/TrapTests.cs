@@ -1,0 +1,46 @@
+using System.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// J31: a gas canister bought at the black market, set down near a spiderling (key 6, the mouse on a free
+// spot of floor, left click) and set off with the remote detonator (G): the gas hurts the spiderling and
+// its burn finishes it.
+public class TrapTests : PlayTest
+{
+	[Fact]
+	public void AGasCanisterSetOffByTheDetonatorBurnsASpiderling()
+	{
+		Random.InitState(7);
+		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, "trap_gas_canister");
+		var player = Singleton<PlayerController>.instance.transform;
+		var spider = Enemy.allEnemies.OrderBy(e => Vector3.Distance(e.transform.position, player.position)).First();
+		WalkUpTo(spider.transform, 2.5f, 0.1f);
+		Program.Run("key Alpha6");
+		Engine.Run(1f);
+		// The silhouette shows where the trap may go; the mouse tries the spots around the player, nearest the spiderling first.
+		var placer = Object.FindObjectOfType<ItemPlacerStats>();
+		foreach (var spot in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right }.Select(d => player.position + d)
+			.OrderBy(p => Vector3.Distance(p, spider.transform.position)))
+		{
+			var at = Camera.main.WorldToScreenPoint(spot);
+			Engine.SetMousePosition(at.x, at.y);
+			Engine.Run(0.3f);
+			if (placer.CanPlace() == ItemPlacerStatsPlacingStatusType.CanPlace)
+				break;
+		}
+		Engine.PressKey(KeyCode.Mouse0);
+		Engine.Run(2f);
+		var trap = TrapItem.AllTraps.Single();
+		Assert.False(trap.hasBeenActivated);
+		Assert.Equal(30f, (float)Kit.Get(spider, "health"));
+
+		Program.Run("key G");
+		Engine.Run(0.5f);
+		Assert.True(trap.hasBeenActivated);
+		Assert.True((float)Kit.Get(spider, "health") < 30f);
+		Engine.Run(5f);
+		Assert.False(spider.IsAlive());
+		Assert.Equal(1, Singleton<GameController>.instance.enemiesKilledContainer.Values.Sum());
+	}
+}
