@@ -236,6 +236,28 @@ public abstract class PlayTest : GameHarness
 		}
 	}
 
+	// The trap in slot 6 taken in hand and set down on a free spot of floor next to the player (the mouse tries the
+	// spots around the player, nearest `near` first, until the silhouette shows it may go there), then left to settle.
+	protected static TrapItemMono PlaceTrap(Vector3 near)
+	{
+		var player = Singleton<PlayerController>.instance.transform;
+		Program.Run("key Alpha6");
+		Engine.Run(1f);
+		var placer = Object.FindObjectOfType<ItemPlacerStats>();
+		foreach (var spot in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right }.Select(d => player.position + d)
+			.OrderBy(p => Vector3.Distance(p, near)))
+		{
+			var at = Camera.main.WorldToScreenPoint(spot);
+			Engine.SetMousePosition(at.x, at.y);
+			Engine.Run(0.3f);
+			if (placer.CanPlace() == ItemPlacerStatsPlacingStatusType.CanPlace)
+				break;
+		}
+		Engine.PressKey(KeyCode.Mouse0);
+		Engine.Run(2.5f);
+		return TrapItem.AllTraps.Last();
+	}
+
 	// Back at the van: the trunk opens with the inventory key and its Retreat button ends the mission.
 	protected static void Retreat()
 	{

@@ -16,22 +16,8 @@ public class TrapTests : PlayTest
 		var player = Singleton<PlayerController>.instance.transform;
 		var spider = Enemy.allEnemies.OrderBy(e => Vector3.Distance(e.transform.position, player.position)).First();
 		WalkUpTo(spider.transform, 2.5f, 0.1f);
-		Program.Run("key Alpha6");
-		Engine.Run(1f);
-		// The silhouette shows where the trap may go; the mouse tries the spots around the player, nearest the spiderling first.
-		var placer = Object.FindObjectOfType<ItemPlacerStats>();
-		foreach (var spot in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right }.Select(d => player.position + d)
-			.OrderBy(p => Vector3.Distance(p, spider.transform.position)))
-		{
-			var at = Camera.main.WorldToScreenPoint(spot);
-			Engine.SetMousePosition(at.x, at.y);
-			Engine.Run(0.3f);
-			if (placer.CanPlace() == ItemPlacerStatsPlacingStatusType.CanPlace)
-				break;
-		}
-		Engine.PressKey(KeyCode.Mouse0);
-		Engine.Run(2f);
-		var trap = TrapItem.AllTraps.Single();
+		var trap = PlaceTrap(spider.transform.position);
+		Assert.Single(TrapItem.AllTraps);
 		Assert.False(trap.hasBeenActivated);
 		Assert.Equal(30f, (float)Kit.Get(spider, "health"));
 

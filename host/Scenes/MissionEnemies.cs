@@ -79,12 +79,12 @@ public static class MissionEnemies
 		blackboard.AddVariable("MovementSpeed", speed);
 		blackboard.AddVariable("RotationSpeed", 360f);
 		Kit.Path(go.transform, "RemoveOnDeath");
-		// The joints root: a solid body on the joints' layer, which traps catch.
+		// The joints root: a solid body on the joints' layer, which traps catch, inside the body that shots hit.
 		var joints = Kit.Path(go.transform, "Root/COG");
 		joints.layer = LayerMask.NameToLayer(Layers.EnemyJoints);
 		var box = joints.AddComponent<BoxCollider>();
 		box.center = new Vector3(0f, height / 2f, 0f);
-		box.size = new Vector3(radius * 2f, height, radius * 2f);
+		box.size = new Vector3(radius, height * 0.8f, radius);
 		joints.AddComponent<Rigidbody>().isKinematic = true;
 		Kit.Path(go.transform, "body").AddComponent<SkinnedMeshRenderer>();
 
