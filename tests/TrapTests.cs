@@ -13,6 +13,9 @@ public class TrapTests : PlayTest
 	{
 		Random.InitState(7);
 		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, "trap_gas_canister");
+		// God mode (dev panel C) keeps an outside ghoul from ending the walk.
+		DevPanel();
+		Program.Run("key C");
 		var player = Singleton<PlayerController>.instance.transform;
 		var spider = Enemy.allEnemies.OrderBy(e => Vector3.Distance(e.transform.position, player.position)).First();
 		WalkUpTo(spider.transform, 2.5f, 0.1f);
