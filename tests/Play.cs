@@ -190,13 +190,24 @@ public abstract class PlayTest : GameHarness
 	// New game, the scouting unlock bought (and what prepare adds), a scouting offer picked on the board and started.
 	protected void StartScoutingJob(System.Action prepare = null)
 	{
+		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, prepare);
+	}
+
+	// New game, the job kind's unlock and the black market items of those ids bought (and what prepare adds), the first
+	// offer of that kind on the board (whose mission passes pick, if given) picked and started.
+	protected void StartJob(JobSelectionMissionType kind, FakeItemType unlock, System.Func<MissionControllerConfig, bool> pick = null,
+		System.Action prepare = null, params string[] items)
+	{
 		StartGame();
 		NewGame();
 		Player.cheatModeEnabled = true;
 		prepare?.Invoke();
-		Data.BoughtItem(BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == FakeItemType.ScoutingJobsUnlock));
+		Data.BoughtItem(BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == unlock));
+		foreach (var id in items)
+			Data.BoughtItem(BlackMarketStoreItemConfigs.so.allStoreItems.First(x => x.itemStats.id == id));
 		var board = Singleton<JobSelectionController>.instance;
-		Click(board.jobSelectionLocationController.missions.First(x => x.gameObject.activeInHierarchy && x.jobSelectionMissionType == JobSelectionMissionType.Scouting));
+		Click(board.jobSelectionLocationController.missions.First(x => x.gameObject.activeInHierarchy && x.jobSelectionMissionType == kind
+			&& (pick == null || pick(x.missionConfig))));
 		Click(board.missionStartButton);
 		Engine.Run(15f);
 		Assert.True(MainMenuController.IsInMission());
@@ -235,14 +246,36 @@ public abstract class PlayTest : GameHarness
 	}
 
 	// Steps toward a point, along the axis it is farther on, until within that distance of it.
-	protected static void WalkTo(Vector3 to, float within)
+	protected static void WalkTo(Vector3 to, float within, float step = 0.2f)
 	{
 		var player = Singleton<PlayerController>.instance.transform;
-		for (int step = 0; step < 100 && Vector3.Distance(player.position, to) > within; step++)
+		for (int i = 0; i < 100 && Vector3.Distance(player.position, to) > within; step++)
 		{
 			var way = to - player.position;
-			Walk(Mathf.Abs(way.x) > Mathf.Abs(way.z) ? (way.x > 0 ? KeyCode.D : KeyCode.A) : (way.z > 0 ? KeyCode.W : KeyCode.S), 0.2f);
+			Walk(Mathf.Abs(way.x) > Mathf.Abs(way.z) ? (way.x > 0 ? KeyCode.D : KeyCode.A) : (way.z > 0 ? KeyCode.W : KeyCode.S), step);
 		}
+	}
+
+	// The trap in slot 6 taken in hand and set down on a free spot of floor next to the player (the mouse tries the
+	// spots around the player, nearest `near` first, until the silhouette shows it may go there), then left to settle.
+	protected static TrapItemMono PlaceTrap(Vector3 near)
+	{
+		var player = Singleton<PlayerController>.instance.transform;
+		Program.Run("key Alpha6");
+		Engine.Run(1f);
+		var placer = Object.FindObjectOfType<ItemPlacerStats>();
+		foreach (var spot in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right }.Select(d => player.position + d)
+			.OrderBy(p => Vector3.Distance(p, near)))
+		{
+			var at = Camera.main.WorldToScreenPoint(spot);
+			Engine.SetMousePosition(at.x, at.y);
+			Engine.Run(0.3f);
+			if (placer.CanPlace() == ItemPlacerStatsPlacingStatusType.CanPlace)
+				break;
+		}
+		Engine.PressKey(KeyCode.Mouse0);
+		Engine.Run(2.5f);
+		return TrapItem.AllTraps.Last();
 	}
 
 	// Back at the van: the trunk opens with the inventory key and its Retreat button ends the mission.

@@ -23,6 +23,7 @@ public static class MissionScene
 		MissionItemModels.Register();
 		MissionEnemies.Register();
 		MissionHouse.Register();
+		MissionTraps.Register();
 		MissionPlayer.RegisterClips();
 	}
 
@@ -51,6 +52,7 @@ public static class MissionScene
 		MissionUI.Build();
 		Van();
 		MissionHouse.Build();
+		MissionTraps.Build();
 		// Loaded from the menu, or played on its own in the editor.
 		if (GameController.IsCurrentScene(SceneName.Tutorial1))
 			MissionTutorial.Build();
