@@ -83,9 +83,11 @@ public static class DevArtScene
 		foreach (var name in new[] { "flashlight bounce (thermal)", "PlayerThermalBounce" })
 			Obj(name, true, lights, typeof(Light)).GetComponent<Light>().enabled = false;
 		Obj("TorchLight", true, lights, typeof(Light));
-		// Its animation events: the third is the footstep.
-		var events = player.gameObject.AddComponent<PlayerEventController>();
-		events.genericEvents = new MyEventData[3];
+		// Its animation events: the third is the footstep; the player's own (the roll) follow.
+		var events = player.GetComponent<PlayerEventController>();
+		var own = events.genericEvents;
+		events.genericEvents = new MyEventData[3 + own.Length];
+		own.CopyTo(events.genericEvents, 3);
 		for (int i = 0; i < 3; i++)
 			events.genericEvents[i] = new MyEventData { name = "event" + i, myEvent = Kit.Asset<MyEvent>("event" + i),
 				audioEvents = new List<MyAudioEventData> { Kit.Sound("footstep" + i) }, spawnEvents = new List<MySpawnEventData>() };

@@ -53,10 +53,13 @@ public static class DevScenes
 
 	// The mission scene as the developer scenes hold it: no drive-in, difficulty window, ghast, clues or
 	// spawned enemies; the player starts with a gun and a sidearm, the trunk holds the other two and ammo; the
-	// level's rooms are laid out in the scene (not generated): one around the player.
+	// level's rooms are laid out in the scene (not generated): the first house layout under the level, and a room
+	// area around the player.
 	public static void TestMission()
 	{
 		MissionScene.Build();
+		Object.Instantiate(Resources.Load<GameObject>("Procedural/House/Layouts/Final/house_layout_single_1"),
+			GameObject.FindGameObjectWithTag(Tags.Level).transform);
 		var game = Object.FindObjectOfType<GameController>();
 		game.DisableDrivingIntoMission = true;
 		game.DisableDifficultySelection = true;
