@@ -65,16 +65,18 @@ public class ShopTests : PlayTest
 		Click(Market.backButton);
 		Engine.Run(Singleton<JobSelectionController>.instance.delayBetweenLocations + 1f);
 		DriveTo(x => x.blackMarketLocationGo);
-		var unlock = BlackMarketStoreItemConfigs.so.fakeItems.First(x => ((FakeItemStats)x.itemStats).fakeItemType == FakeItemType.ScoutingJobsUnlock);
+		// Another hotspot's row: a second torch (skipping the tutorials hands over the scouting unlock, so that is owned).
+		var torch = BlackMarketStoreItemConfigs.so.allStoreItems.First(x => x.itemStats.itemType == ItemType.Torch);
+		int torches = Player.items.Count(x => x.itemStats == torch.itemStats);
 		int gold = Player.gold;
 
-		ClickStoreRow(unlock.itemStats);
+		ClickStoreRow(torch.itemStats);
 		var titles = Market.tabTitlePrefab.transform.parent.Cast<Transform>().Where(x => x.gameObject.activeSelf && x.name == Market.tabTitlePrefab.name + "(Clone)");
-		Assert.Equal(Market.hotspotData.First(h => h.tabsData.Any(t => t.tab.itemTypes.Contains(ItemType.FakeItem))).tabsData.Select(t => t.name),
+		Assert.Equal(Market.hotspotData.First(h => h.tabsData.Any(t => t.tab.itemTypes.Contains(ItemType.Torch))).tabsData.Select(t => t.name),
 			titles.Select(x => x.Find("Name").GetComponent<UnityEngine.UI.Text>().text));
 		Click(Market.itemStatsWindow.buyButton);
-		Assert.Equal(gold - unlock.cost, Player.gold);
-		Assert.True(Data.HasFakeItem(FakeItemType.ScoutingJobsUnlock));
+		Assert.Equal(gold - torch.cost, Player.gold);
+		Assert.Equal(torches + 1, Player.items.Count(x => x.itemStats == torch.itemStats));
 	}
 
 	// The store offers no Buy for what the player can't have yet: the level first, then the cash, and
