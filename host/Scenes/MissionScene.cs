@@ -66,16 +66,17 @@ public static class MissionScene
 		c.outsideEnemyMinionSpawnCounts.Add(new EnemyMinionSpawnCount { minionType = EnemyMinionType.Ghoul, count = new IntRange(1, 1), packSize = new IntRange(1, 1) });
 	}
 
-	// The camera rig: the controller moves the rig, its final camera under pitch/zoom holds the camera,
+	// The camera rig: the controller moves the rig, its final camera under pitch/zoom holds the camera and its shake,
 	// the blur camera, the insanity effect and the effect cameras it switches.
 	static void Camera()
 	{
 		var rig = new GameObject("CameraController");
-		rig.AddComponent<CameraShake>();
 		var zoom = Kit.Path(rig.transform, "pitch/zoom").transform;
 		zoom.localPosition = new Vector3(0f, 12f, -8f);
 		zoom.localEulerAngles = new Vector3(55f, 0f, 0f);
 		var properties = Kit.Add<CameraControllerProperties>(zoom, "FinalCamera");
+		// The shake moves the camera's parent (it overwrites that object's local x and y, so not the rig that follows).
+		properties.gameObject.AddComponent<CameraShake>();
 		var camera = Kit.Add<UnityEngine.Camera>(properties.transform, "camera");
 		camera.tag = "MainCamera";
 		Kit.Add<UnityEngine.Camera>(properties.transform, "Camera Blur").enabled = false;
