@@ -43,8 +43,8 @@ public class HouseTests : PlayTest
 	[Fact]
 	public void ATrapBoxInTheHouseIsOpenedSetAndLoadsTheTrap()
 	{
-		// The first layout, as authored (the generator turns the house at random).
-		Random.InitState(1);
+		// The first layout, as authored (the generator turns the house at random; this seed keeps it).
+		Random.InitState(18);
 		var trap = Resources.Load<TrapStats>("Config/Items/Traps/Trap_SpectralProjector");
 		StartScoutingJob(() =>
 		{
@@ -94,6 +94,8 @@ public class HouseTests : PlayTest
 
 	static void MouseOver(GameObject go)
 	{
+		// The camera follows the player: the mouse goes where the object shows once the view has caught up.
+		Engine.Run(1f);
 		var at = Camera.main.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
 		Engine.SetMousePosition(at.x, at.y);
 		Engine.Run(0.2f);
