@@ -14,10 +14,13 @@ public class MissionPlayTests : PlayTest
 	{
 		StartScoutingJob();
 		var start = PlayerAt.position;
+		// A roll forward, into the open yard beside the van.
+		Engine.HoldKey(KeyCode.W);
 		Program.Run("key Space");
+		Engine.ReleaseKey(KeyCode.W);
 		Engine.Run(1f);
 		var rolled = PlayerAt.position;
-		Assert.InRange(Vector3.Distance(start, rolled), 3f, 5f);
+		Assert.InRange(rolled.z - start.z, 3.5f, 6f);
 		Walk(KeyCode.D, 0.5f);
 		Assert.True(PlayerAt.position.x - rolled.x > 1.5f);
 	}
