@@ -429,7 +429,7 @@ public class PlayerAnimationController : MonoBehaviour
 
         ForceUpdateAnimator();
 
-        Singleton<PlayerController>.instance.CanControl();
+        Singleton<PlayerController>.instance.CanControl(true);
     }
 
     /// <summary>

@@ -4,8 +4,8 @@ using UnityStandIn;
 using Xunit;
 
 // J13: the tutorials after the first mission: the second tutorial's checklist across the bar, the dealer, the
-// safehouse and back to Banjo, the combat job from the board with its checklist, and Banjo closing the tutorials
-// with their quests and the scouting unlock in the save.
+// safehouse and back to Banjo, the combat job from the board with its checklist to its end in the shadow room (death,
+// waking in the safehouse), and Banjo closing the tutorials with their quests and the scouting unlock in the save.
 public class TutorialTests : PlayTest
 {
 	static QuestConfigs q { get { return QuestConfigs.so; } }
@@ -86,12 +86,40 @@ public class TutorialTests : PlayTest
 		Engine.Run(3f);
 		Assert.Equal("Shoot", Checklist.titleText.text);
 
-		// The house's end (the shadow room) is not built: back at the van, the menu's dev button gives the quest's objective.
-		Retreat();
+		Engine.HoldKey(KeyCode.Mouse1);
+		Engine.Run(0.5f);
+		Program.Run("key Mouse0");
+		Engine.ReleaseKey(KeyCode.Mouse1);
+		Engine.Run(3f);
+		Assert.Equal("Fight", Checklist.titleText.text);
+		// The dev panel's P kills every other spiderling still alive.
+		DevPanel();
+		for (int i = 0; i < 3; i++)
+			Program.Run("key P");
+		Program.Run("key Space");
+		Engine.Run(3f);
+		Assert.Equal("Doors", Checklist.titleText.text);
+		// The house's doors nearest the entrance first: a plain one kicked open, then the creaking door, which pulls the
+		// player into the shadow room.
+		var entrance = Object.FindObjectsOfType<ProceduralRoom>().Single(x => x.roomType == ProceduralRoomType.Entrance).transform.TransformPoint(1.75f, 0f, 1.75f);
+		var doors = Object.FindObjectsOfType<DoorObject>().OrderBy(x => Vector3.Distance(x.transform.position, entrance)).ToList();
+		var creaking = doors.Single(x => x.IsCreakingDoor());
+		Kick(doors.First(x => x != creaking), entrance);
+		Engine.Run(3f);
+		Assert.Equal("The house", Checklist.titleText.text);
+		Kick(creaking, entrance);
+		Engine.Run(2f);
+		Assert.True(Singleton<PlayerController>.instance.IsInShadowRoom());
+		for (int i = 0; i < 4; i++)
+		{
+			Engine.Run(1f);
+			Program.Run("key P");
+		}
+		Engine.Run(5f);
+		Assert.True(Singleton<SafeHouseController>.instance.IsShowing());
 		Click(Summary.continueButton);
-		Program.Run("key F9");
-		UIHost.PressGuiButton("Complete current quest");
-		Engine.Run(1f);
+		Click(Singleton<SafeHouseController>.instance.backButton);
+		Engine.Run(2f);
 		DriveTo(x => x.barLocationGo);
 		Click(bar.hotspotHunter);
 		EndTalk();
@@ -103,6 +131,23 @@ public class TutorialTests : PlayTest
 			x => Assert.True(Data.HasCompletedQuest(x), x.id));
 		Assert.True(Data.HasFakeItem(FakeItemType.ScoutingJobsUnlock));
 		Assert.Equal(gold, Player.gold);
+	}
+
+	// With the gun drawn, a click on a door in reach kicks it. (The player is set down in front of the door, on the
+	// side toward the entrance, rather than walked round the walls.)
+	static void Kick(DoorObject door, Vector3 entrance)
+	{
+		var player = Singleton<PlayerController>.instance;
+		var body = player.GetComponent<CharacterController>();
+		body.enabled = false;
+		player.transform.position = new[] { 1.2f, -1.2f }.Select(x => door.transform.position + door.transform.forward * x).OrderBy(x => Vector3.Distance(x, entrance)).First();
+		body.enabled = true;
+		Engine.Run(0.5f);
+		var at = Camera.main.WorldToScreenPoint(door.doorTransform.GetComponent<Collider>().bounds.center);
+		Engine.SetMousePosition(at.x, at.y);
+		Engine.Run(0.2f);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
 	}
 
 	// Each line read on, the last answer taken, until the talk ends.

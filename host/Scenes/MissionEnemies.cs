@@ -67,7 +67,7 @@ public static class MissionEnemies
 		body.height = height;
 		body.center = new Vector3(0f, height / 2f, 0f);
 		go.AddComponent<Animator>();
-		go.AddComponent<Pathfinding.Seeker>();
+		go.AddComponent<Seeker>();
 		var path = go.AddComponent<EnemyAIPath>();
 		path.speed = speed;
 		var events = go.AddComponent<GenericEventController>();

@@ -81,6 +81,12 @@ public static class MissionPlayer
 		var clips = new List<AnimationClip>();
 		foreach (var clip in Clips)
 			clips.Add(Resources.Load<AnimationClip>("Animations/Player/" + clip.name));
+		// The door kick, the state the defensive loop's State value leads to: its clip calls the animation controller
+		// back as it starts, as the foot meets the door and as it ends.
+		clips.Add(new AnimationClip { name = "kickDoor", length = 0.5f, events = new[] {
+			new AnimationEvent { time = 0f, functionName = "BeganKickDoor" }, new AnimationEvent { time = 0.2f, functionName = "DidKickDoor" },
+			new AnimationEvent { time = 0.5f, functionName = "EndKickDoor" } } });
+		animator.runtimeAnimatorController.integerStates["State=" + (int)PlayerAnimationControllerStates.DefensiveInteractionLoop] = "kickDoor";
 		animator.runtimeAnimatorController.animationClips = clips.ToArray();
 		// The roll state plays the dodge clip at the speed the animation controller sets.
 		animator.runtimeAnimatorController.stateClips["Roll"] = "dodgeAction";
@@ -143,6 +149,12 @@ public static class MissionPlayer
 		var bounce = Kit.Add<Light>(flashlight.transform, "flashlight bounce");
 		main.intensity = 2f;
 		main.range = 12f;
+		// Its flicker, off until a hazard starts it, takes the lights' intensities as it wakes.
+		flashlight.SetActive(false);
+		var torchFlicker = flashlight.AddComponent<TorchFlicker>();
+		torchFlicker.lights = new List<Light> { main, bounce };
+		torchFlicker.enabled = false;
+		flashlight.SetActive(true);
 		var fader = flashlight.AddComponent<FlashlightFader>();
 		fader.lights = new List<Light> { main, bounce };
 
@@ -169,6 +181,7 @@ public static class MissionPlayer
 		controller.nightVisionGo = nightVision;
 		controller.flashlightMainLight = main;
 		controller.torchFader = fader;
+		controller.torchFlicker = torchFlicker;
 		Kit.Fill(controller);
 	}
 }

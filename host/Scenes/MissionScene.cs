@@ -22,6 +22,7 @@ public static class MissionScene
 		MissionPrefabs.Register();
 		MissionItemModels.Register();
 		MissionEnemies.Register();
+		MissionShadowRoom.Register();
 		MissionHouse.Register();
 		MissionPlayer.RegisterClips();
 	}

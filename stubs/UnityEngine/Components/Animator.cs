@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator and its kin (AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController, AnimationClip, AnimationEvent, AnimatorUpdateMode, StateMachineBehaviour): no clip is sampled; the animator keeps its parameters, layer weights and the state each layer was told to play, and Update (run by the player loop after the scripts' Update) advances that state's time and raises the events of its clip that it passes.
+// Stand-in for UnityEngine.Animator and its kin (AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController, AnimationClip, AnimationEvent, AnimatorUpdateMode, StateMachineBehaviour): no clip is sampled; the animator keeps its parameters, layer weights and the state each layer was told to play (or an integer parameter's transition leads to), and Update (run by the player loop after the scripts' Update) advances that state's time and raises the events of its clip that it passes.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -87,6 +87,10 @@ namespace UnityEngine
 		/// and the float parameter that multiplies a state's speed.</summary>
 		public Dictionary<string, string> stateClips { get; } = new Dictionary<string, string>();
 		public Dictionary<string, string> stateSpeedParameters { get; } = new Dictionary<string, string>();
+
+		/// <summary>The stand-in's own: the state its transition goes to when an integer parameter takes a value
+		/// (key "State=4"), played on the base layer.</summary>
+		public Dictionary<string, string> integerStates { get; } = new Dictionary<string, string>();
 	}
 
 	/// <summary>A script an Animator state runs. The stand-in's Animator has no state machine and calls none of these.</summary>
@@ -126,7 +130,13 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
 		public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
 
-		public void SetInteger(string name, int value) { m_Ints[name] = value; }
+		public void SetInteger(string name, int value)
+		{
+			string state;
+			if (GetInteger(name) != value && runtimeAnimatorController != null && runtimeAnimatorController.integerStates.TryGetValue(name + "=" + value, out state))
+				Play(state, 0);
+			m_Ints[name] = value;
+		}
 		public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
 
 		public void SetBool(string name, bool value) { m_Bools[name] = value; }
