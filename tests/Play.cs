@@ -249,7 +249,7 @@ public abstract class PlayTest : GameHarness
 	protected static void WalkTo(Vector3 to, float within, float step = 0.2f)
 	{
 		var player = Singleton<PlayerController>.instance.transform;
-		for (int i = 0; i < 100 && Vector3.Distance(player.position, to) > within; step++)
+		for (int i = 0; i < 100 && Vector3.Distance(player.position, to) > within; i++)
 		{
 			var way = to - player.position;
 			Walk(Mathf.Abs(way.x) > Mathf.Abs(way.z) ? (way.x > 0 ? KeyCode.D : KeyCode.A) : (way.z > 0 ? KeyCode.W : KeyCode.S), step);
