@@ -92,9 +92,9 @@ public class TutorialTests : PlayTest
 		Engine.ReleaseKey(KeyCode.Mouse1);
 		Engine.Run(3f);
 		Assert.Equal("Fight", Checklist.titleText.text);
-		// The dev panel's P kills every other spiderling still alive.
+		// The dev panel's P kills every other spiderling still alive: the house's all killed.
 		DevPanel();
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < 6; i++)
 			Program.Run("key P");
 		Program.Run("key Space");
 		Engine.Run(3f);
@@ -110,7 +110,7 @@ public class TutorialTests : PlayTest
 		Kick(creaking, entrance);
 		Engine.Run(2f);
 		Assert.True(Singleton<PlayerController>.instance.IsInShadowRoom());
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < 10 && MainMenuController.IsInMission(); i++)
 		{
 			Engine.Run(1f);
 			Program.Run("key P");
@@ -142,12 +142,17 @@ public class TutorialTests : PlayTest
 		body.enabled = false;
 		player.transform.position = new[] { 1.2f, -1.2f }.Select(x => door.transform.position + door.transform.forward * x).OrderBy(x => Vector3.Distance(x, entrance)).First();
 		body.enabled = true;
-		Engine.Run(0.5f);
+		// The camera catches up.
+		Engine.Run(3f);
 		var at = Camera.main.WorldToScreenPoint(door.doorTransform.GetComponent<Collider>().bounds.center);
 		Engine.SetMousePosition(at.x, at.y);
 		Engine.Run(0.2f);
-		Program.Run("key Mouse0");
-		Engine.Run(1f);
+		// A second click in case the first came while the player could not act.
+		for (int i = 0; i < 2; i++)
+		{
+			Program.Run("key Mouse0");
+			Engine.Run(1f);
+		}
 	}
 
 	// Each line read on, the last answer taken, until the talk ends.
