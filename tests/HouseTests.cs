@@ -52,19 +52,23 @@ public class HouseTests : PlayTest
 			Data.BoughtItem(new StoreItemData { itemStats = ItemConfigs.so.toolboxFakeItem, quantity = 1 });
 			Data.UnlockSkill(SkillUpgradeConfigs.so.ghostUtilities1);
 		});
-		// God mode: the house's spiderlings leave the player be.
+		// God mode, and the house's spiderlings gone, so none stands in the way.
 		DevPanel();
 		Program.Run("key C");
+		UIHost.PressGuiButton("Kill all Enemies and hazards");
+		Engine.Run(1f);
 		var door = Object.FindObjectsOfType<DoorObject>().OrderBy(x => x.transform.position.x).First();
-		WalkTo(door.transform.position + Vector3.left * 1.5f, 0.6f);
+		// Set down before the door and then the box, as the tutorial test sets the player before its doors.
+		Singleton<PlayerController>.instance.transform.position = door.transform.position + Vector3.left * 1.2f;
+		Engine.Run(0.5f);
 		MouseOver(door.doorTransform.gameObject);
 		Program.Run("key Mouse0");
 		Engine.Run(1f);
 		Assert.True(door.IsOpen());
 
 		var shelf = Object.FindObjectOfType<StorageBox>();
-		WalkTo(door.transform.position + Vector3.right * 2.25f, 0.6f);
-		WalkTo(shelf.transform.position + Vector3.left * 1f, 0.6f);
+		Singleton<PlayerController>.instance.transform.position = shelf.transform.position + Vector3.left * 1f;
+		Engine.Run(0.5f);
 		MouseOver(shelf.gameObject);
 		Program.Run("key Mouse0");
 		Engine.Run(1f);

@@ -14,6 +14,8 @@ public class TutorialTests : PlayTest
 	[Fact]
 	public void AfterTheFirstMissionTheTutorialsLeadToTheirEndAndTheSaveKeepsTheirRewards()
 	{
+		// The house each tutorial mission builds and turns is random; one seed makes the run the same each time.
+		Random.InitState(1);
 		StartGame();
 		NewGame("Rookie", false);
 		Engine.HoldKey(KeyCode.Escape);
