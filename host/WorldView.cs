@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 // What the camera shows a console player in a mission, for `show`: each world object a player sees (the player, enemies, the
-// boss, doors, furniture, corpses, the van, dropped items, signs the blacklight reveals) with its screen position in
+// boss, doors, furniture, corpses, a person to talk to, the van, dropped items, signs the blacklight reveals) with its screen position in
 // the coordinates `mouse X Y` takes, its distance from the player and whether a wall stands between; then what the equipped gadgets read (the
 // EMF needle and lamps, the parabolic mic's wave, the thermal scanner's snow and the breath hint). An object the
 // game hides (inactive, renderers off, off screen) is not listed.
@@ -48,6 +48,8 @@ public static class WorldView
 				yield return ("furniture", collider.gameObject);
 		foreach (var corpse in Object.FindObjectsOfType<Corpse>())
 			yield return ("corpse", corpse.gameObject);
+		foreach (var person in Object.FindObjectsOfType<TutorialDialogueTrigger>().Select(x => x.transform.parent.gameObject).Distinct())
+			yield return ("person", person);
 		var van = GameObject.FindGameObjectWithTag(Tags.CarInventory);
 		if (van != null)
 			yield return ("van", van);

@@ -95,4 +95,25 @@ public class ConversationTests : PlayTest
 		Assert.True(Data.HasFakeItem(FakeItemType.BlackmarketStoreUnlock1));
 		Assert.Equal(0, Player.gold);
 	}
+
+	[Fact]
+	public void BanjoAtTheVanTalksInTheFirstMissionAndHandsBackControlAndTheNextPage()
+	{
+		StartGame();
+		NewGameIntoTheFirstMission();
+		Walk(KeyCode.W, 0.5f);
+		Engine.Run(3f);
+		var checklist = Singleton<TutorialChecklistController>.instance;
+		Assert.Equal("Meet Banjo", checklist.titleText.text);
+
+		var banjo = GameObject.Find("Banjo").GetComponentInChildren<TutorialDialogueTrigger>().dialogue;
+		var player = Singleton<PlayerController>.instance;
+		WalkTo(GameObject.Find("Banjo").transform.position, 1f);
+		Assert.True(banjo.isRunning);
+		Assert.False(player.CanControl());
+		ReadOn(banjo);
+		Engine.Run(1f);
+		Assert.True(player.CanControl() && player.CanToggleMenus() && !player.IsShowingUiWindow());
+		Assert.Equal("Investigate the house", checklist.titleText.text);
+	}
 }

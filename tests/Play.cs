@@ -163,6 +163,16 @@ public abstract class PlayTest : GameHarness
 	}
 
 	// From the overworld, clicks a location (the bar, the safehouse, the black market) and waits out the drive.
+	// A new game that plays the tutorials: the intro cutscene skipped (Escape held), into the first tutorial mission.
+	protected void NewGameIntoTheFirstMission()
+	{
+		NewGame("Rookie", false);
+		Engine.HoldKey(KeyCode.Escape);
+		Engine.Run(2f);
+		Engine.ReleaseKey(KeyCode.Escape);
+		Engine.Run(15f);
+	}
+
 	protected static void DriveTo(System.Func<JobSelectionLocationController, GameObject> location)
 	{
 		var overworld = Singleton<JobSelectionController>.instance;

@@ -17,11 +17,7 @@ public class TutorialTests : PlayTest
 		// The house each tutorial mission builds and turns is random; one seed makes the run the same each time.
 		Random.InitState(1);
 		StartGame();
-		NewGame("Rookie", false);
-		Engine.HoldKey(KeyCode.Escape);
-		Engine.Run(2f);
-		Engine.ReleaseKey(KeyCode.Escape);
-		Engine.Run(15f);
+		NewGameIntoTheFirstMission();
 		Assert.Equal(SceneName.Tutorial1, GameController.LoadedSceneName);
 		// The first mission as its dev keys play it: a step (its quest begins), two signs collected, the mission done.
 		Walk(KeyCode.W, 0.5f);

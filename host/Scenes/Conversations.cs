@@ -142,6 +142,24 @@ public static class Conversations
 		Build(c.banjoDialogueTree, Call(Say(banjo, "Banjo here. Come see me at the bar.")));
 	}
 
+	// Banjo at the van in the first mission: the talk before the house (Tutorial1_Dialogue1) and the one after the
+	// body (Tutorial1_Dialogue2). The trigger took the player's control and menus; each talk hands them back and
+	// shows the checklist's next page.
+	public static void Tutorial1(DialogueTreeController first, DialogueTreeController second)
+	{
+		var banjo = Actor(first, NPCPeople.Banjo);
+		Build(first, N(Say(banjo, "Someone called in screams from this house. Nobody's answered the door since."),
+			Say(banjo, "Take the EMF reader in and see what's been here.")).Concat(BackToPlay()).ToArray());
+		Build(second, N(Say(banjo, "That's a body, all right. Whatever did it left signs."),
+			Say(banjo, "Let's work out what it was from your journal.")).Concat(BackToPlay()).ToArray());
+	}
+
+	static Node[] BackToPlay()
+	{
+		return N(Do(new DialogueInGameCanControlPlayer { state = true }), Do(new DialogueInGameCanToggleMenus { state = true }),
+			Do(new DialogueInGameIsShowingUiWindow { state = false }), Do(new DialogueInGameAdvanceAndShowNextChecklist()));
+	}
+
 	// Redback's call about the house he wants cleared (SafeHouseController.CheckForAutomatedDialogue rings it).
 	static Node[] RedbackCall(IDialogueActor redback)
 	{

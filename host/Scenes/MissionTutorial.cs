@@ -1,6 +1,7 @@
 // Scene "Tutorial1" on top of the mission scene (MissionScene.Build calls this): what the first tutorial's scene held on top: the
 // checklist window (TutorialChecklistController with its pages of tasks, the task row it clones), the trigger
-// area at the bloody corpse in the bedroom (its collider switched on with its page), and the objects the last page
+// area at the bloody corpse in the bedroom (its collider switched on with its page), Banjo's two talks behind the van
+// (TutorialDialogueTrigger areas switched on by their pages), and the objects the last page
 // switches on when done (complete the tutorial quest, begin the next, free the van's retreat button).
 using System.Collections.Generic;
 using UnityEngine;
@@ -43,6 +44,32 @@ public static class MissionTutorial
 			new TutorialColliderActivatorContainer { collider = area, state = true },
 		};
 
+		// Banjo waits behind the van: the page that sends the player to him switches on the first talk's area, the one
+		// after the body the second's. Each talk shows the next page itself.
+		var banjo = new GameObject("Banjo");
+		banjo.transform.position = new Vector3(-6f, 0f, 0f);
+		var talks = new TutorialDialogueTrigger[2];
+		var talkShown = new GameObject[2];
+		for (int i = 0; i < 2; i++)
+		{
+			var talk = Kit.Path(banjo.transform, "Talk" + (i + 1));
+			var talkArea = talk.AddComponent<BoxCollider>();
+			talkArea.isTrigger = true;
+			talkArea.center = new Vector3(0f, 1f, 0f);
+			talkArea.size = new Vector3(3f, 2f, 2f);
+			talkArea.enabled = false;
+			talks[i] = talk.AddComponent<TutorialDialogueTrigger>();
+			talks[i].triggerType = i == 0 ? TutorialDialogueTriggerType.Tutorial1_Dialogue1 : TutorialDialogueTriggerType.Tutorial1_Dialogue2;
+			talks[i].dialogue = talk.AddComponent<NodeCanvas.DialogueTrees.DialogueTreeController>();
+			talkShown[i] = new GameObject("TutorialTalk" + (i + 1));
+			talkShown[i].SetActive(false);
+			talkShown[i].AddComponent<TutorialColliderActivator>().colliders = new List<TutorialColliderActivatorContainer>
+			{
+				new TutorialColliderActivatorContainer { collider = talkArea, state = true },
+			};
+		}
+		Conversations.Tutorial1(talks[0].dialogue, talks[1].dialogue);
+
 		var checklist = Checklist(Kit.Path(canvas, "TutorialChecklist"));
 		checklist.tutorialId = 1;
 		checklist.dialogueController = Object.FindObjectOfType<DialogueController>();
@@ -50,12 +77,14 @@ public static class MissionTutorial
 		{
 			Page("Get your bearings", 3f, null, null,
 				(TutorialChecklistType.Tutorial1_MoveYourPlayer, "Move around [WASD]")),
+			Talk("Meet Banjo", talkShown[0], TutorialChecklistType.Tutorial1_TalkToBanjo1, "Talk to Banjo behind the van"),
 			Page("Investigate the house", 0f, null, null,
 				(TutorialChecklistType.Tutorial1_GoIntoHouse, "Go into the house"),
 				(TutorialChecklistType.Tutorial1_EquipEmfGadget, "Equip your EMF reader"),
 				(TutorialChecklistType.Tutorial1_UseEmfGadget, "Find a clue with the EMF reader")),
 			Page("Find the victim", 0f, corpsePageShown, null,
 				(TutorialChecklistType.Tutorial1_FindBloodyCorpse, "Find the bloody corpse")),
+			Talk("Report back", talkShown[1], TutorialChecklistType.Tutorial1_HeadBackToVan1, "Head back to Banjo at the van"),
 			Page("Study the clues", 0f, null, end,
 				(TutorialChecklistType.Tutorial1_ToggleJournal, "Open your journal [J]"),
 				(TutorialChecklistType.Tutorial1_DragItemsToJournalSlots, "Drag a clue into a journal slot"),
@@ -96,6 +125,14 @@ public static class MissionTutorial
 		// The tutorial's set clue, so its journal deduction has a known answer.
 		if (stats != null)
 			forced.overrideClueStats = new List<ClueStats> { Resources.Load<ClueStats>(stats) };
+	}
+
+	// A page done by starting a talk; the talk, not the page, moves the checklist on.
+	static TutorialChecklistContainer Talk(string title, GameObject shown, TutorialChecklistType type, string text)
+	{
+		var page = Page(title, 0f, shown, null, (type, text));
+		page.continuesToNextChecklist = false;
+		return page;
 	}
 
 	// One page of the checklist; the last item switches on `done` when completed.
