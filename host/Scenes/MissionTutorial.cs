@@ -47,7 +47,7 @@ public static class MissionTutorial
 		// Banjo waits behind the van: the page that sends the player to him switches on the first talk's area, the one
 		// after the body the second's. Each talk shows the next page itself.
 		var banjo = new GameObject("Banjo");
-		banjo.transform.position = new Vector3(-6f, 0f, 0f);
+		banjo.transform.position = new Vector3(-4.5f, 0f, 0.5f);
 		var talks = new TutorialDialogueTrigger[2];
 		var talkShown = new GameObject[2];
 		for (int i = 0; i < 2; i++)
