@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J25/J29 played from the console: the roll ends by its clip's event and the player walks on; the EMF needle
+// J25/J29 played from the console: the roll ends by its clip's event and the player walks on; walking raises the
+// walk clip's footsteps, which play the ground's footstep sound; the EMF needle
 // that `show` reads rises as the player nears a clue; a message after M leaves the mission HUD in place.
 public class MissionPlayTests : PlayTest
 {
@@ -23,6 +24,22 @@ public class MissionPlayTests : PlayTest
 		Assert.InRange(rolled.z - start.z, 3.5f, 6f);
 		Walk(KeyCode.D, 0.5f);
 		Assert.True(PlayerAt.position.x - rolled.x > 1.5f);
+	}
+
+	// The ground's footstep sound, once played: the sound controller's source of its clip.
+	static bool Stepped()
+	{
+		return Object.FindObjectsOfType<AudioSource>().Any(x => x.clip != null && x.clip.name == "Footstep");
+	}
+
+	[Fact]
+	public void WalkingPlaysFootsteps()
+	{
+		StartScoutingJob();
+		Engine.Run(1f);
+		Assert.False(Stepped());
+		Walk(KeyCode.W, 0.5f);
+		Assert.True(Stepped());
 	}
 
 	// The needle's reading in `show`.

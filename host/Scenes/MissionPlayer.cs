@@ -87,6 +87,16 @@ public static class MissionPlayer
 			new AnimationEvent { time = 0f, functionName = "BeganKickDoor" }, new AnimationEvent { time = 0.2f, functionName = "DidKickDoor" },
 			new AnimationEvent { time = 0.5f, functionName = "EndKickDoor" } } });
 		animator.runtimeAnimatorController.integerStates["State=" + (int)PlayerAnimationControllerStates.DefensiveInteractionLoop] = "kickDoor";
+		// The locomotion the move values pick (their length is up to 1 walking, up to 2 running): looping walk and run
+		// clips, a footstep as each foot comes down.
+		var footstep = Event(MyEventType.Footstep);
+		foreach (var (state, length, above) in new[] { ("walk", 0.8f, "0.1"), ("run", 0.6f, "1.5") })
+		{
+			clips.Add(new AnimationClip { name = state, length = length, isLooping = true, events = new[] {
+				new AnimationEvent { time = length / 4f, functionName = "PlayEvent", objectReferenceParameter = footstep },
+				new AnimationEvent { time = length * 3f / 4f, functionName = "PlayEvent", objectReferenceParameter = footstep } } });
+			animator.runtimeAnimatorController.blendStates["Speed,SpeedX>" + above] = state;
+		}
 		animator.runtimeAnimatorController.animationClips = clips.ToArray();
 		// The roll state plays the dodge clip at the speed the animation controller sets.
 		animator.runtimeAnimatorController.stateClips["Roll"] = "dodgeAction";

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator and its kin (AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController, AnimationClip, AnimationEvent, AnimatorUpdateMode, StateMachineBehaviour): no clip is sampled; the animator keeps its parameters, layer weights and the state each layer was told to play (or an integer parameter's transition leads to), and Update (run by the player loop after the scripts' Update) advances that state's time and raises the events of its clip that it passes.
+// Stand-in for UnityEngine.Animator and its kin (AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController, AnimationClip, AnimationEvent, AnimatorUpdateMode, StateMachineBehaviour): no clip is sampled; the animator keeps its parameters, layer weights and the state each layer was told to play (or an integer parameter's transition leads to, or the base layer's locomotion blend picks from float parameters), and Update (run by the player loop after the scripts' Update) advances that state's time and raises the events of its clip that it passes (a looping clip's again on each loop).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -59,6 +59,9 @@ namespace UnityEngine
 		/// <summary>Length in seconds; a blank clip has 0 unless set.</summary>
 		public float length { get; set; }
 
+		/// <summary>Whether the clip starts over at its end (the clip's loop setting, set by the host).</summary>
+		public bool isLooping { get; set; }
+
 		/// <summary>The events the clip raises on its animator's object as its time passes them.</summary>
 		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 	}
@@ -91,6 +94,12 @@ namespace UnityEngine
 		/// <summary>The stand-in's own: the state its transition goes to when an integer parameter takes a value
 		/// (key "State=4"), played on the base layer.</summary>
 		public Dictionary<string, string> integerStates { get; } = new Dictionary<string, string>();
+
+		/// <summary>The stand-in's own: the base layer's locomotion blend, a state per threshold of the length of two float
+		/// parameters' vector (key "Speed,SpeedX>0.1": played while that length is above 0.1; the highest threshold passed
+		/// wins, none passed plays no state). It holds the base layer while that plays no other state or its other state's
+		/// clip, not looping, has run out.</summary>
+		public Dictionary<string, string> blendStates { get; } = new Dictionary<string, string>();
 	}
 
 	/// <summary>A script an Animator state runs. The stand-in's Animator has no state machine and calls none of these.</summary>
@@ -225,10 +234,12 @@ namespace UnityEngine
 			};
 		}
 
-		/// <summary>Advances every layer's state by deltaTime times speed (and its speed parameter), raising the events
-		/// of the state's clip that the time passes, once for a clip's run.</summary>
+		/// <summary>Picks the base layer's locomotion state, then advances every layer's state by deltaTime times speed (and
+		/// its speed parameter), raising the events of the state's clip that the time passes: once for a clip's run, on each
+		/// loop for a looping clip.</summary>
 		public void Update(float deltaTime)
 		{
+			Blend();
 			foreach (var l in m_Layers.ToArray())
 			{
 				float from = l.time;
@@ -241,10 +252,44 @@ namespace UnityEngine
 				var clip = Clip(state);
 				if (clip == null || clip.events == null)
 					continue;
-				foreach (var e in clip.events)
-					if ((e.time > from || started && e.time == from) && e.time <= l.time && l.state == state && isActiveAndEnabled)
-						gameObject.SendMessage(e.functionName, e, SendMessageOptions.RequireReceiver);
+				float length = clip.isLooping && clip.length > 0f ? clip.length : 0f;
+				int last = length > 0f ? (int)(l.time / length) : 0;
+				for (int loop = length > 0f ? (int)(from / length) : 0; loop <= last; loop++)
+					foreach (var e in clip.events)
+					{
+						float at = loop * length + e.time;
+						if ((at > from || started && at == from) && at <= l.time && l.state == state && isActiveAndEnabled)
+							gameObject.SendMessage(e.functionName, e, SendMessageOptions.RequireReceiver);
+					}
 			}
+		}
+
+		// The base layer's locomotion: the blend state the float parameters pick, while the layer plays no other state
+		// (or a clip that has run out).
+		void Blend()
+		{
+			var c = runtimeAnimatorController;
+			var l = m_Layers[0];
+			if (c == null || c.blendStates.Count == 0)
+				return;
+			var clip = Clip(l.state);
+			if (l.state != "" && !c.blendStates.ContainsValue(l.state) && (clip != null && clip.isLooping || l.time < ClipLength(l.state)))
+				return;
+			string chosen = "";
+			float passed = float.NegativeInfinity;
+			foreach (var entry in c.blendStates)
+			{
+				var key = entry.Key.Split('>');
+				var names = key[0].Split(',');
+				float threshold = float.Parse(key[1], System.Globalization.CultureInfo.InvariantCulture);
+				if (new Vector2(GetFloat(names[0]), GetFloat(names[1])).magnitude > threshold && threshold > passed)
+				{
+					chosen = entry.Value;
+					passed = threshold;
+				}
+			}
+			if (chosen != l.state)
+				Play(chosen, 0);
 		}
 
 		/// <summary>Stops playback: every layer goes back to no state.</summary>
