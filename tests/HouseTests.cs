@@ -4,7 +4,8 @@ using UnityStandIn;
 using Xunit;
 
 // J26/J24/J31: the house a mission is played in, chosen, oriented and built by the generator from the layouts in
-// the resources; the UV clue a corpse lays; a door and a trap box at the house's utility spot opened.
+// the resources, a flipped one spawning its enemies on its floors; the UV clue a corpse lays; a door and a trap box
+// at the house's utility spot opened.
 public class HouseTests : PlayTest
 {
 	[Fact]
@@ -18,6 +19,19 @@ public class HouseTests : PlayTest
 		var rooms = layout.GetComponentsInChildren<ProceduralRoom>();
 		Assert.Equal(rooms.Length, Singleton<RoomController>.instance.GetRooms().Count);
 		Assert.All(rooms, x => Assert.Contains(Singleton<RoomController>.instance.GetRooms(), r => r.proceduralRoom == x));
+	}
+
+	// A flipped house spawns its enemies in its rooms, not out in the yard by the van where they would meet the
+	// player before the mission has begun.
+	[Fact]
+	public void AFlippedHouseSpawnsItsEnemiesOnItsFloors()
+	{
+		Random.InitState(14);
+		StartScoutingJob();
+		Assert.True(Singleton<ProceduralRoomGenerator>.instance.houseLayout.flipHorizontally);
+		var floors = Object.FindObjectsOfType<ProceduralFloorPanel>().Select(x => x.GetComponent<Collider>().bounds).ToList();
+		Assert.NotEmpty(Enemy.allEnemies);
+		Assert.All(Enemy.allEnemies, e => Assert.Contains(floors, f => f.Contains(new Vector3(e.transform.position.x, f.center.y, e.transform.position.z))));
 	}
 
 	// The corpse in the house lays a blacklight trail to a clue; the dev panel's L collects that clue.

@@ -149,6 +149,13 @@ public static class MissionHouse
 				FloorPanel(go.transform, i, j);
 		foreach (var side in r.walls + r.open + r.doors + r.gaps)
 			Walls(go.transform, r, side);
+		// Its room collider as the room held it, over its floor panels: it turns and flips with the house (a collider
+		// the room fits itself lies a panel off the floor in a flipped house, partly out in the yard).
+		var info = Kit.Path(go.transform, "roominfo").AddComponent<BoxCollider>();
+		info.gameObject.layer = LayerMask.NameToLayer(Layers.RoomColliders);
+		info.isTrigger = true;
+		info.center = new Vector3((r.w - 1) * Panel / 2f, 1.5f, (r.d - 1) * Panel / 2f);
+		info.size = new Vector3(r.w * Panel, 3f, r.d * Panel);
 		if (r.type == ProceduralRoomType.Entrance || r.type == ProceduralRoomType.Hallway)
 			SpawnBounds(go.transform, r);
 		ClueSpots(go.transform, r);
