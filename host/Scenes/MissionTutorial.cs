@@ -29,20 +29,9 @@ public static class MissionTutorial
 		// The corpse area: completes "find the body" once that task is shown and the player stays in it.
 		var corpse = new GameObject("BloodyCorpseTrigger");
 		corpse.transform.position = new Vector3(12.25f, 0f, 1.75f);
-		var area = corpse.AddComponent<BoxCollider>();
-		area.isTrigger = true;
-		area.center = new Vector3(0f, 1f, 0f);
-		area.size = new Vector3(6f, 2f, 6f);
-		corpse.AddComponent<TutorialCompleteChecklistItemTrigger>().triggerType = TutorialCompleteChecklistItemTriggerType.FoundCorpse;
-
 		// The page that sends the player to the body switches the corpse area on.
-		area.enabled = false;
-		var corpsePageShown = new GameObject("TutorialColliders1");
-		corpsePageShown.SetActive(false);
-		corpsePageShown.AddComponent<TutorialColliderActivator>().colliders = new List<TutorialColliderActivatorContainer>
-		{
-			new TutorialColliderActivatorContainer { collider = area, state = true },
-		};
+		var corpsePageShown = AreaShownByPage(corpse, new Vector3(6f, 2f, 6f), "TutorialColliders1");
+		corpse.AddComponent<TutorialCompleteChecklistItemTrigger>().triggerType = TutorialCompleteChecklistItemTriggerType.FoundCorpse;
 
 		// Banjo waits behind the van: the page that sends the player to him switches on the first talk's area, the one
 		// after the body the second's. Each talk shows the next page itself.
@@ -53,20 +42,10 @@ public static class MissionTutorial
 		for (int i = 0; i < 2; i++)
 		{
 			var talk = Kit.Path(banjo.transform, "Talk" + (i + 1));
-			var talkArea = talk.AddComponent<BoxCollider>();
-			talkArea.isTrigger = true;
-			talkArea.center = new Vector3(0f, 1f, 0f);
-			talkArea.size = new Vector3(3f, 2f, 2f);
-			talkArea.enabled = false;
+			talkShown[i] = AreaShownByPage(talk, new Vector3(3f, 2f, 2f), "TutorialTalk" + (i + 1));
 			talks[i] = talk.AddComponent<TutorialDialogueTrigger>();
 			talks[i].triggerType = i == 0 ? TutorialDialogueTriggerType.Tutorial1_Dialogue1 : TutorialDialogueTriggerType.Tutorial1_Dialogue2;
 			talks[i].dialogue = talk.AddComponent<NodeCanvas.DialogueTrees.DialogueTreeController>();
-			talkShown[i] = new GameObject("TutorialTalk" + (i + 1));
-			talkShown[i].SetActive(false);
-			talkShown[i].AddComponent<TutorialColliderActivator>().colliders = new List<TutorialColliderActivatorContainer>
-			{
-				new TutorialColliderActivatorContainer { collider = talkArea, state = true },
-			};
 		}
 		Conversations.Tutorial1(talks[0].dialogue, talks[1].dialogue);
 
@@ -125,6 +104,24 @@ public static class MissionTutorial
 		// The tutorial's set clue, so its journal deduction has a known answer.
 		if (stats != null)
 			forced.overrideClueStats = new List<ClueStats> { Resources.Load<ClueStats>(stats) };
+	}
+
+	// A trigger area on the object (size, standing on the ground), off until the returned object, a page's
+	// activatedOnDisplay, switches it on.
+	static GameObject AreaShownByPage(GameObject go, Vector3 size, string name)
+	{
+		var area = go.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.center = new Vector3(0f, 1f, 0f);
+		area.size = size;
+		area.enabled = false;
+		var shown = new GameObject(name);
+		shown.SetActive(false);
+		shown.AddComponent<TutorialColliderActivator>().colliders = new List<TutorialColliderActivatorContainer>
+		{
+			new TutorialColliderActivatorContainer { collider = area, state = true },
+		};
+		return shown;
 	}
 
 	// A page done by starting a talk; the talk, not the page, moves the checklist on.
