@@ -763,9 +763,9 @@ public class PlayerData
     {   
         foreach(JournalItem journalItem in inGameJournalItems)
         {
-            // Skip story clues
+            // Skip story clues (the level's keys); quest items are kept for the NPCs who ask for them
             if(journalItem.clueMono.ClueStats.ClueType == ClueType.Item 
-               && journalItem.clueMono.ClueStats.ClueItemType == ClueItemType.QuestItem) { continue; }
+               && journalItem.clueMono.ClueStats.ClueItemType == ClueItemType.Key) { continue; }
 
             JournalItemData journalItemData = new JournalItemData();
             journalItemData.clueStats = journalItem.clueMono.ClueStats;

@@ -57,11 +57,7 @@ public class ConversationTests : PlayTest
 		Player.journalItems.Add(new JournalItemData { clueStats = idol, clueRarity = ClueRarity.Common, quantity = 1 });
 		int gold = Player.gold;
 		int experience = Player.totalExperienceEarnt;
-		Talk(bar.hotspotResearcher, bar.questGiverDialogue);
-		Assert.Contains("Strange Idol", PopupText());
-		Reply("Yes", bar.questGiverDialogue);
-		Engine.Run(5f);
-		ReadOn(bar.questGiverDialogue);
+		HandTheIdolToZoe(bar);
 
 		Assert.True(Data.HasCompletedQuest(quest));
 		Assert.DoesNotContain(Player.journalItems, x => x.clueStats == idol);
@@ -69,6 +65,87 @@ public class ConversationTests : PlayTest
 		Assert.Equal(experience + quest.questReward.experience, Player.totalExperienceEarnt);
 		Assert.True(Data.HasFakeItem(FakeItemType.InfestationJobsUnlock));
 		Assert.False(bar.questGiverDialogue.isRunning);
+	}
+
+	// The idol lies in the bedroom of a scouting house: the player opens the doors on the way, picks it up, drives
+	// home and hands it to Zoe.
+	[Fact]
+	public void TheStrangeIdolFoundInAScoutingHouseIsHandedToZoe()
+	{
+		// The second layout, as authored.
+		Random.InitState(18);
+		StartScoutingJob(() => Singleton<QuestController>.instance.BeginQuest(QuestConfigs.so.fetchQuest2));
+		var quest = QuestConfigs.so.fetchQuest2;
+		var idol = quest.objectives[0].requiredClues[0];
+		KillAll();
+		var doors = Object.FindObjectsOfType<DoorObject>().Where(x => x.transform.position.z < 1f).OrderBy(x => x.transform.position.x).ToList();
+		var item = Object.FindObjectsOfType<ClueMono>().Single(x => x.IsLevelItem() && x.ClueStats == idol);
+		// Through the doors along the house, then up past the corpse to the idol, and back the same way.
+		var bedroom = new Vector3(doors.Last().transform.position.x + 1.2f, 0f, item.transform.position.z);
+		foreach (var door in doors)
+		{
+			ClickOn(door.doorTransform.gameObject, door.transform.position + Vector3.left * 1.2f);
+			Step(door.transform.position + Vector3.right * 1.2f);
+		}
+		Step(bedroom);
+		ClickOn(item.gameObject, item.transform.position + Vector3.left);
+		Engine.Run(2f);
+		Assert.False(item.gameObject.activeSelf);
+		KillAll();
+		Step(bedroom);
+		foreach (var door in doors.AsEnumerable().Reverse())
+		{
+			Step(door.transform.position + Vector3.right * 1.2f);
+			Step(door.transform.position + Vector3.left * 1.2f);
+		}
+		Retreat();
+		Click(Summary.continueButton);
+		Engine.Run(5f);
+		Assert.Contains(Player.journalItems, x => x.clueStats == idol);
+
+		DriveTo(x => x.barLocationGo);
+		var bar = Singleton<BarController>.instance;
+		int gold = Player.gold;
+		HandTheIdolToZoe(bar);
+		Assert.True(Data.HasCompletedQuest(quest));
+		Assert.Equal(gold + quest.questReward.gold, Player.gold);
+	}
+
+	// Zoe asks for the idol at the game's prompt; the player hands it over and reads on.
+	static void HandTheIdolToZoe(BarController bar)
+	{
+		Talk(bar.hotspotResearcher, bar.questGiverDialogue);
+		Assert.Contains("Strange Idol", PopupText());
+		Reply("Yes", bar.questGiverDialogue);
+		Engine.Run(5f);
+		ReadOn(bar.questGiverDialogue);
+	}
+
+	// God mode, and the house's enemies gone, so none stands in the way.
+	static void KillAll()
+	{
+		DevPanel();
+		Program.Run("key C");
+		UIHost.PressGuiButton("Kill all Enemies and hazards");
+		DevPanel();
+	}
+
+	// Walks to a spot closely enough to pass through a doorway from there.
+	static void Step(Vector3 to)
+	{
+		WalkTo(to, 0.15f, 0.1f);
+	}
+
+	// Walks up to the spot, puts the mouse on the object once the following camera has caught up, and clicks.
+	static void ClickOn(GameObject go, Vector3 from)
+	{
+		Step(from);
+		Engine.Run(1f);
+		var at = Camera.main.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
+		Engine.SetMousePosition(at.x, at.y);
+		Engine.Run(0.2f);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
 	}
 
 	[Fact]

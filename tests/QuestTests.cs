@@ -52,6 +52,25 @@ public class QuestTests : PlayTest
 		Assert.Equal(experience + quest.questReward.experience, Player.totalExperienceEarnt);
 	}
 
+	// A ghoul that dies while Noah wants its fangs may drop one (the quest's chance), which goes into the journal.
+	[Fact]
+	public void AGhoulKilledWhileNoahWantsFangsDropsOneIntoTheJournal()
+	{
+		// A seed whose ghoul drops its fang (the quest gives it an even chance).
+		UnityEngine.Random.InitState(3);
+		StartJob(JobSelectionMissionType.Infested, FakeItemType.InfestationJobsUnlock, null,
+			() => Run(new DialogueBeginQuest { questStats = QuestConfigs.so.ghoulPartsQuest4 }));
+		var fang = QuestConfigs.so.ghoulPartsQuest4.objectives[0].requiredCluesFromEnemy[0].clueStats;
+		Assert.Contains(Enemy.allEnemies, x => x.enemyStats is MinionEnemyStats m && m.minionType == EnemyMinionType.Ghoul);
+
+		DevPanel();
+		UIHost.PressGuiButton("Kill all Enemies and hazards");
+		Engine.Run(1f);
+
+		var journal = Singleton<UIController>.instance.GetPanel<JournalUIPanel>().journalTreeController;
+		Assert.Contains(journal.GetJournalItems(), x => x.clueMono.ClueStats == fang);
+	}
+
 	// Rewards are given once only, and an item reward goes to the player through the store's path.
 	[Fact]
 	public void RewardsAreGivenOnce()

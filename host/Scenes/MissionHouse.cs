@@ -171,7 +171,7 @@ public static class MissionHouse
 
 	// What a room of each type holds besides: the entrance a wall clock and a painting, the hallway the potential
 	// utility spot (a storage shelf whose electrical and gas boxes stand beside it once it is the one chosen),
-	// the bedroom the corpse and a television.
+	// the bedroom the corpse, a television and the strange idol on its far panel, the kitchen a silver locket there.
 	static void Contents(Transform room, Room r)
 	{
 		float north = r.d * Panel - Panel / 2f - 0.15f;
@@ -190,7 +190,23 @@ public static class MissionHouse
 			foreach (var part in new[] { body.infestedCorpseAttacher, body.parasticCorpseAttacher, body.blacklightClueGeneratorAttacher, body.corpseBlood })
 				part.SetActive(true);
 			WallObject<Television>(room, "television", new Vector3(r.w * Panel - Panel / 2f - 0.4f, 0.8f, Panel));
+			LevelItem(room, "Item_StrangeIdol", new Vector3(Panel, 0f, Panel));
 		}
+		else if (r.type == ProceduralRoomType.Kitchen)
+			LevelItem(room, "Item_Treasure", new Vector3(Panel, 0f, Panel));
+	}
+
+	// A level item lying on the floor, as a house held it: an ItemCreator with the item's clue stats, which makes it a
+	// level item the player picks up.
+	static void LevelItem(Transform room, string item, Vector3 position)
+	{
+		var creator = Kit.Add<ItemCreator>(room, item);
+		creator.clueStats = Resources.Load<ClueStats>("Config/Clues/Items/" + item);
+		creator.transform.localPosition = position;
+		creator.gameObject.AddComponent<MeshRenderer>();
+		var box = creator.gameObject.AddComponent<BoxCollider>();
+		box.center = new Vector3(0f, 0.15f, 0f);
+		box.size = new Vector3(0.3f, 0.3f, 0.3f);
 	}
 
 	static GameObject Furniture(Transform room, string name, Vector3 position, Vector3 size)

@@ -49,6 +49,8 @@ public static class MissionPrefabs
 					.On(EventTriggerType.Drag, o => o.GetComponent<InventorySlotItem>().OnDrag())
 					.On(EventTriggerType.EndDrag, o => o.GetComponent<InventorySlotItem>().OnEndDrag());
 			} },
+		// What a ghoul drops for a quest that asks for its parts: the item the dropping code makes a level item of.
+		{ "Prefabs/Inventory/GhoulPartsItemDrop", go => go.AddComponent<MeshRenderer>() },
 		{ "Prefabs/UI/InventorySlotGlow", go => Ui(go).AddComponent<Image>() },
 		{ "Prefabs/UI/ItemSkillRequirementImage", go => Ui(go).AddComponent<Image>() },
 	};

@@ -1,6 +1,7 @@
 // GameSettings values for playing a mission (the StartOnce scene's GameSettings held them): the gadgets' ranges
-// (EMF, thermal scanner, parabolic mic) and their static noise, the dodge's invulnerability window, and the job
-// board's reward titles with their help texts; and the reward help popup each reward row of the job board opens.
+// (EMF, thermal scanner, parabolic mic) and their static noise, the dodge's invulnerability window, the minions that
+// may join a room others hold, and the job board's reward titles with their help texts; and the reward help popup each
+// reward row of the job board opens.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -39,6 +40,11 @@ public static class PlaySettings
 		s.ParabolicStaticNoiseVariance = new FloatRange(0f, 0.05f);
 		// Safe from hits from 0.05 s into a roll until 0.35 s.
 		s.PlayerDodgeInvulnerabilityWindow = new FloatRange(0.05f, 0.35f);
+		// A ghoul may join a room the spiderlings (spawned first) already hold.
+		s.enemyMinionConstraints = new List<EnemyMinionTypeConstraints>
+		{
+			new EnemyMinionTypeConstraints { minionType = EnemyMinionType.Ghoul, canSpawnWith = new List<EnemyMinionType> { EnemyMinionType.Spiderling } },
+		};
 		s.JobTypeInfos = new List<JobSelectionMissionRewardTypeInfo>();
 		foreach (var (type, title, help) in Rewards)
 			s.JobTypeInfos.Add(new JobSelectionMissionRewardTypeInfo { missionRewardType = type, rewardName = title, description = help });
