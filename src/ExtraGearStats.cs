@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Throwable or passive gear. Bait and Grenade map to ThrowableItem and every other type maps to
-/// BaseItem.
+/// Throwable or passive gear. Bait and Grenade map to ThrowableItem, Charm to CharmItem and every
+/// other type maps to BaseItem.
 /// </summary>
 [Serializable]
 [CreateAssetMenu(menuName = "Weapon/Extra Gear")]
@@ -41,6 +41,11 @@ public class ExtraGearStats : ItemStats
         if (extraGearType == ExtraGearType.Bait || extraGearType == ExtraGearType.Grenade)
         {
             return typeof(ThrowableItem);
+        }
+
+        if (extraGearType == ExtraGearType.Charm)
+        {
+            return typeof(CharmItem);
         }
 
         return typeof(BaseItem);

@@ -5,5 +5,6 @@ public enum ExtraGearType
 {
     Trap,
     Grenade,
-    Bait
+    Bait,
+    Charm
 }

@@ -1719,7 +1719,18 @@ public class PlayerController : Singleton<PlayerController>
             case ObjectType.Door:
                 if (Vector3.Distance(myTransform.position, highlightableObject.myGameObject.GetCollider().bounds.ClosestPoint(myTransform.position)) < Singleton<GameSettings>.instance.DoorActivationDistance)
                 {
-                    highlightableObject.myGameObject.GetComponentInParent<DoorObject>().Toggle(myTransform);
+                    var door = highlightableObject.myGameObject.GetComponentInParent<DoorObject>();
+                    // A charm in hand, while any is left, is set on a closed door that holds none;
+                    // otherwise the click opens or closes it (a warded door starts the charm's removal).
+                    var charm = inventory.GetItemFromTorso(TorsoPosition.RightHand) as CharmItem;
+                    if (charm != null && charm.inventoryItem.quantity > 0 && !door.IsOpen() && !door.IsProtectedFromAttacks())
+                    {
+                        charm.UseCharm(door);
+                    }
+                    else
+                    {
+                        door.Toggle(myTransform);
+                    }
                 }
                 else
                 {

@@ -571,8 +571,13 @@ public class RoomInfo : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// A door that several of its setup rays find in this room is listed once.
+	/// </summary>
 	public void AddDoor(DoorObject doorObject) {
-		doors.Add(doorObject);
+		if (!doors.Contains(doorObject)) {
+			doors.Add(doorObject);
+		}
 	}
 
 	public int GetRoomNumber() { return roomNumber; }

@@ -5,7 +5,7 @@ using Xunit;
 
 // J26/J24/J31: the house a mission is played in, chosen, oriented and built by the generator from the layouts in
 // the resources, a flipped one spawning its enemies on its floors; the UV clue a corpse lays; a door and a trap box
-// at the house's utility spot opened.
+// at the house's utility spot opened; a bedroom warded against the ghast.
 public class HouseTests : PlayTest
 {
 	[Fact]
@@ -108,6 +108,49 @@ public class HouseTests : PlayTest
 		Assert.True(electrical.PlayerHasCompatibleTrap());
 		Click(electrical.electricalBoxSwitches.switches[1]);
 		Assert.Contains(electrical.electricalBoxSwitches.switchItemStats[1], electrical.GetSelectedItemStats());
+	}
+
+	// A warding charm taken in hand (7) and set with a click on the bedroom's closed door, the player inside: the
+	// ghast's wave rattles the warded door, takes the ward off it and goes passive, and the player lives.
+	[Fact]
+	public void AWardedBedroomOutlastsTheGhastsWave()
+	{
+		// The second layout as authored: the entrance, the hallway and the bedroom in a row to the east.
+		Random.InitState(18);
+		StartScoutingJob(() => Data.BoughtItem(new StoreItemData { itemStats = Resources.Load<ItemStats>("Config/Items/Artifacts/Artifact_WardingCharm"), quantity = 1 }));
+		DevPanel();
+		UIHost.PressGuiButton("Kill all Enemies and hazards");
+		Engine.Run(1f);
+		DevPanel();
+		var rooms = Singleton<RoomController>.instance.GetRooms();
+		var door = Assert.Single(rooms.Single(x => x.proceduralRoom.roomType == ProceduralRoomType.Bedroom).GetDoors());
+		var front = rooms.Single(x => x.proceduralRoom.roomType == ProceduralRoomType.Hallway).GetDoors().Single(x => x != door);
+		// Through the hallway's doors (each opened with a click) into the bedroom; its door shut behind.
+		WalkTo(front.transform.position + new Vector3(-1.2f, 0f, 0.3f), 0.3f);
+		MouseOver(front.doorTransform.gameObject);
+		Program.Run("key Mouse0");
+		Walk(KeyCode.D, 1f);
+		MouseOver(door.doorTransform.gameObject);
+		Program.Run("key Mouse0");
+		Walk(KeyCode.D, 0.25f);
+		MouseOver(door.doorTransform.gameObject);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
+		Assert.False(door.IsOpen());
+
+		Program.Run("key Alpha7");
+		Engine.Run(1f);
+		MouseOver(door.doorTransform.gameObject);
+		Program.Run("key Mouse0");
+		Engine.Run(11f);
+		Assert.True(door.IsProtectedFromAttacks());
+
+		Engine.Run(40f);
+		var ghast = Object.FindObjectOfType<GhastEnemy>();
+		Assert.NotNull(ghast);
+		Assert.True(ghast.IsInPassiveMove);
+		Assert.False(door.IsProtectedFromAttacks());
+		Assert.True(Singleton<PlayerController>.instance.IsAlive());
 	}
 
 	static void MouseOver(GameObject go)

@@ -156,6 +156,9 @@ public static class MissionHouse
 		info.isTrigger = true;
 		info.center = new Vector3((r.w - 1) * Panel / 2f, 1.5f, (r.d - 1) * Panel / 2f);
 		info.size = new Vector3(r.w * Panel, 3f, r.d * Panel);
+		// The inside rooms a player can shut, the bedroom and the kitchen, can be sealed with wards on their doors.
+		if (r.type == ProceduralRoomType.Bedroom || r.type == ProceduralRoomType.Kitchen)
+			info.gameObject.AddComponent<RoomInfo>().CanSealWithWards = true;
 		if (r.type == ProceduralRoomType.Entrance || r.type == ProceduralRoomType.Hallway)
 			SpawnBounds(go.transform, r);
 		ClueSpots(go.transform, r);

@@ -72,6 +72,7 @@ public static class MissionItemModels
 			Engine.RegisterResource(path, Engine.CreatePrefab(path.Substring(path.LastIndexOf('/') + 1), entry.Value.build));
 		}
 		Engine.RegisterResource("Prefabs/Items/GrenadeThrown", Engine.CreatePrefab("GrenadeThrown", ThrownGrenade));
+		Engine.RegisterResource("Prefabs/Items/Charm", Engine.CreatePrefab("Charm", go => { }));
 	}
 
 	static GameObject Child(GameObject parent, string name)
