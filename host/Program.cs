@@ -66,7 +66,8 @@ public static class Program
 					Console.WriteLine("> no input field is selected");
 				break;
 			case "gui":
-				UIHost.PressGuiButton(argument);
+				if (!UIHost.PressGuiButton(argument))
+					Console.WriteLine("> nothing to press labelled " + argument);
 				break;
 			case "wait":
 				Engine.Run(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));

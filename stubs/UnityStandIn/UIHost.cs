@@ -220,10 +220,15 @@ namespace UnityStandIn
 		// ---- OnGUI ----
 
 		// The next GUILayout.Button / GUI button drawn with that label answers true once (a
-		// GUILayout.Toggle with that label flips once).
-		public static void PressGuiButton(string label)
+		// GUILayout.Toggle with that label flips once). False, and nothing pressed, when the last frame
+		// drew no button or toggle of that label (the engine acts on a click only where a button is).
+		public static bool PressGuiButton(string label)
 		{
-			s_PendingGui.Add(label ?? string.Empty);
+			label = label ?? string.Empty;
+			if (s_GuiFrame != Time.frameCount || !s_GuiDrawn.Exists(x => x == "[gui] " + label || x == "[gui] " + label + " (on)" || x == "[gui] " + label + " (off)"))
+				return false;
+			s_PendingGui.Add(label);
+			return true;
 		}
 
 		internal static bool GuiButton(string text)
