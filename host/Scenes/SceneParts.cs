@@ -177,6 +177,14 @@ public static class SceneParts
 		{ "SoundController", On<SoundController>(MixerGroups) },
 		// The wake-up shows while the safehouse zooms in three times (1 s, 1 s, 0.75 s).
 		{ "LoadingScreenWasKilledWakeUpSequence", On<LoadingScreenWasKilledWakeUpSequence>(c => c.hideAfterDuration = 3f) },
+		// The died rows' timings, the example ShowDiedStats's comment gives: a row a second, each fading in 0.5 s, shown 2 s, fading out 0.5 s.
+		{ "PostGameStatsController", On<PostGameStatsController>(c =>
+		{
+			c.itemAppearInterval = 1f;
+			c.itemFadeInDuration = 0.5f;
+			c.itemRemainDuration = 2f;
+			c.itemFadeOutDuration = 0.5f;
+		}) },
 		{ "GameSettings", On<GameSettings>(Settings) },
 		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
 		{ "BlackMarketController", On<BlackMarketController>(Store) },
