@@ -98,6 +98,11 @@ public static class SceneParts
 		{ "SafeHouseCraftingTable.ingredientSlotPrefab", "Ingredients/Grid" },
 		{ "ItemDataUiSlot.iconImage", "itemGo" },
 		{ "PostGameStatsController.diedItemGo", "diedGo" },
+		// The summary's sections show and hide with its screen.
+		{ "MissionSummaryController.statsSection", "screenGo" },
+		{ "MissionSummaryController.expensesSection", "screenGo" },
+		{ "MissionSummaryController.signsSection", "screenGo" },
+		{ "MissionSummaryController.jobEarningsSection", "screenGo" },
 		{ "SkillUpgradeTree.linkPrefab", "linksParentGo" },
 		{ "BlueprintShopController.blueprintItemPrefab", "Blueprints/Grid" },
 		{ "BlueprintShopController.playerClueItemPrefab", "Clues/Grid" },
