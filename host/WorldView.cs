@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 // What the camera shows a console player in a mission, for `show`: each world object a player sees (the player, enemies, the
-// boss, doors, furniture, corpses, a person to talk to, the van, dropped items, signs the blacklight reveals) with its screen position in
+// boss, doors with their state, furniture, corpses, a person to talk to, the van, dropped items, signs the blacklight reveals) with its screen position in
 // the coordinates `mouse X Y` takes, its distance from the player and whether a wall stands between; then what the equipped gadgets read (the
 // EMF needle and lamps, the parabolic mic's wave, the thermal scanner's snow and the breath hint). An object the
 // game hides (inactive, renderers off, off screen) is not listed.
@@ -26,9 +26,9 @@ public static class WorldView
 			var screen = camera.WorldToScreenPoint(at);
 			if (!Visible(go) || screen.z <= 0f || screen.x < 0f || screen.y < 0f || screen.x > camera.pixelWidth || screen.y > camera.pixelHeight)
 				continue;
-			lines.Add(string.Format(CultureInfo.InvariantCulture, "[world] {0} {1} at {2:0} {3:0} ({4:0.0} m{5})", kind,
+			lines.Add(string.Format(CultureInfo.InvariantCulture, "[world] {0} {1}{6} at {2:0} {3:0} ({4:0.0} m{5})", kind,
 				go.name.Replace("(Clone)", ""), screen.x, screen.y, Vector3.Distance(player, at),
-				kind != "player" && Physics.Linecast(chest, at, walls, QueryTriggerInteraction.Ignore) ? ", behind a wall" : ""));
+				kind != "player" && Physics.Linecast(chest, at, walls, QueryTriggerInteraction.Ignore) ? ", behind a wall" : "", DoorState(go)));
 		}
 		Gauges(lines);
 		return lines;
@@ -57,6 +57,22 @@ public static class WorldView
 			yield return ("item", clue.gameObject);
 		foreach (var sign in Object.FindObjectsOfType<BlacklightClueMono>())
 			yield return ("uv sign", sign.gameObject);
+	}
+
+	// A door's state as DoorObject tells it: " (open)" or " (closed)", with locked, jammed and warded after; nothing for other objects.
+	static string DoorState(GameObject go)
+	{
+		var door = go.GetComponent<DoorObject>();
+		if (door == null)
+			return "";
+		var state = new List<string> { door.IsOpen() ? "open" : "closed" };
+		if (door.IsLockedByKey())
+			state.Add("locked");
+		if (door.IsJammed())
+			state.Add("jammed");
+		if (door.IsProtectedFromAttacks())
+			state.Add("warded");
+		return " (" + string.Join(", ", state) + ")";
 	}
 
 	// Where a shot or a click aims at it: the middle of its collider, else its position.
