@@ -15,6 +15,7 @@ public static class Program
 	{
 		int editor = Array.IndexOf(args, "--editor");
 		Engine.IsEditor = editor >= 0;
+		UIHost.Holds = SlotView.Holds;
 		Boot.Start(Engine.IsEditor && editor + 1 < args.Length ? args[editor + 1] : null);
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)

@@ -133,6 +133,8 @@ public static class SceneParts
 	public static readonly HashSet<string> Shown = new HashSet<string>
 	{
 		"JobSelectionMissionInfo.cluesDetectedGo", "JobSelectionMissionInfo.fullCompletionRewardItem",
+		// The blueprint window's ingredient rows, under the materials title it shows.
+		"BlueprintShopBlueprintStatsWindow.requiredItemsContainerGo",
 	};
 
 	// Fields ("Class.field") holding a template the code clones, hidden in the scene (fields named *Prefab are too).

@@ -18,6 +18,9 @@ namespace UnityStandIn
 		private static readonly List<string> s_GuiDrawn = new List<string>();
 		private static int s_GuiFrame = -1;
 
+		// What the host says a clickable object holds (an item or sign in a slot), added to its "[click]" row; null for nothing.
+		public static Func<GameObject, string> Holds;
+
 		// Forgets the hovered and selected objects, the pressed OnGUI labels and what OnGUI drew
 		// (for tests, next to Engine.Reset).
 		public static void Reset()
@@ -271,7 +274,7 @@ namespace UnityStandIn
 
 		// The active UI in hierarchy order: "Path/To/Text: the text" for each enabled Text with
 		// text (not fully transparent), "[fill] Path: 0.80" for each enabled Image whose fill a script set, "[click] Path" for each clickable object (" (disabled)" when not interactable,
-		// " (on)"/" (off)" for a Toggle), "[input] Path: value" for an InputField, Dropdown
+		// " (on)"/" (off)" for a Toggle, ": what it holds" as Holds tells), "[input] Path: value" for an InputField, Dropdown
 		// (with its options) or Slider; then what OnGUI drew in the last frame ("[gui] label"
 		// for a button or toggle, "GUI: text" for a label). Objects under a CanvasGroup whose
 		// alpha is 0 are not shown.
@@ -308,6 +311,8 @@ namespace UnityStandIn
 					string line = "[click] " + path + Disabled(go);
 					Toggle toggle = go.GetComponent<Toggle>();
 					if (toggle != null && toggle.isActiveAndEnabled) line += toggle.isOn ? " (on)" : " (off)";
+					string holds = Holds != null ? Holds(go) : null;
+					if (!string.IsNullOrEmpty(holds)) line += ": " + OneLine(holds);
 					lines.Add(line);
 				}
 			}
