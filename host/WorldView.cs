@@ -5,9 +5,9 @@ using UnityEngine;
 
 // What the camera shows a console player in a mission, for `show`: each world object a player sees (the player, enemies, the
 // boss, doors with their state, furniture, corpses, a person to talk to, the van, dropped items, signs the blacklight reveals) with its screen position in
-// the coordinates `mouse X Y` takes, its distance from the player and whether a wall stands between; then what the equipped gadgets read (the
-// EMF needle and lamps, the parabolic mic's wave, the thermal scanner's snow and the breath hint). An object the
-// game hides (inactive, renderers off, off screen) is not listed.
+// the coordinates `mouse X Y` takes, its distance from the player and whether a wall stands between; then the room builder's themed room;
+// then what the equipped gadgets read (the EMF needle and lamps, the parabolic mic's wave, the thermal scanner's snow and the breath
+// hint). An object the game hides (inactive, renderers off, off screen) is not listed.
 public static class WorldView
 {
 	public static List<string> Show()
@@ -30,8 +30,26 @@ public static class WorldView
 				go.name.Replace("(Clone)", ""), screen.x, screen.y, Vector3.Distance(player, at),
 				kind != "player" && Physics.Linecast(chest, at, walls, QueryTriggerInteraction.Ignore) ? ", behind a wall" : "", DoorState(go)));
 		}
+		ThemedRooms(lines);
 		Gauges(lines);
 		return lines;
+	}
+
+	// The room builder's preview (`--editor RoomBuilder`), wherever the camera looks: each themed room's walls with the
+	// part the theme gave each (" (hidden)" for a wall hidden to look in), and its floor with the theme's material.
+	static void ThemedRooms(List<string> lines)
+	{
+		foreach (var builder in Object.FindObjectsOfType<RoomBuilderTestTheme>())
+			foreach (var room in builder.GetComponentsInChildren<ProceduralRoom>())
+			{
+				foreach (var wall in room.GetComponentsInChildren<ProceduralWall>(true))
+					foreach (Transform part in wall.transform)
+						if (part.name.EndsWith("(Clone)"))
+							lines.Add("[room] " + room.name + " " + wall.direction.ToString().ToLower() + " wall: " + part.name.Replace("(Clone)", "")
+								+ (part.gameObject.activeInHierarchy ? "" : " (hidden)"));
+				foreach (var floor in room.GetComponentsInChildren<ProceduralFloorPanel>().GroupBy(x => x.GetComponentInChildren<Renderer>().material.name))
+					lines.Add("[room] " + room.name + " floor: " + floor.Key + " (" + floor.Count() + " panels)");
+			}
 	}
 
 	static IEnumerable<(string kind, GameObject go)> Objects()
