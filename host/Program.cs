@@ -15,6 +15,7 @@ public static class Program
 	{
 		int editor = Array.IndexOf(args, "--editor");
 		Engine.IsEditor = editor >= 0;
+		UIHost.Holds = SlotView.Holds;
 		Boot.Start(Engine.IsEditor && editor + 1 < args.Length ? args[editor + 1] : null);
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -66,7 +67,8 @@ public static class Program
 					Console.WriteLine("> no input field is selected");
 				break;
 			case "gui":
-				UIHost.PressGuiButton(argument);
+				if (!UIHost.PressGuiButton(argument))
+					Console.WriteLine("> nothing to press labelled " + argument);
 				break;
 			case "wait":
 				Engine.Run(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));

@@ -98,6 +98,11 @@ public static class SceneParts
 		{ "SafeHouseCraftingTable.ingredientSlotPrefab", "Ingredients/Grid" },
 		{ "ItemDataUiSlot.iconImage", "itemGo" },
 		{ "PostGameStatsController.diedItemGo", "diedGo" },
+		// The summary's sections show and hide with its screen.
+		{ "MissionSummaryController.statsSection", "screenGo" },
+		{ "MissionSummaryController.expensesSection", "screenGo" },
+		{ "MissionSummaryController.signsSection", "screenGo" },
+		{ "MissionSummaryController.jobEarningsSection", "screenGo" },
 		{ "SkillUpgradeTree.linkPrefab", "linksParentGo" },
 		{ "BlueprintShopController.blueprintItemPrefab", "Blueprints/Grid" },
 		{ "BlueprintShopController.playerClueItemPrefab", "Clues/Grid" },
@@ -128,6 +133,8 @@ public static class SceneParts
 	public static readonly HashSet<string> Shown = new HashSet<string>
 	{
 		"JobSelectionMissionInfo.cluesDetectedGo", "JobSelectionMissionInfo.fullCompletionRewardItem",
+		// The blueprint window's ingredient rows, under the materials title it shows.
+		"BlueprintShopBlueprintStatsWindow.requiredItemsContainerGo",
 	};
 
 	// Fields ("Class.field") holding a template the code clones, hidden in the scene (fields named *Prefab are too).
@@ -177,6 +184,14 @@ public static class SceneParts
 		{ "SoundController", On<SoundController>(MixerGroups) },
 		// The wake-up shows while the safehouse zooms in three times (1 s, 1 s, 0.75 s).
 		{ "LoadingScreenWasKilledWakeUpSequence", On<LoadingScreenWasKilledWakeUpSequence>(c => c.hideAfterDuration = 3f) },
+		// The died rows' timings, the example ShowDiedStats's comment gives: a row a second, each fading in 0.5 s, shown 2 s, fading out 0.5 s.
+		{ "PostGameStatsController", On<PostGameStatsController>(c =>
+		{
+			c.itemAppearInterval = 1f;
+			c.itemFadeInDuration = 0.5f;
+			c.itemRemainDuration = 2f;
+			c.itemFadeOutDuration = 0.5f;
+		}) },
 		{ "GameSettings", On<GameSettings>(Settings) },
 		{ "CutsceneController", On<CutsceneController>(Cutscenes) },
 		{ "BlackMarketController", On<BlackMarketController>(Store) },

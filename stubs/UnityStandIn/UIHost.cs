@@ -18,6 +18,9 @@ namespace UnityStandIn
 		private static readonly List<string> s_GuiDrawn = new List<string>();
 		private static int s_GuiFrame = -1;
 
+		// What the host says a clickable object holds (an item or sign in a slot), added to its "[click]" row; null for nothing.
+		public static Func<GameObject, string> Holds;
+
 		// Forgets the hovered and selected objects, the pressed OnGUI labels and what OnGUI drew
 		// (for tests, next to Engine.Reset).
 		public static void Reset()
@@ -220,10 +223,15 @@ namespace UnityStandIn
 		// ---- OnGUI ----
 
 		// The next GUILayout.Button / GUI button drawn with that label answers true once (a
-		// GUILayout.Toggle with that label flips once).
-		public static void PressGuiButton(string label)
+		// GUILayout.Toggle with that label flips once). False, and nothing pressed, when the last frame
+		// drew no button or toggle of that label (the engine acts on a click only where a button is).
+		public static bool PressGuiButton(string label)
 		{
-			s_PendingGui.Add(label ?? string.Empty);
+			label = label ?? string.Empty;
+			if (s_GuiFrame != Time.frameCount || !s_GuiDrawn.Exists(x => x == "[gui] " + label || x == "[gui] " + label + " (on)" || x == "[gui] " + label + " (off)"))
+				return false;
+			s_PendingGui.Add(label);
+			return true;
 		}
 
 		internal static bool GuiButton(string text)
@@ -266,7 +274,7 @@ namespace UnityStandIn
 
 		// The active UI in hierarchy order: "Path/To/Text: the text" for each enabled Text with
 		// text (not fully transparent), "[fill] Path: 0.80" for each enabled Image whose fill a script set, "[click] Path" for each clickable object (" (disabled)" when not interactable,
-		// " (on)"/" (off)" for a Toggle), "[input] Path: value" for an InputField, Dropdown
+		// " (on)"/" (off)" for a Toggle, ": what it holds" as Holds tells), "[input] Path: value" for an InputField, Dropdown
 		// (with its options) or Slider; then what OnGUI drew in the last frame ("[gui] label"
 		// for a button or toggle, "GUI: text" for a label). Objects under a CanvasGroup whose
 		// alpha is 0 are not shown.
@@ -303,6 +311,8 @@ namespace UnityStandIn
 					string line = "[click] " + path + Disabled(go);
 					Toggle toggle = go.GetComponent<Toggle>();
 					if (toggle != null && toggle.isActiveAndEnabled) line += toggle.isOn ? " (on)" : " (off)";
+					string holds = Holds != null ? Holds(go) : null;
+					if (!string.IsNullOrEmpty(holds)) line += ": " + OneLine(holds);
 					lines.Add(line);
 				}
 			}
