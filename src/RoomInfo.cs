@@ -571,13 +571,8 @@ public class RoomInfo : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// A door that several of its setup rays find in this room is listed once.
-	/// </summary>
 	public void AddDoor(DoorObject doorObject) {
-		if (!doors.Contains(doorObject)) {
-			doors.Add(doorObject);
-		}
+		doors.Add(doorObject);
 	}
 
 	public int GetRoomNumber() { return roomNumber; }

@@ -53,7 +53,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Where a ray (unit direction) from outside enters the shape; a ray that starts
-		/// inside hits nothing, as in Unity.</summary>
+		/// inside (or on its face) hits nothing, as in Unity.</summary>
 		internal virtual bool IntersectRay(Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
 		{
 			return PhysicsMath.RayBox(bounds, origin, direction, maxDistance, out distance, out normal);

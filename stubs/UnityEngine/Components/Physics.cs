@@ -282,7 +282,7 @@ namespace UnityEngine
 			return new Bounds((min + max) * 0.5f, max - min);
 		}
 
-		/// <summary>Slab test. A ray starting inside the box does not hit it.</summary>
+		/// <summary>Slab test. A ray starting inside the box, or on its face, does not hit it.</summary>
 		public static bool RayBox(Bounds box, Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)
 		{
 			distance = 0f;
@@ -321,7 +321,7 @@ namespace UnityEngine
 				if (tNear > tFar)
 					return false;
 			}
-			if (axis < 0 || tNear < 0f || tNear > maxDistance)
+			if (axis < 0 || tNear <= 0f || tNear > maxDistance)
 				return false;
 			distance = tNear;
 			normal = axis == 0 ? new Vector3(sign, 0f, 0f) : axis == 1 ? new Vector3(0f, sign, 0f) : new Vector3(0f, 0f, sign);
