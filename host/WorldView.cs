@@ -59,10 +59,11 @@ public static class WorldView
 			yield return ("uv sign", sign.gameObject);
 	}
 
-	// Where a shot or a click aims at it: the middle of its collider, else its position.
+	// Where a shot or a click aims at it: the middle of its collider (a door's, its leaf's), else its position.
 	static Vector3 Center(GameObject go)
 	{
-		var collider = go.GetComponent<Collider>();
+		var door = go.GetComponent<DoorObject>();
+		var collider = door != null && door.doorTransform != null ? door.doorTransform.GetComponent<Collider>() : go.GetComponent<Collider>();
 		return collider != null && collider.enabled ? collider.bounds.center : go.transform.position;
 	}
 

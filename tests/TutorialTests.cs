@@ -74,6 +74,9 @@ public class TutorialTests : PlayTest
 		Engine.Run(2f);
 
 		var board = Singleton<JobSelectionController>.instance;
+		// The combat job's house: the first layout as authored (not turned or flipped), its plain door reached from the
+		// entrance, the creaking door behind it.
+		Random.InitState(5);
 		Click(board.jobSelectionLocationController.tutorial3Mission);
 		Click(board.missionStartButton);
 		Engine.Run(15f);
@@ -98,13 +101,18 @@ public class TutorialTests : PlayTest
 		Engine.Run(3f);
 		Assert.Equal("Doors", Checklist.titleText.text);
 		// The house's doors nearest the entrance first: a plain one kicked open, then the creaking door, which pulls the
-		// player into the shadow room.
-		var entrance = Object.FindObjectsOfType<ProceduralRoom>().Single(x => x.roomType == ProceduralRoomType.Entrance).transform.TransformPoint(1.75f, 0f, 1.75f);
-		var doors = Object.FindObjectsOfType<DoorObject>().OrderBy(x => Vector3.Distance(x.transform.position, entrance)).ToList();
+		// player into the shadow room. The player walks in through the entrance's open side.
+		var entrance = Object.FindObjectsOfType<ProceduralRoom>().Single(x => x.roomType == ProceduralRoomType.Entrance).transform;
+		var doors = Object.FindObjectsOfType<DoorObject>().OrderBy(x => Vector3.Distance(x.transform.position, Middle(entrance))).ToList();
 		var creaking = doors.Single(x => x.IsCreakingDoor());
-		Kick(doors.First(x => x != creaking), entrance);
+		var plain = doors.First(x => x != creaking);
+		WalkIn(entrance);
+		Kick(plain, entrance);
 		Engine.Run(3f);
 		Assert.Equal("The house", Checklist.titleText.text);
+		// It swung open away from the player.
+		var player = Singleton<PlayerController>.instance.transform.position;
+		Assert.True(Vector3.Dot(plain.doorTransform.GetComponent<Collider>().bounds.center - plain.transform.position, player - plain.transform.position) < 0f);
 		Kick(creaking, entrance);
 		Engine.Run(2f);
 		Assert.True(Singleton<PlayerController>.instance.IsInShadowRoom());
@@ -131,15 +139,46 @@ public class TutorialTests : PlayTest
 		Assert.Equal(gold, Player.gold);
 	}
 
-	// With the gun drawn, a click on a door in reach kicks it. (The player is set down in front of the door, on the
-	// side toward the entrance, rather than walked round the walls.)
-	static void Kick(DoorObject door, Vector3 entrance)
+	// From the yard into the entrance through a doorway of its open side (its doorways without a door on the outside
+	// of the house): round the house at a distance, along the sides of the box holding its rooms, to before it.
+	static void WalkIn(Transform entrance)
 	{
-		var player = Singleton<PlayerController>.instance;
-		var body = player.GetComponent<CharacterController>();
-		body.enabled = false;
-		player.transform.position = new[] { 1.2f, -1.2f }.Select(x => door.transform.position + door.transform.forward * x).OrderBy(x => Vector3.Distance(x, entrance)).First();
-		body.enabled = true;
+		var player = Singleton<PlayerController>.instance.transform;
+		var box = Object.FindObjectsOfType<RoomInfo>().Select(x => x.GetComponent<Collider>().bounds).Aggregate((a, b) => { a.Encapsulate(b); return a; });
+		var doorway = entrance.GetComponentsInChildren<ProceduralWall>().Where(x => x.wallType == WallSectionType.wall_doorway && x.GetComponentInChildren<DoorObject>() == null)
+			.Select(x => x.transform.position).First(x => new[] { x.x - box.min.x, x.x - box.max.x, x.z - box.min.z, x.z - box.max.z }.Min(Mathf.Abs) < 0.1f);
+		var outward = doorway - Middle(entrance);
+		outward = Mathf.Abs(outward.x) > Mathf.Abs(outward.z) ? new Vector3(Mathf.Sign(outward.x), 0f, 0f) : new Vector3(0f, 0f, Mathf.Sign(outward.z));
+		box.Expand(new Vector3(4f, 0f, 4f));
+		var corners = new[] { new Vector3(box.min.x, 0f, box.min.z), new Vector3(box.min.x, 0f, box.max.z), new Vector3(box.max.x, 0f, box.max.z), new Vector3(box.max.x, 0f, box.min.z) };
+		int at = System.Array.IndexOf(corners, corners.OrderBy(x => Vector3.Distance(x, player.position)).First());
+		int to = System.Array.IndexOf(corners, corners.OrderBy(x => Vector3.Distance(x, doorway + outward * 2f)).First());
+		WalkTo(corners[at], 0.5f);
+		// The shorter way round.
+		int way = (to - at + 4) % 4 <= 2 ? 1 : 3;
+		for (; at != to; at = (at + way) % 4)
+			WalkTo(corners[(at + way) % 4], 0.5f);
+		WalkTo(doorway + outward * 2f, 0.3f);
+		WalkTo(doorway - outward * 1.5f, 0.5f);
+	}
+
+	// The middle of the room's floor.
+	static Vector3 Middle(Transform room)
+	{
+		var middle = room.GetComponentInChildren<RoomInfo>().GetComponent<Collider>().bounds.center;
+		middle.y = 0f;
+		return middle;
+	}
+
+	// With the gun drawn, a click on a door in reach kicks it: the player steps up to it, on the side toward the
+	// entrance, and puts the mouse on its leaf.
+	static void Kick(DoorObject door, Transform entrance)
+	{
+		var spot = new[] { 1.2f, -1.2f }.Select(x => door.transform.position + door.transform.forward * x).OrderBy(x => Vector3.Distance(x, Middle(entrance))).First();
+		// Lined up with the doorway first (a doorway leaves little room at its sides), then straight up to it.
+		var player = Singleton<PlayerController>.instance.transform;
+		WalkTo(player.position + door.transform.right * Vector3.Dot(spot - player.position, door.transform.right), 0.2f, 0.1f);
+		WalkTo(spot, 0.3f, 0.1f);
 		// The camera catches up.
 		Engine.Run(3f);
 		var at = Camera.main.WorldToScreenPoint(door.doorTransform.GetComponent<Collider>().bounds.center);

@@ -287,15 +287,17 @@ public static class MissionHouse
 
 	// A door in a doorway: the door object facing across the wall, its leaf hinged at one side of the opening
 	// (the collider the player kicks, clicks or runs into), and the leaf's mesh with the parts the door code switches.
+	// The hinge is on the frame's left (-x) and the leaf reaches right, so the positive angle the code turns it to for
+	// an opener on the forward side swings it away from them, as the code means.
 	static void Door(Transform wall, bool alongX)
 	{
 		var frame = Kit.Path(wall, "door_frame");
 		frame.transform.localEulerAngles = new Vector3(0f, alongX ? 0f : 90f, 0f);
 		var leaf = Kit.Path(frame.transform, "door");
 		leaf.layer = LayerMask.NameToLayer(Layers.Doors);
-		leaf.transform.localPosition = new Vector3(0.75f, 0f, 0f);
+		leaf.transform.localPosition = new Vector3(-0.75f, 0f, 0f);
 		var collider = leaf.AddComponent<BoxCollider>();
-		collider.center = new Vector3(-0.75f, 1.25f, 0f);
+		collider.center = new Vector3(0.75f, 1.25f, 0f);
 		collider.size = new Vector3(1.5f, 2.5f, 0.1f);
 		leaf.AddComponent<DoorSprintCollider>();
 		var mesh = Kit.Path(leaf.transform, "door_mesh");
