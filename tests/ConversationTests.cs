@@ -80,12 +80,13 @@ public class ConversationTests : PlayTest
 		KillAll();
 		var doors = Object.FindObjectsOfType<DoorObject>().Where(x => x.transform.position.z < 1f).OrderBy(x => x.transform.position.x).ToList();
 		var item = Object.FindObjectsOfType<ClueMono>().Single(x => x.IsLevelItem() && x.ClueStats == idol);
-		// Through the doors along the house, then up past the corpse to the idol, and back the same way.
-		var bedroom = new Vector3(doors.Last().transform.position.x + 1.2f, 0f, item.transform.position.z);
+		// Through the doors along the house (past each leaf, swung into the room beyond), then up past the corpse to the
+		// idol, and back the same way.
+		var bedroom = new Vector3(doors.Last().transform.position.x + 2f, 0f, item.transform.position.z);
 		foreach (var door in doors)
 		{
 			ClickOn(door.doorTransform.gameObject, door.transform.position + Vector3.left * 1.2f);
-			Step(door.transform.position + Vector3.right * 1.2f);
+			Step(door.transform.position + Vector3.right * 2f);
 		}
 		Step(bedroom);
 		ClickOn(item.gameObject, item.transform.position + Vector3.left);
@@ -95,7 +96,7 @@ public class ConversationTests : PlayTest
 		Step(bedroom);
 		foreach (var door in doors.AsEnumerable().Reverse())
 		{
-			Step(door.transform.position + Vector3.right * 1.2f);
+			Step(door.transform.position + Vector3.right * 2f);
 			Step(door.transform.position + Vector3.left * 1.2f);
 		}
 		Retreat();
