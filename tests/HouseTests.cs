@@ -72,7 +72,7 @@ public class HouseTests : PlayTest
 		UIHost.PressGuiButton("Kill all Enemies and hazards");
 		Engine.Run(1f);
 		var door = Object.FindObjectsOfType<DoorObject>().OrderBy(x => x.transform.position.x).First();
-		// Set down before the door and then the box, as the tutorial test sets the player before its doors.
+		// Set down before the door and then the box.
 		Singleton<PlayerController>.instance.transform.position = door.transform.position + Vector3.left * 1.2f;
 		Engine.Run(0.5f);
 		MouseOver(door.doorTransform.gameObject);
