@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 // What the camera shows a console player in a mission, for `show`: each world object a player sees (the player, enemies, the
-// boss, doors with their state, furniture, corpses, a person to talk to, the van, items lying in the house or dropped, signs the blacklight reveals) with its screen position in
+// boss (the ghast marked passive between its waves), doors with their state, furniture, corpses, a person to talk to, the van, items lying in the house or dropped, signs the blacklight reveals) with its screen position in
 // the coordinates `mouse X Y` takes, its distance from the player and whether a wall stands between; then the room builder's themed room;
 // then what the equipped gadgets read (the EMF needle and lamps, the parabolic mic's wave, the thermal scanner's snow and the breath
 // hint). An object the game hides (inactive, renderers off, off screen) is not listed.
@@ -28,7 +28,7 @@ public static class WorldView
 				continue;
 			lines.Add(string.Format(CultureInfo.InvariantCulture, "[world] {0} {1}{6} at {2:0} {3:0} ({4:0.0} m{5})", kind,
 				go.name.Replace("(Clone)", ""), screen.x, screen.y, Vector3.Distance(player, at),
-				kind != "player" && Physics.Linecast(chest, at, walls, QueryTriggerInteraction.Ignore) ? ", behind a wall" : "", DoorState(go)));
+				kind != "player" && Physics.Linecast(chest, at, walls, QueryTriggerInteraction.Ignore) ? ", behind a wall" : "", State(go)));
 		}
 		ThemedRooms(lines);
 		Gauges(lines);
@@ -77,9 +77,13 @@ public static class WorldView
 			yield return ("uv sign", sign.gameObject);
 	}
 
-	// A door's state as DoorObject tells it: " (open)" or " (closed)", with locked, jammed and warded after; nothing for other objects.
-	static string DoorState(GameObject go)
+	// A door's state as DoorObject tells it: " (open)" or " (closed)", with locked, jammed and warded after; " (passive)" for
+	// the ghast between its waves; nothing for other objects.
+	static string State(GameObject go)
 	{
+		var ghast = go.GetComponent<GhastEnemy>();
+		if (ghast != null)
+			return ghast.IsInPassiveMove ? " (passive)" : "";
 		var door = go.GetComponent<DoorObject>();
 		if (door == null)
 			return "";
