@@ -141,10 +141,7 @@ public class ConversationTests : PlayTest
 	static void ClickOn(GameObject go, Vector3 from)
 	{
 		Step(from);
-		Engine.Run(1f);
-		var at = Camera.main.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
-		Engine.SetMousePosition(at.x, at.y);
-		Engine.Run(0.2f);
+		MouseOver(go);
 		Program.Run("key Mouse0");
 		Engine.Run(1f);
 	}

@@ -152,13 +152,4 @@ public class HouseTests : PlayTest
 		Assert.False(door.IsProtectedFromAttacks());
 		Assert.True(Singleton<PlayerController>.instance.IsAlive());
 	}
-
-	static void MouseOver(GameObject go)
-	{
-		// The camera follows the player: the mouse goes where the object shows once the view has caught up.
-		Engine.Run(1f);
-		var at = Camera.main.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
-		Engine.SetMousePosition(at.x, at.y);
-		Engine.Run(0.2f);
-	}
 }

@@ -288,6 +288,15 @@ public abstract class PlayTest : GameHarness
 		return TrapItem.AllTraps.Last();
 	}
 
+	// The camera follows the player: the mouse goes where the object shows once the view has caught up.
+	protected static void MouseOver(GameObject go)
+	{
+		Engine.Run(1f);
+		var at = Camera.main.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
+		Engine.SetMousePosition(at.x, at.y);
+		Engine.Run(0.2f);
+	}
+
 	// Back at the van: the trunk opens with the inventory key and its Retreat button ends the mission.
 	protected static void Retreat()
 	{
