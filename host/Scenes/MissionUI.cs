@@ -24,8 +24,9 @@ public static class MissionUI
 		{ PanelEnum.Clues, new[] { "CluePopup" } },
 		// The gadget readouts, shown while that gadget is in hand.
 		{ PanelEnum.EquipmentStats, new[] { "StatsEMF", "StatsAudio" } },
-		// The journal item template the tree clones.
-		{ PanelEnum.Journal, new[] { "TreeController/journalItemPrefab" } },
+		// The journal item template the tree clones; the tiers' selectors, shown once their tier is deciphered.
+		{ PanelEnum.Journal, new[] { "TreeController/journalItemPrefab", "TreeController/IdentitySlots/Selector",
+			"TreeController/WeaknessLevel2/Selector", "TreeController/WeaknessLevel3/Selector" } },
 		// The stats window; the panel updates it when shown.
 		{ PanelEnum.PlayerInventory, new[] { "PlayerStats" } },
 		// The dot the dev panel shows in place of the crosshair.
@@ -226,6 +227,13 @@ public static class MissionUI
 			slot.DeductionType = deduction;
 			Kit.Fill(slot);
 			slot.slotSprites = new List<Sprite> { Kit.Asset<Sprite>("journal_slot_clue"), Kit.Asset<Sprite>("journal_slot_evidence"), Kit.Asset<Sprite>("journal_slot_item") };
+		}
+		// Each weakness tier's question mark, shown until it is deciphered; its mark while analysing; the weakness's symbol after.
+		foreach (var tier in new[] { "WeaknessLevel2", "WeaknessLevel3" })
+		{
+			Kit.Text(tree, tier + "/question_mark", "?");
+			Kit.Path(tree, tier + "/Analysing").SetActive(false);
+			Kit.Add<Image>(tree, tier + "/Symbol").gameObject.SetActive(false);
 		}
 	}
 
