@@ -139,6 +139,29 @@ public class TutorialTests : PlayTest
 		Assert.Equal(gold, Player.gold);
 	}
 
+	// The first mission's second clue, in the house with a kitchen: the EMF reader taken from the van's trunk and in hand, the
+	// player walks in and clicks the clue's box (the entrance's cabinet stood on it, and the click took the cabinet).
+	[Fact]
+	public void TheFirstMissionsSecondClueIsCollectedInTheHouseWithAKitchen()
+	{
+		Random.InitState(1);
+		StartGame();
+		NewGameIntoTheFirstMission();
+		Assert.NotNull(GameObject.Find("Kitchen"));
+		WalkTo(Singleton<TrunkInventoryController>.instance.transform.position + Vector3.right * 1.5f, 0.3f);
+		Program.Run("key I");
+		Engine.Run(1f);
+		Program.Run("drag UI/Main/TrunkInventory/Sections/Misc/Slot0/InventorySlotItem(Clone) UI/Main/PlayerInventory/ItemSlots/Emf");
+		Program.Run("key I");
+		Program.Run("key Alpha3");
+		WalkTo(new Vector3(2.5f, 0f, 4f), 0.3f);
+		var box = GameObject.Find("TutorialClueBox2");
+		MouseOver(box);
+		Program.Run("key Mouse0");
+		Engine.Run(3f);
+		Assert.True(box.GetComponent<ClueMono>().collected);
+	}
+
 	// From the yard into the entrance through a doorway of its open side (its doorways without a door on the outside
 	// of the house): round the house at a distance, along the sides of the box holding its rooms, to before it.
 	static void WalkIn(Transform entrance)

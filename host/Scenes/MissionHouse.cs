@@ -165,11 +165,12 @@ public static class MissionHouse
 		Contents(go.transform, r);
 	}
 
-	// Furniture that may hold a clue: a cabinet against the north wall (on its last panel where the first holds a
-	// north doorway, not in it) and a crate by the south wall.
+	// Furniture that may hold a clue: a cabinet against the north wall (where the first panel holds a north doorway,
+	// beside it, short of the second panel's middle, where the first tutorial's second clue box stands) and a crate by
+	// the south wall.
 	static void ClueSpots(Transform room, Room r)
 	{
-		float x = (r.doors + r.gaps).IndexOf('N') >= 0 ? (r.w - 1) * Panel : 0f;
+		float x = (r.doors + r.gaps).IndexOf('N') >= 0 ? Panel - 1.5f : 0f;
 		Furniture(room, "cabinet", new Vector3(x, 0f, (r.d - 1) * Panel + 1.2f), new Vector3(1f, 1.2f, 0.5f)).AddComponent<PotentialClue>();
 		Furniture(room, "crate", new Vector3((r.w - 1) * Panel, 0f, -1.2f), new Vector3(0.7f, 0.6f, 0.7f)).AddComponent<PotentialClue>();
 	}
