@@ -77,8 +77,8 @@ public static class WorldView
 			yield return ("uv sign", sign.gameObject);
 	}
 
-	// A door's state as DoorObject tells it: " (open)" or " (closed)", with locked, jammed and warded after; " (passive)" for
-	// the ghast between its waves; nothing for other objects.
+	// A door's state as DoorObject tells it: " (open)" or " (closed)", with locked, jammed and warded after, then the particle
+	// effects shown on it (the creaking door's); " (passive)" for the ghast between its waves; nothing for other objects.
 	static string State(GameObject go)
 	{
 		var ghast = go.GetComponent<GhastEnemy>();
@@ -94,6 +94,9 @@ public static class WorldView
 			state.Add("jammed");
 		if (door.IsProtectedFromAttacks())
 			state.Add("warded");
+		// The effects a player sees on it: the creaking door's sparkles, its dark smoke once it opens.
+		foreach (var effect in door.GetComponentsInChildren<ParticleSystem>())
+			state.Add(effect.name);
 		return " (" + string.Join(", ", state) + ")";
 	}
 
