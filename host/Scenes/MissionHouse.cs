@@ -28,12 +28,13 @@ public static class MissionHouse
 	}
 
 	// Two layouts: an entrance open to the front yard on the west (toward the van), a hallway and a bedroom
-	// behind it; the second has a kitchen north of the entrance.
+	// behind it; the entrance's north door leads out to the yard in the first, to a kitchen in the second (so that
+	// whichever door creaks, another is in reach from the entrance).
 	static readonly Dictionary<string, Room[]> Layouts = new Dictionary<string, Room[]>
 	{
 		{ "house_layout_single_1", new[]
 			{
-				new Room(ProceduralRoomType.Entrance, 0, 0, 2, 2, "NS", "W", "E", ""),
+				new Room(ProceduralRoomType.Entrance, 0, 0, 2, 2, "S", "W", "EN", ""),
 				new Room(ProceduralRoomType.Hallway, 2, 0, 1, 2, "NS", "", "E", "W"),
 				new Room(ProceduralRoomType.Bedroom, 3, 0, 2, 2, "NSE", "", "", "W"),
 			} },
