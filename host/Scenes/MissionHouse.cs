@@ -28,12 +28,13 @@ public static class MissionHouse
 	}
 
 	// Two layouts: an entrance open to the front yard on the west (toward the van), a hallway and a bedroom
-	// behind it; the second has a kitchen north of the entrance.
+	// behind it; the entrance's north door leads out to the yard in the first, to a kitchen in the second (so that
+	// whichever door creaks, another is in reach from the entrance).
 	static readonly Dictionary<string, Room[]> Layouts = new Dictionary<string, Room[]>
 	{
 		{ "house_layout_single_1", new[]
 			{
-				new Room(ProceduralRoomType.Entrance, 0, 0, 2, 2, "NS", "W", "E", ""),
+				new Room(ProceduralRoomType.Entrance, 0, 0, 2, 2, "S", "W", "EN", ""),
 				new Room(ProceduralRoomType.Hallway, 2, 0, 1, 2, "NS", "", "E", "W"),
 				new Room(ProceduralRoomType.Bedroom, 3, 0, 2, 2, "NSE", "", "", "W"),
 			} },
@@ -165,11 +166,12 @@ public static class MissionHouse
 		Contents(go.transform, r);
 	}
 
-	// Furniture that may hold a clue: a cabinet against the north wall (on its last panel where the first holds a
-	// north doorway, not in it) and a crate by the south wall.
+	// Furniture that may hold a clue: a cabinet against the north wall (where the first panel holds a north doorway,
+	// beside it, short of the second panel's middle, where the first tutorial's second clue box stands) and a crate by
+	// the south wall.
 	static void ClueSpots(Transform room, Room r)
 	{
-		float x = (r.doors + r.gaps).IndexOf('N') >= 0 ? (r.w - 1) * Panel : 0f;
+		float x = (r.doors + r.gaps).IndexOf('N') >= 0 ? Panel - 1.5f : 0f;
 		Furniture(room, "cabinet", new Vector3(x, 0f, (r.d - 1) * Panel + 1.2f), new Vector3(1f, 1.2f, 0.5f)).AddComponent<PotentialClue>();
 		Furniture(room, "crate", new Vector3((r.w - 1) * Panel, 0f, -1.2f), new Vector3(0.7f, 0.6f, 0.7f)).AddComponent<PotentialClue>();
 	}
