@@ -5,7 +5,7 @@ using Xunit;
 
 // J26/J24/J31: the house a mission is played in, chosen, oriented and built by the generator from the layouts in
 // the resources, a flipped one spawning its enemies on its floors; the UV clue a corpse lays; a door and a trap box
-// at the house's utility spot opened; a bedroom warded against the ghast.
+// at the house's utility spot opened; a bedroom warded against the ghast's wave, and not its next.
 public class HouseTests : PlayTest
 {
 	[Fact]
@@ -111,9 +111,10 @@ public class HouseTests : PlayTest
 	}
 
 	// A warding charm taken in hand (7) and set with a click on the bedroom's closed door, the player inside: the
-	// ghast's wave rattles the warded door, takes the ward off it and goes passive, and the player lives.
+	// ghast comes and waits, then its wave rattles the warded door, takes the ward off it and goes passive, and the
+	// player lives; once its countdown (3 minutes) has run out it charges again and kills him, the door unwarded.
 	[Fact]
-	public void AWardedBedroomOutlastsTheGhastsWave()
+	public void AWardedBedroomOutlastsTheGhastsWaveButNotTheNext()
 	{
 		// The second layout as authored: the entrance, the hallway and the bedroom in a row to the east.
 		Random.InitState(18);
@@ -145,11 +146,16 @@ public class HouseTests : PlayTest
 		Engine.Run(11f);
 		Assert.True(door.IsProtectedFromAttacks());
 
-		Engine.Run(40f);
+		Engine.Run(240f);
 		var ghast = Object.FindObjectOfType<GhastEnemy>();
 		Assert.NotNull(ghast);
 		Assert.True(ghast.IsInPassiveMove);
 		Assert.False(door.IsProtectedFromAttacks());
-		Assert.True(Singleton<PlayerController>.instance.IsAlive());
+		var player = Singleton<PlayerController>.instance;
+		Assert.True(player.IsAlive());
+
+		Engine.Run(190f);
+		Assert.False(ghast.IsInPassiveMove);
+		Assert.False(player.IsAlive());
 	}
 }

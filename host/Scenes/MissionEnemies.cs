@@ -118,7 +118,7 @@ public static class MissionEnemies
 	}
 
 	// The ghast spawner: its presence effects (glitches it restarts), the ghast it brings in, the
-	// waves and timings; the ghast itself waits, then charges the player.
+	// waves and timings; the ghast itself waits, then charges the player, and again after each wait.
 	static void GhastSpawner(GameObject go)
 	{
 		var spawner = go.AddComponent<GhastSpawner>();
@@ -133,7 +133,12 @@ public static class MissionEnemies
 		{
 			var body = Kit.Path(ghast.transform, "ghast");
 			Body<GhastEnemy>(body, "Config/Enemies/Ghast/Ghast", 0.4f, 2f, 2.5f);
-			body.AddComponent<BehaviourTreeOwner>().behaviour.Add(new NodeCanvas.Tasks.Actions.GhastAttackWave());
+			// It is passive from its arrival and again after a withstood wave; the wave task runs while it is not, so the end
+			// of each countdown starts a wave, and turning passive stops the task.
+			var tree = body.AddComponent<BehaviourTreeOwner>().behaviour;
+			tree.dynamic = true;
+			tree.Add(new NodeCanvas.Tasks.Conditions.CheckBoolean { valueA = new BBParameter<bool> { name = "IsInPassiveMode" }, valueB = false });
+			tree.Add(new NodeCanvas.Tasks.Actions.GhastAttackWave());
 		}));
 		// One wave, once a quarter of the house is explored (the code's own example share).
 		Kit.Set(spawner, "attackWaves", 1);

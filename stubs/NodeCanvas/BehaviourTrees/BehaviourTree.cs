@@ -10,6 +10,10 @@ namespace NodeCanvas.BehaviourTrees
 		// The root sequence: conditions must pass, actions run until they end; a failure starts it over.
 		public readonly List<Task> tasks = new List<Task>();
 
+		// The root sequence's dynamic option (NodeCanvas's Sequencer): while an action runs, the conditions before it are
+		// checked again each frame, and one that fails stops the action and starts the sequence over.
+		public bool dynamic;
+
 		public BehaviourTree Add(Task task)
 		{
 			tasks.Add(task);
@@ -20,7 +24,7 @@ namespace NodeCanvas.BehaviourTrees
 		// asset: tasks keep per-owner state (agent, blackboard, running coroutines).
 		public BehaviourTree Instance()
 		{
-			var copy = new BehaviourTree();
+			var copy = new BehaviourTree { dynamic = dynamic };
 			foreach (var task in tasks)
 				copy.tasks.Add(task == null ? null : task.Copy());
 			return copy;

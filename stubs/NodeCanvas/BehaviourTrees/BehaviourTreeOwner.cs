@@ -61,6 +61,15 @@ namespace NodeCanvas.BehaviourTrees
 			var tasks = behaviour == null ? null : behaviour.tasks;
 			if (tasks == null || tasks.Count == 0)
 				return;
+			if (behaviour.dynamic && m_Current != null)
+				for (int i = 0; i < m_Index; i++)
+					if (tasks[i] is ConditionTask && !((ConditionTask)tasks[i]).CheckCondition(this, blackboard))
+					{
+						m_Current.StopAction();
+						m_Current = null;
+						m_Index = 0;
+						return;
+					}
 			int steps = 0;
 			while (steps++ <= tasks.Count)
 			{
