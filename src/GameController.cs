@@ -978,6 +978,12 @@ public class GameController : Singleton<GameController> {
 
     private IEnumerator DriveIntoMissionCo() {
         Transform vanTransform = GameObject.FindGameObjectWithTag(Tags.CarInventory).transform;
+        // The van pulls up at the house layout's starting point for its turn, before its entrance.
+        ProceduralHouseLayout houseLayout = FindObjectOfType<ProceduralHouseLayout>();
+        Transform vanStartingTransform = houseLayout == null ? null : houseLayout.GetRandomVanStartingTransform();
+        if (vanStartingTransform != null) {
+            vanTransform.position = vanStartingTransform.position;
+        }
         Singleton<CameraController>.instance.SetTarget(vanTransform);
         Singleton<CameraController>.instance.EnablePostEdgeDakness(false);
         Singleton<TrunkInventoryController>.instance.TurnLightsOn(true);

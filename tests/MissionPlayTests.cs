@@ -13,6 +13,8 @@ public class MissionPlayTests : PlayTest
 	[Fact]
 	public void DodgeRollsAndGivesControlBack()
 	{
+		// The first layout as authored: the van stands lengthwise, the yard open ahead of the player beside it.
+		Random.InitState(1);
 		StartScoutingJob();
 		var start = PlayerAt.position;
 		// A roll forward, into the open yard beside the van.
@@ -52,7 +54,8 @@ public class MissionPlayTests : PlayTest
 	[Fact]
 	public void EmfNeedleRisesNearAClue()
 	{
-		Random.InitState(3);
+		// The first layout as authored: the player steps out of the van on the side of its entrance.
+		Random.InitState(1);
 		StartScoutingJob();
 		Program.Run("key Alpha3");
 		Engine.Run(1f);

@@ -57,7 +57,7 @@ public class QuestTests : PlayTest
 	public void AGhoulKilledWhileNoahWantsFangsDropsOneIntoTheJournal()
 	{
 		// A seed whose ghoul drops its fang (the quest gives it an even chance).
-		UnityEngine.Random.InitState(3);
+		UnityEngine.Random.InitState(1);
 		StartJob(JobSelectionMissionType.Infested, FakeItemType.InfestationJobsUnlock, null,
 			() => Run(new DialogueBeginQuest { questStats = QuestConfigs.so.ghoulPartsQuest4 }));
 		var fang = QuestConfigs.so.ghoulPartsQuest4.objectives[0].requiredCluesFromEnemy[0].clueStats;

@@ -98,6 +98,8 @@ public static class MissionHouse
 		layout.excludedOrientations = new List<ProceduralHouseLayoutOrientations>();
 		layout.env = Env(layoutGo.transform);
 		layout.vanStartingPoints = Part(layoutGo.transform, "VanStartingPoints");
+		foreach (var turn in new[] { "normal", "flip", "rot", "flip_rot" })
+			VanStartingPoint(layout.vanStartingPoints.transform, turn);
 
 		var story = Kit.Add<ProceduralHouseStory>(layoutGo.transform, "GroundFloor");
 		story.transform.localPosition = -Pivot;
@@ -107,6 +109,17 @@ public static class MissionHouse
 
 		var template = Kit.Add<ProceduralLevelLayoutTemplate>(layoutGo.transform, "LayoutTemplate");
 		template.onlyOnExteriorRoof = Kit.Path(template.transform, "onlyOnExteriorRoof");
+	}
+
+	// A turn's van starting point: the one spot its ProceduralVanStartingPoint offers, with no player offset of its own. The
+	// points turn and flip with the house, so each lies where the van stands before the entrance's open west side as
+	// authored (where the scene parks it), and the turn carries it before that side.
+	static void VanStartingPoint(Transform points, string turn)
+	{
+		var point = Kit.Add<ProceduralVanStartingPoint>(points, turn);
+		point.transform.localPosition = new Vector3(-6f, 0f, 3.5f);
+		point.startingPoints = new List<GameObject> { point.gameObject };
+		point.playerOffsetFromStartingPoints = new List<Vector3> { Vector3.zero };
 	}
 
 	// A direct child of the layout, placed so that its contents keep their house coordinates.
