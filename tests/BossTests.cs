@@ -45,8 +45,8 @@ public class BossTests : PlayTest
 	{
 		SummonFromTheJournal(EnemyType.Banshee, () => { }, "gun_shotgun", "ammo_shotgun_copper", "ammo_shotgun_copper", "ammo_shotgun_copper", "ammo_shotgun_copper", "ammo_shotgun_copper");
 		var boss = Singleton<GameController>.instance.GetBossEnemy();
-		// Into the house, where its walls stop the banshee's blows from throwing the player off the yard.
-		Walk(KeyCode.D, 1f);
+		// Well into the house, where its walls stop the banshee's blows from throwing the player off the yard.
+		Walk(KeyCode.D, 2f);
 		Program.Run("key Alpha1");
 		Program.Run("key R");
 		Engine.Run(2f);
