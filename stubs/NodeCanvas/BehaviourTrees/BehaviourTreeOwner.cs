@@ -41,11 +41,17 @@ namespace NodeCanvas.BehaviourTrees
 
 		public void StopBehaviour()
 		{
+			StopSequence();
+			m_Running = false;
+		}
+
+		// Stops the running action and starts the root sequence over.
+		void StopSequence()
+		{
 			if (m_Current != null)
 				m_Current.StopAction();
 			m_Current = null;
 			m_Index = 0;
-			m_Running = false;
 		}
 
 		void Update()
@@ -65,9 +71,7 @@ namespace NodeCanvas.BehaviourTrees
 				for (int i = 0; i < m_Index; i++)
 					if (tasks[i] is ConditionTask && !((ConditionTask)tasks[i]).CheckCondition(this, blackboard))
 					{
-						m_Current.StopAction();
-						m_Current = null;
-						m_Index = 0;
+						StopSequence();
 						return;
 					}
 			int steps = 0;
