@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 // What the camera shows a console player in a mission, for `show`: each world object a player sees (the player, enemies, the
-// boss (the ghast marked passive between its waves), doors with their state, furniture, corpses, a person to talk to, the van, items lying in the house or dropped, signs the blacklight reveals) with its screen position in
+// boss (the ghast marked passive between its waves), doors with their state, furniture, corpses, a person to talk to, the van, items lying in the house or dropped, signs the blacklight reveals, a thrown grenade until it explodes) with its screen position in
 // the coordinates `mouse X Y` takes, its distance from the player and whether a wall stands between; then the room builder's themed room;
 // then what the equipped gadgets read (the EMF needle and lamps, the parabolic mic's wave, the thermal scanner's snow and the breath
 // hint). An object the game hides (inactive, renderers off, off screen) is not listed.
@@ -75,6 +75,8 @@ public static class WorldView
 			yield return ("item", clue.gameObject);
 		foreach (var sign in Object.FindObjectsOfType<BlacklightClueMono>())
 			yield return ("uv sign", sign.gameObject);
+		foreach (var grenade in Object.FindObjectsOfType<Grenade>())
+			yield return ("grenade", grenade.gameObject);
 	}
 
 	// A door's state as DoorObject tells it: " (open)" or " (closed)", with locked, jammed and warded after, then the particle

@@ -50,4 +50,34 @@ public class CombatTests : PlayTest
 		Assert.Equal("1", Row(Summary.statsSection, "Enemies Killed"));
 		Assert.Equal((Player.experience - experience).ToString(), Row(Summary.statsSection, "XP Gained"));
 	}
+
+	// A frag grenade (key 7 takes it in hand, Q throws it toward the mouse) flies in an arc to a spiderling 7 m away and
+	// its blast kills it there; the thrower, beyond the blast's reach, is unhurt.
+	[Fact]
+	public void AGrenadeThrownAtASpiderlingKillsItAndSparesTheThrower()
+	{
+		Random.InitState(16);
+		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, items: "extragear_grenade");
+		var player = Singleton<PlayerController>.instance;
+		DevPanel();
+		Program.Run("gui Kill all Enemies and hazards");
+		Program.Run("gui Spiderling (left-click to spawn enemy where cursor is, right-click to cancel)");
+		var at = Camera.main.WorldToScreenPoint(player.transform.position + Vector3.right * 7f);
+		Engine.SetMousePosition(at.x, at.y);
+		Engine.Run(0.1f);
+		Program.Run("key Mouse0");
+		Program.Run("key Mouse1");
+		DevPanel();
+		var spiderling = Enemy.allEnemies.Single();
+
+		Program.Run("key Alpha7");
+		Engine.Run(1f);
+		at = Camera.main.WorldToScreenPoint(spiderling.transform.position);
+		Engine.SetMousePosition(at.x, at.y);
+		Engine.Run(0.1f);
+		Program.Run("key Q");
+		Engine.Run(3f);
+		Assert.False(spiderling.IsAlive());
+		Assert.Equal(Singleton<PlayerStats>.instance.GetMaxHealth(), Singleton<PlayerStats>.instance.GetCurrentHealth());
+	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics, RaycastHit, Collision and the physics enums: queries (Raycast, RaycastAll, Linecast, OverlapSphere, OverlapBox) answer from the bounds of the enabled colliders on active objects, honouring layer masks and QueryTriggerInteraction; hits come nearest first. No body is simulated.
+// Stand-in for UnityEngine.Physics, RaycastHit, Collision and the physics enums: queries (Raycast, RaycastAll, Linecast, OverlapSphere, OverlapBox) answer from the bounds of the enabled colliders on active objects, honouring layer masks and QueryTriggerInteraction; hits come nearest first. Rigidbody moves the bodies.
 using System;
 using System.Collections.Generic;
 
@@ -52,7 +52,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>What OnCollisionEnter/Stay/Exit receive. The stand-in sends no collision messages.</summary>
+	/// <summary>What OnCollisionEnter receives: the collider a moving body met (Rigidbody sends it; no Stay or Exit).</summary>
 	public class Collision
 	{
 		public Collision() { }

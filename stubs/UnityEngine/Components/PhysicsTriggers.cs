@@ -8,12 +8,13 @@ namespace UnityEngine
 		static bool s_Hooked;
 		static HashSet<PhysicsPair> s_Touching = new HashSet<PhysicsPair>();
 
-		/// <summary>Subscribes the trigger pass to the engine's fixed step, once.</summary>
+		/// <summary>Subscribes the bodies' move, then the trigger pass, to the engine's fixed step, once.</summary>
 		internal static void Hook()
 		{
 			if (s_Hooked)
 				return;
 			s_Hooked = true;
+			UnityStandIn.Engine.FixedStep += Rigidbody.Simulate;
 			UnityStandIn.Engine.FixedStep += Step;
 		}
 

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.Rigidbody and its enums: no body is simulated; a body keeps its settings, forces change its velocity by Unity's rules (a body at rest reports sleeping), and MovePosition moves the transform.
+// Stand-in for UnityEngine.Rigidbody and its enums: a body keeps its settings, forces change its velocity by Unity's rules, and MovePosition moves the transform. A non-kinematic body given a velocity moves by it each physics step (falling where useGravity) until it meets a collider: there it stops, at rest, and gets OnCollisionEnter; a body at rest reports sleeping. No bounce, slide, spin or push of the other collider.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	[System.Flags]
@@ -33,7 +35,21 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity { get; set; }
+		// The bodies that move: given a velocity, until they meet a collider.
+		static readonly List<Rigidbody> s_Moving = new List<Rigidbody>();
+
+		Vector3 m_Velocity;
+
+		public Vector3 velocity
+		{
+			get { return m_Velocity; }
+			set
+			{
+				m_Velocity = value;
+				if (value != Vector3.zero && !s_Moving.Contains(this))
+					s_Moving.Add(this);
+			}
+		}
 		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
 		public float angularDrag { get; set; } = 0.05f;
@@ -44,10 +60,61 @@ namespace UnityEngine
 		public CollisionDetectionMode collisionDetectionMode { get; set; }
 		public RigidbodyInterpolation interpolation { get; set; }
 
-		/// <summary>Nothing moves bodies here, so every body is at rest.</summary>
+		/// <summary>A body is at rest until it is given a velocity, and again once it meets a collider.</summary>
 		public bool IsSleeping()
 		{
-			return true;
+			return !s_Moving.Contains(this);
+		}
+
+		/// <summary>One physics step of every moving body (the engine's fixed step, before the trigger pass).</summary>
+		internal static void Simulate()
+		{
+			foreach (var body in s_Moving.ToArray())
+			{
+				if (body == null || body.isKinematic)
+					s_Moving.Remove(body);
+				else if (body.gameObject.activeInHierarchy)
+					body.Move(Time.fixedDeltaTime);
+			}
+		}
+
+		// The step is cast from the centre of the body's colliders, as far as their box reaches along it, against the
+		// solid colliders that are not the body's own; the first one met stops the body against it.
+		void Move(float dt)
+		{
+			if (useGravity)
+				m_Velocity += Physics.gravity * dt;
+			var step = m_Velocity * dt;
+			float length = step.magnitude;
+			if (length < 1e-6f)
+				return;
+			var direction = step / length;
+			var own = new List<Collider>();
+			foreach (var c in GetComponentsInChildren<Collider>())
+				if (c.IsLive && c.attachedRigidbody == this)
+					own.Add(c);
+			var center = transform.position;
+			float reach = 0f;
+			if (own.Count > 0)
+			{
+				var box = own[0].bounds;
+				foreach (var c in own)
+					box.Encapsulate(c.bounds);
+				center = box.center;
+				reach = Mathf.Abs(direction.x) * box.extents.x + Mathf.Abs(direction.y) * box.extents.y + Mathf.Abs(direction.z) * box.extents.z;
+			}
+			var hits = Physics.Cast(center, direction, length + reach, Physics.AllLayers, QueryTriggerInteraction.Ignore,
+				c => c.attachedRigidbody == this || own.Exists(o => Physics.IsIgnored(o, c)));
+			if (hits.Count == 0)
+			{
+				transform.position += step;
+				return;
+			}
+			transform.position += direction * Mathf.Max(0f, hits[0].distance - reach);
+			var collision = new Collision { collider = hits[0].collider, relativeVelocity = m_Velocity };
+			m_Velocity = Vector3.zero;
+			s_Moving.Remove(this);
+			gameObject.SendMessage("OnCollisionEnter", collision, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// The body's position is its transform's.
