@@ -7,7 +7,7 @@ using UnityEngine;
 // boss (the ghast marked passive between its waves), doors with their state, furniture, corpses, a person to talk to, the van, items lying in the house or dropped, signs the blacklight reveals) with its screen position in
 // the coordinates `mouse X Y` takes, its distance from the player and whether a wall stands between; then the room builder's themed room;
 // then what the equipped gadgets read (the EMF needle and lamps, the parabolic mic's wave, the thermal scanner's snow and the breath
-// hint). An object the game hides (inactive, renderers off, off screen) is not listed.
+// hint), and the electrical box's LED display. An object the game hides (inactive, renderers off, off screen) is not listed.
 public static class WorldView
 {
 	public static List<string> Show()
@@ -137,6 +137,8 @@ public static class WorldView
 		foreach (var vapour in Object.FindObjectsOfType<ParticleSystem>().Where(x => x.transform.parent != null && x.transform.parent.name.StartsWith("ThermalBreathVapor")))
 			if (vapour.main.startColor.color.a > 0f)
 				lines.Add(Line("thermal breath", vapour.main.startColor.color.a));
+		foreach (var led in Object.FindObjectsOfType<ElectricalBoxLedDisplay>().Where(x => x.gameObject.activeInHierarchy))
+			lines.Add("[gauge] LED display " + string.Concat(led.displayLedImages.Where(x => x.gameObject.activeSelf).Select(x => x.sprite.name)));
 	}
 
 	static string Line(string what, float value)
