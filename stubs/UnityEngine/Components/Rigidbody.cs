@@ -104,7 +104,7 @@ namespace UnityEngine
 				reach = Mathf.Abs(direction.x) * box.extents.x + Mathf.Abs(direction.y) * box.extents.y + Mathf.Abs(direction.z) * box.extents.z;
 			}
 			var hits = Physics.Cast(center, direction, length + reach, Physics.AllLayers, QueryTriggerInteraction.Ignore,
-				c => c.attachedRigidbody == this || own.Exists(o => Physics.IsIgnored(o, c)));
+				c => own.Contains(c) || own.Exists(o => Physics.IsIgnored(o, c)));
 			if (hits.Count == 0)
 			{
 				transform.position += step;
