@@ -176,7 +176,15 @@ public class AnalyticsController : MonoBehaviour
 
             // The caller's dictionary is copied, not sent, so callers may reuse or change it
             // afterwards.
-            Analytics.CustomEvent(eventName, analyticsData);
+            ReportCustomEventResult(eventName, Analytics.CustomEvent(eventName, analyticsData));
+        }
+    }
+
+    private static void ReportCustomEventResult(string eventName, AnalyticsResult result)
+    {
+        if (result != AnalyticsResult.Ok)
+        {
+            Debug.LogWarning(string.Format("Analytics event {0} was not sent: {1}", eventName, result));
         }
     }
 
