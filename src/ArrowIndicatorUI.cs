@@ -59,7 +59,7 @@ public class ArrowIndicatorUI : MonoBehaviour {
 
             // Points the arrow's up axis from its position toward the target, away from screen
             // centre.
-            Vector3 screen = new Vector3(Screen.width * 0.5f - transform.position.x, Screen.height * 0.5f - transform.position.y, 0f);
+            Vector3 screen = new Vector3(transform.position.x - Screen.width * 0.5f, transform.position.y - Screen.height * 0.5f, 0f);
             transform.rotation = Quaternion.LookRotation(Vector3.forward, screen);
         }
     }
