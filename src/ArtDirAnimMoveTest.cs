@@ -16,6 +16,6 @@ public class ArtDirAnimMoveTest : MonoBehaviour
         // The animator gets the same speed the object moves at, so the walk cycle matches the
         // movement.
         animator.SetFloat("Speed", speed);
-        transform.Translate(-transform.forward * speed * Time.deltaTime);
+        transform.Translate(-transform.forward * speed * Time.deltaTime, Space.World);
 	}
 }
