@@ -552,6 +552,7 @@ public class BarBlackjackController : MonoBehaviour
             if (player.hand.Count >= 5)
             {
                 StartCoroutine(PlayerWonFiveCardCharlie(player));
+                return;
             }
         }
 
@@ -627,7 +628,7 @@ public class BarBlackjackController : MonoBehaviour
             }
         }
 
-        if(losingPlayer.isPlayer && Singleton<GameDataController>.instance.IsSkillUnlocked(SkillUpgradeConfigs.so.gamblingSkill) && SkillUpgradeConfigs.so.ShouldWinExtraMoneyFromGambling())
+        if(!losingPlayer.isPlayer && Singleton<GameDataController>.instance.IsSkillUnlocked(SkillUpgradeConfigs.so.gamblingSkill) && SkillUpgradeConfigs.so.ShouldWinExtraMoneyFromGambling())
         {
             var oldPotTotal = potTotal;
             // The bonus only ever applies when the opponent loses. With a pot of 60 and a
