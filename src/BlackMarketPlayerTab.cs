@@ -20,8 +20,8 @@ public class BlackMarketPlayerTab : MonoBehaviour {
 	private List<ItemType> currentItemsTypes = new List<ItemType>();
 
 	/// <summary>
-	/// Subscribes to static events and nothing here unsubscribes, so the handlers below check that
-	/// the tab still exists and is active.
+	/// Subscribes to static events, which are removed again in OnDestroy; the handlers below still
+	/// check that the tab exists and is active.
 	/// </summary>
 	public void RegisterDataCallbacks() {
 		PlayerData.onPlayerGoldChanged += OnPlayerGoldChanged;
@@ -181,6 +181,11 @@ public class BlackMarketPlayerTab : MonoBehaviour {
 		fundsText.text = string.Format("CASH : ${0}", Singleton<GameDataController>.instance.gameData.playerData.gold);
 	}
 
+	private void OnDestroy() {
+		PlayerData.onPlayerGoldChanged -= OnPlayerGoldChanged;
+		PlayerData.onPlayerItemsChanged -= OnPlayerItemsChanged;
+	}
+
 	private void OnPlayerGoldChanged(int gold) {
 		if (fundsText != null) {
 			fundsText.text = string.Format("CASH : ${0}", Singleton<GameDataController>.instance.gameData.playerData.gold);
@@ -191,7 +196,7 @@ public class BlackMarketPlayerTab : MonoBehaviour {
 	/// Rebuilds only while visible; a hidden tab is rebuilt on its next Show.
 	/// </summary>
 	private void OnPlayerItemsChanged(List<ItemData> items, bool fromBuyingItem = false, bool fromSellingItem = false) {
-		if (gameObject != null && gameObject.activeSelf) {
+		if (this != null && gameObject.activeSelf) {
 			Show(true, currentItemsTypes, fromBuyingItem, fromSellingItem);
 		}
 	}
