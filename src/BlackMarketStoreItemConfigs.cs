@@ -207,7 +207,7 @@ public class BlackMarketStoreItemConfigs : ScriptableObject {
 	/// or unknown items cost 0.
 	/// </summary>
 	public float GetCostOfItemFromId(string itemStatsId) {
-		StoreItemData storeItemData = allStoreItems.FirstOrNull(x => x.itemStats.id == itemStatsId);
+		StoreItemData storeItemData = allStoreItems.FirstOrNull(x => x.itemStats.id == itemStatsId) ?? artifacts.FirstOrNull(x => x.itemStats.id == itemStatsId);
 		ItemStats itemStats = null;
 		if (storeItemData != null) {
 			itemStats = storeItemData.itemStats;
