@@ -279,6 +279,7 @@ public class BlacklightClueGenerator : MonoBehaviour
                         container.hintMaterial = this.curvedPrefabsDefaultMaterial;
                         if (this.useCurvedPrefabs)
                         {
+                            prefab = container.prefab;
                             if (i + 1 > roundIntervalInteger - 1 && i + 1 < finalPoints.Count - roundIntervalInteger)
                             {
                                 Vector3 dir2 = finalPoints[i + 1 + roundIntervalInteger] - finalPoints[i + 1];
@@ -456,7 +457,7 @@ public class BlacklightClueGenerator : MonoBehaviour
         BlacklightClueGeneratorSelector myGenerator = this.transform.GetComponentInParent<BlacklightClueGeneratorSelector>();
 
         float distance = 0.0f;
-        for (int i = 0; i < points.Count - 1; i++)
+        for (int i = 0; i < points.Count - 2; i++)
         {
             float currentDist = Vector3.Distance(points[i], points[i + 1]);
 
@@ -496,8 +497,8 @@ public class BlacklightClueGenerator : MonoBehaviour
 
                 if (forwardIndexToUse < 0)
                 {
-                    // Fallback when the forward search runs off the end of the path. If the start
-                    // point is the second to last point, i + 2 is out of range.
+                    // Fallback when the forward search runs off the end of the path. The outer
+                    // loop stops one segment early, so i + 2 is always in range.
                     forwardIndexToUse = i + 2;
                 }
 
