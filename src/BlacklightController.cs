@@ -101,10 +101,10 @@ public class BlacklightController : MonoBehaviour {
             reliabilityTimer1 -= Time.deltaTime;
             if (reliabilityTimer1 <= 0f) {
                 // only allow blackout if the torch is off
-                if (GetComponent<TorchFlicker>().enabled) return;
+                if (GetComponent<TorchFlicker>().enabled) { HandleLightsRelativeToWalls(); return; }
                 // This point is reached only while TorchFlicker is disabled. Until then the timer
-                // stays at or below zero, and the early return also skips the wall handling each
-                // frame.
+                // stays at or below zero, and the wall handling still runs before the early
+                // return each frame.
                 MyEventController.PlayAudioEvent(reliabilityNoiseAudio, transform);
                 // The torch lights are dimmed to 30% and 25% rather than switched off.
                 blLights[0].intensity = blLightsIntensitySrc[0] * .3f;
