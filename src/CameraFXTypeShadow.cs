@@ -37,7 +37,8 @@ public class CameraFXTypeShadow : CameraFXType
         shadowCameraBlend = shadowCamera.GetComponent<CameraBlend>();
         tozDisplacement = shadowOnly.GetComponent<TOZ.ImageEffects.TOZ_Displacement2Mask>();
         // Captures the scene-set displacement so it can be restored when night vision is off.
-        regularDisplacement = tozDisplacement.amount;
+        if (!nightvision)
+            regularDisplacement = tozDisplacement.amount;
     }
 
     private void Update()
