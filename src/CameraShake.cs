@@ -72,7 +72,7 @@ public class CameraShake : MonoBehaviour {
     public void ActivateShake(float cameraShakeLength, float cameraShakeLengthFade, float cameraShakeAmplitude, float cameraShakeSpeed, int cameraShakePriority) {
         // A running shake of higher priority is kept; equal or lower is replaced. The disable and
         // enable re-run OnEnable, which resets the timer and amplitude.
-        if (enabled && priority > cameraShakePriority) return;
+        if (enabled && priority > cameraShakePriority && timeLapsed < length + fadeTime) return;
                 
         priority = cameraShakePriority;
         enabled = false;
