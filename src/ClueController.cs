@@ -315,7 +315,7 @@ public class ClueController : Singleton<ClueController> {
                         }
 
                         if (i < createdClues.Count) {
-                            createdClues[i].SetAsClue(chosenClueFamilytype);
+                            createdClues[i].SetAsClue(randomFamilyType);
                             createdClues.RemoveAt(i);
                         }
                     }
