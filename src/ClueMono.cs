@@ -222,12 +222,13 @@ public class ClueMono : MonoBehaviour, IHighlightableObject
 
         //do our random
         float curr = 0;
+        float roll = UnityEngine.Random.value;
         // Cumulative pick over chances sorted high to low: with 0.7, 0.2, 0.1 a roll of 0.85
         // passes 0.7, then lands under 0.9 and picks the second entry. If nothing matches, the
         // rarity stays at the Common set in Awake.
         foreach (ClueRarityChance chance in rarityChancesOrdered)
         {
-            if (UnityEngine.Random.value <= (chance.chance + curr))
+            if (roll <= (chance.chance + curr))
             {
                 clueRarity = chance.clueRarity;
                 break;
