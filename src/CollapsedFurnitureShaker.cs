@@ -61,12 +61,16 @@ public class CollapsedFurnitureShaker : MonoBehaviour
         {
             shakeTimer -= Time.deltaTime;
 
+            var retarget = shakeTimer <= 0f;
+            if (retarget)
+            {
+                shakeTimer = this.shakeRate;
+            }
+
             for (int i = 0; i < this.objectsToShake.Count; i++)
             {
-                if (shakeTimer <= 0f)
+                if (retarget)
                 {
-                    shakeTimer = this.shakeRate;
-
                     objectsToShakeSourceRotations[i] = objectsToShakeTargetRotations[i];
                     objectsToShakeTargetRotations[i] = this.objectsToShakeStartRotations[i] * Quaternion.Euler(Random.insideUnitSphere * this.shakeStrength);
                 }
