@@ -74,13 +74,23 @@ public class CraftingData
             {
                 if (slotData.hasItemDataAttached)
                 { 
-                    // Item or clue stats that no longer exist become null here, but the slot and
-                    // its flag are kept.
+                    // Item or clue stats that no longer exist become null here; the slot is kept,
+                    // but that side is emptied and its flag cleared.
                     slotData.currentAttachedItemData.itemStats = ItemConfigs.so.allItemStats.FirstOrNull(x => x.id == slotData.currentAttachedItemData.itemStatsId);
+                    if (slotData.currentAttachedItemData.itemStats == null)
+                    {
+                        slotData.hasItemDataAttached = false;
+                        slotData.currentAttachedItemData = null;
+                    }
                 }
                 if (slotData.hasJournalItemDataAttached)
                 { 
                     slotData.currentAttachedJournalItemData.clueStats = ClueConfigs.so.allClueStats.FirstOrNull(x => x.id == slotData.currentAttachedJournalItemData.clueStatsId);
+                    if (slotData.currentAttachedJournalItemData.clueStats == null)
+                    {
+                        slotData.hasJournalItemDataAttached = false;
+                        slotData.currentAttachedJournalItemData = null;
+                    }
                 }
             }
         });
