@@ -6,10 +6,11 @@ public class DamageSelf : ActionTask {
 	public float damage = 0;
 
 	protected override void OnExecute () {
-		// Only the first Enemy found is damaged. The task never calls EndAction.
+		// Only the first Enemy found is damaged. The task ends right after.
 		var enemy = agent.GetComponentInChildren<Enemy> ();
 		if (enemy != null) {
 			enemy.TakeDamage (damage, 0);
 		}
+		EndAction (true);
 	}
 }
