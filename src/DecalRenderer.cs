@@ -18,10 +18,10 @@ public class DecalRenderer : MonoBehaviour {
 	public Camera normalsCamera;
     
     /// <summary>
-    /// Static, so shared by every DecalRenderer. The last one enabled sets the event, and OnDisable
-    /// removes its buffer at that same shared event.
+    /// Held per DecalRenderer. OnEnable sets the event, and OnDisable
+    /// removes its buffer at that same event.
     /// </summary>
-    private static CameraEvent camEvent = CameraEvent.AfterForwardAlpha;
+    private CameraEvent camEvent = CameraEvent.AfterForwardAlpha;
 
 	public void Awake()
 	{
