@@ -125,12 +125,12 @@ public class Destruction : MonoBehaviour {
 				else
 				{
 					
-					// Box mode samples each axis in 0..debrisSpawnRadius, not between debrisPosMin
-					// and debrisPosMax, and gives up after 10 tries.
+					// Box mode samples each axis between debrisPosMin and debrisPosMax, and gives up
+					// after 10 tries.
 					for(int try1 = 0; try1 < 10; try1++)
 					{
 						for(int try2 = 0; try2 < 3; try2++)
-							pos[try2] = Random.Range(0.0f, debrisSpawnRadius);
+							pos[try2] = Random.Range(debrisPosMin[try2], debrisPosMax[try2]);
 						
 						if (!debrisDeadZone.Contains(pos))
 						{
@@ -224,7 +224,9 @@ public class Destruction : MonoBehaviour {
 		
 		
 		// setup all the rigid bodies (important!)
-		Rigidbody rb = obj.AddComponent<Rigidbody>() as Rigidbody;
+		Rigidbody rb = obj.GetComponent<Rigidbody>();
+		if (rb == null)
+			rb = obj.AddComponent<Rigidbody>() as Rigidbody;
 		// Continuous detection keeps small, fast debris from tunnelling through the floor.
 		rb.collisionDetectionMode = CollisionDetectionMode.Continuous;
 		rb.mass = mass;
