@@ -239,6 +239,7 @@ public class DialogueController : Singleton<DialogueController>
           if (Input.GetKeyDown(KeyCode.Space) || Input.GetMouseButtonDown(0))
           {
             playSource.Stop();
+            yield return null;
             break;
           }
         }
