@@ -115,7 +115,7 @@ public class DoorObject : MonoBehaviour
     }
     public bool IsCorrectKey(LockedDoorKey key)
     {
-        return lockedDoorKey.Id == key.Id;
+        return lockedDoorKey != null && lockedDoorKey.Id == key.Id;
     }
     public LockedDoorKey CreateLockedDoor()
     {
