@@ -10,7 +10,7 @@ public class DoubleDoorSprintCollider : MonoBehaviour, IHighlightableObject
     public bool HasBeenDestroyed()
     {
         // After Destroy, Unity's overloaded equality makes this true.
-        return gameObject == null;
+        return this == null;
     }
 
     public GameObject myGameObject { get { return gameObject; }}
