@@ -56,7 +56,7 @@ public class ElectricalBoxDial : MonoBehaviour, IPointerDownHandler, IPointerUpH
 			// to 135 or forward to 225 instead.
 			if(calculatedResult == 4)
 			{
-				Vector3 value = this.dialImage.transform.localEulerAngles;
+				Vector3 value = eulerAngles;
 				if(value.z < 180)
 				{
 					this.dialImage.transform.localEulerAngles = new Vector3(this.dialImage.transform.localEulerAngles.x, this.dialImage.transform.localEulerAngles.y, 135);
