@@ -620,8 +620,8 @@ public class Enemy : MonoBehaviour
                 {
                     var wallIsEmpty = true;
                     // A wall point outside the current room means the ray went through a doorway;
-                    // such hits are rejected. This throws if the enemy stands outside every room.
-                    if (!currentRoomInfo.HasPointWithinBounds(
+                    // such hits are rejected. With no known room the room check is skipped.
+                    if (currentRoomInfo != null && !currentRoomInfo.HasPointWithinBounds(
                         new Vector3(
                             hit.point.x, 
                             transform.position.y + 0.2f, 
