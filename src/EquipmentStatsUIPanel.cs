@@ -131,7 +131,7 @@ public class EquipmentStatsUIPanel : UIPanel
 	private void EquippedItem(BaseItem item)
 	{
 		// The exact-type check keeps the cast safe and excludes subclasses of ExtraGearStats.
-		if (item.inventoryItem.itemStats.itemType == ItemType.ExtraGear && item.inventoryItem.itemStats.GetType() == typeof(ExtraGearStats))
+		if (item != null && item.inventoryItem.itemStats.itemType == ItemType.ExtraGear && item.inventoryItem.itemStats.GetType() == typeof(ExtraGearStats))
 		{
 			ExtraGearStats extraGearStats = (ExtraGearStats)item.inventoryItem.itemStats;
 			if (extraGearStats.IsThrowable())
@@ -139,12 +139,11 @@ public class EquipmentStatsUIPanel : UIPanel
 				return;
 			}
 		}
-		if (item.inventoryItem.itemStats.itemType == ItemType.Stimpack)
+		if (item != null && item.inventoryItem.itemStats.itemType == ItemType.Stimpack)
 		{
 			return;
 		}
-		// The null test comes after item has already been dereferenced above, so it never prevents
-		// a null access.
+		// The checks above skip a null item, so it reaches this test and hides the panel.
 		if (item == null || item.inventoryItem.itemStats.itemType == ItemType.None || item.inventoryItem.itemStats.itemType == ItemType.Headgear || item.inventoryItem.itemStats.itemType == ItemType.Armour || item.inventoryItem.itemStats.itemType == ItemType.Boots)
 		{
 			equippedItemGo.GetComponent<CanvasGroup>().alpha = 0f;
