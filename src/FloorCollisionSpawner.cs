@@ -26,8 +26,8 @@ public class FloorCollisionSpawner : MonoBehaviour {
 			// Removing the trigger lets this fire only once per object.
 			Destroy(GetComponent<Collider>());
 			
-			// The default limitSpawns of -1 means nothing ever spawns; it must be positive.
-			if(limitSpawns > 0 && spawns < limitSpawns) {
+			// The default limitSpawns of -1 means there is no limit on spawns.
+			if(limitSpawns < 0 || spawns < limitSpawns) {
 				StartCoroutine(SpawnCo(coll));
 			}
 		}
