@@ -1315,6 +1315,7 @@ public class GameController : Singleton<GameController> {
             Singleton<PlayerController>.instance.TakeDamage(
                 Singleton<PlayerStats>.instance.GetMaxHealth() * Singleton<GameSettings>.instance.BossOutsideDpsPercentage * Time.deltaTime,
                 bossEnemy, true);
+            bool showingAcidRain = acidRainGo == null || !acidRainGo.activeSelf;
             if (acidRainGo == null) {
                 acidRainGo = Instantiate(Singleton<Prefabs>.instance.AcidRain);
             } else {
@@ -1322,7 +1323,11 @@ public class GameController : Singleton<GameController> {
             }
             // Simulating 3 seconds makes the acid rain look already in progress each time it is
             // shown.
-            acidRainGo.GetComponent<ParticleSystem>().Simulate(3f);
+            if (showingAcidRain) {
+                ParticleSystem acidRainParticles = acidRainGo.GetComponent<ParticleSystem>();
+                acidRainParticles.Simulate(3f);
+                acidRainParticles.Play();
+            }
         } else {
             if (acidRainGo) {
                 acidRainGo.gameObject.SetActive(false);
