@@ -62,9 +62,9 @@ public class GasBoxDial : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 			float calculatedAngle = 0;
 			foreach(var itemStats in this.dialItemStats)
 			{
-				// Plain difference with no wrap-around, e.g. a stop at 350 is 340 away from a dial
-				// at 10, not 20.
-				calculatedAngle = Mathf.Abs(itemStats.targetAngle - dialAngle);
+				// Shortest difference with wrap-around, e.g. a stop at 350 is 20 away from a dial
+				// at 10.
+				calculatedAngle = Mathf.Abs(Mathf.DeltaAngle(itemStats.targetAngle, dialAngle));
 				if(calculatedAngle < bestAngle)
 				{
 					bestAngle = calculatedAngle;
