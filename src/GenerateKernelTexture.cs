@@ -11,8 +11,8 @@ public class GenerateKernelTexture : MonoBehaviour
     private int width = 256;
     private int height = 1;
 
-    private float B = 3.0f;
-    private float C = 3.0f;
+    private float B = 1.0f / 3.0f;
+    private float C = 1.0f / 3.0f;
 
     //mitchell netravali reconstruction filter function
     float MitchellNetravali(float x, float B, float C)
