@@ -288,6 +288,7 @@ public class GhastSpawner : MonoBehaviour
                 ghastEnemy = ghastGo.GetComponentInChildren<Enemy>();
                 ghastEnemy.SetPackId(Enemy.PackId_Ghast);
                 ghastEnemy.OnDeath += OnGhastDied;
+                ghastState = GhastStates.Idle;
                 StartCoroutine(FreezePlayerCo());
             }
         }
