@@ -722,6 +722,10 @@ public class GunItem : BaseItem
                 // and does not go through Reload's check for one already running.
                 if ( fromAmmoChange )
                 {
+                    if ( runtimeStats[inventoryItem].reloadCoroutine != null )
+                    {
+                        GameController.instance.StopCoroutine( runtimeStats[inventoryItem].reloadCoroutine );
+                    }
                     runtimeStats[inventoryItem].reloadCoroutine = GameController.instance.StartCoroutine( ReloadCo( runtimeStats[inventoryItem] ) );
                 }
             }
@@ -739,9 +743,9 @@ public class GunItem : BaseItem
         }
 
 
-        // Every refresh clears the reload and firing state, but a reload coroutine that is already
-        // running is not stopped here.
-        runtimeStats[inventoryItem].reloading = false;
+        // Every refresh clears the firing state, and clears the reload state unless an ammo change
+        // has a reload coroutine running.
+        runtimeStats[inventoryItem].reloading = fromAmmoChange && runtimeStats[inventoryItem].reloadCoroutine != null && runtimeStats[inventoryItem].reloading;
         runtimeStats[inventoryItem].isAutomaticallyFiring = false;
         runtimeStats[inventoryItem].burstShotCount = 0;
         runtimeStats[inventoryItem].fireCooldown = 0;
@@ -915,9 +919,11 @@ public class GunItem : BaseItem
         }
         else
         {
-            // An empty stack is removed through its slot, which must not be null here, unlike the
-            // check in the branch above.
-            runtimeStat.bulletInventoryItem.inventorySlot.RemoveInventoryItem();
+            // An empty stack is removed through its slot, when it has one.
+            if ( runtimeStat.bulletInventoryItem.inventorySlot != null )
+            {
+                runtimeStat.bulletInventoryItem.inventorySlot.RemoveInventoryItem();
+            }
         }
 
         // The handle is cleared before the chained Reload, because Reload starts nothing while a
