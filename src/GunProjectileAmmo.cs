@@ -44,13 +44,14 @@ public class GunProjectileAmmo : MonoBehaviour {
 			MyEventController.PlayAudioEvent(gunStats.projectileExplosionAudio);
 		Instantiate(gunStats.projectileExplosionPrefab, transform.position, transform.rotation);
 		var cols = Physics.OverlapSphere(transform.position, gunStats.projectileExplosionRadius);
+		var damagedEnemies = new HashSet<Enemy>();
 		foreach (var col in cols) {
 			if (col.gameObject.layer == LayerMask.NameToLayer(Layers.EnemyJoints)) {
 				var enemy = col.transform.gameObject.GetComponentInChildren<Enemy>();
 				if (!enemy) {
 					enemy = col.transform.gameObject.GetEnemyComponent();
 				}
-				if (enemy && enemy.IsAlive()) {
+				if (enemy && enemy.IsAlive() && damagedEnemies.Add(enemy)) {
 					enemy.TakeDamage(gunStats.damage * GameSettings.instance.PlayerGunDamageMultiplier, 10f, fromDirection: enemy.transform.position - transform.position);
 				}			
 			}
