@@ -409,7 +409,8 @@ public class InventoryController : MonoBehaviour {
 			}
 			// ??? within same inventory, check if it just moved to a different slot,
 			// if so, wear the new item and unwear the old one
-			else if(inventoryItem.inventoryType == toSlot.GetInventoryType()) {
+			else if(inventoryItem.inventoryType == toSlot.GetInventoryType() &&
+			        toSlot.GetInventoryType() == InventoryType.Player) {
 				if(toSlot.GetItemType() == inventoryItem.itemStats.itemType) {
 					EquipItem(inventoryItem, inventoryItem.itemStats.itemType.ToTorsoPosition());
 				}
