@@ -114,6 +114,7 @@ public class ItemDataInfoPopup : MonoBehaviour
 		aboveGo.SetActive(false);
 		belowGo.SetActive(false);
 		skillGo.SetActive(false);
+		cluePopupGo.SetActive(false);
 		craftingRecipeGo.transform.localPosition = craftingRecipeStartLocalPosition;
 		var normalizedPosition = new Vector3(position.x/Screen.width, position.y/Screen.height, 0);
 		if(normalizedPosition.x > 0.5f)
@@ -135,6 +136,7 @@ public class ItemDataInfoPopup : MonoBehaviour
 		aboveGo.SetActive(false);
 		belowGo.SetActive(false);
 		craftingRecipeGo.SetActive(false);
+		cluePopupGo.SetActive(false);
 		skillGo.transform.localPosition = skillWindowStartLocalPosition;
 		var normalizedPosition = new Vector3(position.x/Screen.width, position.y/Screen.height, 0);
 		// The skill window is placed like the item windows, with a range of +200 at the left edge
