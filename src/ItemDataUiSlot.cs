@@ -377,6 +377,7 @@ public class ItemDataUiSlot :
         this.journalItemData = null;
         this.hasItem = false;
         this.isClue = false;
+        this.isAutoAttachmentItem = false;
         base.GetComponent<Image>().sprite = this.slotStartSprite;
         this.itemGo.SetActive(false);
         // Reparenting returns the item graphic to this slot, so a drag that moved it under another
