@@ -15,6 +15,8 @@ public class ItemPlacerStats : MonoBehaviour
 
 	private List<ItemRenderers> itemRenderers = new List<ItemRenderers>();
 
+	private Material silhouetteMaterial;
+
 	private struct ItemRenderers
 	{
 		public Renderer rend;
@@ -62,7 +64,7 @@ public class ItemPlacerStats : MonoBehaviour
 		//if we have any hit
 		if (hits.Count > 0)
 			//get the first hit, which are sorted by shortest distance, that is not painting
-			firstHit = hits.First(x => x.transform.GetComponentInChildren<WallPainting>() == null);
+			firstHit = hits.Where(x => x.transform.GetComponentInChildren<WallPainting>() == null).Cast<RaycastHit?>().FirstOrDefault();
 
 		if (firstHit.HasValue)
 		{
@@ -311,9 +313,13 @@ public class ItemPlacerStats : MonoBehaviour
 			}
 			else
 			{
-				rend.rend.material = Singleton<Materials>.instance.ItemSilhoutte;
-				// Alpha 0.99 keeps the red tint just short of fully opaque.
-				rend.rend.material.color = new Color(0.5f, 0f, 0f, 0.99f);
+				if (silhouetteMaterial == null)
+				{
+					silhouetteMaterial = new Material(Singleton<Materials>.instance.ItemSilhoutte);
+					// Alpha 0.99 keeps the red tint just short of fully opaque.
+					silhouetteMaterial.color = new Color(0.5f, 0f, 0f, 0.99f);
+				}
+				rend.rend.sharedMaterial = silhouetteMaterial;
 			}
 		}
 	}
@@ -343,6 +349,12 @@ public class ItemPlacerStats : MonoBehaviour
 		}
 	}
 	
+	private void OnDestroy()
+	{
+		if (silhouetteMaterial != null)
+			Destroy(silhouetteMaterial);
+	}
+
 	private void OnDrawGizmos()
 	{
 		Gizmos.color = Color.blue;
