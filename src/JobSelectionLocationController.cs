@@ -130,7 +130,7 @@ public class JobSelectionLocationController : MonoBehaviour
 			}
 			if ( jobFadeTimerScouting2 < Time.time ) {
 				jobFadeTimerScouting2 = Time.time + jobFadeInterval.GetRandom( true );
-				List<JobSelectionMission> missionsToFade = missions.Where( x => x.jobSelectionMissionType == JobSelectionMissionType.Scouting2 && x.jobSelectionMissionType != JobSelectionMissionType.ClearHouseQuest6 && x.jobSelectionMissionType != JobSelectionMissionType.FindAllCluesQuest7 )
+				List<JobSelectionMission> missionsToFade = missions.Where( x => x.jobSelectionMissionType == JobSelectionMissionType.Scouting2 && x.jobSelectionMissionType != JobSelectionMissionType.ClearHouseQuest6 && x.jobSelectionMissionType != JobSelectionMissionType.FindAllCluesQuest7 && ( Time.time - x.lastFadeTime ) > minDurationForJobToStay )
 						.ToList();
 				missionsToFade.RemoveAll( x => x == Singleton<JobSelectionController>.instance.GetCurrentSelectedJobMission() );
 				missionsToFade.RemoveAll( x => x.jobSelectionMissionType == JobSelectionMissionType.Tutorial3 );
