@@ -44,7 +44,7 @@ public class JobSelectionMissionInfoRewardInfo : MonoBehaviour, IPointerEnterHan
 
 			if (typeInfo != null)
 			{
-				infoContainer.helperGo.GetComponentInChildren<Text> ().text = typeInfo.description;
+				infoContainer.helperGo.GetComponentInChildren<Text> (true).text = typeInfo.description;
 				infoContainer.helperGo.SetActive (true);
 			}
 		}
