@@ -125,12 +125,17 @@ public class JournalCluePagesController : MonoBehaviour
             
             for (int i = 0; i < clueSelectors.Length; i++)
             {
-                // Slots past the end of the stats are left untouched, so they keep whatever a
-                // previous family put in them.
+                // Slots past the end of the stats are hidden, so nothing from a previous family
+                // stays visible in them.
                 if (clueStatIndex < clueStats.Count)
                 {
                     JournalClueInformation selector = clueSelectors[i];
+                    selector.gameObject.SetActive(true);
                     selector.Setup(clueStats[clueStatIndex++]);
+                }
+                else
+                {
+                    clueSelectors[i].gameObject.SetActive(false);
                 }
             }
         }
