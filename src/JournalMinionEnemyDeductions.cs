@@ -69,6 +69,16 @@ public class JournalMinionEnemyDeductions : MonoBehaviour
                 usedSpawnTypes.Add(EnemyMinionType.InfestedCorpse);
 
             }
+            else if (type == EnemyMinionType.Tentacle || type == EnemyMinionType.Tentaclex2)
+            {
+                usedSpawnTypes.Add(EnemyMinionType.Tentacle);
+                usedSpawnTypes.Add(EnemyMinionType.Tentaclex2);
+            }
+            else if (type == EnemyMinionType.ParasiticCorpse || type == EnemyMinionType.ParasiticCorpsex1)
+            {
+                usedSpawnTypes.Add(EnemyMinionType.ParasiticCorpse);
+                usedSpawnTypes.Add(EnemyMinionType.ParasiticCorpsex1);
+            }
             else usedSpawnTypes.Add(type);
             return type;
         }
