@@ -197,11 +197,12 @@ public class JournalUIPanel : UIPanel
 				{
 					OnCritterTabClicked(enemyJournalCritterInfo.familyType);
 				});
+				component.interactable = true;
 			}
 			else
 			{
-				// A locked tab is disabled but never re-enabled here; if it unlocks later, this
-				// branch is skipped and interactable keeps its earlier false.
+				// A locked tab is disabled here; the unlocked branch above re-enables it once it
+				// unlocks.
 				component.interactable = false;
 			}
 		}
@@ -219,6 +220,7 @@ public class JournalUIPanel : UIPanel
 				{
 					OnEnemyFamilyTabClicked(enemyJournalFamilyInfo.familyType);
 				});
+				button.interactable = true;
 			}
 			else
 			{
@@ -236,8 +238,8 @@ public class JournalUIPanel : UIPanel
 			{
 				ClickedEnemy(enemyJournalInfo.enemyType);
 			});
-			// Enemy pages, unlike family tabs, are set to the unlock state each time, so a page
-			// unlocked later becomes clickable.
+			// Enemy pages are set to the unlock state each time, so a page unlocked later becomes
+			// clickable.
 			component2.interactable = flag;
 		}
 		// One-time setup on the first show: lookups of child controllers and a default page, so
