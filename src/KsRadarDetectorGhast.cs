@@ -13,6 +13,7 @@ public class KsRadarDetectorGhast : MonoBehaviour
     public GameObject stealthLight;
     private bool stealthState;
     bool state;
+    private GameObject flashlightHalo;
 
     void Start ()
     {
@@ -73,9 +74,11 @@ public class KsRadarDetectorGhast : MonoBehaviour
         cabinet_door2.GetComponent<TransformFade>().fadeRotation.min.y = 0;
         CameraController.instance.enabled = false;
 
-        // GameObject.Find sees only active objects, so a second run throws if the halo is still
-        // hidden.
-        GameObject.Find("FlashlightHalo").SetActive(false);
+        // GameObject.Find sees only active objects, so the halo is looked up once and kept for
+        // later runs.
+        if (flashlightHalo == null)
+            flashlightHalo = GameObject.Find("FlashlightHalo");
+        flashlightHalo.SetActive(false);
 
         yield return new WaitForSeconds(0.5f);
 
