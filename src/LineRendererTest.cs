@@ -26,6 +26,7 @@ public class LineRendererTest : MonoBehaviour {
   void Update() {
     LineRenderer lineRenderer = GetComponent<LineRenderer>();
     float time = Time.time;
+    lineRenderer.positionCount = lengthOfLineRenderer;
 
     for(int i = 0; i < lengthOfLineRenderer; i++) {
 
