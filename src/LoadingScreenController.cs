@@ -44,6 +44,12 @@ public class LoadingScreenController : Singleton<LoadingScreenController>
 	/// </summary>
 	public void ShowLoadingScreenInstant(bool useBlackScreen = false)
 	{
+		if (loadingCoroutine != null)
+		{
+			StopCoroutine(loadingCoroutine);
+			loadingCoroutine = null;
+		}
+
 		Cursor.visible = false;
 		isLoading = true;			
 		LoadingGo.SetActive(true);
