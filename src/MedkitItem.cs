@@ -252,6 +252,7 @@ public class MedkitItem : BaseItem
                 if (stimpackCoroutine != null)
                 {
                     Singleton<PlayerController>.instance.StopCoroutine(stimpackCoroutine);
+                    Singleton<PlayerController>.instance.GetInventory().TurnTorchHaloOn(true, true);
                 }
                 Destroy(go);
                 onUnequippedCallback(this);
