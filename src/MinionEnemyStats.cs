@@ -18,8 +18,12 @@ public class MinionEnemyStats : EnemyStats
 
 	public override bool IsEqualTo(EnemyStats enemyStats)
 	{
-		// The cast throws if the other stats are not minion stats.
-		MinionEnemyStats minionEnemyStats = (MinionEnemyStats)enemyStats;
+		// Stats that are not minion stats are never equal.
+		MinionEnemyStats minionEnemyStats = enemyStats as MinionEnemyStats;
+		if (minionEnemyStats == null)
+		{
+			return false;
+		}
 		return health == enemyStats.health
 				&& expValue == enemyStats.expValue
 				&& minionType == minionEnemyStats.minionType;
