@@ -43,6 +43,7 @@ public class MyAttackGrab : NodeCanvas.Framework.ActionTask {
 	private Coroutine grabFailedCoroutine = null;
 	private Coroutine grabbedCoroutine = null;
 	private Coroutine recoverCoroutine = null;
+	private Coroutine damageDelayCoroutine = null;
 	private Transform playerLights;
 	private Transform playerLightsParent;
 	private Vector3 throwDirection;
@@ -98,8 +99,9 @@ public class MyAttackGrab : NodeCanvas.Framework.ActionTask {
 
 		grabFailedCoroutine = null;
 
-		// A hit before the timeout leaves ending to the grab and recovery chain instead.
-		if(!hasAttackColliderHitPlayer) {
+		// A hit before the timeout leaves ending to the grab and recovery chain instead, unless an
+		// evaded hit started no grab.
+		if(!hasAttackColliderHitPlayer || (grabbedCoroutine == null && recoverCoroutine == null)) {
 			EndAction();
 		}
 	}
@@ -174,7 +176,7 @@ public class MyAttackGrab : NodeCanvas.Framework.ActionTask {
 
 		// Damage runs on its own timer, in parallel with the hold, so damageDelay and grabDuration
 		// are independent.
-		enemy.StartCoroutine(DamageDelayCo());
+		damageDelayCoroutine = enemy.StartCoroutine(DamageDelayCo());
 
 		if(animationController != null) {
 			animationController.Continue(true);
@@ -265,9 +267,9 @@ public class MyAttackGrab : NodeCanvas.Framework.ActionTask {
 			Singleton<PlayerController>.instance.GetHitThrown (throwDirection, playerFeedbackType.value.destructionType, MeleeAttackPlayerFeedbackType.Grab);
 		}
 
-		ProceedToRecovery();
-
 		grabbedCoroutine = null;
+
+		ProceedToRecovery();
 	}
 
 	IEnumerator DamageDelayCo() {
@@ -334,8 +336,49 @@ public class MyAttackGrab : NodeCanvas.Framework.ActionTask {
 		EndAction();
 	}
 
+	private void ReleaseHeldPlayer() {
+		Singleton<PlayerController>.instance.enabled = true;
+		Singleton<PlayerController>.instance.GetComponent<CharacterController>().enabled = true;
+		Singleton<PlayerController>.instance.CanControl(true);
+		Singleton<CameraController>.instance.enabled = true;
+
+		if(playerLights != null && playerLights.parent == null) {
+			playerLights.SetParent(playerLightsParent);
+			playerLights.ZeroOut();
+		}
+	}
+
 	protected override void OnStop() {
 		base.OnStop();
+
+		bool wasInterrupted = grabCoroutine != null || grabbedCoroutine != null || grabFailedCoroutine != null || recoverCoroutine != null;
+
+		if(enemy != null) {
+			if(grabCoroutine != null) {
+				enemy.StopCoroutine(grabCoroutine);
+				if(enemyActions != null) {
+					enemyActions.DisableGrabTrigger(triggerObjName.value);
+				}
+			}
+			if(grabFailedCoroutine != null) {
+				enemy.StopCoroutine(grabFailedCoroutine);
+			}
+			if(grabbedCoroutine != null) {
+				enemy.StopCoroutine(grabbedCoroutine);
+				if(damageDelayCoroutine != null) {
+					enemy.StopCoroutine(damageDelayCoroutine);
+				}
+				ReleaseHeldPlayer();
+			}
+			if(recoverCoroutine != null) {
+				enemy.StopCoroutine(recoverCoroutine);
+			}
+		}
+
+		grabCoroutine = null;
+		grabFailedCoroutine = null;
+		grabbedCoroutine = null;
+		recoverCoroutine = null;
 
 		// A dead enemy skips animator reset on stop.
 		if(blackboard.GetValue<bool>("Dead") == true) {
@@ -347,9 +390,9 @@ public class MyAttackGrab : NodeCanvas.Framework.ActionTask {
 			animationController.SetAnimatorStateType (0);
 			animationController.ForceUpdateAnimator ();
 
-			// Any coroutine still set means the attack was cut off mid-way, so the Break trigger
-			// interrupts its animation.
-			if(grabCoroutine != null || grabbedCoroutine != null || grabFailedCoroutine != null || recoverCoroutine != null) {
+			// Any coroutine still running at stop means the attack was cut off mid-way, so the Break
+			// trigger interrupts its animation.
+			if(wasInterrupted) {
 				animationController.SetTrigger (AnimationTriggerType.Break.ToString());
 			}
 		}
