@@ -260,7 +260,14 @@ public class MyAttackMelee : ActionTask
                 // the body back onto the ideal path.
                 Vector3 offset = charMovePosition - prevCharMovePosition;
                 prevCharMovePosition = charMovePosition;
-                characterController.Move(offset);
+                if (characterController != null)
+                {
+                    characterController.Move(offset);
+                }
+                else
+                {
+                    agent.transform.position += offset;
+                }
             }
 
             elapsedTime -= Time.fixedDeltaTime;
@@ -408,6 +415,32 @@ public class MyAttackMelee : ActionTask
     {
         base.OnStop();
 
+        bool wasPhaseRunning = chargeCoroutine != null || attackCoroutine != null || recoverCoroutine != null;
+
+        if (chargeCoroutine != null)
+        {
+            enemy.StopCoroutine(chargeCoroutine);
+            chargeCoroutine = null;
+        }
+
+        if (attackCoroutine != null)
+        {
+            enemy.StopCoroutine(attackCoroutine);
+            attackCoroutine = null;
+
+            if (enemyActions != null)
+            {
+                enemyActions.attackMeleeVisual.SetActive(false);
+                enemyActions.DisableMeleeAttackTrigger();
+            }
+        }
+
+        if (recoverCoroutine != null)
+        {
+            enemy.StopCoroutine(recoverCoroutine);
+            recoverCoroutine = null;
+        }
+
         // Leaves the animator as it is on death so the state reset and Break trigger do not
         // override it.
         if (blackboard.GetValue<bool>("Dead"))
@@ -422,7 +455,7 @@ public class MyAttackMelee : ActionTask
 
             // The Break trigger is sent only when the action is stopped while a phase is still
             // running, not after a normal finish.
-            if (chargeCoroutine != null || attackCoroutine != null || recoverCoroutine != null)
+            if (wasPhaseRunning)
             {
                 animationController.SetTrigger(AnimationTriggerType.Break.ToString(), true);
             }
