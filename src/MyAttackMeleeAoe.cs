@@ -55,6 +55,7 @@ public class MyAttackMeleeAoe : ActionTask
     private Coroutine recoverCoroutine;
 
     private bool hasAttackColliderHitPlayer;
+    private bool isRecovering;
 	private int previousAnimMode;
 
     /// <summary>
@@ -85,6 +86,7 @@ public class MyAttackMeleeAoe : ActionTask
 		}
 
 		hasAttackColliderHitPlayer = false;
+		isRecovering = false;
 
         enemy.StopAllAction();
 
@@ -275,9 +277,9 @@ public class MyAttackMeleeAoe : ActionTask
             enemyActions.attackMeleeAoeVisual.SetActive(false);
         }
 
-        ProceedToRecovery();
-
         attackAoeCoroutine = null;
+
+        ProceedToRecovery();
     }
 
     /// <summary>
@@ -351,14 +353,31 @@ public class MyAttackMeleeAoe : ActionTask
     }
 
     /// <summary>
-    /// Can run from the zone's end and from contact stops, so recovery may start more than once in
-    /// one attack.
+    /// Can run from the zone's end and from contact stops; only the first call in one attack
+    /// starts recovery.
     /// </summary>
     private void ProceedToRecovery()
     {
+        if (isRecovering)
+        {
+            return;
+        }
+        isRecovering = true;
+
         if (attackCoroutine != null)
         {
             enemy.StopCoroutine(attackCoroutine);
+            attackCoroutine = null;
+        }
+        if (attackAoeCoroutine != null)
+        {
+            enemy.StopCoroutine(attackAoeCoroutine);
+            attackAoeCoroutine = null;
+            enemyActions.DisableMeleeAoeAttackTrigger();
+            if (showPrototypeActions.value)
+            {
+                enemyActions.attackMeleeAoeVisual.SetActive(false);
+            }
         }
         enemyActions.attackMeleeVisual.SetActive(false);
 
