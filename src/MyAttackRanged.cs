@@ -194,8 +194,8 @@ public class MyAttackRanged : ActionTask
 				var rightQuat = Quaternion.AngleAxis(shootAtTargetMaxAngle.value, agent.transform.up);
 				var rightDir = rightQuat * agent.transform.forward;
 
-				var leftAngle = Vector3.Angle(agent.transform.forward, leftDir);
-				var rightAngle = Vector3.Angle(agent.transform.forward, rightDir);
+				var leftAngle = Vector3.Angle(projectileDirection, leftDir);
+				var rightAngle = Vector3.Angle(projectileDirection, rightDir);
 
 				projectileDirection = leftAngle < rightAngle ? leftDir : rightDir;
 			}
@@ -354,6 +354,21 @@ public class MyAttackRanged : ActionTask
     protected override void OnStop()
     {
         base.OnStop();
+        if (enemy != null)
+        {
+            if (chargeCoroutine != null)
+            {
+                enemy.StopCoroutine(chargeCoroutine);
+            }
+            if (attackCoroutine != null)
+            {
+                enemy.StopCoroutine(attackCoroutine);
+            }
+            if (recoverCoroutine != null)
+            {
+                enemy.StopCoroutine(recoverCoroutine);
+            }
+        }
         if (blackboard.GetValue<bool>("Dead"))
         {
             return;
@@ -371,6 +386,10 @@ public class MyAttackRanged : ActionTask
 				animationController.SetTrigger(AnimationTriggerType.Break.ToString(), true);
 			}
 		}
+
+        chargeCoroutine = null;
+        attackCoroutine = null;
+        recoverCoroutine = null;
 
         enemy.isInAttackingNode = false;
     }
