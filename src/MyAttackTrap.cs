@@ -281,12 +281,29 @@ public class MyAttackTrap : ActionTask
     protected override void OnStop()
     {
         base.OnStop();
+        bool interrupted = chargeCoroutine != null || attackCoroutine != null || recoverCoroutine != null;
         if (attackCoroutine != null)
         {
             if (trapGo != null)
             {
                 GameObject.Destroy(trapGo);
             }
+        }
+
+        if (chargeCoroutine != null)
+        {
+            enemy.StopCoroutine(chargeCoroutine);
+            chargeCoroutine = null;
+        }
+        if (attackCoroutine != null)
+        {
+            enemy.StopCoroutine(attackCoroutine);
+            attackCoroutine = null;
+        }
+        if (recoverCoroutine != null)
+        {
+            enemy.StopCoroutine(recoverCoroutine);
+            recoverCoroutine = null;
         }
 
         // A dead enemy keeps its animator state and its isInAttackingNode flag.
@@ -303,7 +320,7 @@ public class MyAttackTrap : ActionTask
 
             // Break fires only when a phase was interrupted, meaning one of its coroutine fields
             // was still set.
-            if (chargeCoroutine != null || attackCoroutine != null || recoverCoroutine != null)
+            if (interrupted)
             {
                 animationController.SetTrigger(AnimationTriggerType.Break.ToString(), true);
             }
