@@ -26,4 +26,11 @@ public class MyCinematicEffect : ActionTask
         }
         base.OnUpdate();
     }
+
+    protected override void OnStop()
+    {
+        Singleton<CameraController>.instance.SetTarget(Singleton<PlayerController>.instance.transform);
+        Singleton<PlayerController>.instance.CanControl(true, true);
+        base.OnStop();
+    }
 }
