@@ -49,9 +49,9 @@ public class MyDashNearPlayer : ActionTask
         {
             enemyActions.followVisual.SetActive(true);
         }
-        else
+        else if (animationController != null)
         {
-            // This branch assumes an animation controller is present and has no null check.
+            // This branch runs only when an animation controller is present.
             animationController.SetAnimatorMode(animMode.value, true);
             animationController.SetAnimatorState(animState.value, true);
             animationController.SetAnimatorStateType(animStateType.value, true);
