@@ -263,9 +263,13 @@ public abstract class MyEventController : MonoBehaviour
     public void CreateSpawningEvent(MySpawnEventData spawningEvent)
     {
         // An empty attacherName means spawn on this object itself. If the name is not found, the
-        // method does not fall back to this object: FindByName's result is dereferenced before the
-        // null check below.
-        GameObject toBeAttachedTo = spawningEvent.attacherName.Length > 0 ? transform.FindByName(spawningEvent.attacherName).gameObject : gameObject;
+        // method falls back to this object.
+        GameObject toBeAttachedTo = gameObject;
+        if (spawningEvent.attacherName.Length > 0)
+        {
+            var attacher = transform.FindByName(spawningEvent.attacherName);
+            toBeAttachedTo = attacher != null ? attacher.gameObject : null;
+        }
         if (toBeAttachedTo == null)
         {
             toBeAttachedTo = gameObject;
