@@ -120,11 +120,13 @@ public class MyFlee : ActionTask
                 return;
             }
             FindPath();
+            enemyAiPath.canMove = true;
         }
     }
 
     protected override void OnStop()
     {
+        enemyAiPath.onTargetReached -= OnTargetReached;
         enemy.isInFleeNode = false;
         base.OnStop();
     }
