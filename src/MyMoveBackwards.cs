@@ -33,6 +33,7 @@ public class MyMoveBackwards : ActionTask {
 	private EnemyAnimationController animationController;
 	private Enemy enemy;
 	private CharacterController characterController;
+	private Coroutine moveRoutine;
 
 	protected override string OnInit (){
 		enemyActions = agent.GetComponentInChildren<EnemyPrototypeActions>();
@@ -74,7 +75,7 @@ public class MyMoveBackwards : ActionTask {
 		// With useSpeed set, no coroutine runs and the task never ends by itself; OnUpdate moves
 		// the agent until something else stops it.
 		if(!useSpeed.value){
-			enemy.StartCoroutine(MoveCo());
+			moveRoutine = enemy.StartCoroutine(MoveCo());
 		}
 	}
 
@@ -130,7 +131,7 @@ public class MyMoveBackwards : ActionTask {
 
 		if(recoveryTime.value > 0f){
 			
-			enemy.StartCoroutine (RecoverCo ());
+			moveRoutine = enemy.StartCoroutine (RecoverCo ());
 		}else{
 			EndAction ();
 		}
@@ -158,6 +159,11 @@ public class MyMoveBackwards : ActionTask {
 
 	protected override void OnStop (){
 		base.OnStop ();
+
+		if(moveRoutine != null){
+			enemy.StopCoroutine (moveRoutine);
+			moveRoutine = null;
+		}
 
 		if(enemyActions != null){
             enemyActions.HideStatusEffect();
