@@ -85,8 +85,8 @@ public class MyRandomPath : ActionTask {
 
 	void AssignAiPath(){
 		EnemyAIPath aiPath = agent.GetComponent<EnemyAIPath>();
-		// The handler is added on each assignment and removed in OnTargetReached, so exactly one
-		// subscription is held between arrivals.
+		// The handler is added on each assignment and removed in OnTargetReached or when the task
+		// stops, so exactly one subscription is held between arrivals.
 		aiPath.onTargetReached += OnTargetReached;
 		aiPath.canMove = true;
 
@@ -131,6 +131,13 @@ public class MyRandomPath : ActionTask {
 		// timer is an absolute time set in OnExecute.
 		if(timer < Time.time){
 			EndAction ();
+		}
+	}
+
+	protected override void OnStop(){
+		EnemyAIPath aiPath = agent.GetComponent<EnemyAIPath>();
+		if(aiPath != null){
+			aiPath.onTargetReached -= OnTargetReached;
 		}
 	}
 }
