@@ -111,7 +111,7 @@ public class MyRandomTeleport : ActionTask {
 		float start = fadeOut ? 1 : 0;
 		float end = fadeOut ? 0 : 1;
 
-		// The final value is never written exactly; opacity stops one step short of the end value.
+		// The final value is written once the loop ends, so opacity always lands on the end value.
 		while(fadeTime < fadeDuration){
 
             foreach (Renderer renderer in renderers) {
@@ -123,6 +123,12 @@ public class MyRandomTeleport : ActionTask {
 
 			fadeTime += Time.fixedDeltaTime;
 			yield return new WaitForFixedUpdate ();
+		}
+
+		foreach (Renderer renderer in renderers) {
+			if(renderer != null && renderer.material.HasProperty("_Color")) {
+				renderer.material.SetFloat("_Opacity", end);
+			}
 		}
 	}
 
