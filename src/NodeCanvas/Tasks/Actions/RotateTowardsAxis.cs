@@ -55,10 +55,10 @@ namespace NodeCanvas.Tasks.Actions
             if (angle > angleDifference.value)
             {
                 var q = Quaternion.LookRotation(diff);
-                // The step uses fixedDeltaTime even though it runs in OnUpdate, so the turn rate
-                // depends on frame rate. For example, speed 2 with a fixed step of 0.02 turns 0.04
-                // degrees per frame.
-                agent.transform.rotation = Quaternion.RotateTowards(agent.transform.rotation, q, speed.value * Time.fixedDeltaTime);
+                // The step uses deltaTime since it runs in OnUpdate, so the turn rate
+                // follows elapsed time. For example, speed 2 turns 2 degrees per second
+                // at any frame rate.
+                agent.transform.rotation = Quaternion.RotateTowards(agent.transform.rotation, q, speed.value * Time.deltaTime);
             }
             else if (repeatDuration.value >= 0 && myElapsedTime >= repeatDuration.value)
                 EndAction(true);
