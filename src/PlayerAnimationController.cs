@@ -27,6 +27,7 @@ public class PlayerAnimationController : MonoBehaviour
     private System.Action onKickedDoor;
 
     private Coroutine boltAnimationCoroutine;
+    private bool boltSpeedActive;
     private Coroutine resetStatesCoroutine;
 
     public void SetLayerWeight(string layerName, float weight)
@@ -128,8 +129,18 @@ public class PlayerAnimationController : MonoBehaviour
             // Not sure why, but we might actually need to stop this coroutine early, if for example you fire the gun for the first shot, and then later on fire again before the additive animation is done.
             if(boltAnimationCoroutine != null)
                 StopCoroutine(boltAnimationCoroutine);
+            RestoreBoltSpeed();
 
             boltAnimationCoroutine = StartCoroutine(DoBoltAnimationCo(gunStats));
+        }
+    }
+
+    private void RestoreBoltSpeed()
+    {
+        if (boltSpeedActive)
+        {
+            myAnimator.SetFloat("AnimSpeed", oldAnimSpeed);
+            boltSpeedActive = false;
         }
     }
 
@@ -153,6 +164,7 @@ public class PlayerAnimationController : MonoBehaviour
         // restored.
         oldAnimSpeed = myAnimator.GetFloat("AnimSpeed");
         myAnimator.SetFloat("AnimSpeed", playSpeed);
+        boltSpeedActive = true;
 
         SetAnimatorState((int)PlayerAnimationControllerStates.WeaponAction);
         SetAnimatorStateType((int)PlayerAnimationControllerUseType.BoltAction);
@@ -165,6 +177,7 @@ public class PlayerAnimationController : MonoBehaviour
         SetAnimatorStateType((int)PlayerAnimationControllerStateTypes.Idle);
 
         myAnimator.SetFloat("AnimSpeed", oldAnimSpeed);
+        boltSpeedActive = false;
 
         ForceUpdateAnimator();
     }
@@ -473,6 +486,7 @@ public class PlayerAnimationController : MonoBehaviour
         // this one.
         if (boltAnimationCoroutine != null)
             StopCoroutine(boltAnimationCoroutine);
+        RestoreBoltSpeed();
 
         SetAnimatorState((int)PlayerAnimationControllerStates.Downed);
         SetAnimatorStateType(alreadyOnGround ?
@@ -486,6 +500,7 @@ public class PlayerAnimationController : MonoBehaviour
     {
         if (boltAnimationCoroutine != null)
             StopCoroutine(boltAnimationCoroutine);
+        RestoreBoltSpeed();
 
         SetAnimatorMode((int)PlayerAnimationControllerModes.UseAlertMoveOnly);
 
@@ -503,6 +518,7 @@ public class PlayerAnimationController : MonoBehaviour
     {
         if (boltAnimationCoroutine != null)
             StopCoroutine(boltAnimationCoroutine);
+        RestoreBoltSpeed();
 
         SetAnimatorState(state);
         myAnimator.SetTrigger("InterruptInstant");
@@ -533,6 +549,7 @@ public class PlayerAnimationController : MonoBehaviour
     {
         if (boltAnimationCoroutine != null)
             StopCoroutine(boltAnimationCoroutine);
+        RestoreBoltSpeed();
 
         SetAnimatorState((int)PlayerAnimationControllerStates.Idle);
 
@@ -547,6 +564,7 @@ public class PlayerAnimationController : MonoBehaviour
     {
         if (boltAnimationCoroutine != null)
             StopCoroutine(boltAnimationCoroutine);
+        RestoreBoltSpeed();
 
         SetAnimatorState((int)PlayerAnimationControllerStates.Smashed);
         myAnimator.SetTrigger("Interrupt");
@@ -567,6 +585,7 @@ public class PlayerAnimationController : MonoBehaviour
     {
         if (boltAnimationCoroutine != null)
             StopCoroutine(boltAnimationCoroutine);
+        RestoreBoltSpeed();
 
         SetAnimatorState((int)PlayerAnimationControllerStates.Collapsed);
         myAnimator.SetTrigger("Interrupt");
@@ -581,6 +600,7 @@ public class PlayerAnimationController : MonoBehaviour
 
         // Stop any currently playing coroutines to reset animator state, etc.
         StopAllCoroutines();
+        RestoreBoltSpeed();
 
         SetAnimatorState((int)PlayerAnimationControllerStates.Electrocuted);
         myAnimator.SetTrigger("Interrupt");
@@ -610,6 +630,7 @@ public class PlayerAnimationController : MonoBehaviour
     {
         if (boltAnimationCoroutine != null)
             StopCoroutine(boltAnimationCoroutine);
+        RestoreBoltSpeed();
 
         SetAnimatorState((int)PlayerAnimationControllerStates.Thrown);
 
@@ -686,6 +707,7 @@ public class PlayerAnimationController : MonoBehaviour
         // dodgeDuration must be non-zero, and the dodge clip must exist in the controller.
         if (boltAnimationCoroutine != null)
             StopCoroutine(boltAnimationCoroutine);
+        RestoreBoltSpeed();
 
         float animSpeedCalc = 1;
         AnimationClip dodgeClip = null;
