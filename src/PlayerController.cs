@@ -845,6 +845,9 @@ public class PlayerController : Singleton<PlayerController>
             RetreatingCoroutine = null;
             isRetreating = false;
             Singleton<UIController>.instance.GetPanel<GameUIPanel>().HideInteractionTimer();
+            ShowPlayerGraphics(true, false);
+            Singleton<TrunkInventoryController>.instance.TurnLightsOn(false);
+            Singleton<UIController>.instance.GetPanel<GameUIPanel>().ShowRetreatCancelMessage(false);
             CanControl(true, true);
         }
 
