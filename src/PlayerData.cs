@@ -263,7 +263,8 @@ public class PlayerData
                 // Skips comparing an item with itself, which would always count as sharing a slot.
                 if(item == otherItem) { continue; }
 
-                if(item.itemLocation == otherItem.itemLocation && item.slotPosition == otherItem.slotPosition)
+                if(item.itemLocation == otherItem.itemLocation && item.slotPosition == otherItem.slotPosition
+                   && (item.itemLocation != PlayerInventoryItemLocation.Storage || IsStorageWeaponryItem(item) == IsStorageWeaponryItem(otherItem)))
                 {
                     // They share a slot so move otherItem to a new location
                     var newItemLocation = GetNextAvailableItemLocation(otherItem.itemStats, otherItem.quantity);
@@ -283,6 +284,12 @@ public class PlayerData
                 item.slotPosition = newItemLocation.slotPosition;
             }
         }
+    }
+
+    private bool IsStorageWeaponryItem(ItemData itemData)
+    {
+        var itemType = itemData.itemStats.itemType;
+        return itemType == ItemType.Gun || itemType == ItemType.Sidearm || itemType == ItemType.BossTrap;
     }
 
     /// <summary>
