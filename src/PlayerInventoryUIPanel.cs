@@ -81,10 +81,9 @@ public class PlayerInventoryUIPanel : UIPanel
                 countermeasureTrapSlot.DisableSlot(false);
             }
         }
-        else
+        else if (countermeasureTrapSlot != null)
         {
-            // This branch also runs when no countermeasure slot exists, and then the call throws
-            // on a null slot.
+            // This branch is skipped when no countermeasure slot exists.
             countermeasureTrapSlot.DisableSlot(false);
         }
     }
@@ -103,9 +102,9 @@ public class PlayerInventoryUIPanel : UIPanel
                 bossTrapSlot.DisableSlot(false);
             }
         }
-        else
+        else if (bossTrapSlot != null)
         {
-            // Same as the countermeasure slot: if no boss trap slot exists, this call throws.
+            // Same as the countermeasure slot: if no boss trap slot exists, this call is skipped.
             bossTrapSlot.DisableSlot(false);
         }
     }
