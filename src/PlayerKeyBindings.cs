@@ -69,11 +69,11 @@ public class PlayerKeyBindings {
 	}
 
 	/// <summary>
-	/// The copy gets its own dictionary, but it holds the same PlayerKeyBinding objects as the
-	/// source.
+	/// The copy gets its own dictionary and its own PlayerKeyBinding objects, with the same key
+	/// codes as the source.
 	/// </summary>
 	public PlayerKeyBindings(PlayerKeyBindings playerKeyBindings){
-		keyBindings = new Dictionary<KeyBindingType, PlayerKeyBinding>(playerKeyBindings.keyBindings);
+		keyBindings = playerKeyBindings.keyBindings.ToDictionary(x => x.Key, x => new PlayerKeyBinding(x.Value.bindingType, x.Value.keyCode));
 	}
 
 	public List<PlayerKeyBinding> GetAllKeyBindings(){
@@ -93,14 +93,14 @@ public class PlayerKeyBindings {
 	}
 
 	/// <summary>
-	/// Compares binding objects by reference, not by key code. Actions present in only one of the
+	/// Compares bindings by key code. Actions present in only one of the
 	/// two sets are ignored.
 	/// </summary>
 	public bool HasChangesTo(PlayerKeyBindings playerKeyBindings){
 		foreach(var keyBinding in this.keyBindings){
 			foreach(var playerKeyBinding in playerKeyBindings.keyBindings){
 				if(keyBinding.Key == playerKeyBinding.Key){
-					if(keyBinding.Value != playerKeyBinding.Value){
+					if(keyBinding.Value.keyCode != playerKeyBinding.Value.keyCode){
 						return true;
 					}
 				}
