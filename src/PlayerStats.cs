@@ -590,9 +590,8 @@ public class PlayerStats : Singleton<PlayerStats>
 													&& !enemyStats.IsBossEnemy() && ((MinionEnemyStats)enemyStats).minionType == s.minionType).ToList();
 		float specificBonusDamage = specificBonusStats.Sum(s => s.value);
 
-		// Unlike the filter above, this cast has no boss guard, so it runs against a boss whenever
-		// such an effect is active.
-		if (currentEffects.Exists(x => x.effectType == EffectType.SpecificBonusDamageEffect))
+		// Like the filter above, this cast only runs against a non-boss enemy.
+		if (!enemyStats.IsBossEnemy() && currentEffects.Exists(x => x.effectType == EffectType.SpecificBonusDamageEffect))
 		{
 			var effectsResult = Singleton<PlayerController>.instance.GetCurrentEffects()
 				.Where(x => x.effectType == EffectType.SpecificBonusDamageEffect
