@@ -559,19 +559,20 @@ public class PlayerStatusController : MonoBehaviour {
 		StartCoroutine( DodgeInvulnerabilityWindowCo() );
 
 		// The duration and distance are scaled down while a hit or alert slow effect is active.
-		// Distance is changed on the field itself, and the reset when the dodge ends puts it back.
+		// Distance is scaled on a local copy, so the field keeps its value.
 		var dodgeDurationWithEffects = PlayerStats.instance.GetDodgeDuration( dodgeDuration );
+		var dodgeDistanceWithEffects = dodgeDistance;
 
 		if( playerController.GetCurrentEffects().Exists( effect => effect.effectType == EffectType.PlayerHit || effect.effectType == EffectType.FurnitureThrowerAlert ) ) {
 			// The cast assumes effects of these two types are SlowEffect instances.
 			var slowEffect = (SlowEffect) playerController.GetCurrentEffects().FirstOrDefault( effect => effect.effectType == EffectType.PlayerHit || effect.effectType == EffectType.FurnitureThrowerAlert );
 			dodgeDurationWithEffects *= ( 1f - slowEffect.dodgeDurationPercentage );
-			dodgeDistance *= ( 1f - slowEffect.dodgeDistanceReduction );
+			dodgeDistanceWithEffects *= ( 1f - slowEffect.dodgeDistanceReduction );
 		}
 
 		animationController.Dodge( dodgeDurationWithEffects );
 		Vector3 movementVector = Vector3.zero;
-		var speed = dodgeDistance / dodgeDurationWithEffects * Time.fixedDeltaTime;
+		var speed = dodgeDistanceWithEffects / dodgeDurationWithEffects * Time.fixedDeltaTime;
 		var duration = dodgeDurationWithEffects;
 
 		// Uses >= so there is one more step when the duration lands exactly on zero.
