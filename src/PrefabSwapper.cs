@@ -56,18 +56,18 @@ public class PrefabSwapper : MonoBehaviour {
 			// its collapsed or standing state.
 			if (collapseFurnComponent != null) { // found a collapsable furniture component
 				if(collapseFurnComponent.isCollapsed) { // It is destroyed so instantiate the pre-destroyed version and collapse it.
-					furniture = Instantiate(furniturePrefab, transform) as GameObject;
+					furniture = Instantiate(furniturePrefab, transform.parent) as GameObject;
 					// Collapsing happens before the offset is measured, so the pivot read below is
 					// the collapsed one.
 					furniture.GetComponent<ProceduralFurnitureCollapsable>().CollapseFurniture();
-					furniture.transform.localPosition = Vector3.zero;
-					furniture.transform.localEulerAngles = Vector3.zero;
+					furniture.transform.position = transform.position;
+					furniture.transform.rotation = transform.rotation;
 					// offset to keep the wall behind the furniture
 					Vector3 furnitureOffset = collapseFurnComponent.collapsePivot.transform.position - furniture.GetComponent<ProceduralFurnitureCollapsable>().collapsePivot.transform.position;
 					furniture.transform.position += furnitureOffset;
 				}
 				else { // Spawn the pre-destroyed version
-					furniture = Instantiate(furniturePrefab, transform) as GameObject;
+					furniture = Instantiate(furniturePrefab, transform.parent) as GameObject;
 					furniture.transform.position = transform.position;
 					furniture.transform.rotation = transform.rotation;
 				}
