@@ -279,7 +279,10 @@ public static class ProceduralGenerationExtensions
 
     public static void FlipWallHorizontally(this ProceduralWall wall)
     {
-        wall.direction = wall.direction == CardinalDirection.East ? CardinalDirection.West : CardinalDirection.East;
+        if(wall.direction == CardinalDirection.East || wall.direction == CardinalDirection.West)
+        {
+            wall.direction = wall.direction == CardinalDirection.East ? CardinalDirection.West : CardinalDirection.East;
+        }
     }
 
     public static void RotateWallCCW(this ProceduralWall wall)
