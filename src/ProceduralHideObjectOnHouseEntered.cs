@@ -26,7 +26,7 @@ public class ProceduralHideObjectOnHouseEntered : MonoBehaviour
 	{
 		// Unity's overloaded null check makes a destroyed object still held in ObjectsToHide
 		// compare equal to null, so this returns early for it.
-		if (this.gameObject == null)
+		if (this == null)
 		{
 			return;
 		}
