@@ -1307,10 +1307,13 @@ public class ProceduralRoom : MonoBehaviour
 		}
 
 		// Kitchen Sections
-		ProceduralKitchenPresetsStats.ProceduralKitchenPresetsSelector presetSelector = new ProceduralKitchenPresetsStats.ProceduralKitchenPresetsSelector(kitchenStats.proceduralKitchenPresetsStats);
-		foreach (var furniture in proceduralFurniture.Where(x => !x.isCabinet && x.furnitureType == FurnitureType.KitchenSection))
+		if (kitchenStats != null)
 		{
-			furniture.LoadFinalKitchenSection(proceduralLevelStats, presetSelector);
+			ProceduralKitchenPresetsStats.ProceduralKitchenPresetsSelector presetSelector = new ProceduralKitchenPresetsStats.ProceduralKitchenPresetsSelector(kitchenStats.proceduralKitchenPresetsStats);
+			foreach (var furniture in proceduralFurniture.Where(x => !x.isCabinet && x.furnitureType == FurnitureType.KitchenSection))
+			{
+				furniture.LoadFinalKitchenSection(proceduralLevelStats, presetSelector);
+			}
 		}
 
 		// Stairs
