@@ -488,9 +488,9 @@ public class ProceduralRoomGenerator : Singleton<ProceduralRoomGenerator>
 			}
 		}
 
-		// Runs even when onlyOnExteriorRoof is unset, because the if above only guards the
-		// replacement loop.
-		levelLayoutTemplate.onlyOnExteriorRoof.transform.SetParent(cachedLevelLayoutFinal);
+		// Runs only when onlyOnExteriorRoof is set.
+		if (levelLayoutTemplate.onlyOnExteriorRoof)
+			levelLayoutTemplate.onlyOnExteriorRoof.transform.SetParent(cachedLevelLayoutFinal);
 
 		PrefabSwapper[] faceSwapper = FindObjectsOfType<PrefabSwapper>();
 		for (int f = 0; f < faceSwapper.Length; ++f)
