@@ -429,9 +429,9 @@ public class ProceduralWall : MonoBehaviour {
         if (lastWallType != newWallType)
         {
             wallType = newWallType;
-            foreach (Transform t in transform)
+            for (int i = transform.childCount - 1; i >= 0; i--)
             {
-                DestroyImmediate(t.gameObject);
+                DestroyImmediate(transform.GetChild(i).gameObject);
             }
             CreateWallSection(wallType);
         }
@@ -482,8 +482,8 @@ public class ProceduralWall : MonoBehaviour {
     //editor only
 	public void SetWallTypeEditor(WallSectionType type)
 	{            
-		foreach (Transform t in transform)
-			DestroyImmediate(t.gameObject);
+		for (int i = transform.childCount - 1; i >= 0; i--)
+			DestroyImmediate(transform.GetChild(i).gameObject);
 		CreateWallSectionEditor(type);
 		wallType = type;
 	}
