@@ -11,7 +11,7 @@ public class RoomWallToggler : MonoBehaviour
 
     public void ForceShow()
     {
-        room.ShowFurniture(true, false); 
+        room.ShowWalls(true, new CardinalDirection[] { CardinalDirection.North, CardinalDirection.West });
         room.ShowPillars(true, new CardinalDirection[] { CardinalDirection.North, CardinalDirection.West });
     }
 
