@@ -75,7 +75,7 @@ public class SafeHousePlayerItems : MonoBehaviour {
 		allItemDataSlots.ForEach(x => x.ClearSlot());
 		allItemDataSlots.Clear();
 
-		var itemSlots = transform.GetComponentsInChildren<ItemDataUiSlot>();
+		var itemSlots = transform.GetComponentsInChildren<ItemDataUiSlot>(true);
 		foreach (var itemDataUiSlot in itemSlots) {
 			itemDataUiSlot.Init();
 			var thisItemsSlotPosition = Singleton<GameSettings>.instance.GetPlayerInventorySlotPositionFromSlot(itemDataUiSlot);
