@@ -19,8 +19,11 @@ public class ScrollviewController : MonoBehaviour
 	bool mouseOverUpArrow = false;
 	bool mouseOverDownArrow = false;
 
+	bool upArrowPressed = false;
+	bool downArrowPressed = false;
+
     /// <summary>
-    /// Runs once per PointerDown event, so each press moves one step of arrowScrollSpeed *
+    /// Runs on PointerDown and then every frame while the arrow stays pressed; each call moves one step of arrowScrollSpeed *
     /// deltaTime in normalized units; at speed 1 and 60 fps that is about 0.017.
     /// </summary>
     public virtual void OnUpArrowPointerDown(PointerEventData data)
@@ -64,6 +67,20 @@ public class ScrollviewController : MonoBehaviour
         mouseOverDownArrow = false;
     }
 
+	void Update()
+	{
+		if (upArrowPressed)
+			OnUpArrowPointerDown(null);
+		if (downArrowPressed)
+			OnDownArrowPointerDown(null);
+	}
+
+	void OnDisable()
+	{
+		upArrowPressed = false;
+		downArrowPressed = false;
+	}
+
 	void Awake()
 	{
 		// Requires a ScrollRect on this object; the arrow handlers use it without a null check.
@@ -78,8 +95,14 @@ public class ScrollviewController : MonoBehaviour
             // On Up Pointer Down
             var enterUp = new EventTrigger.Entry();
             enterUp.eventID = EventTriggerType.PointerDown;
-            enterUp.callback.AddListener((data) => { OnUpArrowPointerDown((PointerEventData)data); });
+            enterUp.callback.AddListener((data) => { upArrowPressed = true; OnUpArrowPointerDown((PointerEventData)data); });
             triggerUp.triggers.Add(enterUp);
+
+            // On Up Pointer Up
+            var releaseUp = new EventTrigger.Entry();
+            releaseUp.eventID = EventTriggerType.PointerUp;
+            releaseUp.callback.AddListener((data) => { upArrowPressed = false; });
+            triggerUp.triggers.Add(releaseUp);
 
 
             // On Up Pointer Enter
@@ -103,8 +126,14 @@ public class ScrollviewController : MonoBehaviour
             // On Down pointer down
             var enterDown = new EventTrigger.Entry();
             enterDown.eventID = EventTriggerType.PointerDown;
-            enterDown.callback.AddListener((data) => { OnDownArrowPointerDown((PointerEventData)data); });
+            enterDown.callback.AddListener((data) => { downArrowPressed = true; OnDownArrowPointerDown((PointerEventData)data); });
             triggerDown.triggers.Add(enterDown);
+
+            // On Down Pointer Up
+            var releaseDown = new EventTrigger.Entry();
+            releaseDown.eventID = EventTriggerType.PointerUp;
+            releaseDown.callback.AddListener((data) => { downArrowPressed = false; });
+            triggerDown.triggers.Add(releaseDown);
 
             // On Down Pointer Enter
             var enterDown2 = new EventTrigger.Entry();
