@@ -315,11 +315,10 @@ public class SettingsMenuController : MonoBehaviour
                         changeKeyBindingGo.SetActive(false);
 
                         keybindingGos[currentChangingKeyBinding.bindingType].transform.FindChild("ChangeButtonKey").GetComponent<Text>().text = value.ToPrettyString();
-                        if (alreadyExists)
+                        if (alreadyExists && keyBindingToChange.bindingType != currentChangingKeyBinding.bindingType)
                         {
                             // The old holder is cleared after the new binding is added. If the
-                            // player presses the key the action already has, keyBindingToChange is
-                            // that same binding, and it ends up set to None.
+                            // player presses the key the action already has, nothing is cleared.
                             keyBindingToChange.keyCode = KeyCode.None;
                             Singleton<LocalSettings>.instance.AddCustomKeyBinding(keyBindingToChange.bindingType, KeyCode.None);
                             keybindingGos[keyBindingToChange.bindingType].transform.FindChild("ChangeButtonKey").GetComponent<Text>().text = KeyCode.None.ToPrettyString();
