@@ -62,6 +62,7 @@ public class SkillUpgradeItemUnlearnButton : MonoBehaviour, IPointerEnterHandler
 
     public void OnPointerEnter(PointerEventData eventData)
     {
+        this.UpdateUnlearnState();
         this.skillUpgradeItem.ShowSelected(true);
     }
 
