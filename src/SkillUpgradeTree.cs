@@ -24,7 +24,7 @@ public class SkillUpgradeTree : MonoBehaviour
     {
         // Destroy links
         linkGos.ForEach( x => DestroyImmediate( x ) );
-        foreach ( Transform t in linksParentGo.transform )
+        foreach ( Transform t in linksParentGo.transform.Cast<Transform>().ToList() )
         {
             // The prefab lives under the links parent as a hidden template and must survive the
             // purge.
