@@ -217,8 +217,8 @@ public class SoundController : Singleton<SoundController>
 
     public AudioSource Get2DClip(AudioClip clip)
     {
-        // Pools are keyed by clip name, so two clips sharing a name share one pool, and a name
-        // first used in 2D yields 2D sources when asked for in 3D.
+        // Pools are keyed by clip name, so two clips sharing a name share one pool; 3D pools use
+        // a separate key with a " (3D)" suffix.
         if (!pool.ContainsKey(clip.name))
         {
             Create2DPoolSource(clip);
@@ -282,12 +282,12 @@ public class SoundController : Singleton<SoundController>
 
     public AudioSource Get3DClip(AudioClip clip)
     {
-        if (!pool.ContainsKey(clip.name))
+        if (!pool.ContainsKey(clip.name + " (3D)"))
         {
             Create3DPoolSource(clip);
         }
 
-        return Get3DClipFromPool(clip.name);
+        return Get3DClipFromPool(clip.name + " (3D)");
     }
 
     public AudioSource Play3D(AudioClip clip, Vector3 position, float volume, float pitch, AudioMixerType audioMixerType, bool looped = false, float rolloffDistance = 0f)
@@ -381,7 +381,7 @@ public class SoundController : Singleton<SoundController>
 
             list.Add(source);
         }
-        pool.Add(clip.name, list);
+        pool.Add(clip.name + " (3D)", list);
     }
 
     private AudioSource Get2DClipFromPool(string clipName)
