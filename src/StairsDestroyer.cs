@@ -37,9 +37,8 @@ public class StairsDestroyer: MonoBehaviour {
         // rescanned against physics.
         yield return new WaitForFixedUpdate();
 
-        // The scan box is centred on the transform only; areaToScanOffset is applied to the gizmo
-        // alone.
-        GraphUpdateObject updateObject = new GraphUpdateObject(new Bounds(position, areaToScan));
+        // The scan box is centred on the transform plus areaToScanOffset, matching the gizmo.
+        GraphUpdateObject updateObject = new GraphUpdateObject(new Bounds(position + areaToScanOffset, areaToScan));
         updateObject.updatePhysics = true;              
         AstarPath.active.UpdateGraphs(updateObject);
     }
