@@ -57,8 +57,10 @@ public class StatusEffect : ActionTask
         {
             if (!controlBool.value)
             {
-                enemyActions.statusEffect.SetActive(false);
+                if (showPrototypeActions.value)
+                    enemyActions.statusEffect.SetActive(false);
                 EndAction(true);
+                return;
             }
         }
 
