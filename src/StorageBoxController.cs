@@ -171,14 +171,14 @@ public class StorageBoxController : Singleton<StorageBoxController> {
     }
 
     private void OnShelf1ValueSelected(ItemStats itemStats) {
-        if (option1Text.transform.parent.gameObject.activeSelf) {
+        if (option1Text.transform.parent.gameObject.activeSelf && !cantOperateGo.activeSelf) {
             option1Text.text = itemStats.myName;
             AddSelectedTrapItemStats(itemStats);
         }
     }
 
     private void OnShelf2ValueSelected(ItemStats itemStats) {
-        if (option2Text.transform.parent.gameObject.activeSelf) {
+        if (option2Text.transform.parent.gameObject.activeSelf && !cantOperateGo.activeSelf) {
             option2Text.text = itemStats.myName;
             AddSelectedTrapItemStats(itemStats);
         }
