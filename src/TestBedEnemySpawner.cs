@@ -38,7 +38,7 @@ public class TestBedEnemySpawner : MonoBehaviour {
                     }
                     else {
                         foreach(TestBedEnemyController tbec in transform.GetComponentsInChildren<TestBedEnemyController>(true)) {
-                            Enemy nextCheckEnemy = tbec.GetComponentInChildren<Enemy>();
+                            Enemy nextCheckEnemy = tbec.GetComponentInChildren<Enemy>(true);
                             // Enemies are matched by their shared stats asset, so clones of the
                             // same template count as the same type.
                             if(nextCheckEnemy.enemyStats == hitEnemy.enemyStats) {
