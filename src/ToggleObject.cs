@@ -23,7 +23,8 @@ public class ToggleObject : ActionTask
 
     protected override void OnExecute()
     {
-        var obj = MyExtensions.FindByName(agent.transform, objectName).gameObject;
+        var found = MyExtensions.FindByName(agent.transform, objectName);
+        var obj = found != null ? found.gameObject : null;
 
         if (obj != null)
         {
