@@ -112,9 +112,10 @@ public class TransformObject : MonoBehaviour
 		if (this.space == Space.World)
 		{
 			var targetEulerAngles = !forwards ? startEulerAngles : this.eulerAngles;
+			targetEulerAngles = new Vector3(Mathf.Repeat(targetEulerAngles.x, 360f), Mathf.Repeat(targetEulerAngles.y, 360f), Mathf.Repeat(targetEulerAngles.z, 360f));
 
-			// Euler angles are normalized to 0..360 on read, so a target such as -90 may never
-			// compare equal.
+			// Euler angles are normalized to 0..360 on read, so the target is wrapped into the
+			// same range before it is compared.
 			while (this.myTransform.eulerAngles != targetEulerAngles)
 			{
 				this.myTransform.eulerAngles = Vector3.Lerp(this.myTransform.eulerAngles, targetEulerAngles, this.eulerCurve.Evaluate(elapsedTime));
