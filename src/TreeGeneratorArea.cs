@@ -33,9 +33,9 @@ public class TreeGeneratorArea : MonoBehaviour {
 
     public void Generate() {
         for (var i = 0; i < trees.Count; i++) {
-            // GetRandom is called again on every loop test, so the count is rerolled each
-            // iteration.
-            for (var j = 0; j < trees[i].count.GetRandom(); j++) {
+            // The count is drawn once per tree type before placing.
+            var count = trees[i].count.GetRandom();
+            for (var j = 0; j < count; j++) {
                 GenerateTree(trees[i]);
             }
         }
