@@ -145,7 +145,8 @@ public class TrunkInventoryUIPanel : UIPanel
         if (useRealPlayerConfigs)
         {
             var flag = false;
-            foreach (var trunkItem in Singleton<ItemDatabase>.instance.GetAllTrunkItems())
+            foreach (var trunkItem in Singleton<ItemDatabase>.instance.GetAllTrunkItems()
+                         .OrderBy(x => x.slotPosition == 0))
             {
                 // Position 0 means the item has never been placed, so a free slot is searched for
                 // it.
