@@ -31,7 +31,6 @@ public class TutorialBeginDialogue : MonoBehaviour
             });
         });
 
-        dialogue.StartDialogue();
     }
 
 }
