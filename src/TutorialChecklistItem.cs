@@ -169,7 +169,7 @@ public class TutorialChecklistItem
         if (clueMono.InvestigationClueType == InvestigationClueType.Emf)
         {
             GenericComplete();
-            Singleton<ClueController>.instance.OnCollectedClue -= DidUseEmfGadget;
+            Singleton<ClueController>.instance.OnCollectedClue -= DidFindClue1;
         }
     }
 
@@ -178,7 +178,7 @@ public class TutorialChecklistItem
         if (clueMono.InvestigationClueType == InvestigationClueType.UV)
         {
             GenericComplete();
-            Singleton<ClueController>.instance.OnCollectedClue -= DidUseBlacklightGadget;
+            Singleton<ClueController>.instance.OnCollectedClue -= DidFindClue2;
         }
     }
 
