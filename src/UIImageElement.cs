@@ -37,11 +37,12 @@ public class UIImageElement : UIElement
     {
         while ( image != null && image.color != color )
         {
-            // Lerp moves a fixed fraction per physics step, so the color eases toward the target
-            // and the loop ends only once Color equality is reached; ignoreTimeScale is not used.
-            image.color = Color.Lerp( image.color, color, Time.fixedDeltaTime / duration );
+            // Lerp moves a fraction of the frame time per frame, so the color eases toward the target
+            // and the loop ends only once Color equality is reached; ignoreTimeScale picks unscaled time.
+            float deltaTime = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+            image.color = Color.Lerp( image.color, color, deltaTime / duration );
 
-            yield return new WaitForFixedUpdate();
+            yield return null;
         }
 
         ColorFadeCoroutine = null;
