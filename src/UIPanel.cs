@@ -10,6 +10,7 @@ public class UIPanel : MonoBehaviour
     public MyAudioEventData hideAudio;
 
     private float lastTimeScale = 0f;
+    private bool hasPausedGame = false;
 
     public virtual void Initialize( bool useRealPlayerConfigs )
     {
@@ -47,9 +48,11 @@ public class UIPanel : MonoBehaviour
 
         if ( shouldPauseGame )
         {
-            // The previous scale is saved only on show, so hiding without a prior show restores 0
-            // and leaves the game paused.
-            lastTimeScale = Time.timeScale;
+            // The previous scale is saved only on the first show, and hiding restores it only
+            // if this panel paused the game.
+            if ( !hasPausedGame )
+                lastTimeScale = Time.timeScale;
+            hasPausedGame = true;
             Time.timeScale = 0f;
         }
     }
@@ -59,9 +62,10 @@ public class UIPanel : MonoBehaviour
         if ( shouldBlurGameScreen )
             Singleton<CameraController>.instance.BlurGameScreen( false );
 
-        if ( shouldPauseGame )
+        if ( shouldPauseGame && hasPausedGame )
         {
             Time.timeScale = lastTimeScale;
+            hasPausedGame = false;
         }
     }
 }
