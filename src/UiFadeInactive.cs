@@ -65,10 +65,10 @@ public class UiFadeInactive : MonoBehaviour {
 
 			if (warmupTime > 0)
 			{
-				// Each warmup step waits an extra fixed step, then the same iteration goes on with
-				// the fade.
+				// Each warmup step waits a fixed step and holds the fade until the warmup is over.
 				warmupTime -= Time.deltaTime;
 				yield return new WaitForFixedUpdate();
+				continue;
 			}
 
 			fadeTimeLapsed += Time.deltaTime;
@@ -89,6 +89,7 @@ public class UiFadeInactive : MonoBehaviour {
 			{
 				ProcessFadeBehaviour(fadeOutBehaviour);
 				gameObject.SetActive(false);
+				yield break;
 			}
 
 			// The fade-in behaviour fires once; clearing fadeTimeIn and the behaviour stops it
