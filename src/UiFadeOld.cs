@@ -23,6 +23,7 @@ public class UiFadeOld : MonoBehaviour {
 	public bool noFadeOut;
 	public bool scaleSourceAlpha;
 	private float srcAlpha;
+	private bool srcAlphaRead;
 	public float warmupTime;
 	private float warmupTimeCur;
 	public float fadeTimeIn;
@@ -46,7 +47,11 @@ public class UiFadeOld : MonoBehaviour {
 	{
 		// Warmup is copied so every enable waits the full configured time again.
 		warmupTimeCur = warmupTime;
-		GetSrcAlpha();
+		if (!srcAlphaRead)
+		{
+			GetSrcAlpha();
+			srcAlphaRead = true;
+		}
 		fadeTimeLapsed = 0;
 		if (fadeTimeIn > 0)
 		{
@@ -205,6 +210,10 @@ public class UiFadeOld : MonoBehaviour {
 		else if (fadeBehaviour == FadeBehaviour.DisableObject)
 		{
 			gameObject.SetActive(false);
+		}
+		else if (fadeBehaviour == FadeBehaviour.DestroyScript)
+		{
+			Destroy(this);
 		}
 		else if (fadeBehaviour == FadeBehaviour.DestroyObject)
 		{
