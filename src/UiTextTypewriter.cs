@@ -34,7 +34,7 @@ public class UiTextTypewriter : MonoBehaviour {
 
 		// The character count is elapsed/cps, so cps works as seconds per character: 0.05 shows 20
 		// characters each second.
-		index = Mathf.FloorToInt(elapsedTime/cps);
+		index = cps == 0 ? startText.Length : Mathf.FloorToInt(elapsedTime/cps);
 
 		if (index != lastIndex)
 		{
