@@ -38,8 +38,10 @@ public class VanWaypoint : MonoBehaviour {
         }
 
         if (playReverseSound) {
-            // Overwrites the stored source without stopping the old one, so a second start before
-            // a stop leaves the first loop playing.
+            // Stops any loop started earlier before storing the new source.
+            if (reverseAudio != null) {
+                reverseAudio.Stop();
+            }
             reverseAudio = MyEventController.PlayAudioEventLooped(reverseSound, Vector3.zero);
         }
 
@@ -50,6 +52,9 @@ public class VanWaypoint : MonoBehaviour {
         }
 
         if (playDrivingSound) {
+            if (drivingAudio != null) {
+                drivingAudio.Stop();
+            }
             drivingAudio = MyEventController.PlayAudioEventLooped(drivingSound, Vector3.zero);
         }
 
