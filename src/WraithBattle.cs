@@ -29,7 +29,9 @@ public class WraithBattle : MonoBehaviour
 			if (shatterClone != null) {
 				Destroy (shatterClone);
 				shatterObj.SetActive (true);
-				wallWraith.SetActive (false);
+				if (wallWraith != null) {
+					wallWraith.SetActive (false);
+				}
 				return;
 			} else {
 				// The player takes a small thrown hit, pushed opposite to where they face, as the
@@ -44,7 +46,7 @@ public class WraithBattle : MonoBehaviour
 				// repeated runs start from a clean object.
 				if(wallWraithPrefab != null)
 				{
-					Transform parent = wallWraith.transform.parent;
+					Transform parent = wallWraith != null ? wallWraith.transform.parent : null;
 					if(wallWraith != null)
 					{
 						Destroy(wallWraith);
