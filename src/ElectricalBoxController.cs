@@ -254,7 +254,7 @@ public class ElectricalBoxController : Singleton<ElectricalBoxController>
     {
         // Options are recorded only while the option row is visible, that is, when the trap is
         // compatible; the LED display updates regardless.
-        if (option1Text.transform.parent.gameObject.activeSelf)
+        if (option1Text.transform.parent.gameObject.activeSelf && !cantOperateGo.activeSelf)
         {
         // Example: a displayText of 50 shows as "50W".
         option1Text.text = string.Format("{0}W", dialItemStats.displayText);
@@ -265,7 +265,7 @@ public class ElectricalBoxController : Singleton<ElectricalBoxController>
 
     private void OnSwitchValueSelected(ItemStats itemStats)
     {
-        if (option2Text.transform.parent.gameObject.activeSelf)
+        if (option2Text.transform.parent.gameObject.activeSelf && !cantOperateGo.activeSelf)
         {
         option2Text.text = itemStats.myName;
         AddSelectedTrapItemStats(itemStats);

@@ -210,7 +210,7 @@ public class GasBoxController : Singleton<GasBoxController>
 	private void OnDial1ValueSelected(GasBoxDialItemStats dialItemStats)
 	{
 		// Ignored while the option row is hidden, so an incompatible trap gets no stats.
-		if(this.option1Text.transform.parent.gameObject.activeSelf)
+		if(this.option1Text.transform.parent.gameObject.activeSelf && !this.cantOperateGo.activeSelf)
 		{
 			this.option1Text.text = string.Format("Butane {0} PSI", dialItemStats.displayText);
 			this.AddSelectedTrapItemStats(dialItemStats.itemStats);
@@ -219,7 +219,7 @@ public class GasBoxController : Singleton<GasBoxController>
 
 	private void OnDial2ValueSelected(GasBoxDialItemStats dialItemStats)
 	{
-		if(this.option2Text.transform.parent.gameObject.activeSelf)
+		if(this.option2Text.transform.parent.gameObject.activeSelf && !this.cantOperateGo.activeSelf)
 		{
 			this.option2Text.text = string.Format("Propane {0} PSI", dialItemStats.displayText);
 			this.AddSelectedTrapItemStats(dialItemStats.itemStats);
