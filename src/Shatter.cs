@@ -31,7 +31,7 @@ public class Shatter : MonoBehaviour {
         // Non-kinematic rigidbodies need convex mesh colliders.
         meshCollider.convex = true;
 
-        var rb = t.gameObject.AddComponent<Rigidbody>();
+        var rb = t.gameObject.GetOrAddComponent<Rigidbody>();
         rb.collisionDetectionMode = CollisionDetectionMode.Continuous;
         rigidbodies.Add(rb);
       } //End of for
