@@ -36,7 +36,7 @@ public class GenericHoverPopup : MonoBehaviour, IPointerEnterHandler, IPointerEx
             currentPopupGo.transform.SetAsLastSibling();
         }
         currentPopupGo.transform.position = transform.position + offset;
-        currentPopupGo.GetComponentInChildren<Text>().text = body;
+        currentPopupGo.GetComponentInChildren<Text>(true).text = body;
         currentPopupGo.SetActive(true);
     }
 

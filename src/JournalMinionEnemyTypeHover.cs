@@ -16,7 +16,7 @@ public class JournalMinionEnemyTypeHover : MonoBehaviour, IPointerEnterHandler, 
     {
         // A slot without a tooltip ignores Setup, hover and hide alike.
         if (hoverGo != null) {
-            hoverGo.GetComponentInChildren<Text>().text = GetEnemyMinionDescriptionFromType(minionType);
+            hoverGo.GetComponentInChildren<Text>(true).text = GetEnemyMinionDescriptionFromType(minionType);
         }
     }
 
