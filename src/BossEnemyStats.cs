@@ -297,7 +297,11 @@ public class BossEnemyStats : EnemyStats
 	/// </summary>
 	public override bool IsEqualTo(EnemyStats enemyStats)
 	{
-		BossEnemyStats bossEnemyStats = (BossEnemyStats)enemyStats;
+		BossEnemyStats bossEnemyStats = enemyStats as BossEnemyStats;
+		if (bossEnemyStats == null)
+		{
+			return false;
+		}
 		return health == enemyStats.health
 				&& expValue == enemyStats.expValue
 				&& enemyType == bossEnemyStats.enemyType
