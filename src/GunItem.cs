@@ -1721,9 +1721,9 @@ public class GunItem : BaseItem
     private void CreateSpawningEvent( MySpawnEventData spawningEvent )
     {
         Transform transform = go.transform;
-        // An empty attacher name uses the gun root; FindByName returning null would throw before
-        // the fallback below.
-        GameObject attacher = spawningEvent.attacherName.Length > 0 ? transform.FindByName( spawningEvent.attacherName ).gameObject : transform.gameObject;
+        // An empty attacher name uses the gun root, as does a name that is not found.
+        Transform attacherTransform = spawningEvent.attacherName.Length > 0 ? transform.FindByName( spawningEvent.attacherName ) : transform;
+        GameObject attacher = attacherTransform != null ? attacherTransform.gameObject : null;
 
         // Handle bad attacher naming
         if ( attacher == null )
