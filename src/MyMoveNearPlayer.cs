@@ -44,10 +44,9 @@ public class MyMoveNearPlayer : ActionTask {
 		}
 
 		if (showPrototypeActions.value) {
-			// enemyActions and animationController are used here without null checks, unlike the
-			// later steps.
+			// enemyActions is used here without a null check, unlike the later steps.
 			enemyActions.followVisual.SetActive (true);
-		} else {
+		} else if (animationController != null) {
 			animationController.SetAnimatorMode(animMode.value);
 			animationController.SetAnimatorState(animState.value);
 			animationController.SetAnimatorStateType(animStateType.value);
