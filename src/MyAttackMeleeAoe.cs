@@ -436,6 +436,40 @@ public class MyAttackMeleeAoe : ActionTask
     protected override void OnStop()
     {
         base.OnStop();
+
+        bool wasPhaseRunning = chargeCoroutine != null || rotateTowardsCoroutine != null || attackCoroutine != null || attackAoeCoroutine != null || recoverCoroutine != null;
+
+        if (chargeCoroutine != null)
+        {
+            enemy.StopCoroutine(chargeCoroutine);
+            chargeCoroutine = null;
+        }
+
+        if (rotateTowardsCoroutine != null)
+        {
+            enemy.StopCoroutine(rotateTowardsCoroutine);
+            rotateTowardsCoroutine = null;
+        }
+
+        if (attackCoroutine != null)
+        {
+            enemy.StopCoroutine(attackCoroutine);
+            attackCoroutine = null;
+        }
+
+        if (attackAoeCoroutine != null)
+        {
+            enemy.StopCoroutine(attackAoeCoroutine);
+            attackAoeCoroutine = null;
+            enemyActions.DisableMeleeAoeAttackTrigger();
+        }
+
+        if (recoverCoroutine != null)
+        {
+            enemy.StopCoroutine(recoverCoroutine);
+            recoverCoroutine = null;
+        }
+
         // On death, animator reset and the break trigger are skipped.
         if (blackboard.GetValue<bool>("Dead"))
         {
@@ -450,7 +484,7 @@ public class MyAttackMeleeAoe : ActionTask
 
 			// A live phase coroutine means the task was cut off mid-attack, so the animator gets a
 			// break trigger.
-			if (chargeCoroutine != null || rotateTowardsCoroutine != null || attackCoroutine != null || attackAoeCoroutine != null || recoverCoroutine != null)
+			if (wasPhaseRunning)
 			{
 				animationController.SetTrigger(AnimationTriggerType.Break.ToString(), true);
 			}
