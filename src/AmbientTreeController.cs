@@ -91,13 +91,14 @@ public class AmbientTreeController : MonoBehaviour {
             }
         }
 
-        // GetRandom sits in the loop condition, so it is drawn again on every pass and the count
-        // is not one fixed draw.
-        for (int i = 0; i < numCricketsToSpawn.GetRandom(); ++i) {
+        // Each count is drawn once before spawning.
+        int numCrickets = numCricketsToSpawn.GetRandom();
+        for (int i = 0; i < numCrickets; ++i) {
             SpawnInsect(cricketPrefabs.RandomElement(), spawnPositions);
         }
 
-        for (int i = 0; i < numCicatasToSpawn.GetRandom(); ++i) {
+        int numCicatas = numCicatasToSpawn.GetRandom();
+        for (int i = 0; i < numCicatas; ++i) {
             SpawnInsect(cicataPrefabs.RandomElement(), spawnPositions);
         }
     }

@@ -33,9 +33,9 @@ public class TreeAmbientSoundBirdSpawner : MonoBehaviour
 
     public void SpawnBirds()
     {
-        // The bound is re-rolled on every pass, so the final count is not a single draw from
-        // numBirdsToSpawn.
-        for (var i = 0; i < numBirdsToSpawn.GetRandom(); i++)
+        // The count is one draw from numBirdsToSpawn.
+        var numBirds = numBirdsToSpawn.GetRandom();
+        for (var i = 0; i < numBirds; i++)
         {
             // Choose the random bird type and get the corresponding prefab.
             var birdTypes = (TreeAmbientSoundBirdType[])System.Enum.GetValues(typeof(TreeAmbientSoundBirdType));
