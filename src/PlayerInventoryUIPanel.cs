@@ -470,7 +470,7 @@ public class PlayerInventoryUIPanel : UIPanel
         if (useRealPlayerConfigs)
         {
             bool found = false;
-            foreach (InventoryItem item in ItemDatabase.instance.GetAllPlayerItems())
+            foreach (InventoryItem item in ItemDatabase.instance.GetAllPlayerItems().OrderBy(x => x.slotPosition == 0))
             {
                 if (item.slotPosition == 0)
                 {
