@@ -137,6 +137,10 @@ public class UiFadeInactive : MonoBehaviour {
 		{
 			gameObject.SetActive(false);
 		}
+		else if (fadeBehaviour == FadeBehaviour.DestroyScript)
+		{
+			Destroy(this);
+		}
 		else if (fadeBehaviour == FadeBehaviour.DestroyObject)
 		{
 			Destroy(gameObject);
