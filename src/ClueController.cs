@@ -351,7 +351,7 @@ public class ClueController : Singleton<ClueController> {
                         randomFamilyType = clueFamilyTypes.RandomElementAndRemove();
                     }
 
-                    if (chosenClueFamilytype == ClueFamilyType.Evp) {
+                    if (randomFamilyType == ClueFamilyType.Evp) {
 
                         while ((i < createdClues.Count && createdClues[i].InvestigationClueType != InvestigationClueType.ParabolicMic)) {
                             i++;
