@@ -70,7 +70,7 @@ public class ClueMono : MonoBehaviour, IHighlightableObject
     }
     public bool HasBeenDestroyed()
     {
-        return myGameObject == null || gameObject == null;
+        return this == null;
     }
 
     public GameObject myGameObject { get { return gameObject; } }
