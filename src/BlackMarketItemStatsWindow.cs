@@ -40,6 +40,11 @@ public class BlackMarketItemStatsWindow : MonoBehaviour
 		startPosition = transform.localPosition;
 	}
 
+	private void OnDestroy()
+	{
+		PlayerData.onPlayerItemsChanged -= OnPlayerItemsChanged;
+	}
+
 	public string GetLastSoldItemDataUid()
 	{
 		return lastSoldItemDataUid;
@@ -886,7 +891,7 @@ public class BlackMarketItemStatsWindow : MonoBehaviour
 	/// </summary>
 	void OnPlayerItemsChanged(List<ItemData> items, bool fromBuyingItem = false, bool fromSellingItem = false)
 	{
-		if (gameObject != null && gameObject.activeSelf)
+		if (this != null && gameObject.activeSelf)
 		{
 			Populate(currentSelectedBlackMarketItem, currentIsPlayerItem);
 		}
