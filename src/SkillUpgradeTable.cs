@@ -282,7 +282,7 @@ public class SkillUpgradeTable : MonoBehaviour
     {
         // Progress events still arrive while hidden; skipping work then avoids sound and refreshes
         // for a screen nobody sees.
-        if ( gameObject != null && gameObject.activeSelf )
+        if ( this != null && gameObject.activeSelf )
         {
             if ( unlockedSkillAudio )
                 MyEventController.PlayAudioEvent( unlockedSkillAudio, Vector3.zero );
@@ -303,7 +303,7 @@ public class SkillUpgradeTable : MonoBehaviour
     /// </summary>
     private void OnUnlearntSkill()
     {
-        if ( gameObject != null && gameObject.activeSelf )
+        if ( this != null && gameObject.activeSelf )
         {
             if ( unlockedSkillAudio )
                 MyEventController.PlayAudioEvent( unlockedSkillAudio, Vector3.zero );
