@@ -358,6 +358,7 @@ public class MyAttackMelee : ActionTask
         if (attackCoroutine != null)
         {
             enemy.StopCoroutine(attackCoroutine);
+            attackCoroutine = null;
         }
 
         if (enemyActions != null)
