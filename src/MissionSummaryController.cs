@@ -102,27 +102,27 @@ public class MissionSummaryController : MonoBehaviour
     /// </summary>
     private string GetRandomAddressLine(string addressLineStreet)
     {
-        var text = string.Empty;
-        var flag = Random.value < 0.5f;
-        var flag2 = Random.value < 0.33f;
-        var num = Random.Range(2, 312);
-        var num2 = Random.Range(4010, 4600);
+        var addressLine = string.Empty;
+        var firstStreetFromList1 = Random.value < 0.5f;
+        var isCornerAddress = Random.value < 0.33f;
+        var houseNumber = Random.Range(2, 312);
+        var postcode = Random.Range(4010, 4600);
         if (addressLineStreet == null)
         {
-            if (flag2)
-                text = string.Format("{0} Cnr {1} & {2},\nSA, AUSTRALIA, {3}", num,
-                    !flag ? addressStreetNames2.RandomElement() : addressStreetNames1.RandomElement(),
-                    !flag ? addressStreetNames1.RandomElement() : addressStreetNames2.RandomElement(), num2);
+            if (isCornerAddress)
+                addressLine = string.Format("{0} Cnr {1} & {2},\nSA, AUSTRALIA, {3}", houseNumber,
+                    !firstStreetFromList1 ? addressStreetNames2.RandomElement() : addressStreetNames1.RandomElement(),
+                    !firstStreetFromList1 ? addressStreetNames1.RandomElement() : addressStreetNames2.RandomElement(), postcode);
             else
-                text = string.Format("{0} {1},\nSA, AUSTRALIA, {2}", num,
-                    !flag ? addressStreetNames2.RandomElement() : addressStreetNames1.RandomElement(), num2);
+                addressLine = string.Format("{0} {1},\nSA, AUSTRALIA, {2}", houseNumber,
+                    !firstStreetFromList1 ? addressStreetNames2.RandomElement() : addressStreetNames1.RandomElement(), postcode);
         }
         else
         {
-            text = string.Format("{0},\nSA, AUSTRALIA, {1}", addressLineStreet, num2);
+            addressLine = string.Format("{0},\nSA, AUSTRALIA, {1}", addressLineStreet, postcode);
         }
 
-        return text;
+        return addressLine;
     }
 
     private void HandleStats(MissionSummaryStats stats, PostGameStatsContainer postGameStatsContainer)
@@ -156,48 +156,48 @@ public class MissionSummaryController : MonoBehaviour
     private void HandleExpenses(MissionSummaryExpenses expenses)
     {
         expensesSection.ClearItems();
-        var num = 0f;
+        var ammoCost = 0f;
         foreach (var keyValuePair in expenses.ammoUsed)
-            num += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair.Key) * keyValuePair.Value;
-        var num2 = 0f;
+            ammoCost += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair.Key) * keyValuePair.Value;
+        var countermeasureCost = 0f;
         foreach (var keyValuePair2 in expenses.countermeasuresUsed)
-            num2 += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair2.Key) * keyValuePair2.Value;
-        var num3 = 0f;
+            countermeasureCost += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair2.Key) * keyValuePair2.Value;
+        var grenadeCost = 0f;
         foreach (var keyValuePair3 in expenses.grenadesUsed)
-            num3 += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair3.Key) * keyValuePair3.Value;
-        var num4 = 0f;
+            grenadeCost += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair3.Key) * keyValuePair3.Value;
+        var trapCost = 0f;
         foreach (var keyValuePair4 in expenses.trapsUsed)
-            num4 += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair4.Key) * keyValuePair4.Value;
-        var num5 = 0f;
+            trapCost += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair4.Key) * keyValuePair4.Value;
+        var baitCost = 0f;
         foreach (var keyValuePair5 in expenses.baitsUsed)
-            num5 += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair5.Key) * keyValuePair5.Value;
-        expensesSection.AddItem("Ammo", "$" + Mathf.FloorToInt(num));
-        expensesSection.AddItem("Countermeasures", "$" + Mathf.FloorToInt(num2));
-        expensesSection.AddItem("Grenades", "$" + Mathf.FloorToInt(num3));
-        expensesSection.AddItem("Traps", "$" + Mathf.FloorToInt(num4));
-        expensesSection.AddItem("Baits", "$" + Mathf.FloorToInt(num5));
-        var num6 = Mathf.FloorToInt(num) + Mathf.FloorToInt(num2) + Mathf.FloorToInt(num3) + Mathf.FloorToInt(num4) +
-                   Mathf.FloorToInt(num5);
+            baitCost += BlackMarketStoreItemConfigs.so.GetCostOfItemFromId(keyValuePair5.Key) * keyValuePair5.Value;
+        expensesSection.AddItem("Ammo", "$" + Mathf.FloorToInt(ammoCost));
+        expensesSection.AddItem("Countermeasures", "$" + Mathf.FloorToInt(countermeasureCost));
+        expensesSection.AddItem("Grenades", "$" + Mathf.FloorToInt(grenadeCost));
+        expensesSection.AddItem("Traps", "$" + Mathf.FloorToInt(trapCost));
+        expensesSection.AddItem("Baits", "$" + Mathf.FloorToInt(baitCost));
+        var totalCost = Mathf.FloorToInt(ammoCost) + Mathf.FloorToInt(countermeasureCost) + Mathf.FloorToInt(grenadeCost) + Mathf.FloorToInt(trapCost) +
+                   Mathf.FloorToInt(baitCost);
         // A minus sign is added only for a positive total. A zero total shows as $0.
-        expensesSection.AddItem("TOTAL", string.Format("{0}${1}", num6 <= 0 ? string.Empty : "-", num6), true);
+        expensesSection.AddItem("TOTAL", string.Format("{0}${1}", totalCost <= 0 ? string.Empty : "-", totalCost), true);
     }
 
     private void HandleSigns(MissionSummarySigns signs, PostGameStatsContainer postGameStatsContainer)
     {
         signsSection.ClearItems();
-        var num = 0;
+        var signsCollectedTotal = 0;
         // The total counts every rarity, including ones that have no line below.
-        foreach (var keyValuePair in signs.signsCollected) num += keyValuePair.Value;
+        foreach (var keyValuePair in signs.signsCollected) signsCollectedTotal += keyValuePair.Value;
         if (postGameStatsContainer.wasKilled)
         {
             signsSection.AddItem("Signs Lost", string.Format("{0}", postGameStatsContainer.cluesLostFromDeath), false,
                 negativeColor);
-            signsSection.AddItem("Signs Retained", string.Format("{0}/{1}", num, signs.numTotalSignsInMission));
+            signsSection.AddItem("Signs Retained", string.Format("{0}/{1}", signsCollectedTotal, signs.numTotalSignsInMission));
         }
         else
         {
             signsSection.AddItem("Signs Collected",
-                string.Format("{0}/{1}", num, signs.numTotalSignsInMission));
+                string.Format("{0}/{1}", signsCollectedTotal, signs.numTotalSignsInMission));
         }
 
         // A missing rarity key shows 0 instead of throwing.
