@@ -144,7 +144,7 @@ public class TrunkInventoryUIPanel : UIPanel
         SetupTrunkSlots();
         if (useRealPlayerConfigs)
         {
-            var flag = false;
+            var placedInTypedSlot = false;
             foreach (var trunkItem in Singleton<ItemDatabase>.instance.GetAllTrunkItems()
                          .OrderBy(x => x.slotPosition == 0))
             {
@@ -152,7 +152,7 @@ public class TrunkInventoryUIPanel : UIPanel
                 // it.
                 if (trunkItem.slotPosition == 0)
                 {
-                    flag = false;
+                    placedInTypedSlot = false;
                     using (var enumerator2 = inventorySlots.GetEnumerator())
                     {
                         while (enumerator2.MoveNext())
@@ -167,7 +167,7 @@ public class TrunkInventoryUIPanel : UIPanel
                                 // same slot next time.
                                 trunkItem.slotPosition = current.slotPosition;
                                 current.SetupItem(trunkItem);
-                                flag = true;
+                                placedInTypedSlot = true;
                                 break;
                             }
                         }
@@ -177,7 +177,7 @@ public class TrunkInventoryUIPanel : UIPanel
                     // only to empty misc slots flagged as ammo-and-attachment, and everything else
                     // goes only to unflagged misc slots. If no such slot is free, the item is not
                     // shown.
-                    if (!flag)
+                    if (!placedInTypedSlot)
                         using (var enumerator3 = inventorySlots.GetEnumerator())
                         {
                             while (enumerator3.MoveNext())
@@ -218,10 +218,10 @@ public class TrunkInventoryUIPanel : UIPanel
         }
 
         // Same two-pass placement as above, but the item's slotPosition is never written.
-        var flag2 = false;
+        var placedInMatchingSlot = false;
         foreach (var trunkItem2 in Singleton<ItemDatabase>.instance.GetAllTrunkItems())
         {
-            flag2 = false;
+            placedInMatchingSlot = false;
             using (var enumerator4 = inventorySlots.GetEnumerator())
             {
                 while (enumerator4.MoveNext())
@@ -233,12 +233,12 @@ public class TrunkInventoryUIPanel : UIPanel
                          trunkItem2.itemStats.itemType != ItemType.Sidearm))
                         continue;
                     current3.SetupItem(trunkItem2);
-                    flag2 = true;
+                    placedInMatchingSlot = true;
                     break;
                 }
             }
 
-            if (flag2)
+            if (placedInMatchingSlot)
                 continue;
             using (var enumerator5 = inventorySlots.GetEnumerator())
             {
