@@ -206,11 +206,11 @@ public class JournalTreeController:MonoBehaviour
         this.journalItems.RemoveAll((JournalItem x) => x.clueMono.ClueStats.ClueType == ClueType.Item && x.clueMono.ClueStats.ClueItemType == ClueItemType.QuestItem);
         // Fraction of the remaining clues that is removed: count * (1 - clueDeathPenaltyMulti).
         // With 10 clues and a multi of 0.7 this is 10 * 0.3 = 3.0, so 3 clues are dropped.
-        float num = (float)this.journalItems.Count * (1f - RpgDataConfigs.so.clueDeathPenaltyMulti);
+        float cluesToRemoveExact = (float)this.journalItems.Count * (1f - RpgDataConfigs.so.clueDeathPenaltyMulti);
         // Rounding is set by clueDeathPenaltyRoundDown. For 2.5, FloorToInt gives 2, and Unity's
         // RoundToInt rounds halves to even, so it also gives 2, while 3.5 rounds to 4.
-        int num2 = (!RpgDataConfigs.so.clueDeathPenaltyRoundDown) ? Mathf.RoundToInt(num) : Mathf.FloorToInt(num);
-        for (int i = 0; i < num2; i++)
+        int cluesToRemove = (!RpgDataConfigs.so.clueDeathPenaltyRoundDown) ? Mathf.RoundToInt(cluesToRemoveExact) : Mathf.FloorToInt(cluesToRemoveExact);
+        for (int i = 0; i < cluesToRemove; i++)
         {
             this.journalItems.RandomElementAndRemove<JournalItem>();
         }
@@ -219,7 +219,7 @@ public class JournalTreeController:MonoBehaviour
             this.journalItems.Add(x);
         });
         // Returns how many clues were removed at random, not counting the key items dropped above.
-        return num2;
+        return cluesToRemove;
     }
 
     public ClueFamilyType GetIdentityClueSlotFamilyType()
@@ -329,16 +329,16 @@ public class JournalTreeController:MonoBehaviour
             // 9999 is only a starting "no candidate yet" distance. The real cutoff is
             // JournalItemSlotDragDropDistance, and the nearest empty slot of a matching clue type
             // wins.
-            float num = 9999f;
+            float closestDistance = 9999f;
             foreach (JournalItemSlot current in this.journalItemSlots)
             {
                 if (current.IsEmpty() && current.ClueType == this.currentDraggedJournalItem.clueMono.ClueStats.ClueType)
                 {
-                    float num2 = Vector2.Distance(this.currentDraggedTransform.position, current.transform.position);
-                    if (num2 < Singleton<GameSettings>.instance.JournalItemSlotDragDropDistance && num2 < num)
+                    float distance = Vector2.Distance(this.currentDraggedTransform.position, current.transform.position);
+                    if (distance < Singleton<GameSettings>.instance.JournalItemSlotDragDropDistance && distance < closestDistance)
                     {
                         journalItemSlot = current;
-                        num = num2;
+                        closestDistance = distance;
                     }
                 }
             }
@@ -385,25 +385,25 @@ public class JournalTreeController:MonoBehaviour
     {
         if (this.currentDraggedTransform != null)
         {
-            bool flag = false;
+            bool foundSlot = false;
             JournalItemSlot journalItemSlot = null;
-            float num = 9999f;
+            float closestDistance = 9999f;
             foreach (JournalItemSlot current in this.journalItemSlots)
             {
                 // Unlike the hover check in Update, this also requires the slot to be active in
                 // the hierarchy, so a hidden tier never accepts a drop even if it is in range.
                 if (current.gameObject.activeInHierarchy && current.IsEmpty() && current.ClueType == this.currentDraggedJournalItem.clueMono.ClueStats.ClueType)
                 {
-                    float num2 = Vector2.Distance(this.currentDraggedTransform.position, current.transform.position);
-                    if (num2 < Singleton<GameSettings>.instance.JournalItemSlotDragDropDistance && num2 < num)
+                    float distance = Vector2.Distance(this.currentDraggedTransform.position, current.transform.position);
+                    if (distance < Singleton<GameSettings>.instance.JournalItemSlotDragDropDistance && distance < closestDistance)
                     {
                         journalItemSlot = current;
-                        num = num2;
-                        flag = true;
+                        closestDistance = distance;
+                        foundSlot = true;
                     }
                 }
             }
-            if (flag)
+            if (foundSlot)
             {
                 if (this.droppedItemInSlotAudio)
                 {
@@ -575,14 +575,14 @@ public class JournalTreeController:MonoBehaviour
 
     private void CheckSummoningSlots()
     {
-        bool flag = true;
+        bool allSlotsFilled = true;
         foreach (JournalItemSlot journalItemSlot in from slot in this.journalItemSlots
         where slot.DeductionType == JournalItemDeductionType.Summon
         select slot)
         {
             if (journalItemSlot.IsEmpty())
             {
-                flag = false;
+                allSlotsFilled = false;
                 break;
             }
         }
@@ -590,10 +590,10 @@ public class JournalTreeController:MonoBehaviour
         {
             // The identity tier is only toggled with the level 1 skill. Emptying a summon slot
             // hides it again, but the analysis plays only the first time.
-            base.transform.FindChild("IdentitySlots").gameObject.SetActive(flag);
+            base.transform.FindChild("IdentitySlots").gameObject.SetActive(allSlotsFilled);
         }
-        base.transform.FindChild("SummonEnemyButton").GetComponent<Button>().interactable = flag;
-        if (flag && !this.hasShownMinionEnemySummoningSlot)
+        base.transform.FindChild("SummonEnemyButton").GetComponent<Button>().interactable = allSlotsFilled;
+        if (allSlotsFilled && !this.hasShownMinionEnemySummoningSlot)
         {
             this.hasShownMinionEnemySummoningSlot = true;
             // Started on GameController rather than on this object. This is likely so the
@@ -604,18 +604,18 @@ public class JournalTreeController:MonoBehaviour
 
     private void CheckIdentitySlots()
     {
-        bool flag = true;
+        bool allSlotsFilled = true;
         foreach (JournalItemSlot journalItemSlot in from slot in this.journalItemSlots
         where slot.DeductionType == JournalItemDeductionType.Identity
         select slot)
         {
             if (journalItemSlot.IsEmpty())
             {
-                flag = false;
+                allSlotsFilled = false;
                 break;
             }
         }
-        if (flag && !this.hasShownIdentityOptions)
+        if (allSlotsFilled && !this.hasShownIdentityOptions)
         {
             this.hasShownIdentityOptions = true;
             // This hides the level 2 selector button when options open. The weakness 1 path below
@@ -628,18 +628,18 @@ public class JournalTreeController:MonoBehaviour
 
     private void CheckWeakness1Slots()
     {
-        bool flag = true;
+        bool allSlotsFilled = true;
         foreach (JournalItemSlot journalItemSlot in from slot in this.journalItemSlots
         where slot.DeductionType == JournalItemDeductionType.Weakness1
         select slot)
         {
             if (journalItemSlot.IsEmpty())
             {
-                flag = false;
+                allSlotsFilled = false;
                 break;
             }
         }
-        if (flag && !this.hasShownWeakness1Options)
+        if (allSlotsFilled && !this.hasShownWeakness1Options)
         {
             this.hasShownWeakness1Options = true;
             base.transform.FindChild("WeaknessLevel2/Selector").gameObject.SetActive(false);
@@ -650,18 +650,18 @@ public class JournalTreeController:MonoBehaviour
 
     private void CheckWeakness2Slots()
     {
-        bool flag = true;
+        bool allSlotsFilled = true;
         foreach (JournalItemSlot journalItemSlot in from slot in this.journalItemSlots
         where slot.DeductionType == JournalItemDeductionType.Weakness2
         select slot)
         {
             if (journalItemSlot.IsEmpty())
             {
-                flag = false;
+                allSlotsFilled = false;
                 break;
             }
         }
-        if (flag && !this.hasShownWeakness2Options)
+        if (allSlotsFilled && !this.hasShownWeakness2Options)
         {
             this.hasShownWeakness2Options = true;
             base.transform.FindChild("WeaknessLevel3/Selector").gameObject.SetActive(false);
