@@ -179,41 +179,41 @@ public class JournalUIPanel : UIPanel
 		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
 			EnemyJournalCritterInfo enemyJournalCritterInfo = componentsInChildren[i];
-			bool flag = Singleton<GameDataController>.instance.HasCritterFamilyPage(enemyJournalCritterInfo.familyType);
-			enemyJournalCritterInfo.transform.FindChild("Text").GetComponent<Text>().text = (flag ? enemyJournalCritterInfo.familyType.ToString().ToUpper() : "???");
-			if (flag)
+			bool isUnlocked = Singleton<GameDataController>.instance.HasCritterFamilyPage(enemyJournalCritterInfo.familyType);
+			enemyJournalCritterInfo.transform.FindChild("Text").GetComponent<Text>().text = (isUnlocked ? enemyJournalCritterInfo.familyType.ToString().ToUpper() : "???");
+			if (isUnlocked)
 			{
 				// The Poltergeists family tab is labelled CRITTERS; the line above has already set
 				// the plain name, which this overrides.
 				enemyJournalCritterInfo.transform.FindChild("Text").GetComponent<Text>().text = ((enemyJournalCritterInfo.familyType == FamilyTraitAttribute.Poltergeists) ? "CRITTERS" : enemyJournalCritterInfo.familyType.ToString().ToUpper());
 			}
-			Button component = enemyJournalCritterInfo.GetComponent<Button>();
-			if (flag)
+			Button button = enemyJournalCritterInfo.GetComponent<Button>();
+			if (isUnlocked)
 			{
 				// Listeners are cleared before adding because this runs on every show; without it
 				// each opening would add another call per click.
-				component.onClick.RemoveAllListeners();
-				component.onClick.AddListener(delegate
+				button.onClick.RemoveAllListeners();
+				button.onClick.AddListener(delegate
 				{
 					OnCritterTabClicked(enemyJournalCritterInfo.familyType);
 				});
-				component.interactable = true;
+				button.interactable = true;
 			}
 			else
 			{
 				// A locked tab is disabled here; the unlocked branch above re-enables it once it
 				// unlocks.
-				component.interactable = false;
+				button.interactable = false;
 			}
 		}
 		EnemyJournalFamilyInfo[] componentsInChildren2 = base.transform.FindChild("BookmarksEnemyFamilies").GetComponentsInChildren<EnemyJournalFamilyInfo>(true);
 		for (int i = 0; i < componentsInChildren2.Length; i++)
 		{
 			EnemyJournalFamilyInfo enemyJournalFamilyInfo = componentsInChildren2[i];
-			bool flag = Singleton<GameDataController>.instance.HasJournalFamilyPage(enemyJournalFamilyInfo.familyType);
-			enemyJournalFamilyInfo.transform.FindChild("Text").GetComponent<Text>().text = (flag ? enemyJournalFamilyInfo.familyType.ToString().ToUpper() : "???");
+			bool isUnlocked = Singleton<GameDataController>.instance.HasJournalFamilyPage(enemyJournalFamilyInfo.familyType);
+			enemyJournalFamilyInfo.transform.FindChild("Text").GetComponent<Text>().text = (isUnlocked ? enemyJournalFamilyInfo.familyType.ToString().ToUpper() : "???");
 			Button button = enemyJournalFamilyInfo.GetComponent<Button>();
-			if (flag)
+			if (isUnlocked)
 			{
 				button.onClick.RemoveAllListeners();
 				button.onClick.AddListener(delegate
@@ -230,17 +230,17 @@ public class JournalUIPanel : UIPanel
 		EnemyJournalInfo[] componentsInChildren3 = base.transform.FindChild("BookmarksEnemyPages").GetComponentsInChildren<EnemyJournalInfo>(true);
 		foreach (EnemyJournalInfo enemyJournalInfo in componentsInChildren3)
 		{
-			bool flag = Singleton<GameDataController>.instance.HasJournalPage(enemyJournalInfo.enemyType);
-			enemyJournalInfo.transform.FindChild("Text").GetComponent<Text>().text = (flag ? enemyJournalInfo.enemyType.ToString().ToUpper() : "???");
-			Button component2 = enemyJournalInfo.GetComponent<Button>();
-			component2.onClick.RemoveAllListeners();
-			component2.onClick.AddListener(delegate
+			bool isUnlocked = Singleton<GameDataController>.instance.HasJournalPage(enemyJournalInfo.enemyType);
+			enemyJournalInfo.transform.FindChild("Text").GetComponent<Text>().text = (isUnlocked ? enemyJournalInfo.enemyType.ToString().ToUpper() : "???");
+			Button button = enemyJournalInfo.GetComponent<Button>();
+			button.onClick.RemoveAllListeners();
+			button.onClick.AddListener(delegate
 			{
 				ClickedEnemy(enemyJournalInfo.enemyType);
 			});
 			// Enemy pages are set to the unlock state each time, so a page unlocked later becomes
 			// clickable.
-			component2.interactable = flag;
+			button.interactable = isUnlocked;
 		}
 		// One-time setup on the first show: lookups of child controllers and a default page, so
 		// later shows keep whatever page the player left open.
@@ -263,9 +263,9 @@ public class JournalUIPanel : UIPanel
 			// panel is hidden; reopening the journal stops it and resets the message to invisible
 			// so it does not linger.
 			Singleton<GameController>.instance.StopCoroutine(cantSummonMessageCoroutine);
-			CanvasGroup component3 = base.transform.FindChild("CantSummonGo").GetComponent<CanvasGroup>();
-			component3.alpha = 0f;
-			component3.gameObject.SetActive(false);
+			CanvasGroup canvasGroup = base.transform.FindChild("CantSummonGo").GetComponent<CanvasGroup>();
+			canvasGroup.alpha = 0f;
+			canvasGroup.gameObject.SetActive(false);
 		}
 	}
 
@@ -328,22 +328,22 @@ public class JournalUIPanel : UIPanel
 			return;
 		}
 		string message = "Not powerful enough yet to unleash";
-		bool flag = true;
+		bool canSummon = true;
 		// The hunting-job message only applies when loaded from the menu into a procedural level,
 		// level builder or first tutorial, in a non-hunting mission, after the tutorials are done
 		// and hunting jobs are unlocked; otherwise the first message stays.
 		if (GameController.DidLoadFromMenu && (GameController.IsCurrentScene(SceneName.ProceduralLevel) || GameController.IsCurrentScene(SceneName.ProceduralLevelBuilder) || GameController.Config.sceneToLoad == SceneName.Tutorial1) && GameController.Config.missionType != MissionType.Hunting && Singleton<GameDataController>.instance.HasCompletedTutorials() && Singleton<GameDataController>.instance.HasFakeItem(FakeItemType.HuntingJobsUnlock))
 		{
-			flag = false;
+			canSummon = false;
 			message = "Not your job to unleash the poltergeist";
 		}
 		// Checked last so that analysing clues takes precedence over either earlier message.
 		if (journalTreeController.isAnalysingClues)
 		{
 			message = "Can't unleash while analysing clues";
-			flag = false;
+			canSummon = false;
 		}
-		if (flag)
+		if (canSummon)
 		{
 			// The journal is closed before placement starts, and the hover popup is hidden because
 			// closing the journal does not clear it here.
