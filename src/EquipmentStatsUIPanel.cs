@@ -109,19 +109,19 @@ public class EquipmentStatsUIPanel : UIPanel
 	{
 		// Static fills the range [0, midpoint] and the cursor fills [midpoint, 1]. For example,
 		// midpoint 0.4 with static 0.5 and cursor 0.5 gives 0.2 + 0.3 = 0.5 opacity.
-		float num = Mathf.Lerp(0f, emfGadgetGauge.midpoint, staticVolume);
-		float num2 = Mathf.Lerp(0f, 1f - emfGadgetGauge.midpoint, cursorVolume);
-		float num3 = num + num2;
+		float staticOpacity = Mathf.Lerp(0f, emfGadgetGauge.midpoint, staticVolume);
+		float cursorOpacity = Mathf.Lerp(0f, 1f - emfGadgetGauge.midpoint, cursorVolume);
+		float totalOpacity = staticOpacity + cursorOpacity;
 		// Lerp already clamps its t, so the clamp only matters if midpoint lies outside 0..1.
-		emfGadgetGauge.opacity = Mathf.Clamp01(num3);
+		emfGadgetGauge.opacity = Mathf.Clamp01(totalOpacity);
 	}
 
 	public void UpdateParabolicMicScanner(float backgroundVolume, float cursorVolume)
 	{
-		float num = Mathf.Lerp(0f, parabolicMicGadgetAudio.midpoint, backgroundVolume);
-		float num2 = Mathf.Lerp(0f, 1f - parabolicMicGadgetAudio.midpoint, cursorVolume);
-		float num3 = num + num2;
-		parabolicMicGadgetAudio.opacity = Mathf.Clamp01(num3);
+		float backgroundOpacity = Mathf.Lerp(0f, parabolicMicGadgetAudio.midpoint, backgroundVolume);
+		float cursorOpacity = Mathf.Lerp(0f, 1f - parabolicMicGadgetAudio.midpoint, cursorVolume);
+		float totalOpacity = backgroundOpacity + cursorOpacity;
+		parabolicMicGadgetAudio.opacity = Mathf.Clamp01(totalOpacity);
 	}
 
 	/// <summary>
