@@ -69,8 +69,8 @@ public class LampOverloadEffect : MonoBehaviour
                 {
                     this.wallLampOverloadState = LampOverloadState.Rising;
                     this.risingTimer = Time.time + this.risingOverloadDuration;
-                    GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.spawnAtRisingStart, this.wallLamp.transform);
-                    gameObject2.transform.ZeroOut(true);
+                    GameObject risingStartObject = UnityEngine.Object.Instantiate<GameObject>(this.spawnAtRisingStart, this.wallLamp.transform);
+                    risingStartObject.transform.ZeroOut(true);
                 }
                 else
                 {
@@ -85,16 +85,16 @@ public class LampOverloadEffect : MonoBehaviour
             {
                 // Elapsed time since rising began; with duration 2 and 0.5 s left this is 1.5,
                 // giving progress 0.75.
-                float num = this.risingOverloadDuration - (this.risingTimer - Time.time);
-                float num2 = num / this.risingOverloadDuration;
+                float risingElapsed = this.risingOverloadDuration - (this.risingTimer - Time.time);
+                float risingProgress = risingElapsed / this.risingOverloadDuration;
                 // Progress can pass 1 on the last frame before the state change, so Lerp clamps
                 // the emission while the second argument gets the raw value.
-                this.wallLamp.SetMaterialEmission(Mathf.Lerp(this.overloadEmissionRange.min, this.overloadEmissionRange.max, num2), num2);
+                this.wallLamp.SetMaterialEmission(Mathf.Lerp(this.overloadEmissionRange.min, this.overloadEmissionRange.max, risingProgress), risingProgress);
                 if (this.risingTimer < Time.time)
                 {
                     this.wallLampOverloadState = LampOverloadState.Sinking;
                     this.sinkingTimer = Time.time + this.sinkingOverloadDuration;
-                    GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(this.enableAtPeakOverload, this.wallLamp.overloadEffectAttacher);
+                    GameObject peakOverloadObject = UnityEngine.Object.Instantiate<GameObject>(this.enableAtPeakOverload, this.wallLamp.overloadEffectAttacher);
                     // Line from slightly in front of the lamp to about chest height on the player;
                     // any wall, door, highlight or floor hit counts as blocked.
                     if (Physics.Linecast(base.transform.position + base.transform.forward * 0.25f, Singleton<PlayerController>.instance.transform.position + Vector3.up, LayerMask.GetMask(new string[]
@@ -105,22 +105,22 @@ public class LampOverloadEffect : MonoBehaviour
                         Layers.Floor
                     })))
                     {
-                        (from x in gameObject3.GetComponentsInChildren<ParticleSystem>(true)
+                        (from x in peakOverloadObject.GetComponentsInChildren<ParticleSystem>(true)
                          select x).ToList<ParticleSystem>().ForEach(delegate(ParticleSystem x) { x.GetComponent<Renderer>().enabled = false; });
                     }
-                    gameObject3.transform.ZeroOut(true);
+                    peakOverloadObject.transform.ZeroOut(true);
                 }
             }
             else if (this.wallLampOverloadState == LampOverloadState.Sinking)
             {
-                float num3 = this.sinkingOverloadDuration - (this.sinkingTimer - Time.time);
-                float stopValue = num3 / this.sinkingOverloadDuration;
+                float sinkingElapsed = this.sinkingOverloadDuration - (this.sinkingTimer - Time.time);
+                float stopValue = sinkingElapsed / this.sinkingOverloadDuration;
                 // Fades from overload max down to 0; stopValue is not clamped, so Lerp holds 0
                 // once the time has run out.
                 this.wallLamp.SetMaterialEmission(Mathf.Lerp(this.overloadEmissionRange.max, 0f, stopValue), -9999f);
                 // Disables one frame after the fade reaches zero; a sinking duration of 0 divides
                 // by zero above.
-                if (num3 > this.sinkingOverloadDuration)
+                if (sinkingElapsed > this.sinkingOverloadDuration)
                 {
                     base.enabled = false;
                 }
