@@ -56,20 +56,20 @@ public class ProceduralHouseLayout : ProceduralLevelLayout
 	/// </summary>
 	public Transform GetRandomVanStartingTransform()
 	{
-		string text = "normal";
+		string layoutType = "normal";
 		if (this.rotateCCW && this.flipHorizontally)
 		{
-			text = "flip_rot";
+			layoutType = "flip_rot";
 		}
 		else if (this.flipHorizontally)
 		{
-			text = "flip";
+			layoutType = "flip";
 		}
 		else if (this.rotateCCW)
 		{
-			text = "rot";
+			layoutType = "rot";
 		}
-		Transform transform = (this.vanStartingPoints == null) ? null : this.vanStartingPoints.transform.FindChild(text);
+		Transform transform = (this.vanStartingPoints == null) ? null : this.vanStartingPoints.transform.FindChild(layoutType);
 		if (this.vanStartingPoints == null || transform == null)
 		{
 			return null;
@@ -84,23 +84,23 @@ public class ProceduralHouseLayout : ProceduralLevelLayout
 
 	public Vector3 GetPlayerStartingOffsetFromVan()
 	{
-		string text = "normal";
+		string layoutType = "normal";
 		if (this.rotateCCW && this.flipHorizontally)
 		{
-			text = "flip_rot";
+			layoutType = "flip_rot";
 		}
 		else if (this.flipHorizontally)
 		{
-			text = "flip";
+			layoutType = "flip";
 		}
 		else if (this.rotateCCW)
 		{
-			text = "rot";
+			layoutType = "rot";
 		}
 		// Fallback offset of 2 units along x. It is used when the lookup fails or the point
 		// returns the zero vector, so an offset of exactly zero can never be chosen.
 		Vector3 result = new Vector3(2f, 0f, 0f);
-		Transform transform = (this.vanStartingPoints == null) ? null : this.vanStartingPoints.transform.FindChild(text);
+		Transform transform = (this.vanStartingPoints == null) ? null : this.vanStartingPoints.transform.FindChild(layoutType);
 		if (this.vanStartingPoints == null || transform == null)
 		{
 			return result;
@@ -133,12 +133,12 @@ public class ProceduralHouseLayout : ProceduralLevelLayout
 		Transform transform = houseLayout.transform.FindChild(decorSearchPath);
 		if (transform != null && transform.FindChild(layoutType) != null)
 		{
-			Transform transform2 = transform.FindChild(layoutType);
+			Transform layoutChild = transform.FindChild(layoutType);
 			for (int i = 0; i < transform.childCount; i++)
 			{
 				transform.GetChild(i).gameObject.SetActive(false);
 			}
-			transform2.gameObject.SetActive(true);
+			layoutChild.gameObject.SetActive(true);
 		}
 		else
 		{
@@ -151,12 +151,12 @@ public class ProceduralHouseLayout : ProceduralLevelLayout
 		Transform transform = houseLayout.transform.FindChild("Env/exterior_house_structure");
 		if (transform != null && transform.FindChild(layoutType) != null)
 		{
-			Transform transform2 = transform.FindChild(layoutType);
+			Transform layoutChild = transform.FindChild(layoutType);
 			for (int i = 0; i < transform.childCount; i++)
 			{
 				transform.GetChild(i).gameObject.SetActive(false);
 			}
-			transform2.gameObject.SetActive(true);
+			layoutChild.gameObject.SetActive(true);
 		}
 		else
 		{
@@ -221,8 +221,8 @@ public class ProceduralHouseLayout : ProceduralLevelLayout
 		// orientation includes a rotation.
 		if (this.currentOrientation == ProceduralHouseLayoutOrientations.Rotate || this.currentOrientation == ProceduralHouseLayoutOrientations.FlipRotate)
 		{
-			TreeGeneratorArea[] array = UnityEngine.Object.FindObjectsOfType<TreeGeneratorArea>();
-			foreach (TreeGeneratorArea treeGeneratorArea in array)
+			TreeGeneratorArea[] treeAreas = UnityEngine.Object.FindObjectsOfType<TreeGeneratorArea>();
+			foreach (TreeGeneratorArea treeGeneratorArea in treeAreas)
 			{
 				treeGeneratorArea.FlipXAndZScales();
 			}
@@ -377,15 +377,15 @@ public class ProceduralHouseLayout : ProceduralLevelLayout
 	{
 		// A non-zero yaw is taken to mean the layout was rotated. Trees are swapped back only in
 		// that case, which undoes the earlier FlipXAndZScales.
-		bool flag = base.transform.localEulerAngles.y != 0f;
+		bool wasRotated = base.transform.localEulerAngles.y != 0f;
 		base.transform.localScale = Vector3.one;
 		base.transform.localEulerAngles = Vector3.zero;
 		this.ShowDecors("Env/exterior/decors/frontyard", "normal", this);
 		this.ShowDecors("Env/exterior/decors/backyard", "normal", this);
-		TreeGeneratorArea[] array = UnityEngine.Object.FindObjectsOfType<TreeGeneratorArea>();
-		foreach (TreeGeneratorArea treeGeneratorArea in array)
+		TreeGeneratorArea[] treeAreas = UnityEngine.Object.FindObjectsOfType<TreeGeneratorArea>();
+		foreach (TreeGeneratorArea treeGeneratorArea in treeAreas)
 		{
-			if (flag)
+			if (wasRotated)
 			{
 				treeGeneratorArea.FlipXAndZScales();
 			}
