@@ -100,10 +100,10 @@ public class BlacklightClueGenerator : MonoBehaviour
     /// </summary>
     private float AngleDir(Vector3 fwd, Vector3 targetDir)
     {
-        Vector3 vector = Vector3.Cross(fwd, targetDir);
-        float num = Vector3.Dot(vector, Vector3.up);
+        Vector3 perpendicular = Vector3.Cross(fwd, targetDir);
+        float side = Vector3.Dot(perpendicular, Vector3.up);
 
-        return Mathf.Sign(num);
+        return Mathf.Sign(side);
     }
 
     /// <summary>

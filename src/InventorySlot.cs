@@ -310,14 +310,14 @@ public class InventorySlot : MonoBehaviour
 
 	public void DetachItem(bool destroyInventorySlotItem = false, bool isFromUtility = false)
 	{
-		bool flag = false;
+		bool gunDetached = false;
 		if (GetInventoryType() == InventoryType.Player)
 		{
 			if (GetItemType() == ItemType.Gun)
 			{
 				// Only a gun detach triggers the skill recheck below. It has to run after
 				// inventorySlotItem is nulled, so the recheck sees the gun as gone.
-				flag = true;
+				gunDetached = true;
 				HandleGunDetached();
 			}
 			else if (GetItemType() == ItemType.Sidearm)
@@ -348,7 +348,7 @@ public class InventorySlot : MonoBehaviour
 		{
 			this.itemQuantityText.gameObject.SetActive(false);
 		}
-		if (flag)
+		if (gunDetached)
 		{
 			Singleton<UIController>.instance.GetPanel<PlayerInventoryUIPanel>().CheckSkillRequirementsForAllGunAttachments();
 			Singleton<UIController>.instance.GetPanel<TrunkInventoryUIPanel>().CheckSkillRequirementsForAllGunAttachments();

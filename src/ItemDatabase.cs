@@ -183,9 +183,9 @@ public class ItemDatabase : Singleton<ItemDatabase>
     public List<InventorySlot> GetTrunkItemsOfType(ItemType itemType)
     {
         List<InventorySlot> list = new List<InventorySlot>();
-        List<InventorySlot> list2 = new List<InventorySlot>();
-        list2.AddRange(Singleton<UIController>.instance.GetPanel<TrunkInventoryUIPanel>().GetInventorySlots());
-        foreach (InventorySlot inventorySlot in list2)
+        List<InventorySlot> trunkSlots = new List<InventorySlot>();
+        trunkSlots.AddRange(Singleton<UIController>.instance.GetPanel<TrunkInventoryUIPanel>().GetInventorySlots());
+        foreach (InventorySlot inventorySlot in trunkSlots)
         {
             // Filters on the item's own stats type, not on the slot's type, so a Misc slot holding
             // a matching item is included.

@@ -45,11 +45,11 @@ public class MatSine : MonoBehaviour
 		{
 			// abs(sin(pi*t/repeatInterval)) has period repeatInterval; with 2 s, the value peaks
 			// at 1, 3, 5 s and hits 0 at 0, 2, 4 s.
-			float num = Mathf.Abs(Mathf.Sin(Time.time * 3.14159274f / repeatInterval));
-			MatFloat[] array = channels;
-			foreach (MatFloat matFloat in array)
+			float wave = Mathf.Abs(Mathf.Sin(Time.time * 3.14159274f / repeatInterval));
+			MatFloat[] matFloats = channels;
+			foreach (MatFloat matFloat in matFloats)
 			{
-				float value = Mathf.Lerp(matFloat.min, matFloat.max, num);
+				float value = Mathf.Lerp(matFloat.min, matFloat.max, wave);
 				foreach (Material material in materials)
 				{
 					material.SetFloat(matFloat.name, value);
