@@ -86,9 +86,9 @@ public class UiGadgetThermal : MonoBehaviour {
 	void OnEnable() {
 		movementNoise = 0f;
 		mouseDelta = Vector2.zero;
-		Vector3 mustache = CameraController.instance.GetCamera().ScreenToViewportPoint(Input.mousePosition);
+		Vector3 mouseViewportPos = CameraController.instance.GetCamera().ScreenToViewportPoint(Input.mousePosition);
 		// Resets the last position so the first frame after enabling counts no movement.
-		lastMousePosition = mustache;
+		lastMousePosition = mouseViewportPos;
 	}
 
 	public void DidEquip(bool state) {
@@ -110,9 +110,9 @@ public class UiGadgetThermal : MonoBehaviour {
 		float xScale = yScale * aspectRatio * GameSettings.instance.ThermalScannerWidthFactor;
 
 		// viewport location
-		Vector3 mustache = CameraController.instance.GetCamera().ScreenToViewportPoint(Input.mousePosition);
-		mustache += (Vector3)GameSettings.instance.ThermalScannerViewportOffset;
-		Vector2 vLocation = new Vector2(Mathf.Lerp(-xScale, xScale, mustache.x), Mathf.Lerp(-yScale, yScale, mustache.y));
+		Vector3 mouseViewportPos = CameraController.instance.GetCamera().ScreenToViewportPoint(Input.mousePosition);
+		mouseViewportPos += (Vector3)GameSettings.instance.ThermalScannerViewportOffset;
+		Vector2 vLocation = new Vector2(Mathf.Lerp(-xScale, xScale, mouseViewportPos.x), Mathf.Lerp(-yScale, yScale, mouseViewportPos.y));
 
 		// depends on distance
 		float mag = vLocation.magnitude;
@@ -126,7 +126,7 @@ public class UiGadgetThermal : MonoBehaviour {
 		}
 
 		// moving fast - depends on velocity
-		mouseDelta = lastMousePosition - (Vector2)mustache;
+		mouseDelta = lastMousePosition - (Vector2)mouseViewportPos;
 		if (mouseDelta.magnitude > GameSettings.instance.ThermalScannerNoiseMovementMin) {
 			// Movement noise builds up while moving faster than the minimum and decays otherwise,
 			// held to 0..1.
@@ -140,7 +140,7 @@ public class UiGadgetThermal : MonoBehaviour {
 		// add the noise
 		opacity = movementNoise + distanceNoise;
 		
-		lastMousePosition = mustache;
+		lastMousePosition = mouseViewportPos;
 
 		// Static volume goes up to 0.1 at opacity 1 and above.
 		if (snowStaticAudio != null) snowStaticAudio.volume = Mathf.Lerp(0f, 0.1f, opacity);
