@@ -45,7 +45,7 @@ public class AoeRangeEffect : MonoBehaviour {
 		// Number of fixed steps to reach full diameter, e.g. duration 1 at 0.02 s gives 50 steps
 		// of diameter/50. A duration under one step leaves the marker at zero size.
 		int dur = (int)(duration / Time.fixedDeltaTime);
-		float increment = (float)diameter / dur;
+		float increment = diameter / dur;
 		for (int i = 0; i < dur; i++)
 		{
 			trans.localScale += new Vector3(increment, increment, 0f);

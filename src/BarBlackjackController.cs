@@ -268,7 +268,7 @@ public class BarBlackjackController : MonoBehaviour
 
         while (elapsedTime < cardMoveDuration)
         {
-            float normalizedTime = (float)elapsedTime / cardMoveDuration;
+            float normalizedTime = elapsedTime / cardMoveDuration;
             cardGo.transform.position = Vector3.Lerp(startPosition, targetPosition, normalizedTime);
             cardGo.transform.rotation = Quaternion.Slerp(startRotation, targetRotation, normalizedTime);
 
@@ -336,7 +336,7 @@ public class BarBlackjackController : MonoBehaviour
             // it is checked before each step.
             if(moneyGo != null)
             {
-                float normalizedTime = (float)elapsedTime / moneyAddDuration;
+                float normalizedTime = elapsedTime / moneyAddDuration;
                 moneyGo.transform.localPosition = Vector3.Lerp(startPosition, targetPosition, normalizedTime);
                 moneyGo.transform.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(startRotation, targetRotation, normalizedTime));
             }
@@ -744,7 +744,7 @@ public class BarBlackjackController : MonoBehaviour
         {
             if(moneyGo != null)
             {
-                float normalizedTime = (float)elapsedTime / moneyWinAddDuration;
+                float normalizedTime = elapsedTime / moneyWinAddDuration;
                 moneyGo.transform.position = Vector3.Lerp(startPosition, targetPosition, normalizedTime);
                 moneyGo.transform.eulerAngles = Vector3.Lerp(startEuler, targetEuler, normalizedTime);
             }

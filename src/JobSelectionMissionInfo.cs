@@ -54,13 +54,13 @@ public class JobSelectionMissionInfo : MonoBehaviour
 		// Risk is clamped to 0..8 and mapped onto the fill bar, e.g. a risk of 6 fills 6/8 = 0.75
 		// and a risk of 12 still fills only 1.
 		float riskValue = Mathf.Clamp(missionConfig.risk, 0, 8);
-		difficultyFillImage.fillAmount = (float) riskValue/8;
+		difficultyFillImage.fillAmount = riskValue/8;
 
 		float clueValue = Mathf.Clamp(missionConfig.clueValue, 0, 8);
 		// The clue value bar is hidden entirely when the clamped value is 0, rather than shown
 		// empty.
 		clueValueGo.SetActive (clueValue > 0);
-		clueValueFillImage.fillAmount = (float) clueValue/8;
+		clueValueFillImage.fillAmount = clueValue/8;
 
 		int totalBonus = 0;
 		for (int i = 0; i < missionConfig.missionsRewards.Count; i++)

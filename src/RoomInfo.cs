@@ -445,7 +445,7 @@ public class RoomInfo : MonoBehaviour {
 				if ((minionStats).minionType == EnemyMinionType.Ghoul || (minionStats).minionType == EnemyMinionType.Spiderling) {
 					// This angle is static and keeps growing by 45 to 90 degrees with each ghoul
 					// or spiderling in any room, so pack members face different ways.
-					savedRotationForPackEnemies = (float)savedRotationForPackEnemies + UnityEngine.Random.Range(45f, 90f);
+					savedRotationForPackEnemies = savedRotationForPackEnemies + UnityEngine.Random.Range(45f, 90f);
 					enemyGameObject.transform.localEulerAngles += new Vector3(0, savedRotationForPackEnemies, 0);
 				}
 				enemy.SetPackId(packId);
