@@ -24,8 +24,7 @@ public class EnemyConfig
 
 	public BossEnemyStats GetBossEnemyStats(EnemyType enemyType)
 	{
-		BossEnemyStats boss = this.bossEnemyStatsDict[enemyType];
-		return boss;
+		return this.bossEnemyStatsDict[enemyType];
 	}
 
 	public BossEnemyStats GetRandomBossEnemy(FamilyTraitAttribute familyTraitAttribute)
@@ -33,16 +32,14 @@ public class EnemyConfig
 		// Ghast and Nightmare are never picked here; with no other boss of that family the result
 		// comes from an empty list.
 		List<BossEnemyStats> bosses = bossEnemyStatsDict.Values.Where(stats => stats.familyAttribute == familyTraitAttribute && stats.enemyType != EnemyType.Ghast && stats.enemyType != EnemyType.Nightmare).ToList();
-		BossEnemyStats randomBoss = bosses.RandomElement();
-		return randomBoss;
+		return bosses.RandomElement();
 	}
 
 	public BossEnemyStats GetRandomBossEnemyExcluding(FamilyTraitAttribute familyTraitAttribute, EnemyType enemyType)
 	{
 		// This variant excludes Ghast and the given type, but not Nightmare.
 		List<BossEnemyStats> bosses = bossEnemyStatsDict.Values.Where(stats => stats.familyAttribute == familyTraitAttribute && stats.enemyType != enemyType && stats.enemyType != EnemyType.Ghast).ToList();
-		BossEnemyStats randomBoss = bosses.RandomElement();
-		return randomBoss;
+		return bosses.RandomElement();
 	}
 
 	public List<BossEnemyStats> GetAllBossEnemies(FamilyTraitAttribute familyTraitAttribute)

@@ -71,7 +71,6 @@ public class LampFlicker : MonoBehaviour
 	public float GetDuration()
 	{
 		// Example: 0.5 + 2 * 2 * 0.07 = 0.78 seconds.
-		float result = initialDuration + (float)repeats * 2f * repeatDuration;
-		return result;
+		return initialDuration + (float)repeats * 2f * repeatDuration;
 	}
 }

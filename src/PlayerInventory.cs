@@ -53,14 +53,12 @@ public class ItemData {
             StoreItemBulletData foundBulletData = BlackMarketStoreItemConfigs.so.gunAmmo.FirstOrNull(x => x.bulletItemType == this.itemStats.itemType);
             // A configured stackLimit of 0 counts as unset, so both a missing ammo entry and a
             // zero limit give 99.
-            int stackLimit = (foundBulletData != null && foundBulletData.stackLimit != 0) ? foundBulletData.stackLimit : 99;
-            return stackLimit;
+            return (foundBulletData != null && foundBulletData.stackLimit != 0) ? foundBulletData.stackLimit : 99;
         } else {
             // Non-ammo items are matched by comparing stats rather than item type, so two store
             // entries of one type can carry different limits.
             StoreItemData foundItemData = BlackMarketStoreItemConfigs.so.allStoreItems.FirstOrNull(x => x.itemStats.IsEqualTo(this.itemStats));
-            int itemStackLimit = (foundItemData != null && foundItemData.stackLimit != 0) ? foundItemData.stackLimit : 99;
-            return itemStackLimit;
+            return (foundItemData != null && foundItemData.stackLimit != 0) ? foundItemData.stackLimit : 99;
         }
     }
 }

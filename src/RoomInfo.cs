@@ -594,14 +594,12 @@ public class RoomInfo : MonoBehaviour {
 		var b = myColliders.RandomElement().bounds;
 		// Aims 50 units from the bounds centre, directly away from the player, then clamps that
 		// point to the bounds. The result is the edge of one random collider on the far side.
-		var c = b.ClosestPoint(b.center + (b.center - PlayerController.instance.transform.position).normalized * 50f);
-		return c;
+		return b.ClosestPoint(b.center + (b.center - PlayerController.instance.transform.position).normalized * 50f);
 	}
 
 	public Vector3 GetClosestPointToPlayer() {
 		var b = myColliders.RandomElement().bounds;
-		var c = b.ClosestPoint(PlayerController.instance.transform.position);
-		return c;
+		return b.ClosestPoint(PlayerController.instance.transform.position);
 	}
 
 	public Vector3 GetRandomPosition() {
@@ -686,8 +684,7 @@ public class RoomInfo : MonoBehaviour {
 		// Prunes destroyed entries from the shared static list before filtering it.
 		a.RemoveAll(x => x == null || x.gameObject == null);
 		// Excludes objects that are being controlled or disabled.
-		var b = ThrowableObject.AllThrowableObjects.Where(x => !x.isBeingControlled && x.enabled && HasPointWithinBounds(x.transform.position)).ToList();
-		return b;
+		return ThrowableObject.AllThrowableObjects.Where(x => !x.isBeingControlled && x.enabled && HasPointWithinBounds(x.transform.position)).ToList();
 	}
 
 	public void SetNormalizedSize(float size) {
