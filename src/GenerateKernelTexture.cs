@@ -36,13 +36,13 @@ public class GenerateKernelTexture : MonoBehaviour
     public void GenerateTexture()
     {
         // The size argument is not used; the texture is always 256 wide.
-        GenerateWeightTexture(256, B, C);
+        GenerateWeightTexture(width, B, C);
     }
 
     // pre-calculate weights, for more advanced (slower) reconstruction filters
     void GenerateWeightTexture(int size, float B, float C)
     {
-        Color[] textureData = new Color[256];
+        Color[] textureData = new Color[width];
         for (int i = 0; i < width; ++i)
         {
             // At i=0, x=0 gives taps at distances 1, 0, 1 and 2; at i=255, x=1 gives 2, 1, 0 and
@@ -54,7 +54,7 @@ public class GenerateKernelTexture : MonoBehaviour
             textureData[i].a = MitchellNetravali(2.0f - x, B, C);
         }
         // A float format keeps negative kernel lobes that an 8-bit format would clamp.
-        Texture2D kernelTexture = new Texture2D(256, 1, TextureFormat.RGBAFloat, false);
+        Texture2D kernelTexture = new Texture2D(width, height, TextureFormat.RGBAFloat, false);
         kernelTexture.wrapMode = TextureWrapMode.Clamp;
         kernelTexture.name = "bicubicKernel";
         kernelTexture.SetPixels(textureData);
