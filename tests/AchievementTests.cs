@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J16: an achievement a cutscene unlocks when it shows (CutsceneUnlockAchievementOnShow) is set in Steam
+// An achievement a cutscene unlocks when it shows (CutsceneUnlockAchievementOnShow) is set in Steam
 // under "achievement_NN" and stored on the next frame.
 public class AchievementTests : PlayTest
 {

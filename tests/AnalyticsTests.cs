@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// J15: the shipped settings log analytics locally: a new game and a job started write their events to
+// The shipped settings log analytics locally: a new game and a job started write their events to
 // analytics_output_<version without dots>.dat in the data folder, headed by the player's nickname.
 public class AnalyticsTests : PlayTest
 {

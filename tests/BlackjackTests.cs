@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J1: blackjack at the bar (the dialogue's "show blackjack table" action opens it): bet with Pot+,
+// Blackjack at the bar (the dialogue's "show blackjack table" action opens it): bet with Pot+,
 // Deal, Hit or Stand, and the pot goes to the winner; the betting limits and the hand values.
 public class BlackjackTests : PlayTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J30/J32: in a hunting job two collected clues go into the journal's summon slots; its summon button lets the
+// In a hunting job two collected clues go into the journal's summon slots; its summon button lets the
 // player put the summoning circle down (left click where the mouse is), and the boss rises on it after the ritual.
 // Shot dead with a shotgun (god mode keeps the player standing), the Banshee unlocks DEFEATED_BANSHEE. The
 // Nightmare's mist brings nightmare mode on (its fade and tentacles), and the electric lever's shock ends it.

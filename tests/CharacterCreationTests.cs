@@ -3,7 +3,7 @@ using System.Linq;
 using UnityStandIn;
 using Xunit;
 
-// J20: New Game on the main menu, the character creation screen, and what CreateGame gives a new player.
+// New Game on the main menu, the character creation screen, and what CreateGame gives a new player.
 public class CharacterCreationTests : PlayTest
 {
 	[Fact]

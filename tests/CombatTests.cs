@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J29/J30: the sidearm drawn (key 2), aimed with the right mouse button held and fired with the left at a
+// The sidearm drawn (key 2), aimed with the right mouse button held and fired with the left at a
 // spiderling until it dies; the kill counts in the mission summary, and earns experience only if it
 // ended its pack.
 public class CombatTests : PlayTest

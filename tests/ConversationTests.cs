@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J10/J11: the conversations as a player has them: an NPC clicked, lines read on with Space, answers clicked;
+// The conversations as a player has them: an NPC clicked, lines read on with Space, answers clicked;
 // the game's dialogue and quest tasks the trees run begin, complete and pay quests and sell unlocks.
 public class ConversationTests : PlayTest
 {

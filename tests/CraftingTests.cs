@@ -2,7 +2,7 @@ using System.Linq;
 using UnityStandIn;
 using Xunit;
 
-// J8: crafting at the safehouse: the crafting table lists the owned recipe, items and signs dropped on
+// Crafting at the safehouse: the crafting table lists the owned recipe, items and signs dropped on
 // its ingredient slots, Craft consumes them and makes the item; which ingredient fits which slot.
 public class CraftingTests : PlayTest
 {

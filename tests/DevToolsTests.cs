@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J18/J33-J36: the developer tools as the editor runs them: the cheat panels without a cheat save, and the
+// The developer tools as the editor runs them: the cheat panels without a cheat save, and the
 // developer scenes played on their own.
 public class DevToolsTests : PlayTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J26/J24/J31: the house a mission is played in, chosen, oriented and built by the generator from the layouts in
+// The house a mission is played in, chosen, oriented and built by the generator from the layouts in
 // the resources, a flipped one spawning its enemies on its floors; the UV clue a corpse lays; a door and a trap box
 // at the house's utility spot opened; a bedroom warded against the ghast's wave, and not its next.
 public class HouseTests : PlayTest

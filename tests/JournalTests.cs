@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J23: in a hunting job with the three deduction skills, signs go into the journal's summoning and identity slots, then
+// In a hunting job with the three deduction skills, signs go into the journal's summoning and identity slots, then
 // into each weakness tier's slot, and one of the slot's words is picked: the tier analyses and shows the weakness's symbol
 // in place of its question mark, its selector and its minion row; then the level-3 tier the same way. The right
 // word deciphers a tier correctly, another word not. A hunting job has four signs; the dev panel's EMF spawn adds a fifth.

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J25/J29 played from the console: the roll ends by its clip's event and the player walks on; walking raises the
+// Played from the console: the roll ends by its clip's event and the player walks on; walking raises the
 // walk clip's footsteps, which play the ground's footstep sound; the EMF needle
 // that `show` reads rises as the player nears a clue; a message after M leaves the mission HUD in place.
 public class MissionPlayTests : PlayTest

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J14: the mission summary the menu shows on the way back from a mission: the stats a mission's end
+// The mission summary the menu shows on the way back from a mission: the stats a mission's end
 // recorded (PostGameStatsController.SetPostGameStats) with the mission's summary container, then Continue.
 public class MissionSummaryTests : PlayTest
 {

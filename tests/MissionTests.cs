@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J26/J28/J24/J14: a scouting job played from the job board: the generated house, walking into a room,
+// A scouting job played from the job board: the generated house, walking into a room,
 // the dev panel's kill-all, a clue collected, then the retreat at the van (or a death) into the mission
 // summary and back to the job board with what the mission earned saved.
 public class MissionTests : PlayTest
@@ -45,7 +45,7 @@ public class MissionTests : PlayTest
 		Assert.Equal(gold + bonus - penalty, Player.gold);
 	}
 
-	// J24: a clue collected (the dev panel's P) goes into the journal, and the journal into the save.
+	// A clue collected (the dev panel's P) goes into the journal, and the journal into the save.
 	[Fact]
 	public void ACollectedClueGoesToTheJournalAndTheSave()
 	{
@@ -68,7 +68,7 @@ public class MissionTests : PlayTest
 		Assert.Equal("1/" + left, Row(Summary.statsSection, "Sign Collected"));
 	}
 
-	// J14: a death keeps only the death share of the earnings (no retreat penalty) and wakes in the safehouse.
+	// A death keeps only the death share of the earnings (no retreat penalty) and wakes in the safehouse.
 	[Fact]
 	public void ADeathKeepsTheDeathShareAndWakesInTheSafehouse()
 	{

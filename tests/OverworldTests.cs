@@ -2,7 +2,7 @@ using System.Linq;
 using UnityStandIn;
 using Xunit;
 
-// J21: the overworld's job board: the offers quest progress puts on the map, a job's info panel, and
+// The overworld's job board: the offers quest progress puts on the map, a job's info panel, and
 // Start driving to the job's mission; a kind of job stays locked until its unlock is bought.
 public class OverworldTests : PlayTest
 {

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J3: experience, levels, skill points and gold, as a mission's end (or the cheat panel) adds them
+// Experience, levels, skill points and gold, as a mission's end (or the cheat panel) adds them
 // through GameDataController; the skill table's header follows the level.
 public class ProgressionTests : PlayTest
 {

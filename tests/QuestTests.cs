@@ -5,7 +5,7 @@ using NodeCanvas.Tasks.Conditions;
 using UnityStandIn;
 using Xunit;
 
-// J10: quests as the NPCs' dialogue runs them (begin, can complete, complete, give rewards), the check
+// Quests as the NPCs' dialogue runs them (begin, can complete, complete, give rewards), the check
 // after a purchase, and what each objective type asks of the player.
 public class QuestTests : PlayTest
 {

@@ -8,7 +8,7 @@ using System.Text;
 using UnityStandIn;
 using Xunit;
 
-// J2: save slots. A game is saved encrypted in gameData<slot>.dat, Continue loads it in a new run, the
+// Save slots. A game is saved encrypted in gameData<slot>.dat, Continue loads it in a new run, the
 // slot list shows each save and Delete removes one.
 public class SaveSlotTests : PlayTest
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-// J4: Settings from the main menu: rebinding a key (select the binding, press the new key), saved to
+// Settings from the main menu: rebinding a key (select the binding, press the new key), saved to
 // localSettingsData.dat and read back by the next run; the binding rules of PlayerKeyBindings.
 public class SettingsTests : PlayTest
 {

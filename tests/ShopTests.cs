@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J6: the black market (overworld → hotspot → tab → item → Buy / Sell); J7: the blueprint shop the
+// The black market (overworld → hotspot → tab → item → Buy / Sell); the blueprint shop the
 // shady dealer's dialogue opens (buy a recipe); the store's sell prices.
 public class ShopTests : PlayTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J5: the skill table (key U): learn a skill with skill points at the safehouse, unlearn it for gold;
+// The skill table (key U): learn a skill with skill points at the safehouse, unlearn it for gold;
 // who may learn what where, and what unlearning costs.
 public class SkillTreeTests : PlayTest
 {

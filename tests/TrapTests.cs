@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J31: a gas canister bought at the black market, set down near a spiderling (key 6, the mouse on a free
+// A gas canister bought at the black market, set down near a spiderling (key 6, the mouse on a free
 // spot of floor, left click) and set off with the remote detonator (G): the gas hurts the spiderling and
 // its burn finishes it. The hallway's trap boxes (a C4 carried, a toolbox and the box's skill): a dial dragged onto the mark
 // of a stop stops there, shows it and loads that stop's utility into the trap (what PlayerStats reads).

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J12: tutorial prompts' progress (how often each prompt was shown), kept in tutorialData.dat across runs
+// Tutorial prompts' progress (how often each prompt was shown), kept in tutorialData.dat across runs
 // and started over when the player turns tutorials off in the settings.
 public class TutorialPromptTests : PlayTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J13: the tutorials after the first mission: the second tutorial's checklist across the bar, the dealer, the
+// The tutorials after the first mission: the second tutorial's checklist across the bar, the dealer, the
 // safehouse and back to Banjo, the combat job from the board with its checklist to its end in the shadow room (death,
 // waking in the safehouse), and Banjo closing the tutorials with their quests and the scouting unlock in the save.
 public class TutorialTests : PlayTest
