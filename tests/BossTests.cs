@@ -11,11 +11,11 @@ using Xunit;
 public class BossTests : PlayTest
 {
 	// A hunting job against that boss with those items bought; two clues collected (dev panel P) are dropped into
-	// the summon slots, the summon button clicked and the circle put down near the player. Seed 1: the board offers
+	// the summon slots, the summon button clicked and the circle put down near the player. Seed 16: the board offers
 	// both bosses' jobs and the house stands as authored, its entrance open toward the van.
 	void SummonFromTheJournal(EnemyType boss, System.Action prepare, params string[] items)
 	{
-		Random.InitState(1);
+		Random.InitState(16);
 		StartJob(JobSelectionMissionType.Hunting, FakeItemType.HuntingJobsUnlock, c => c.enemyType == boss, null, items);
 		prepare();
 		DevPanel();

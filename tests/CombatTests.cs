@@ -13,7 +13,7 @@ public class CombatTests : PlayTest
 	{
 		// Where the spiderlings spawn and how they move is random, as is the house the generator builds; one seed
 		// makes the fight the same each run.
-		Random.InitState(16);
+		Random.InitState(3);
 		StartScoutingJob();
 		int experience = Player.experience;
 		DevPanel();

@@ -64,7 +64,7 @@ public class CraftingTests : PlayTest
 	public void SignsFromAMissionCraftTheWardingCharm()
 	{
 		// Which signs a mission holds is random; with this seed a symbol sign is among them.
-		UnityEngine.Random.InitState(5);
+		UnityEngine.Random.InitState(8);
 		StartScoutingJob();
 		CollectClues(3);
 		Retreat();

@@ -58,7 +58,7 @@ public class HouseTests : PlayTest
 	public void ATrapBoxInTheHouseIsOpenedSetAndLoadsTheTrap()
 	{
 		// The first layout, as authored (the generator turns the house at random; this seed keeps it).
-		Random.InitState(18);
+		Random.InitState(1);
 		var trap = Resources.Load<TrapStats>("Config/Items/Traps/Trap_SpectralProjector");
 		StartScoutingJob(() =>
 		{

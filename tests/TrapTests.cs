@@ -12,7 +12,7 @@ public class TrapTests : PlayTest
 	[Fact]
 	public void AGasCanisterSetOffByTheDetonatorBurnsASpiderling()
 	{
-		Random.InitState(1);
+		Random.InitState(3);
 		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, null, "trap_gas_canister");
 		// God mode (dev panel C) keeps an outside ghoul from ending the walk.
 		DevPanel();
@@ -64,7 +64,7 @@ public class TrapTests : PlayTest
 	// utility spot.
 	(ElectricalBoxController electricalBox, GasBoxController gasBox) OpenTrapBox<T>(System.Func<SkillUpgradeStats> skill) where T : Component
 	{
-		Random.InitState(18);
+		Random.InitState(2);
 		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, () => Data.UnlockSkill(skill()), "trap_c4", "fake_toolbox");
 		DevPanel();
 		Program.Run("key C");
