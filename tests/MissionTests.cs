@@ -91,4 +91,28 @@ public class MissionTests : PlayTest
 		Assert.Equal("$" + lost, Row(Summary.jobEarningsSection, "66.6% Death Cut"));
 		Assert.Equal(gold + bonus - lost, Player.gold);
 	}
+
+	// A hit while the car starts cancels the retreat and undoes it: the player shows again and walks.
+	[Fact]
+	public void AHitDuringTheRetreatShowsThePlayerAndGivesControlBack()
+	{
+		StartScoutingJob();
+		var player = Singleton<PlayerController>.instance;
+		WalkTo(Singleton<TrunkInventoryController>.instance.transform.position, 2.5f);
+		Program.Run("key I");
+		Engine.Run(0.5f);
+		Assert.True(UIHost.Click("UI/Main/TrunkInventory/RetreatButton"));
+		Engine.Run(1f);
+		Assert.False(player.GetComponent<CharacterController>().enabled);
+
+		player.TakeDamage(1f);
+		Engine.Run(0.5f);
+
+		Assert.True(MainMenuController.IsInMission());
+		Assert.True(player.GetComponent<CharacterController>().enabled);
+		Assert.True(player.GetComponentInChildren<Renderer>().enabled);
+		var before = player.transform.position;
+		Walk(KeyCode.D, 0.5f);
+		Assert.True(Vector3.Distance(before, player.transform.position) > 0.5f);
+	}
 }
