@@ -137,4 +137,31 @@ public class SaveSlotTests : PlayTest
 
 		Assert.Equal(skipTutorials ? gold + 25 : gold, Data.GetGameData(0).playerData.gold);
 	}
+
+	// Storage numbers its weapons and its other items apart: a gun and a medkit both at slot 1 are two
+	// places, and a save loaded again keeps both there.
+	[Fact]
+	public void AGunAndAMedkitOnTheSameStorageNumberStayInStorage()
+	{
+		StartGame();
+		NewGame("Keeper");
+		var gun = Player.items.First(x => x.itemStats.itemType == ItemType.Gun || x.itemStats.itemType == ItemType.Sidearm);
+		var medkit = Player.items.First(x => x.itemStats.itemType == ItemType.Medkit);
+		foreach (var item in new[] { gun, medkit })
+		{
+			item.itemLocation = PlayerInventoryItemLocation.Storage;
+			item.slotPosition = 1;
+		}
+		Data.ForceSaveGame();
+
+		Restart();
+		Program.Run("click MainMenu/Buttons/ContinueGame");
+		Engine.Run(3f);
+
+		foreach (var id in new[] { gun.itemStats.id, medkit.itemStats.id })
+		{
+			var item = Player.items.Single(x => x.itemStats.id == id);
+			Assert.Equal(PlayerInventoryItemLocation.Storage + "1", item.itemLocation + "" + item.slotPosition);
+		}
+	}
 }
