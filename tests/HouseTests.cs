@@ -110,6 +110,36 @@ public class HouseTests : PlayTest
 		Assert.Contains(electrical.electricalBoxSwitches.switchItemStats[1], electrical.GetSelectedItemStats());
 	}
 
+	// Without the Utilities1 skill the storage box shows that it cannot be operated, and a shelf switch loads nothing.
+	[Fact]
+	public void WithoutTheSkillTheStorageBoxLoadsNothing()
+	{
+		// The first layout, as authored; a trap and a toolbox carried, the skill not learned.
+		Random.InitState(18);
+		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, null, "trap_spectral_projector", "fake_toolbox");
+		DevPanel();
+		Program.Run("key C");
+		UIHost.PressGuiButton("Kill all Enemies and hazards");
+		Engine.Run(1f);
+		var door = Object.FindObjectsOfType<DoorObject>().OrderBy(x => x.transform.position.x).First();
+		var player = Singleton<PlayerController>.instance.transform;
+		player.position = door.transform.position + Vector3.left * 1.2f;
+		MouseOver(door.doorTransform.gameObject);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
+		var shelf = Object.FindObjectOfType<StorageBox>();
+		player.position = shelf.transform.position + Vector3.left * 1f;
+		MouseOver(shelf.gameObject);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
+
+		var box = Singleton<StorageBoxController>.instance;
+		Assert.True(box.IsShowing());
+		Assert.True(box.cantOperateGo.activeInHierarchy);
+		Click(box.storageShelf1Switches.switches.First());
+		Assert.Empty(box.GetSelectedItemStats());
+	}
+
 	// A warding charm taken in hand (7) and set with a click on the bedroom's closed door, the player inside: the
 	// ghast comes and waits, then its wave rattles the warded door, takes the ward off it and goes passive, and the
 	// player lives; once its countdown (3 minutes) has run out it charges again and kills him, the door unwarded.
