@@ -59,6 +59,36 @@ public class BlackjackTests : PlayTest
 		Assert.Equal("CASH $" + Player.gold, Table.playerFunds.text);
 	}
 
+	// The gambling skill's extra money (its roll made sure to succeed) comes with a won round only: a hand hit
+	// until it busts (this seed's deal busts before a fifth card) loses just the bet.
+	[Fact]
+	public void ALostRoundPaysNoGamblingBonus()
+	{
+		OpenTable();
+		var roll = SkillUpgradeConfigs.so.gamblingSkill.buffs[0];
+		float chance = roll.value;
+		roll.value = 1f;
+		try
+		{
+			Data.UnlockSkill(SkillUpgradeConfigs.so.gamblingSkill);
+			Random.InitState(7);
+			int gold = Player.gold, player = 0;
+			Click(Table.potPlusButton);
+			Click(Table.dealButton);
+			for (int frame = 0; frame < 3000 && !Table.potPlusButton.gameObject.activeSelf; frame++)
+			{
+				Engine.Step();
+				int value;
+				if (int.TryParse(Table.playerHandValue.text, out value) && value > 0) player = value;
+				if (Table.hitButton.gameObject.activeInHierarchy)
+					Click(Table.hitButton);
+			}
+			Assert.True(player > 21, "the hand did not bust");
+			Assert.Equal(gold - Bet, Player.gold);
+		}
+		finally { roll.value = chance; }
+	}
+
 	// The pot grows by one increment a click up to the limit of the player's reputation.
 	[Fact]
 	public void ThePotStopsAtTheReputationsBettingLimit()
