@@ -59,6 +59,21 @@ public class TrapTests : PlayTest
 		Assert.Equal(new[] { utilities[1], utilities[0] }, box.GetSelectedItemStats());
 	}
 
+	// A dial let go just short of a full turn (350°) snaps to the stop at 0 across the wrap-around, not to the one at 90.
+	[Fact]
+	public void AGasDialLetGoJustShortOfZeroSnapsToZero()
+	{
+		var box = OpenTrapBox<GasBox>(() => SkillUpgradeConfigs.so.ghostUtilities2).gasBox;
+		Assert.True(box.IsShowing());
+		var dial = box.gasBoxDial2;
+		var at350 = new GameObject("at_350").transform;
+		at350.SetParent(dial.transform, false);
+		at350.localPosition = Quaternion.Euler(0, 0, -10) * dial.transform.Find("stop_0").localPosition;
+		Drag(dial, at350);
+		Assert.Equal(0f, Mathf.DeltaAngle(0f, dial.dialImage.transform.localEulerAngles.z), 2);
+		Assert.Equal("Propane 10 PSI", box.option2Text.text);
+	}
+
 	// A new game with a C4, a toolbox and the box's skill, in the first layout as authored with its spiderlings gone: the
 	// player is set before the entrance's inner door, clicks it open, then clicks the box of that kind at the hallway's
 	// utility spot.
