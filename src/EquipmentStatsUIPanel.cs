@@ -109,19 +109,19 @@ public class EquipmentStatsUIPanel : UIPanel
 	{
 		// Static fills the range [0, midpoint] and the cursor fills [midpoint, 1]. For example,
 		// midpoint 0.4 with static 0.5 and cursor 0.5 gives 0.2 + 0.3 = 0.5 opacity.
-		float num = Mathf.Lerp(0f, emfGadgetGauge.midpoint, staticVolume);
-		float num2 = Mathf.Lerp(0f, 1f - emfGadgetGauge.midpoint, cursorVolume);
-		float num3 = num + num2;
+		float staticOpacity = Mathf.Lerp(0f, emfGadgetGauge.midpoint, staticVolume);
+		float cursorOpacity = Mathf.Lerp(0f, 1f - emfGadgetGauge.midpoint, cursorVolume);
+		float totalOpacity = staticOpacity + cursorOpacity;
 		// Lerp already clamps its t, so the clamp only matters if midpoint lies outside 0..1.
-		emfGadgetGauge.opacity = Mathf.Clamp01(num3);
+		emfGadgetGauge.opacity = Mathf.Clamp01(totalOpacity);
 	}
 
 	public void UpdateParabolicMicScanner(float backgroundVolume, float cursorVolume)
 	{
-		float num = Mathf.Lerp(0f, parabolicMicGadgetAudio.midpoint, backgroundVolume);
-		float num2 = Mathf.Lerp(0f, 1f - parabolicMicGadgetAudio.midpoint, cursorVolume);
-		float num3 = num + num2;
-		parabolicMicGadgetAudio.opacity = Mathf.Clamp01(num3);
+		float backgroundOpacity = Mathf.Lerp(0f, parabolicMicGadgetAudio.midpoint, backgroundVolume);
+		float cursorOpacity = Mathf.Lerp(0f, 1f - parabolicMicGadgetAudio.midpoint, cursorVolume);
+		float totalOpacity = backgroundOpacity + cursorOpacity;
+		parabolicMicGadgetAudio.opacity = Mathf.Clamp01(totalOpacity);
 	}
 
 	/// <summary>
@@ -131,7 +131,7 @@ public class EquipmentStatsUIPanel : UIPanel
 	private void EquippedItem(BaseItem item)
 	{
 		// The exact-type check keeps the cast safe and excludes subclasses of ExtraGearStats.
-		if (item.inventoryItem.itemStats.itemType == ItemType.ExtraGear && item.inventoryItem.itemStats.GetType() == typeof(ExtraGearStats))
+		if (item != null && item.inventoryItem.itemStats.itemType == ItemType.ExtraGear && item.inventoryItem.itemStats.GetType() == typeof(ExtraGearStats))
 		{
 			ExtraGearStats extraGearStats = (ExtraGearStats)item.inventoryItem.itemStats;
 			if (extraGearStats.IsThrowable())
@@ -139,12 +139,11 @@ public class EquipmentStatsUIPanel : UIPanel
 				return;
 			}
 		}
-		if (item.inventoryItem.itemStats.itemType == ItemType.Stimpack)
+		if (item != null && item.inventoryItem.itemStats.itemType == ItemType.Stimpack)
 		{
 			return;
 		}
-		// The null test comes after item has already been dereferenced above, so it never prevents
-		// a null access.
+		// The checks above skip a null item, so it reaches this test and hides the panel.
 		if (item == null || item.inventoryItem.itemStats.itemType == ItemType.None || item.inventoryItem.itemStats.itemType == ItemType.Headgear || item.inventoryItem.itemStats.itemType == ItemType.Armour || item.inventoryItem.itemStats.itemType == ItemType.Boots)
 		{
 			equippedItemGo.GetComponent<CanvasGroup>().alpha = 0f;

@@ -4,18 +4,18 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J30/J32: in a hunting job two collected clues go into the journal's summon slots; its summon button lets the
+// In a hunting job two collected clues go into the journal's summon slots; its summon button lets the
 // player put the summoning circle down (left click where the mouse is), and the boss rises on it after the ritual.
 // Shot dead with a shotgun (god mode keeps the player standing), the Banshee unlocks DEFEATED_BANSHEE. The
 // Nightmare's mist brings nightmare mode on (its fade and tentacles), and the electric lever's shock ends it.
 public class BossTests : PlayTest
 {
 	// A hunting job against that boss with those items bought; two clues collected (dev panel P) are dropped into
-	// the summon slots, the summon button clicked and the circle put down near the player. Seed 1: the board offers
+	// the summon slots, the summon button clicked and the circle put down near the player. Seed 16: the board offers
 	// both bosses' jobs and the house stands as authored, its entrance open toward the van.
 	void SummonFromTheJournal(EnemyType boss, System.Action prepare, params string[] items)
 	{
-		Random.InitState(1);
+		Random.InitState(16);
 		StartJob(JobSelectionMissionType.Hunting, FakeItemType.HuntingJobsUnlock, c => c.enemyType == boss, null, items);
 		prepare();
 		DevPanel();

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J26/J24/J31: the house a mission is played in, chosen, oriented and built by the generator from the layouts in
+// The house a mission is played in, chosen, oriented and built by the generator from the layouts in
 // the resources, a flipped one spawning its enemies on its floors; the UV clue a corpse lays; a door and a trap box
 // at the house's utility spot opened; a bedroom warded against the ghast's wave, and not its next.
 public class HouseTests : PlayTest
@@ -58,7 +58,7 @@ public class HouseTests : PlayTest
 	public void ATrapBoxInTheHouseIsOpenedSetAndLoadsTheTrap()
 	{
 		// The first layout, as authored (the generator turns the house at random; this seed keeps it).
-		Random.InitState(18);
+		Random.InitState(1);
 		var trap = Resources.Load<TrapStats>("Config/Items/Traps/Trap_SpectralProjector");
 		StartScoutingJob(() =>
 		{
@@ -108,6 +108,36 @@ public class HouseTests : PlayTest
 		Assert.True(electrical.PlayerHasCompatibleTrap());
 		Click(electrical.electricalBoxSwitches.switches[1]);
 		Assert.Contains(electrical.electricalBoxSwitches.switchItemStats[1], electrical.GetSelectedItemStats());
+	}
+
+	// Without the Utilities1 skill the storage box shows that it cannot be operated, and a shelf switch loads nothing.
+	[Fact]
+	public void WithoutTheSkillTheStorageBoxLoadsNothing()
+	{
+		// The first layout, as authored; a trap and a toolbox carried, the skill not learned.
+		Random.InitState(18);
+		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, null, "trap_spectral_projector", "fake_toolbox");
+		DevPanel();
+		Program.Run("key C");
+		UIHost.PressGuiButton("Kill all Enemies and hazards");
+		Engine.Run(1f);
+		var door = Object.FindObjectsOfType<DoorObject>().OrderBy(x => x.transform.position.x).First();
+		var player = Singleton<PlayerController>.instance.transform;
+		player.position = door.transform.position + Vector3.left * 1.2f;
+		MouseOver(door.doorTransform.gameObject);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
+		var shelf = Object.FindObjectOfType<StorageBox>();
+		player.position = shelf.transform.position + Vector3.left * 1f;
+		MouseOver(shelf.gameObject);
+		Program.Run("key Mouse0");
+		Engine.Run(1f);
+
+		var box = Singleton<StorageBoxController>.instance;
+		Assert.True(box.IsShowing());
+		Assert.True(box.cantOperateGo.activeInHierarchy);
+		Click(box.storageShelf1Switches.switches.First());
+		Assert.Empty(box.GetSelectedItemStats());
 	}
 
 	// A warding charm taken in hand (7) and set with a click on the bedroom's closed door, the player inside: the

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J26/J28/J24/J14: a scouting job played from the job board: the generated house, walking into a room,
+// A scouting job played from the job board: the generated house, walking into a room,
 // the dev panel's kill-all, a clue collected, then the retreat at the van (or a death) into the mission
 // summary and back to the job board with what the mission earned saved.
 public class MissionTests : PlayTest
@@ -45,7 +45,7 @@ public class MissionTests : PlayTest
 		Assert.Equal(gold + bonus - penalty, Player.gold);
 	}
 
-	// J24: a clue collected (the dev panel's P) goes into the journal, and the journal into the save.
+	// A clue collected (the dev panel's P) goes into the journal, and the journal into the save.
 	[Fact]
 	public void ACollectedClueGoesToTheJournalAndTheSave()
 	{
@@ -68,7 +68,7 @@ public class MissionTests : PlayTest
 		Assert.Equal("1/" + left, Row(Summary.statsSection, "Sign Collected"));
 	}
 
-	// J14: a death keeps only the death share of the earnings (no retreat penalty) and wakes in the safehouse.
+	// A death keeps only the death share of the earnings (no retreat penalty) and wakes in the safehouse.
 	[Fact]
 	public void ADeathKeepsTheDeathShareAndWakesInTheSafehouse()
 	{
@@ -90,5 +90,29 @@ public class MissionTests : PlayTest
 		Assert.True(bonus > 0 && lost > 0);
 		Assert.Equal("$" + lost, Row(Summary.jobEarningsSection, "66.6% Death Cut"));
 		Assert.Equal(gold + bonus - lost, Player.gold);
+	}
+
+	// A hit while the car starts cancels the retreat and undoes it: the player shows again and walks.
+	[Fact]
+	public void AHitDuringTheRetreatShowsThePlayerAndGivesControlBack()
+	{
+		StartScoutingJob();
+		var player = Singleton<PlayerController>.instance;
+		WalkTo(Singleton<TrunkInventoryController>.instance.transform.position, 2.5f);
+		Program.Run("key I");
+		Engine.Run(0.5f);
+		Assert.True(UIHost.Click("UI/Main/TrunkInventory/RetreatButton"));
+		Engine.Run(1f);
+		Assert.False(player.GetComponent<CharacterController>().enabled);
+
+		player.TakeDamage(1f);
+		Engine.Run(0.5f);
+
+		Assert.True(MainMenuController.IsInMission());
+		Assert.True(player.GetComponent<CharacterController>().enabled);
+		Assert.True(player.GetComponentInChildren<Renderer>().enabled);
+		var before = player.transform.position;
+		Walk(KeyCode.D, 0.5f);
+		Assert.True(Vector3.Distance(before, player.transform.position) > 0.5f);
 	}
 }

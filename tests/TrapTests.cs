@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J31: a gas canister bought at the black market, set down near a spiderling (key 6, the mouse on a free
+// A gas canister bought at the black market, set down near a spiderling (key 6, the mouse on a free
 // spot of floor, left click) and set off with the remote detonator (G): the gas hurts the spiderling and
 // its burn finishes it. The hallway's trap boxes (a C4 carried, a toolbox and the box's skill): a dial dragged onto the mark
 // of a stop stops there, shows it and loads that stop's utility into the trap (what PlayerStats reads).
@@ -12,7 +12,7 @@ public class TrapTests : PlayTest
 	[Fact]
 	public void AGasCanisterSetOffByTheDetonatorBurnsASpiderling()
 	{
-		Random.InitState(1);
+		Random.InitState(3);
 		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, null, "trap_gas_canister");
 		// God mode (dev panel C) keeps an outside ghoul from ending the walk.
 		DevPanel();
@@ -59,12 +59,27 @@ public class TrapTests : PlayTest
 		Assert.Equal(new[] { utilities[1], utilities[0] }, box.GetSelectedItemStats());
 	}
 
+	// A dial let go just short of a full turn (350°) snaps to the stop at 0 across the wrap-around, not to the one at 90.
+	[Fact]
+	public void AGasDialLetGoJustShortOfZeroSnapsToZero()
+	{
+		var box = OpenTrapBox<GasBox>(() => SkillUpgradeConfigs.so.ghostUtilities2).gasBox;
+		Assert.True(box.IsShowing());
+		var dial = box.gasBoxDial2;
+		var at350 = new GameObject("at_350").transform;
+		at350.SetParent(dial.transform, false);
+		at350.localPosition = Quaternion.Euler(0, 0, -10) * dial.transform.Find("stop_0").localPosition;
+		Drag(dial, at350);
+		Assert.Equal(0f, Mathf.DeltaAngle(0f, dial.dialImage.transform.localEulerAngles.z), 2);
+		Assert.Equal("Propane 10 PSI", box.option2Text.text);
+	}
+
 	// A new game with a C4, a toolbox and the box's skill, in the first layout as authored with its spiderlings gone: the
 	// player is set before the entrance's inner door, clicks it open, then clicks the box of that kind at the hallway's
 	// utility spot.
 	(ElectricalBoxController electricalBox, GasBoxController gasBox) OpenTrapBox<T>(System.Func<SkillUpgradeStats> skill) where T : Component
 	{
-		Random.InitState(18);
+		Random.InitState(2);
 		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, () => Data.UnlockSkill(skill()), "trap_c4", "fake_toolbox");
 		DevPanel();
 		Program.Run("key C");
