@@ -60,35 +60,7 @@ public class HouseTests : PlayTest
 		// The first layout, as authored (the generator turns the house at random; this seed keeps it).
 		Random.InitState(1);
 		var trap = Resources.Load<TrapStats>("Config/Items/Traps/Trap_SpectralProjector");
-		StartScoutingJob(() =>
-		{
-			Data.BoughtItem(new StoreItemData { itemStats = trap, quantity = 1 });
-			Data.BoughtItem(new StoreItemData { itemStats = ItemConfigs.so.toolboxFakeItem, quantity = 1 });
-			Data.UnlockSkill(SkillUpgradeConfigs.so.ghostUtilities1);
-		});
-		// God mode, and the house's spiderlings gone, so none stands in the way.
-		DevPanel();
-		Program.Run("key C");
-		UIHost.PressGuiButton("Kill all Enemies and hazards");
-		Engine.Run(1f);
-		var door = Object.FindObjectsOfType<DoorObject>().OrderBy(x => x.transform.position.x).First();
-		// Set down before the door and then the box.
-		Singleton<PlayerController>.instance.transform.position = door.transform.position + Vector3.left * 1.2f;
-		Engine.Run(0.5f);
-		MouseOver(door.doorTransform.gameObject);
-		Program.Run("key Mouse0");
-		Engine.Run(1f);
-		Assert.True(door.IsOpen());
-
-		var shelf = Object.FindObjectOfType<StorageBox>();
-		Singleton<PlayerController>.instance.transform.position = shelf.transform.position + Vector3.left * 1f;
-		Engine.Run(0.5f);
-		MouseOver(shelf.gameObject);
-		Program.Run("key Mouse0");
-		Engine.Run(1f);
-
-		var box = Singleton<StorageBoxController>.instance;
-		Assert.True(box.IsShowing());
+		var box = OpenStorageBox(trap, () => Data.UnlockSkill(SkillUpgradeConfigs.so.ghostUtilities1));
 		Assert.True(box.PlayerHasCompatibleTrap());
 		Assert.False(box.cantOperateGo.activeSelf);
 		var upgrade = box.storageShelf1Switches.switches.First();
@@ -116,28 +88,43 @@ public class HouseTests : PlayTest
 	{
 		// The first layout, as authored; a trap and a toolbox carried, the skill not learned.
 		Random.InitState(18);
-		StartJob(JobSelectionMissionType.Scouting, FakeItemType.ScoutingJobsUnlock, null, null, "trap_spectral_projector", "fake_toolbox");
+		var box = OpenStorageBox(Resources.Load<TrapStats>("Config/Items/Traps/Trap_SpectralProjector"), null);
+		Assert.True(box.cantOperateGo.activeInHierarchy);
+		Click(box.storageShelf1Switches.switches.First());
+		Assert.Empty(box.GetSelectedItemStats());
+	}
+
+	// A scouting job with the trap and a toolbox bought (and what prepare adds), god mode on and the house's spiderlings gone
+	// so none stands in the way; the player is set down before the entrance's door, opens it, then opens the storage box.
+	StorageBoxController OpenStorageBox(TrapStats trap, System.Action prepare)
+	{
+		StartScoutingJob(() =>
+		{
+			Data.BoughtItem(new StoreItemData { itemStats = trap, quantity = 1 });
+			Data.BoughtItem(new StoreItemData { itemStats = ItemConfigs.so.toolboxFakeItem, quantity = 1 });
+			prepare?.Invoke();
+		});
 		DevPanel();
 		Program.Run("key C");
 		UIHost.PressGuiButton("Kill all Enemies and hazards");
 		Engine.Run(1f);
 		var door = Object.FindObjectsOfType<DoorObject>().OrderBy(x => x.transform.position.x).First();
-		var player = Singleton<PlayerController>.instance.transform;
-		player.position = door.transform.position + Vector3.left * 1.2f;
+		Singleton<PlayerController>.instance.transform.position = door.transform.position + Vector3.left * 1.2f;
+		Engine.Run(0.5f);
 		MouseOver(door.doorTransform.gameObject);
 		Program.Run("key Mouse0");
 		Engine.Run(1f);
+		Assert.True(door.IsOpen());
+
 		var shelf = Object.FindObjectOfType<StorageBox>();
-		player.position = shelf.transform.position + Vector3.left * 1f;
+		Singleton<PlayerController>.instance.transform.position = shelf.transform.position + Vector3.left * 1f;
+		Engine.Run(0.5f);
 		MouseOver(shelf.gameObject);
 		Program.Run("key Mouse0");
 		Engine.Run(1f);
-
 		var box = Singleton<StorageBoxController>.instance;
 		Assert.True(box.IsShowing());
-		Assert.True(box.cantOperateGo.activeInHierarchy);
-		Click(box.storageShelf1Switches.switches.First());
-		Assert.Empty(box.GetSelectedItemStats());
+		return box;
 	}
 
 	// A warding charm taken in hand (7) and set with a click on the bedroom's closed door, the player inside: the
