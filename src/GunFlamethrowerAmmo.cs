@@ -31,11 +31,11 @@ public class GunFlamethrowerAmmo : MonoBehaviour {
 	}
 
 	private void OnTriggerStay(Collider coll) {
-		// One shared timer for all colliders, so at most one hit per fireRate seconds in total,
-		// not per enemy.
+		// One shared timer for all enemy colliders, so at most one hit per fireRate seconds in
+		// total, not per enemy. Other colliders in the flame don't use it up.
 		if (damageTimer < Time.time) {
-			damageTimer = Time.time + gunStats.fireRate;
 			if (coll.gameObject.layer == LayerMask.NameToLayer(Layers.EnemyJoints)) {
+				damageTimer = Time.time + gunStats.fireRate;
 				var enemy = coll.transform.gameObject.GetComponentInChildren<Enemy>();
 				if (!enemy) {
 					enemy = coll.transform.gameObject.GetEnemyComponent();
