@@ -16,8 +16,12 @@ public class InventoryGunHolderSlotItem : InventorySlotItem {
     }
 
     public override void SetupItem(InventoryItem item, InventorySlot slot) {
+        inventoryItem = item;
+        inventoryItem.SetSlot(slot);
         currentSlot = slot;
 
+        holderImage.sprite = item.itemStats.icon;
         holderImage.SetNativeSize();
+        UpdateItemQuantity();
     }
 }
