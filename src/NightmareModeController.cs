@@ -96,10 +96,9 @@ public class NightmareModeController : Singleton<NightmareModeController>
         Enemy componentInChildren = base.GetComponentInChildren<Enemy>();
         if (componentInChildren)
         {
-            // Floaters are stopped only when a child Enemy exists.
             componentInChildren.blackboard.SetValue("NightmareMode", (object)3);
-            base.GetComponent<NightmareModeLevelFloater>().StopSpawning();
         }
+        base.GetComponent<NightmareModeLevelFloater>().StopSpawning();
         this.IsNightmareModeActive = false;
         Debug.Log("Nightmare mode off");
         Singleton<CameraController>.instance.EnableNightmareMode(false, 0f);
