@@ -42,11 +42,10 @@ public class ProceduralFurnitureCollapsable : MonoBehaviour
 
     public void UncollapseFurniture()
     {        
-        // Turns use the same order as collapsing, not the reverse, so the result is an exact undo
-        // only for single-axis rotations.
-        transform.RotateAround(collapsePivot.position, -transform.forward, collapsedRotation.z);
-        transform.RotateAround(collapsePivot.position, -transform.right, collapsedRotation.x);
+        // Turns go in the reverse order of collapsing (Y, X, Z), so each undoes the last one left.
         transform.RotateAround(collapsePivot.position, -transform.up, collapsedRotation.y);
+        transform.RotateAround(collapsePivot.position, -transform.right, collapsedRotation.x);
+        transform.RotateAround(collapsePivot.position, -transform.forward, collapsedRotation.z);
 
         RaycastHit hit;
         if (Physics.Raycast(transform.position + Vector3.up, Vector3.down, out hit, 3f, LayerMask.GetMask(Layers.Floor)))
