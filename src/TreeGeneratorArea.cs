@@ -67,9 +67,9 @@ public class TreeGeneratorArea : MonoBehaviour {
         
         for (var x = -treeAreaX; x < treeAreaX; x += gridSize) {
             for (var z = -treeAreaZ; z < treeAreaZ; z += gridSize) {
-                // Offsets are multiplied by gridSize again; with scale 10 and gridSize 0.5, x runs
-                // -10..9.5 and the point offset -5..4.75, all later clipped to the footprint.
-                var worldPosition = new Vector3(transform.position.x + x * gridSize, transform.position.y, transform.position.z + z * gridSize);
+                // Points are gridSize apart; with scale 10, x runs -10..9.5 for gridSize 0.5, and
+                // points outside the footprint are clipped below.
+                var worldPosition = new Vector3(transform.position.x + x, transform.position.y, transform.position.z + z);
 
                 if (worldPosition.x > treeAreaBottomLeft.x && worldPosition.x < treeAreaTopRight.x &&
                     worldPosition.z > treeAreaBottomLeft.z && worldPosition.z < treeAreaTopRight.z) {
