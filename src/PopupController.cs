@@ -112,13 +112,13 @@ public class PopupController : MonoBehaviour
                 var button = Object.Instantiate(buttonItem, buttonItem.transform.parent);
                 button.gameObject.SetActive(true);
                 button.transform.FindChild("Text").GetComponent<Text>().text = current.buttonText;
-                // Action runs before Hide. An action that opens another popup reactivates the same
-                // window, and this Hide then closes it.
+                // Hide runs before the action, so an action that opens another popup keeps the
+                // window it reactivates.
                 button.onClick.AddListener(delegate
                 {
                     MyEventController.PlayAudioEvent(Singleton<AudioEventData>.instance.MenuUIItemClicked, default(Vector3));
-                    current.action();
                     Hide();
+                    current.action();
                 });
                 buttons.Add(button);
             }
