@@ -123,7 +123,7 @@ public class TutorialDisplayer {
         }
 
         if (pauseUntilAction || slowMoUntilAction) {
-            if (pauseUntilAction && okayButton != null) {
+            if (pauseUntilAction) {
                 PlayerController.instance.CanControl(true, true);
             }
 
