@@ -369,15 +369,18 @@ public class TutorialPromptController : Singleton<TutorialPromptController> {
 
     public void OnTutorialHideCondition(TutorialDisplayer displayer) {
         if (displayer.tutorialCondition.hideConditionType == TutorialHideConditionType.UnlockJammedDoor) {
-            // The handler is added on every showing. The reference is kept so the jammed-door
-            // event can hide this displayer.
+            // Removing first keeps a single handler when the prompt is shown again. The reference
+            // is kept so the jammed-door event can hide this displayer.
+            JammedDoorCollider.OnUnlockedJammedDoor -= OnUnlockedJammedDoor;
             JammedDoorCollider.OnUnlockedJammedDoor += OnUnlockedJammedDoor;
             jammedDoorTutorialDisplayer = displayer;
         }
     }
 
     private void OnUnlockedJammedDoor() {
-        if (jammedDoorTutorialDisplayer != null) {
+        JammedDoorCollider.OnUnlockedJammedDoor -= OnUnlockedJammedDoor;
+        // Hides the prompt only while it is still the one showing; one closed with Okay counts once.
+        if (jammedDoorTutorialDisplayer != null && isShowingTutorial && currentTutorialDisplayer == jammedDoorTutorialDisplayer) {
             jammedDoorTutorialDisplayer.HideTutorial();
         }
     }
